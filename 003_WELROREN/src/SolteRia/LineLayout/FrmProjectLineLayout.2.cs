@@ -1,0 +1,485 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using RenvoRa;
+using RenvoRa.Section;
+using RenvoRa.Section.AIPathSection;
+using WELROREN.DataModel;
+
+namespace SolteRia.LineLayout
+{
+    public partial class FrmProjectLineLayout : Form
+    {
+        /// <summary>
+        /// Rebuilds tempPipes from the laid-out pipe sections and writes their new positions back
+        /// onto allRoomInfo. Sizes and coordinates are divided by JW6uSlpfw5. Convert.ToInt32
+        /// rounds halves to even, so 2.5 becomes 2. A zero JW6uSlpfw5 makes these conversions
+        /// throw.
+        /// </summary>
+        private void RefreshTempLinkData(List<PipeSection> sectionAIPipe)
+        {
+            // Clearing first keeps repeated calls from piling up duplicate entries.
+            this.tempPipes.Clear();
+            foreach (PipeSection item in sectionAIPipe)
+            {
+                // When IsHAlign is false, X is measured from the far side. For example, with
+                // JW6uSlpfw5 = 2, Location.X = 300 and DuBup65SHQ = 1000, Xlocation = 1000 - 150 =
+                // 850.
+                var temp = new EquipmentData()
+                {
+                    ProjectGuid = item.Id,
+                    LineType = "管道",
+                    Height = Convert.ToInt32(item.HDiameter / JW6uSlpfw5),
+                    Width = Convert.ToInt32(item.WDiameter / JW6uSlpfw5),
+                    HAlign = Convert.ToBoolean(item.IsHAlign),
+                    Xlocation = Convert.ToBoolean(item.IsHAlign) ? Convert.ToInt32(item.Location.X / JW6uSlpfw5) : Convert.ToInt32(DuBup65SHQ - item.Location.X / JW6uSlpfw5),
+                    Ylocation = Convert.ToInt32(item.Location.Y / JW6uSlpfw5),
+                    LineSystemName = item.SystemName,
+                    projectID = 1,
+                    HeatPreservation = Convert.ToInt32(item.HeatPreservation / JW6uSlpfw5),
+                    SectionLevel = item.GetLevel()
+                };
+                // Only the diameter, system and position reach the FormPipe. Height and insulation
+                // stay on the EquipmentData.
+                var tempPipe = new FormPipe();
+                tempPipe.nPipeDimmer = temp.Width;
+                tempPipe.strPipeSystemType = temp.LineSystemName;
+                tempPipe.strPipeType = "刚性";
+                tempPipe.nPipeLeft = temp.Xlocation;
+                tempPipe.nPipeTop = temp.Ylocation;
+                this.tempPipes.Add(tempPipe);
+                // Matching is by size and system name, not by guid. The break means only the first
+                // match moves, so other entries with the same size and system keep their old
+                // position.
+                foreach (var tempallList in allRoomInfo.lstPipe)
+                {
+                    if (tempallList.nPipeDimmer == temp.Width && tempallList.nPipeDimmer == temp.Height && tempallList.strPipeSystemType == temp.LineSystemName)
+                    {
+                        tempallList.nPipeLeft = temp.Xlocation;
+                        tempallList.nPipeTop = temp.Ylocation;
+                        break;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Cable tray counterpart of RefreshTempLinkData. It has no insulation term and matches on
+        /// width, height and system name.
+        /// </summary>
+        private void RefreshTempLinkDataCab(List<CableTraySection> sectionAICab)
+        {
+            this.tempCableTrays.Clear();
+            foreach (CableTraySection item in sectionAICab)
+            {
+                var temp = new EquipmentData()
+                {
+                    ProjectGuid = item.Id,
+                    LineType = "桥架",
+                    Height = Convert.ToInt32(item.height / JW6uSlpfw5),
+                    Width = Convert.ToInt32(item.width / JW6uSlpfw5),
+                    HAlign = Convert.ToBoolean(item.IsHAlign),
+                    Xlocation = Convert.ToBoolean(item.IsHAlign) ? Convert.ToInt32(item.Location.X / JW6uSlpfw5) : Convert.ToInt32(DuBup65SHQ - item.Location.X / JW6uSlpfw5),
+                    Ylocation = Convert.ToInt32(item.Location.Y / JW6uSlpfw5),
+                    LineSystemName = item.SystemName,
+                    projectID = 1,
+                    SectionLevel = item.GetLevel()
+                };
+                var tempPipe = new FormCableTray();
+                tempPipe.nCableTrayHeight = temp.Height;
+                tempPipe.nCableTrayWidth = temp.Width;
+                tempPipe.strCableTraySystemType = temp.LineSystemName;
+                tempPipe.nCableTrayLeft = temp.Xlocation;
+                tempPipe.nCableTrayTop = temp.Ylocation;
+                this.tempCableTrays.Add(tempPipe);
+                // Only the first tray of equal size and system is updated.
+                foreach (var tempallList in allRoomInfo.lstCableTray)
+                {
+                    if (tempallList.nCableTrayWidth == temp.Width && tempallList.nCableTrayHeight == temp.Height && tempallList.strCableTraySystemType == temp.LineSystemName)
+                    {
+                        tempallList.nCableTrayLeft = temp.Xlocation;
+                        tempallList.nCableTrayTop = temp.Ylocation;
+                        break;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Rectangular duct counterpart of RefreshTempLinkData. It matches on height, width and
+        /// system name.
+        /// </summary>
+        private void RefreshTempLinkDataDuct(List<RecDuctSection> sectionAIPipe)
+        {
+            this.tempDucts.Clear();
+            foreach (RecDuctSection item in sectionAIPipe)
+            {
+                var temp = new EquipmentData()
+                {
+                    ProjectGuid = item.Id,
+                    LineType = "风管",
+                    Height = Convert.ToInt32(item.height / JW6uSlpfw5),
+                    Width = Convert.ToInt32(item.width / JW6uSlpfw5),
+                    HAlign = Convert.ToBoolean(item.IsHAlign),
+                    Xlocation = Convert.ToBoolean(item.IsHAlign) ? Convert.ToInt32(item.Location.X / JW6uSlpfw5) : Convert.ToInt32(DuBup65SHQ - item.Location.X / JW6uSlpfw5),
+                    Ylocation = Convert.ToInt32(item.Location.Y / JW6uSlpfw5),
+                    LineSystemName = item.SystemName,
+                    projectID = 1,
+                    HeatPreservation = Convert.ToInt32(item.HeatPreservation / JW6uSlpfw5),
+                    SectionLevel = item.GetLevel()
+                };
+                var tempPipe = new FormDuct();
+                tempPipe.nDuctDimmerOrWidth = temp.Width;
+                tempPipe.nDuctHeight = temp.Height;
+                tempPipe.strDuctSystemType = temp.LineSystemName;
+                tempPipe.strDuctType = "矩形";
+                tempPipe.nDuctLeft = temp.Xlocation;
+                tempPipe.nDuctTop = temp.Ylocation;
+                this.tempDucts.Add(tempPipe);
+                // Only the first duct of equal size and system is updated.
+                foreach (var tempallList in allRoomInfo.lstDuct)
+                {
+                    if (tempallList.nDuctHeight == temp.Height && tempallList.nDuctDimmerOrWidth == temp.Width && tempallList.strDuctSystemType == temp.LineSystemName)
+                    {
+                        tempallList.nDuctLeft = temp.Xlocation;
+                        tempallList.nDuctTop = temp.Ylocation;
+                        break;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// 初始化排布界面及参数列表
+        /// </summary>
+        private void FrmProjectLineLayout_Load(object sender, EventArgs e)
+        {
+            // These levels are static, so they outlive a closed form. Resetting them here stops
+            // one opening's levels from leaking into the next.
+            BaseSection.FirstLevel = 0;
+            BaseSection.SecondLevel = 0;
+            BaseSection.ThirdLevel = 0;
+            BaseSection.FourthLevel = 0;
+            BaseSection.LevelList = new List<double>();
+
+            // The manager and its UI are set up only on the first load. Later loads reuse them.
+            if (yjHu5XX6a3 == null)
+            {
+                yjHu5XX6a3 = new DrawInfoManager();
+                DvwuRQTeCq.InitUI(yjHu5XX6a3);
+            }
+
+            // The ratio must be known before the property list and RefreshDesignData, since later
+            // conversions divide by it.
+            JW6uSlpfw5 = GetDimensionRatio();
+
+            // The row order is fixed and does not follow the member names. Reordering changes
+            // which value each grid row shows.
+            List<LinePropertyData> properties = new List<LinePropertyData>()
+            {
+                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.a.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.b.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.d.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.g.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.e.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.h.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.i.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.c.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.qf.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.rf.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.j.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.k.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = DuBup65SHQ.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = Ewgu9S8Cke.ToString(), codeValue = "" }
+            };
+            // A plain List raises no change events, so later edits to it do not reach the grid
+            // without rebinding.
+            b8TuPIEYc8.DataSource = properties;
+
+            RefreshDesignData();
+        }
+
+        /// <summary>
+        /// 初始化排布数据区
+        /// </summary>
+        public RoomInfoSeciton initLayoutDesign(bool isAutoLay, RoomInfoSeciton pathRoomInfo)
+        {
+            List<FormPipe> sectionAIPipe = new List<FormPipe>();
+            List<FormDuct> sectionAIDuct = new List<FormDuct>();
+            List<FormCableTray> sectionAICab = new List<FormCableTray>();
+
+            RoomInfoSeciton roomInfo1 = pathRoomInfo;
+
+            // This works on the caller's object, so the caller sees the filled ids and the
+            // re-sorted lists below. Ids are filled before the early return, so even an empty room
+            // gets them.
+            EnsureUniqueGuids(roomInfo1);
+
+            // LINQ ordering is stable, so entries of equal size keep their input order.
+            roomInfo1.lstPipe = roomInfo1.lstPipe.OrderByDescending(v => v.nPipeDimmer).ThenByDescending(v => v.nPipeDimmer).ToList();
+            roomInfo1.lstDuct = roomInfo1.lstDuct.OrderByDescending(v => v.nDuctDimmerOrWidth).ThenByDescending(v => v.nDuctDimmerOrWidth).ToList();
+            roomInfo1.lstCableTray = roomInfo1.lstCableTray.OrderByDescending(v => v.nCableTrayHeight).ThenByDescending(v => v.nCableTrayWidth).ToList();
+
+            // An empty room is returned sorted but with nothing placed.
+            if (roomInfo1.IsEmpty())
+            {
+                return roomInfo1;
+            }
+
+            // A depth of 1 lays everything out as one row by direction. A depth above 1 stacks
+            // group by group. Any other depth places nothing.
+            int _branchDepth = getBranchDepth(roomInfo1);
+
+            // Without auto layout, or with no JonuthWnf0, the sorted data comes back unplaced.
+            if (JonuthWnf0 != null && isAutoLay)
+            {
+                var itemSection = new List<BaseSection>();
+
+                // Iterating a copy keeps the loop valid if Refresh alters AllSections.
+                if (DvwuRQTeCq._DrawInfoOperator != null && DvwuRQTeCq._DrawInfoOperator.AllSections != null)
+                {
+                    itemSection.AddRange(DvwuRQTeCq._DrawInfoOperator.AllSections);
+                    foreach (BaseSection item in itemSection)
+                    {
+                        DvwuRQTeCq._DrawInfoOperator.Refresh(item);
+                    }
+                }
+
+                // 初始化排布参数
+
+                string ductLabelMsg = "";
+                var ductHeight = GetDuctLayoutHeight(roomInfo1.lstDuct, ref ductLabelMsg);
+                string dToRoomDuctLableMsg = ductLabelMsg;
+                double firstLineY;
+                // Example for depth above 1: ductHeight 400, a 100 and c 200 give firstLineY = 400
+                // + 100 + 100 = 600.
+                firstLineY = _branchDepth != 1 ? ductHeight + JonuthWnf0.a + JonuthWnf0.c / 2 : GetMainDuctTop(roomInfo1, ref dToRoomDuctLableMsg) + JonuthWnf0.c / 2;
+
+                if (_branchDepth == 1)
+                {
+                    double upperX = 0, lowerX = 0;
+
+                    // Each call starts at the offset the previous one returned. Directions 9 down
+                    // to 4 share upperX, so changing the call order moves the sections.
+                    upperX = LayoutByDirection(upperX, roomInfo1, 9, firstLineY);
+                    upperX = LayoutByDirection(upperX, roomInfo1, 8, firstLineY);
+                    upperX = LayoutByDirection(upperX, roomInfo1, 7, firstLineY);
+                    upperX = LayoutByDirection(upperX, roomInfo1, 6, firstLineY);
+                    upperX = LayoutByDirection(upperX, roomInfo1, 5, firstLineY);
+                    upperX = LayoutByDirection(upperX, roomInfo1, 4, firstLineY);
+
+                    // Directions 1 to 3 run on a separate offset that also starts at 0.
+                    lowerX = LayoutByDirection(lowerX, roomInfo1, 1, firstLineY);
+                    lowerX = LayoutByDirection(lowerX, roomInfo1, 2, firstLineY);
+                    lowerX = LayoutByDirection(lowerX, roomInfo1, 3, firstLineY);
+
+                }
+                else if (_branchDepth > 1)
+                {
+                    double typeInterval = 0;
+                    int index = 1;
+
+                    // The lists are re-sorted by left position, larger first on ties, before the
+                    // room is split. Groups are handled in the order splitRoomInfo returns.
+                    roomInfo1.lstPipe = roomInfo1.lstPipe.OrderBy(v => v.nPipeLeft).ThenByDescending(v => v.nPipeDimmer).ToList();
+                    roomInfo1.lstDuct = roomInfo1.lstDuct.OrderBy(v => v.nDuctLeft).ThenByDescending(v => v.nDuctDimmerOrWidth).ToList();
+                    roomInfo1.lstCableTray = roomInfo1.lstCableTray.OrderBy(v => v.nCableTrayLeft).ThenByDescending(v => v.nCableTrayHeight).ToList();
+
+                    List<RoomInfoSeciton> layoutList = splitRoomInfo(roomInfo1);
+                    foreach (var item1 in layoutList)
+                    {
+                        // A group holding only ducts is stacked below the previous group.
+                        if (item1.lstDuct.Count > 0 && item1.lstCableTray.Count==0 && item1.lstPipe.Count==0)
+                        {
+                            double nInitNextDuctDistanceTemp = 0;
+
+                            if (index == 1)
+                            {
+                                typeInterval = firstLineY;
+                            }
+                            else
+                            {
+                                nInitNextDuctDistanceTemp = typeInterval;
+                                // Example: previous typeInterval 600, duct height 400, a 100 and c
+                                // 200 give 1300. The ducts then start at 600 + 100 = 700.
+                                typeInterval = GetDuctLayoutHeight(item1.lstDuct, ref ductLabelMsg) + JonuthWnf0.a + typeInterval + JonuthWnf0.c;
+                            }
+
+                            // ductLabelMsg is passed by ref and shared across groups, so each
+                            // group gets the message left by the latest height call.
+                            List<FormDuct> listDuctTemp = item1.lstDuct.OrderByDescending(v => v.nDuctHeight).ThenByDescending(v => v.nDuctDimmerOrWidth).ToList();
+
+                            RecDuctSection recDuctSectionOutput = LayoutDucts(
+                                null,
+                                listDuctTemp,
+                                (index == 1 ? 0 : nInitNextDuctDistanceTemp + JonuthWnf0.c / 2),
+                                typeInterval,
+                                ductLabelMsg,
+                                0
+                                , index);
+                        }
+                        else
+                        {
+                            string branchMsg = "";
+
+                            // The old interval is kept as this group's start before typeInterval
+                            // grows by the group's height plus c.
+                            double firstPointHasUpLine = typeInterval;
+
+                            typeInterval = GetBranchLayoutHeight(item1, ref branchMsg) + typeInterval + JonuthWnf0.c;
+
+                            double upperX = 0, lowerX = 0;
+
+                            upperX = LayoutBranchByDirection(firstPointHasUpLine, typeInterval, item1, 9, upperX, index);
+                            upperX = LayoutBranchByDirection(firstPointHasUpLine, typeInterval, item1, 8, upperX, index);
+                            upperX = LayoutBranchByDirection(firstPointHasUpLine, typeInterval, item1, 7, upperX, index);
+                            upperX = LayoutBranchByDirection(firstPointHasUpLine, typeInterval, item1, 6, upperX, index);
+                            upperX = LayoutBranchByDirection(firstPointHasUpLine, typeInterval, item1, 5, upperX, index);
+                            upperX = LayoutBranchByDirection(firstPointHasUpLine, typeInterval, item1, 4, upperX, index);
+
+                            lowerX = LayoutBranchByDirection(firstPointHasUpLine, typeInterval, item1, 1, lowerX, index);
+                            lowerX = LayoutBranchByDirection(firstPointHasUpLine, typeInterval, item1, 2, lowerX, index);
+                            lowerX = LayoutBranchByDirection(firstPointHasUpLine, typeInterval, item1, 3, lowerX, index);
+
+                        }
+                        // index counts every group, duct-only or mixed. Only the first group gets
+                        // the zero duct start.
+                        index++;
+                    }
+
+                }
+            }
+
+            return roomInfo1;
+        }
+
+        /// <summary>
+        /// 按方向排布
+        /// </summary>
+        /// <param name="diametersX"></param>
+        /// <param name="roomInfo1"></param>
+        /// <param name="d"></param>
+        /// <param name="typeInterval"></param>
+        /// <returns></returns>
+        private double LayoutByDirection(double diametersX, RoomInfoSeciton roomInfo1, int d, double typeInterval)
+        {
+            var pipeList = roomInfo1.lstPipe.Where(v => v.nDirection == d).ToList();
+            List<FormCableTray> cabList = roomInfo1.lstCableTray.Where(v => v.nDirection == d).ToList();
+
+            List<FormDuct> ductList = roomInfo1.lstDuct.Where(v => v.nDirection == d).ToList();
+
+            diametersX = LayoutEquipmentByDirection(d, pipeList, ductList, cabList, diametersX, typeInterval);
+            return diametersX;
+        }
+
+        /// <summary>
+        /// 按方向排布分支
+        /// </summary>
+        /// <param name="firstPointHasUpLine"></param>
+        /// <param name="typeInterval"></param>
+        /// <param name="roomInfo1"></param>
+        /// <param name="direction"></param>
+        /// <param name="odlY"></param>
+        /// <param name="index"></param>
+        /// <returns></returns>
+        private double LayoutBranchByDirection(double firstPointHasUpLine, double typeInterval, RoomInfoSeciton roomInfo1, int direction, double odlY, int index)
+        {
+            var pipeList = roomInfo1.lstPipe.Where(v => v.nDirection == direction).ToList();
+            List<FormCableTray> cabList = roomInfo1.lstCableTray.Where(v => v.nDirection == direction).ToList();
+
+            List<FormDuct> ductList = roomInfo1.lstDuct.Where(v => v.nDirection == direction).ToList();
+
+            CableTraySection cableTraySection = null;
+            PipeSection pipeSection = null;
+            RecDuctSection recDuctSection = null;
+
+            // Example: firstPointHasUpLine 600 and c 200 give startX 700.
+            double startX = firstPointHasUpLine + JonuthWnf0.c / 2;
+
+            if (ductList.Count > 0)
+            {
+                if (roomInfo1.lstPipe.Count > 0)
+                {
+                    pipeSection = LayoutPipes(roomInfo1.lstPipe, startX, typeInterval, "", odlY, index);
+                    recDuctSection = LayoutDucts(pipeSection, ductList, index == 1 ? 0 : startX, typeInterval, "", odlY, index);
+
+                    if (roomInfo1.lstCableTray.Count > 0)
+                    {
+                        cableTraySection = LayoutCableTrays(recDuctSection, roomInfo1.lstCableTray, startX, typeInterval, "", odlY, index, 9);
+                    }
+                }
+                else if (roomInfo1.lstCableTray.Count > 0)
+                {
+                    recDuctSection = LayoutDucts(null, ductList, index == 1 ? 0 : startX, typeInterval, "", odlY, index);
+                    cableTraySection = LayoutCableTrays(recDuctSection, roomInfo1.lstCableTray, startX, typeInterval, "", odlY, index, 9);
+                }
+                else
+                {
+                    recDuctSection = LayoutDucts(null, ductList, index == 1 ? 0 : startX, typeInterval, "", odlY, index);
+                }
+            }
+            else if (pipeList.Count > 0)
+            {
+                pipeSection = LayoutPipes(pipeList, startX, typeInterval, "", odlY, index);
+
+                if (cabList.Count > 0)
+                {
+                    cableTraySection = LayoutCableTrays(pipeSection, cabList, startX, typeInterval, "", 0, index, 9);
+                }
+            }
+            else if (cabList.Count > 0)
+            {
+                cableTraySection = LayoutCableTrays(null, cabList, startX, typeInterval, "", odlY, index, 9);
+            }
+
+            // Trays take precedence over pipes, and pipes over ducts, when choosing the returned
+            // edge. The edge is the centre minus half the width, minus insulation for pipes and
+            // ducts, all in converted units.
+            if (cableTraySection != null)
+            {
+                odlY = cableTraySection.Location.X / JW6uSlpfw5 - cableTraySection.width / JW6uSlpfw5 / 2;
+            }
+            else if (pipeSection != null)
+            {
+                // Example: Location.X 2000, WDiameter 400, insulation 0 and JW6uSlpfw5 2 give 1000
+                // - 100 = 900.
+                odlY = pipeSection.Location.X / JW6uSlpfw5 - pipeSection.WDiameter / JW6uSlpfw5 / 2 - pipeSection.HeatPreservation / JW6uSlpfw5;
+            }
+            else if (recDuctSection != null)
+            {
+                odlY = recDuctSection.Location.X / JW6uSlpfw5 - recDuctSection.width / JW6uSlpfw5 / 2 - recDuctSection.HeatPreservation / JW6uSlpfw5;
+            }
+
+            return odlY;
+        }
+
+        /// <summary>
+        /// Only null or empty ids are filled with new guids. Existing ids are left as they are.
+        /// </summary>
+        private void EnsureUniqueGuids(RoomInfoSeciton roomInfo)
+        {
+            foreach (var pipe in roomInfo.lstPipe)
+            {
+                if (string.IsNullOrEmpty(pipe.strGuid))
+                {
+                    pipe.strGuid = Guid.NewGuid().ToString();
+                }
+            }
+            foreach (var duct in roomInfo.lstDuct)
+            {
+                if (string.IsNullOrEmpty(duct.strGuid))
+                {
+                    duct.strGuid = Guid.NewGuid().ToString();
+                }
+            }
+            foreach (var cab in roomInfo.lstCableTray)
+            {
+                if (string.IsNullOrEmpty(cab.strGuid))
+                {
+                    cab.strGuid = Guid.NewGuid().ToString();
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace SolteRia.LineLayout
+{
+	public partial class FrmProjectLineLayout : Form
+	{
+	}
+}

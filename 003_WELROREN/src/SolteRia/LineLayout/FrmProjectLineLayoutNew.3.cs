@@ -1,0 +1,640 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using RenvoRa;
+using RenvoRa.Section;
+using RenvoRa.Section.AIPathSection;
+using WELROREN.DataModel;
+
+namespace SolteRia.LineLayout
+{
+    public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
+    {
+        /// <summary>
+        /// Rebuilds the room's runs from allRoomInfo, SSVwUuOR3 and the temp lists, then lays them
+        /// out floor by floor. The returned section holds the merged, sorted lists even when no
+        /// layout runs.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private RoomInfoSeciton RefreshRoomInfoSection(bool isRefreshLayout = true)
+        {
+            RoomInfoSeciton roomInfo = new RoomInfoSeciton();
+            roomInfo.init();
+
+            if (allRoomInfo != null)
+            {
+                roomInfo.lstCableTray.AddRange(allRoomInfo.lstCableTray);
+                roomInfo.lstDuct.AddRange(allRoomInfo.lstDuct);
+                roomInfo.lstPipe.AddRange(allRoomInfo.lstPipe);
+            }
+
+            SSVwUuOR3(roomInfo);
+
+            // Temp runs go after the room's own, and OrderByDescending below is stable, so among
+            // equal Level the room's runs stay ahead.
+            roomInfo.lstPipe.AddRange(tempPipes);
+            roomInfo.lstDuct.AddRange(tempDucts);
+            roomInfo.lstCableTray.AddRange(tempCableTrays);
+
+            //排序
+            roomInfo.lstPipe = roomInfo.lstPipe.OrderByDescending(m => m.Level).ToList();
+            roomInfo.lstDuct = roomInfo.lstDuct.OrderByDescending(m => m.Level).ToList();
+            roomInfo.lstCableTray = roomInfo.lstCableTray.OrderByDescending(m => m.Level).ToList();
+
+
+            // Returns before the Refresh and Invalidate at the end, so an empty room leaves the
+            // panel as it was.
+            if (roomInfo.IsEmpty())
+            {
+                return roomInfo;
+            }
+
+
+            var systemFloors = IQUDSa2iQ(roomInfo); //堆叠层
+
+
+            // Layout runs only with Ct6NPoeTEb set and isRefreshLayout true. Otherwise the lists
+            // are still rebuilt and the panel refreshed.
+            if (Ct6NPoeTEb != null && isRefreshLayout)
+            {
+                List<BaseSection> allDesignSection = new List<BaseSection>();
+
+
+                if (MnaNO9kXhD._DrawInfoOperator != null)
+                {
+                    if (MnaNO9kXhD._DrawInfoOperator.AllSections != null)
+                    {
+                        allDesignSection.AddRange(MnaNO9kXhD._DrawInfoOperator.AllSections);
+
+                        // Runs over a copy of AllSections, so a Refresh that changes that list
+                        // cannot disturb this loop.
+                        foreach (var s in allDesignSection)
+                        {
+                            MnaNO9kXhD._DrawInfoOperator.Refresh(s);
+                        }
+                    }
+                }
+
+                var sectionType = "";
+                var floorFloor = YtllSdfb0(roomInfo.lstDuct, ref sectionType);
+
+                var firstSectionType = sectionType;
+
+                // With one floor, the height is ETTHZOioR plus half of Ct6NPoeTEb.c. With several,
+                // it is the duct height from YtllSdfb0 plus Ct6NPoeTEb.a plus half of c, e.g. 300
+                // + 100 + 50/2 = 425. firstSectionType starts as the duct type, and ETTHZOioR may
+                // overwrite it.
+                double firstLayerHigh = systemFloors == 1 ? ETTHZOioR(roomInfo, ref firstSectionType) + Ct6NPoeTEb.c / 2 : floorFloor + Ct6NPoeTEb.a + Ct6NPoeTEb.c / 2;
+                BaseSection.RefreshLevel();
+                BaseSection.LevelList.Clear();
+                // Layout heights are multiplied by SADNUYCYs2 for BaseSection levels; section
+                // coordinates are divided by it when read back.
+                BaseSection.FirstLevel = firstLayerHigh * SADNUYCYs2;
+                if(systemFloors==1)
+                {
+                    var suppSect = IEnUnWeP8(firstLayerHigh, Ct6NPoeTEb.c); //绘制第一层系统
+                    // With one floor, the support goes to EZpIoKOFx before any run is drawn.
+                    EZpIoKOFx(suppSect);
+                    var pipSect = dra79m3Bo(roomInfo.lstPipe, 0d, firstLayerHigh, firstSectionType); 
+                    var ductSect = OeljOQ95H(pipSect, roomInfo.lstDuct, 0d, firstLayerHigh, firstSectionType);
+                    // Trays follow the ducts when any were drawn, else the pipes. If both are
+                    // null, DrawCableTrays starts from gVdNIdTy0a.
+                    if(ductSect!=null)
+                    {
+                        DrawCableTrays(ductSect, roomInfo.lstCableTray, 0d, firstLayerHigh, firstSectionType);
+                    }
+                    else
+                    {
+                        DrawCableTrays(pipSect, roomInfo.lstCableTray, 0d, firstLayerHigh, firstSectionType);
+                    }
+                }
+                else if(systemFloors>1)
+                {
+                    // Reset so that the first floor of the loop below takes FirstLevel. The value
+                    // set above only stands for the single-floor case.
+                    BaseSection.FirstLevel = 0;
+                    double itemHeight = 0;
+                    var itemLevel = 1;
+
+
+
+
+                    SupportSection supSect = null;
+
+
+                    List<RoomInfoSeciton> floorRoomInfoList = cA3ByFQ8X(roomInfo);
+                    foreach (var item in floorRoomInfoList)
+                    {
+                        if (item.lstDuct.Count > 0 && item.lstCableTray.Count == 0 && item.lstPipe.Count == 0)
+                        {
+                            var lastitemheight = 0d;
+                            if (itemLevel == 1)
+                            {
+                                itemHeight = firstLayerHigh;
+                            }
+                            else
+                            {
+                                lastitemheight = itemHeight;
+                                // A duct-only floor above the first stacks on the one below: duct
+                                // height plus Ct6NPoeTEb.a plus the previous height plus c, e.g.
+                                // 300 + 100 + 425 + 50 = 875. The call also overwrites
+                                // sectionType, which later floors pass on to their ducts.
+                                itemHeight = YtllSdfb0(item.lstDuct, ref sectionType) + Ct6NPoeTEb.a + itemHeight + Ct6NPoeTEb.c;
+                            }
+
+                            // Overwritten on every floor; only the last floor's section reaches
+                            // EZpIoKOFx after the loop.
+                            supSect= IEnUnWeP8(itemHeight, Ct6NPoeTEb.c);
+                            // Ducts on the first floor start from 0; higher floors start half of c
+                            // above the floor below.
+                            OeljOQ95H(null, item.lstDuct, itemLevel == 1 ? 0 : lastitemheight + Ct6NPoeTEb.c / 2, itemHeight, sectionType); //绘制主风管
+                        }
+                        else
+                        {
+                            var floorSectionType = "";
+                            var previousHeight = itemHeight;
+                            // itemHeight is 0 before the first floor, so there previousHeight is
+                            // 0: pipes and trays start at c/2 while ducts still start at 0.
+                            itemHeight = fOCxg74yX(item, ref floorSectionType) + itemHeight + Ct6NPoeTEb.c;
+                            supSect= IEnUnWeP8(itemHeight, Ct6NPoeTEb.c);
+                            //绘制个专业系统 风管主风管
+                            if (item.lstDuct.Count > 0)
+                            {
+                                if (item.lstPipe.Count > 0)
+                                {
+                                    var pipeSect = dra79m3Bo(item.lstPipe, previousHeight + Ct6NPoeTEb.c / 2, itemHeight, floorSectionType);
+                                    // Ducts are placed after the last pipe section and trays after
+                                    // the last duct section, so each run begins beside the one
+                                    // drawn before it.
+                                    var ductSect = OeljOQ95H(pipeSect, item.lstDuct, itemLevel == 1 ? 0 : previousHeight + Ct6NPoeTEb.c / 2, itemHeight, sectionType);
+                                    if(item.lstCableTray.Count > 0)
+                                    {
+                                        DrawCableTrays(ductSect, item.lstCableTray, previousHeight + Ct6NPoeTEb.c / 2, itemHeight, floorSectionType);
+                                    }
+                                }
+                                else
+                                {
+                                    if (item.lstCableTray.Count > 0)
+                                    {
+                                        var ductSect = OeljOQ95H(null, item.lstDuct, itemLevel == 1 ? 0 : previousHeight + Ct6NPoeTEb.c / 2, itemHeight, sectionType);
+                                        DrawCableTrays(ductSect, item.lstCableTray, previousHeight + Ct6NPoeTEb.c / 2, itemHeight, floorSectionType);
+                                    }
+                                    else
+                                    {
+                                        var ductSect = OeljOQ95H(null, item.lstDuct, itemLevel == 1 ? 0 : previousHeight + Ct6NPoeTEb.c / 2, itemHeight, sectionType);
+                                    }
+
+                                }
+                            }
+                            else
+                            {
+                                if (item.lstPipe.Count > 0)
+                                {
+                                    var pipeSect = dra79m3Bo(item.lstPipe, previousHeight + Ct6NPoeTEb.c / 2, itemHeight, floorSectionType);
+                                    if (item.lstCableTray.Count > 0)
+                                    {
+                                        DrawCableTrays(pipeSect, item.lstCableTray, previousHeight + Ct6NPoeTEb.c / 2, itemHeight, floorSectionType);
+                                    }
+                                }
+                                else
+                                {
+                                    if (item.lstCableTray.Count > 0)
+                                    {
+                                        DrawCableTrays(null, item.lstCableTray, previousHeight + Ct6NPoeTEb.c / 2, itemHeight, floorSectionType);
+                                    }
+                                }
+                            }
+                        }
+
+                        // Each floor fills the first of the four level slots that still reads
+                        // zero, so the order of floorRoomInfoList decides which slot holds which
+                        // height. A fifth floor onward records nothing, and a height that scales
+                        // to zero leaves its slot open for the next floor.
+                        if(BaseSection.FirstLevel==0)
+                        {
+                            BaseSection.FirstLevel =  itemHeight* SADNUYCYs2;
+                        }
+                        else if(BaseSection.SecondLevel == 0)
+                        {
+                            BaseSection.SecondLevel = itemHeight * SADNUYCYs2;
+                        }
+                        else if(BaseSection.ThirdLevel == 0)
+                        {
+                            BaseSection.ThirdLevel = itemHeight * SADNUYCYs2;
+                        }
+                        else if(BaseSection.FourthLevel == 0)
+                        {
+                            BaseSection.FourthLevel = itemHeight * SADNUYCYs2;
+                        }
+
+                        itemLevel++;
+
+                    }
+
+                    if(supSect!=null)
+                    {
+                        EZpIoKOFx(supSect); //绘制最上层支架
+                    }
+
+
+                }
+
+
+            }
+
+            MnaNO9kXhD.Refresh();
+            MnaNO9kXhD.Invalidate();
+            return roomInfo;
+        }
+
+
+        /// <summary>
+        /// Places trays in a row beside cableLastSection, or from a panel edge when there is none,
+        /// and links leader tags between them. It writes back each item's Left, Top and Level, and
+        /// returns the last tray placed, or null for an empty list.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private CableTraySection DrawCableTraysByDirection(int dir, AIPathBaseSection cableLastSection, List<FormCableTray> tempTrayList, double trayCircleLimit, double trayCircleTop, string currentType, double init_X = 0, int level = 0)
+        {
+            CableTraySection tempTray = null;
+            TagSection tempTag = null;
+            var istrayFirst = true;
+            // Zero means no start given, so a real start at x = 0 cannot be passed. A dir above 4
+            // starts Ct6NPoeTEb.b in from gVdNIdTy0a; other values start b from the left.
+            if (init_X == 0)
+            {
+                if (dir > 4)
+                {
+                    init_X = gVdNIdTy0a - Ct6NPoeTEb.b;
+                }
+                else
+                {
+                    init_X = Ct6NPoeTEb.b;
+                }
+            }
+            else
+            {
+                if (dir > 4)
+                {
+                    init_X = init_X - Ct6NPoeTEb.b;
+                }
+                else
+                {
+                    init_X = init_X + Ct6NPoeTEb.b;
+                }
+            }
+
+            // A pipe or rectangular duct before the trays overrides the start above: its outer
+            // edge, insulation included, plus Ct6NPoeTEb.i. For dir above 4, X 6000, diameter
+            // 1000, insulation 300, SADNUYCYs2 10 and i 20 give 600 - 50 - 30 - 20 = 500. Other
+            // section types keep the edge start.
+            if (cableLastSection != null)
+            {
+                if(cableLastSection is PipeSection)
+                {
+                    if (dir > 4)
+                    {
+                        init_X = (((PipeSection)cableLastSection).Location.X / SADNUYCYs2) - (((PipeSection)cableLastSection).WDiameter / SADNUYCYs2)/2d - (((PipeSection)cableLastSection).HeatPreservation / SADNUYCYs2) -
+                           Ct6NPoeTEb.i;
+                    }
+                    else
+                    {
+                        init_X = (((PipeSection)cableLastSection).Location.X / SADNUYCYs2) + (((PipeSection)cableLastSection).WDiameter / SADNUYCYs2) / 2d + (((PipeSection)cableLastSection).HeatPreservation / SADNUYCYs2) +
+                           Ct6NPoeTEb.i;
+                    }
+                }
+                else if (cableLastSection is RecDuctSection)
+                {
+                    if (dir > 4)
+                    {
+                        init_X = (((RecDuctSection)cableLastSection).Location.X / SADNUYCYs2) - (((RecDuctSection)cableLastSection).width / SADNUYCYs2) / 2d - (((RecDuctSection)cableLastSection).HeatPreservation / SADNUYCYs2) -
+                           Ct6NPoeTEb.i;
+                    }
+                    else
+                    {
+                        init_X = (((RecDuctSection)cableLastSection).Location.X / SADNUYCYs2) + (((RecDuctSection)cableLastSection).width / SADNUYCYs2) / 2d + (((RecDuctSection)cableLastSection).HeatPreservation / SADNUYCYs2) +
+                           Ct6NPoeTEb.i;
+                    }
+                }
+            }
+
+
+            // Directions 1 to 3 move rightward on currentX; every other direction, 0 and 4
+            // included, moves leftward on init_X. The two cursors advance independently.
+            double currentX = init_X;
+            foreach (var item in tempTrayList)
+            {
+                if(istrayFirst)
+                {
+
+
+                    // Only the first tray gets this leader. It runs from the previous section's
+                    // left outer edge, or from gVdNIdTy0a when there is none, across to init_X at
+                    // the tray's height.
+                    if (cableLastSection != null )
+                    {
+                        if (cableLastSection is PipeSection)
+                        {
+                            tempTag = guBisobKK((((PipeSection)cableLastSection).Location.X / SADNUYCYs2) - (((PipeSection)cableLastSection).HeatPreservation / SADNUYCYs2) - (((PipeSection)cableLastSection).WDiameter / SADNUYCYs2) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c),
+                                NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(960));
+                        }
+                        else if (cableLastSection is RecDuctSection)
+                        {
+                            tempTag = guBisobKK((((RecDuctSection)cableLastSection).Location.X / SADNUYCYs2) - (((RecDuctSection)cableLastSection).HeatPreservation / SADNUYCYs2) - (((RecDuctSection)cableLastSection).width / SADNUYCYs2) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c),
+                                NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(960));
+                        }
+                    }
+                    else
+                    {
+                        
+                            tempTag = guBisobKK(gVdNIdTy0a, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c),
+                               NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(852));
+                        
+                    }
+
+                    istrayFirst = false;
+                }
+                if (item.nDirection < 4 && item.nDirection > 0)
+                {
+                    currentX = currentX + item.nCableTrayWidth / 2;
+                    var currentTray = OLJYZZZnB(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    // Convert.ToInt16 rounds half to even and throws OverflowException outside
+                    // -32768 to 32767.
+                    item.nCableTrayLeft = Convert.ToInt16(currentX);
+                    item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c));
+                    // Level 0 means none given, so items are stored as level 1.
+                    if (level == 0)
+                    {
+                        item.Level = 1;
+                    }
+                    else
+                    {
+                        item.Level = level;
+                    }
+                    // tempTag carries over: the tag made last for the previous tray is linked to
+                    // this one too. Tags that come back null are never linked.
+                    if (tempTag != null)
+                    {
+                        currentTray.tagGuids.Add(tempTag.TagGuid);
+                    }
+                    // Joins each pair of neighbours with one line at the previous tray's Y, from
+                    // its left edge to this tray's far edge.
+                    if (tempTray != null) // 标注转折线
+                    {
+                        tempTag = guBisobKK((((RectangleBaseSection)tempTray).Location.X / SADNUYCYs2) - ((RectangleBaseSection)tempTray).width / SADNUYCYs2 / 2d,
+                            ((RectangleBaseSection)tempTray).Location.Y / SADNUYCYs2, currentX + item.nCableTrayWidth / 2, ((RectangleBaseSection)tempTray).Location.Y / SADNUYCYs2,NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(926));
+                        if (tempTag != null)
+                        {
+                            currentTray.tagGuids.Add(tempTag.TagGuid);
+                        }
+
+                        if (tempTray != null && tempTag != null)
+                        {
+                            tempTray.tagGuids.Add(tempTag.TagGuid);
+                        }
+                    }
+
+                    tempTray = currentTray;
+                    // Only trays of currentType get a vertical tag, from the centre less half the
+                    // tray height to trayCircleLimit.
+                    if (item.strCableTraySystemType == currentType)
+                    {
+                        tempTag = guBisobKK(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c) - item.nCableTrayHeight / 2, currentX, trayCircleLimit,NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
+
+                        if (tempTag != null)
+                        {
+                            tempTray.tagGuids.Add(tempTag.TagGuid);
+                        }
+                    }
+                    currentX = currentX + item.nCableTrayWidth / 2;
+                    currentX = currentX + Ct6NPoeTEb.h;
+                }
+                else
+                {
+                    // For example, init_X 500, width 200 and Ct6NPoeTEb.h 50 put the centre at 400
+                    // and the next start at 250.
+                    init_X = init_X - item.nCableTrayWidth / 2;
+                    var currentTray = OLJYZZZnB(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+
+                    item.nCableTrayLeft = Convert.ToInt16(init_X);
+                    item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c));
+                    if (level == 0)
+                    {
+                        item.Level = 1;
+                    }
+                    else
+                    {
+                        item.Level = level;
+                    }
+                    if (tempTag != null)
+                    {
+                        currentTray.tagGuids.Add(tempTag.TagGuid);
+                    }
+
+                    if (tempTray != null) // 标注转折线
+                    {
+                        tempTag = guBisobKK((((RectangleBaseSection)tempTray).Location.X / SADNUYCYs2) - ((RectangleBaseSection)tempTray).width / SADNUYCYs2 / 2d,
+                            ((RectangleBaseSection)tempTray).Location.Y / SADNUYCYs2, init_X + item.nCableTrayWidth / 2, ((RectangleBaseSection)tempTray).Location.Y / SADNUYCYs2, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(926));
+                        if (tempTag != null)
+                        {
+                            currentTray.tagGuids.Add(tempTag.TagGuid);
+                        }
+
+                        if (tempTray != null && tempTag != null)
+                        {
+                            tempTray.tagGuids.Add(tempTag.TagGuid);
+                        }
+                    }
+
+                    tempTray = currentTray;
+                    if (item.strCableTraySystemType == currentType)
+                    {
+                        tempTag = guBisobKK(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c) - item.nCableTrayHeight / 2, init_X, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
+
+                        if (tempTag != null)
+                        {
+                            tempTray.tagGuids.Add(tempTag.TagGuid);
+                        }
+                    }
+                    init_X = init_X - item.nCableTrayWidth / 2;
+                    init_X = init_X - Ct6NPoeTEb.h;
+                }
+
+
+
+
+
+            }
+            return tempTray;
+
+
+        }
+
+
+        /// <summary>
+        /// Same placement and tagging as DrawCableTraysByDirection, but the leftward start is
+        /// always Ct6NPoeTEb.g in from gVdNIdTy0a, or the previous section's left outer edge, never
+        /// its right.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private CableTraySection DrawCableTrays(AIPathBaseSection pipeLastSection, List<FormCableTray> tempTrayList, double trayCircleLimit, double trayCircleTop, string currentType, double init_X = 0, int level = 0, int econDistance = 9)
+        {
+
+            CableTraySection tempTray = null;
+            TagSection tempTag = null;
+            var istrayFirst = true;
+            if (init_X == 0)
+            {
+                init_X = gVdNIdTy0a - Ct6NPoeTEb.g;
+            }
+            else
+            {
+                init_X = init_X - Ct6NPoeTEb.g;
+            }
+            // A pipe or rectangular duct moves the start to its left outer edge, insulation
+            // included, less Ct6NPoeTEb.i; other section types keep the edge start.
+            if (pipeLastSection != null)
+            {
+                if (pipeLastSection is PipeSection)
+                {
+                    init_X = (((PipeSection)pipeLastSection).Location.X / SADNUYCYs2) - (((PipeSection)pipeLastSection).WDiameter / SADNUYCYs2) / 2d - (((PipeSection)pipeLastSection).HeatPreservation / SADNUYCYs2) -
+                        Ct6NPoeTEb.i;
+                }
+                else if (pipeLastSection is RecDuctSection)
+                {
+                    init_X = (((RecDuctSection)pipeLastSection).Location.X / SADNUYCYs2) - (((RecDuctSection)pipeLastSection).width / SADNUYCYs2) / 2d - (((RecDuctSection)pipeLastSection).HeatPreservation / SADNUYCYs2) -
+                            Ct6NPoeTEb.i;
+                }
+            }
+            // The rightward cursor starts at Ct6NPoeTEb.g whatever init_X holds, so trays of
+            // directions 1 to 3 do not start from the previous section.
+            double currentX = Ct6NPoeTEb.g;
+            foreach (var item in tempTrayList)
+            {
+                if (istrayFirst)
+                {
+                    if (pipeLastSection != null)
+                    {
+                        if (pipeLastSection is PipeSection)
+                        {
+                            tempTag = guBisobKK((((PipeSection)pipeLastSection).Location.X / SADNUYCYs2) - (((PipeSection)pipeLastSection).HeatPreservation / SADNUYCYs2) - (((PipeSection)pipeLastSection).WDiameter / SADNUYCYs2) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c),
+                                NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(960));
+                        }
+                        else if (pipeLastSection is RecDuctSection)
+                        {
+                            tempTag = guBisobKK((((RecDuctSection)pipeLastSection).Location.X / SADNUYCYs2) - (((RecDuctSection)pipeLastSection).HeatPreservation / SADNUYCYs2) - (((RecDuctSection)pipeLastSection).width / SADNUYCYs2) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c),
+                                NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(960));
+                        }
+                    }
+                    else
+                    {
+                        tempTag = guBisobKK(gVdNIdTy0a, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c),
+                            NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(852));
+                    }
+
+                    istrayFirst = false;
+                }
+                if (item.nDirection < 4 && item.nDirection > 0)
+                {
+                    currentX = currentX + item.nCableTrayWidth / 2;
+                    var currentTray = OLJYZZZnB(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    item.nCableTrayLeft = Convert.ToInt16(currentX);
+                    item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c));
+                    if (level == 0)
+                    {
+                        item.Level = 1;
+                    }
+                    else
+                    {
+                        item.Level = level;
+                    }
+                    if (tempTag != null)
+                    {
+                        currentTray.tagGuids.Add(tempTag.TagGuid);
+                    }
+
+                    if (tempTray != null) // 标注转折线
+                    {
+                        tempTag = guBisobKK((((RectangleBaseSection)tempTray).Location.X / SADNUYCYs2) - ((RectangleBaseSection)tempTray).width / SADNUYCYs2 / 2d,
+                            ((RectangleBaseSection)tempTray).Location.Y / SADNUYCYs2, currentX + item.nCableTrayWidth / 2, ((RectangleBaseSection)tempTray).Location.Y / SADNUYCYs2, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(926));
+                        if (tempTag != null)
+                        {
+                            currentTray.tagGuids.Add(tempTag.TagGuid);
+                        }
+
+                        if (tempTray != null && tempTag != null)
+                        {
+                            tempTray.tagGuids.Add(tempTag.TagGuid);
+                        }
+                    }
+
+                    tempTray = currentTray;
+                    if (item.strCableTraySystemType == currentType)
+                    {
+                        tempTag = guBisobKK(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c) - item.nCableTrayHeight / 2, currentX, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
+
+                        if (tempTag != null)
+                        {
+                            tempTray.tagGuids.Add(tempTag.TagGuid);
+                        }
+                    }
+                    currentX = currentX + item.nCableTrayWidth / 2;
+                    currentX = currentX + Ct6NPoeTEb.h;
+                }
+                else
+                {
+                    init_X = init_X - item.nCableTrayWidth / 2;
+                    var currentTray = OLJYZZZnB(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+
+                    item.nCableTrayLeft = Convert.ToInt16(init_X);
+                    item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c));
+                    if (level == 0)
+                    {
+                        item.Level = 1;
+                    }
+                    else
+                    {
+                        item.Level = level;
+                    }
+                    if (tempTag != null)
+                    {
+                        currentTray.tagGuids.Add(tempTag.TagGuid);
+                    }
+
+                    if (tempTray != null) // 标注转折线
+                    {
+                        tempTag = guBisobKK((((RectangleBaseSection)tempTray).Location.X / SADNUYCYs2) - ((RectangleBaseSection)tempTray).width / SADNUYCYs2 / 2d,
+                            ((RectangleBaseSection)tempTray).Location.Y / SADNUYCYs2, init_X + item.nCableTrayWidth / 2, ((RectangleBaseSection)tempTray).Location.Y / SADNUYCYs2, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(926));
+                        if (tempTag != null)
+                        {
+                            currentTray.tagGuids.Add(tempTag.TagGuid);
+                        }
+
+                        if (tempTray != null && tempTag != null)
+                        {
+                            tempTray.tagGuids.Add(tempTag.TagGuid);
+                        }
+                    }
+
+                    tempTray = currentTray;
+                    if (item.strCableTraySystemType == currentType)
+                    {
+                        tempTag = guBisobKK(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c) - item.nCableTrayHeight / 2, init_X, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
+
+                        if (tempTag != null)
+                        {
+                            tempTray.tagGuids.Add(tempTag.TagGuid);
+                        }
+                    }
+                    init_X = init_X - item.nCableTrayWidth / 2;
+                    init_X = init_X - Ct6NPoeTEb.h;
+                }
+
+
+
+            }
+            return tempTray;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace JalleNia.CloudFamily.Utils.CustomControls;
+
+/// <summary>
+/// character is zero, so it is the default value.
+/// </summary>
+public enum InputSelection
+{
+	character,
+	number
+}

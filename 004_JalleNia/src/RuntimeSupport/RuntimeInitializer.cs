@@ -1,0 +1,27 @@
+using System.Runtime.CompilerServices;
+
+namespace RuntimeSupport;
+
+/// <summary>
+/// NoInlining on each member below keeps it a separate call instead of being folded into its
+/// caller.
+/// </summary>
+internal class RuntimeInitializer
+{
+    private static bool initialized;
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    internal static void Initialize()
+    {
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public RuntimeInitializer()
+    {
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    static RuntimeInitializer()
+    {
+    }
+}

@@ -1,0 +1,40 @@
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Plumbing;
+using WELROREN.DataModel;
+using WELROREN.FilerProvider;
+using WELROREN.Jig;
+using WELROREN.Plugin.RevitAPIService.Assistance;
+using WELROREN.Plugin.RevitAPIService.Command;
+using WELROREN.Windows.ViewModel;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+
+#nullable disable
+namespace WELROREN.HVAC
+{
+  public partial class PipeConnectHelp
+  {
+    private int step;
+    private IList<Pipe> pipes;
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public PipeConnectHelp()
+    {
+      aPbKF9PjKPWyXb6WMhJ.hiJygsPkTKkCccYJ4A9.j53kAUMzO2buy();
+      // The step counter starts at 1, not 0.
+      this.step = 1;
+      // The pipe list starts empty rather than null, so callers can add to it without a null
+      // check.
+      this.pipes = (IList<Pipe>) new List<Pipe>();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private DialogResult AskQuestion(string message)
+    {
+      // The result is always Yes, No or Cancel; closing the box or pressing Escape also gives
+      // Cancel.
+      return MessageBox.Show(message + kxn4IMPeecYAL9pHUd5.CjEWGkPrppbmnjj1ekB.HlFQcfnoN3(30218), kxn4IMPeecYAL9pHUd5.CjEWGkPrppbmnjj1ekB.HlFQcfnoN3(8800), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+    }
+  }
+}
