@@ -8,7 +8,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Exceptions;
-using WELROREN.PluginRevitAPI;
 using NativeInterop;
 using View = Autodesk.Revit.DB.View;
 using System.Windows;

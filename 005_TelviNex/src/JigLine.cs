@@ -21,7 +21,9 @@ namespace TelviNex
             var handle = process.MainWindowHandle;
             var myWindow = new WindowHandle(handle);
             LineJigForm HJF = new LineJigForm();
-            HJF.Show(myWindow);
+            // With no main window (handle 0) the form is shown unowned, as .NET does; Mono would
+            // throw on the empty owner.
+            HJF.Show(handle == System.IntPtr.Zero ? null : myWindow);
 
             XLineJig lineJig = new XLineJig(uidoc, HJF);
 

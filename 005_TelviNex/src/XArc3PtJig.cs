@@ -6,7 +6,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Exceptions;
-using WELROREN.PluginRevitAPI;
 using View = Autodesk.Revit.DB.View;
 using Form = System.Windows.Forms.Form;
 using System.Windows.Forms;

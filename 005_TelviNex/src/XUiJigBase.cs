@@ -51,9 +51,9 @@ namespace TelviNex
         /// can be created then.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetPromptState(string strPrompt, bool bShowPrompt, bool bShowInput)
+        public void SetPromptState(string strPrompt, bool isAutoPrompt, bool isShowControlPromptRect)
         {
-            if (bShowPrompt || bShowInput)
+            if (isAutoPrompt || isShowControlPromptRect)
             {
                 if (m_hMDIActiveChildClientWnd == System.IntPtr.Zero)
                 {
@@ -69,7 +69,7 @@ namespace TelviNex
                     m_prompDlg = new PromptDlg(m_hMDIActiveChildClientWnd, backColor);
                 }
 
-                m_prompDlg.SetDlgState(strPrompt, bShowPrompt, bShowInput);
+                m_prompDlg.SetDlgState(strPrompt, isAutoPrompt, isShowControlPromptRect);
             }
             else
             {
@@ -462,6 +462,9 @@ namespace TelviNex
         #region Fields
         public PromptDlg m_prompDlg;
 
+        /// <summary> The user's form shown beside the jig (null when there is none). </summary>
+        public System.Windows.Forms.Form m_UserForm;
+
         protected System.Drawing.Point m_ptCur;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -476,20 +479,37 @@ namespace TelviNex
             eRtCancel
         }
 
+        /// <summary>
+        /// How the last pick ended. The other names are those the 003 and 004 jigs read: the
+        /// typed-value end (eEnter) and its reset afterwards (eOther).
+        /// </summary>
         public enum ECmdEndType
         {
             eOther,
             eEscape,
             eEnter,
-            eKeyWord
+            eKeyWord,
+            cetByTextBox = eEnter, eJigUserForm = eEnter, ePrompt = eEnter, InputValue = eEnter,
+            cetNoName = eOther, eNoEndState = eOther, eContinue = eOther, Normal = eOther
         }
 
+        /// <summary>
+        /// How a picked point is reset against the base point: kept (eNoOper), projected on the
+        /// line at LineAngle (eByAngle, JigFuncs.GetProjectPoint), put on the nearer of the view's
+        /// horizontal and vertical (eByOrtho, GetOrthoPoint), or snapped to the polar axes
+        /// (eByAxis, GetAxisPoint). The other names are those the 003 and 004 jigs use, each given
+        /// the mode its code runs for it.
+        /// </summary>
         public enum EResetPoint
         {
             eNoOper,
             eByAngle,
             eByOrtho,
-            eByAxis
+            eByAxis,
+            eNOReset = eNoOper, Point = eNoOper, rpPipe = eNoOper,
+            eProjectPoint = eByAngle, eResetPolar = eByAngle, rpOrthogonal = eByAngle, ePtOnLine = eByAngle,
+            eOrthoPoint = eByOrtho, eResetOrtho = eByOrtho, rpHorizontal = eByOrtho, ePtOnLineOrtho = eByOrtho,
+            eAxisPoint = eByAxis, eResetAxis = eByAxis, rpAuto = eByAxis, eNONE = eByAxis, ExactEnd = eByAxis
         }
 
         public ECmdEndType CmdEndType

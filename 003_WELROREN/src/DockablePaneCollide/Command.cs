@@ -213,7 +213,7 @@ namespace DockablePaneCollide
 
             try
             {
-                var to3d = document.HideElement();// 导出word前 隐藏模型图形
+                var to3d = CommonHelp.HideElement(document);// 导出word前 隐藏模型图形
                                                //图片
                 WELROREN.Utils.ProgressBar.FormProgressBar formProgressBar = new WELROREN.Utils.ProgressBar.FormProgressBar(left2ColloideRight.Count, "");
 

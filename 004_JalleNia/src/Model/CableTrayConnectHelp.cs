@@ -7,6 +7,7 @@ using Autodesk.Revit.DB.Visual;
 using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Structure;
 using JalleNia.CloudFamily.Utils;
+using JalleNia.CloudFamily.RevitAPI2016;
 
 namespace Model
 {

@@ -888,6 +888,12 @@ namespace Model
             get => cableTray; 
                }
 
+        /// <summary>Cuts the tray at point; returns this tray (start..point) and the new piece (point..end).</summary>
+        public List<T> Separate(XYZ point)
+        {
+            return JalleNia.CloudFamily.Utils.MepCurveHelp.MepCurveSeparate.Separate(cableTray, point);
+        }
+
         /// <summary>
         /// 得到当前CableTray定位曲线
         /// </summary>

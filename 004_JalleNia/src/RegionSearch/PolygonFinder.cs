@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.Operation.Polygonize;
-using GeoAPI.Geometries;
+using IGeometry = NetTopologySuite.Geometries.Geometry;
 
 namespace RegionSearch
 {
@@ -152,14 +152,14 @@ namespace RegionSearch
         {
             Polygon result = null;
 
-            GeoAPI.Geometries.IntersectionMatrix matrix = null;
+            IntersectionMatrix matrix = null;
             // Because of short-circuiting, matrix is only read when the relate call succeeded.
-            if (!ZalreNor.TopologySuite.BaseRelateOperater.pr5fJVpBv(first, second, out matrix) || matrix.IsDisjoint())
+            if (!ZalreNor.TopologySuite.BaseRelateOperater.TryRelateGeometry(first, second, out matrix) || matrix.IsDisjoint())
             {
                 return null;
             }
-            GeoAPI.Geometries.IGeometry unionGeometry = null;
-            if (!ZalreNor.TopologySuite.BaseBooleanOperater.ljOsCZRG2(first, second, ZalreNor.TopologySuite.BooleanOperatorKindEnum.Union, out unionGeometry) || null == unionGeometry || !(unionGeometry is Polygon))
+            IGeometry unionGeometry = null;
+            if (!ZalreNor.TopologySuite.BaseBooleanOperater.TryOverlayGeometry(first, second, ZalreNor.TopologySuite.BooleanOperatorKindEnum.Union, out unionGeometry) || null == unionGeometry || !(unionGeometry is Polygon))
             {
                 return null;
             }

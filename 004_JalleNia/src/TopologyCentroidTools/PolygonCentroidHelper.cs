@@ -1,4 +1,4 @@
-using GeoAPI.Geometries;
+using IPoint = NetTopologySuite.Geometries.Point;
 using ZalreNor.Geometry;
 using NetTopologySuite.Algorithm;
 using NetTopologySuite.Geometries;

@@ -1,4 +1,4 @@
-using GeoAPI.Geometries;
+using IGeometry = NetTopologySuite.Geometries.Geometry;
 using ZalreNor.Geometry;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.IO;
@@ -217,6 +217,22 @@ namespace TopologyConvertTools
             {
                 //非多边形
                 return TryCreateLineString(coordinateList, out curve);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool TryCreateLinearRing(List<Coordinate> ringCoordinates, out LinearRing ring)
+        {
+            ring = null;
+            try
+            {
+                // NTS rejects a ring of fewer than four coordinates, which gives false here.
+                ring = geometryFactory.CreateLinearRing(ringCoordinates.ToArray());
+                return null != ring;
+            }
+            catch (Exception ex)
+            {
+                return false;
             }
         }
 

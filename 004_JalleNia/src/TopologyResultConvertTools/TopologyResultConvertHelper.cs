@@ -1,4 +1,4 @@
-using GeoAPI.Geometries;
+using ILinearRing = NetTopologySuite.Geometries.LinearRing;
 using ZalreNor.Geometry;
 using NetTopologySuite.Geometries;
 using System.Collections.Generic;

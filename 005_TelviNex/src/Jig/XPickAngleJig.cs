@@ -8,6 +8,7 @@ using System.Windows.Forms;
 // específico de Revit
 using XDocument = Autodesk.Revit.DB.Document;
 using XPoint = System.Drawing.Point;
+using Color = System.Drawing.Color;
 
 namespace TelviNex.Jig
 {

@@ -11,12 +11,12 @@ using Color = System.Drawing.Color;
 using Point = System.Drawing.Point;
 
 
-namespace TelviNex.Jig
+namespace TelviNex
 {
     /// <summary>
     /// 用于距离标注的鼠标跟随类。本类可以绘制一条带标注的线段，用于距离标注
     /// </summary>
-    public class XSizeLineJig : XUiJigBase, IDisposable
+    public class XLineJig : XUiJigBase, IDisposable
     {
         #region 公共类型
 
@@ -29,6 +29,7 @@ namespace TelviNex.Jig
             eStartPt = 1,       ///< 输入起点（对应鼠标的第1次屏幕定点）
             eEndPt = 2,         ///< 输入终点（对应鼠标的第2次屏幕定点）
             eLocationPt = 3,    ///< 输入标注线位置点
+            eStartOper = eStartPt, ///< 开始操作（即输入起点阶段）
         }
 
         public enum AlignType//设置引线对其方式
@@ -46,7 +47,7 @@ namespace TelviNex.Jig
         /// 构造函数
         /// </summary>
         /// <param name="uiDoc">用户图形界面类，与Application.ActiveUIDocument是相同引用</param>
-        public XSizeLineJig(UIDocument uiDoc)
+        public XLineJig(UIDocument uiDoc)
             : base(uiDoc)
         {
             m_SavedResetPoint = EResetPoint.eByAxis;
@@ -90,7 +91,7 @@ namespace TelviNex.Jig
         /// </summary>
         /// <param name="uiDoc">用户图形界面类，与Application.ActiveUIDocument是相同引用</param>
         /// <param name="userForm">用户图层，一般是一个WinForm窗体的实例</param>
-        public XSizeLineJig(UIDocument uiDoc, Form userForm)
+        public XLineJig(UIDocument uiDoc, System.Windows.Forms.Form userForm)
             : base(uiDoc)
         {
             m_SavedResetPoint = EResetPoint.eByAxis;

@@ -32,7 +32,7 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         /// </summary>
         /// <param name="view">视图</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string GetViewName(View view)
+        public static string GetViewName(this View view)
         {
             // The name is read straight from the view, with no version-specific lookup.
             return view.Name;
@@ -79,7 +79,7 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         /// <param name="paramName">参数名称</param>
         /// <returns>趋势参数</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Parameter GetParameter(Element elem, string paramName)
+        public static Parameter GetParameter(this Element elem, string paramName)
         {
             Parameter param = null;
             // LookupParameter returns the first parameter with a matching name, so a duplicated
@@ -95,7 +95,7 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         /// <param name="parameterId">趋势参数id</param>
         /// <returns>趋势参数</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Parameter GetParameter(Element elem, BuiltInParameter parameterId)
+        public static Parameter GetParameter(this Element elem, BuiltInParameter parameterId)
         {
             return elem.get_Parameter(parameterId);
         }
@@ -107,7 +107,7 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         /// <param name="definition">项目参数的definition或者共享参数的Definition</param>
         /// <returns>趋势参数</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Parameter GetParameter(Element elem, Definition definition)
+        public static Parameter GetParameter(this Element elem, Definition definition)
         {
             return elem.get_Parameter(definition);
         }
@@ -119,7 +119,7 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         /// <param name="guid">共享参数id</param>
         /// <returns>趋势参数</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Parameter GetParameter(Element elem, Guid guid)
+        public static Parameter GetParameter(this Element elem, Guid guid)
         {
             return elem.get_Parameter(guid);
         }
@@ -132,7 +132,7 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         /// </summary>
         /// <param name="dimBeReset">待重置的标注</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void ResetDimTextPos(Dimension dimBeReset)
+        public static void ResetDimTextPos(this Dimension dimBeReset)
         {
             // This uses whichever view is active, not necessarily the view that owns the
             // dimension.
@@ -1050,7 +1050,7 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         /// <param name="planarFace">平面</param>
         /// <returns>平面的法向量</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static XYZ GetFaceFaceNormal(PlanarFace planarFace)
+        public static XYZ GetFaceFaceNormal(this PlanarFace planarFace)
         {
             return planarFace.FaceNormal;
         }
@@ -1322,7 +1322,7 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         /// </summary>
         /// <param name="filledRegionType">填充区域</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void SetFilledRegionBack(FilledRegionType filledRegionType)
+        public static void SetFilledRegionBack(this FilledRegionType filledRegionType)
         {
             // Writing 0 to the masking flag makes filled regions of this type see-through. It
             // throws if the parameter is missing.
@@ -1383,7 +1383,7 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         /// <param name="selection">选择对象</param>
         /// <param name="element">元素</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void AddToSelection(Selection selection, Element element)
+        public static void AddToSelection(this Selection selection, Element element)
         {
             // The current ids are re-read and written back, so this adds one element. Adding one
             // already selected leaves the set unchanged.
@@ -1599,7 +1599,7 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         /// <param name="baseY">基准向量</param>
         /// <returns>返回通过给出的原点坐标和基准向量创建的一个平面</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Plane CreatePlanByOriginAndBasis(XYZ origin, XYZ basisX, XYZ baseY)
+        public static Plane CreatePlanByOriginAndBasis(this XYZ origin, XYZ basisX, XYZ baseY)
         {
             // Both basis vectors are normalized, but they must still be non-zero and perpendicular
             // for the plane to be valid.
@@ -1989,6 +1989,12 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         /// <returns>true if yes, false if no</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool IsTypeMatch(this Connector connector, params ConnectorType[] connectorTypes) => connectorTypes.Contains(connector.ConnectorType);
+
+        /// <summary>
+        ///     Returns true for end, curve and physical connectors, the ones that sit on real geometry
+        /// </summary>
+        private static bool IsEndOrCurveOrPhysical(Connector connector) =>
+            connector.IsTypeMatch(ConnectorType.End, ConnectorType.Curve, ConnectorType.Physical);
 
         /// <summary>
         ///     Returns True if given connector is attached to the same spatial location than <paramref name="connectorOther"/>

@@ -396,6 +396,8 @@ namespace RenvoRa
         {
             try
             {
+                _DrawInfoOperator.Delete(targetSection);
+                UpdateDataAndSelectedState(null);
             }
             catch (Exception ex)
             {

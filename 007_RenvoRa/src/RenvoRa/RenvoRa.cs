@@ -1,9 +1,7 @@
 using System.Windows.Forms;
 using Newtonsoft.Json;
 using RenvoRa.Section;
-using RenvoRa.Class;
 using System.Drawing.Imaging;
-using RenvoRa.Tool;
 
 
 namespace RenvoRa

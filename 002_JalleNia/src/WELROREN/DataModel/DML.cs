@@ -52,18 +52,18 @@ namespace WELROREN.DataModel
     /// </summary>
     public class LayoutLocation
     {
-        public int SlotA { get; set; }
-        public int SlotB { get; set; }
-        public int SlotD { get; set; }
-        public int SlotG { get; set; }
-        public int SlotE { get; set; }
-        public int SlotH { get; set; }
-        public int SlotI { get; set; }
-        public int SlotC { get; set; }
-        public int SlotRf { get; set; }
-        public int SlotQf { get; set; }
-        public int SlotJ { get; set; }
-        public int SlotK { get; set; }
+        public double a { get; set; }
+        public double b { get; set; }
+        public double d { get; set; }
+        public double g { get; set; }
+        public double e { get; set; }
+        public double h { get; set; }
+        public double i { get; set; }
+        public double c { get; set; }
+        public double rf { get; set; }
+        public double qf { get; set; }
+        public double j { get; set; }
+        public double k { get; set; }
     }
     public class RoomStruct
     {

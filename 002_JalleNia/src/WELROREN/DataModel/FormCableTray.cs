@@ -51,5 +51,13 @@ namespace WELROREN.DataModel
         /// 管道的绘制方向
         /// </summary>
         public int nDirection{get;set;}
+        /// <summary>
+        /// 0, 1 or 2: the tray counterpart of FormPipe.nBendSmall
+        /// </summary>
+        public int DirectionOfDuct{get;set;}
+        /// <summary>
+        /// Layer order; the line-layout form sorts by it, highest first
+        /// </summary>
+        public int nCableTrayLevel{get;set;}
     }
 }

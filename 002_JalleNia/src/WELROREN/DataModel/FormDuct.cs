@@ -57,12 +57,20 @@ namespace WELROREN.DataModel
         /// <summary>
         /// 标记类型elemType
         /// </summary>
-        public Element Element { get; set; }
+        public Element elem { get; set; }
         /// <summary>
         /// 方向0 竖向
         /// 1 横向
         /// </summary>
 
         public int nDirection { get; set; }
+        /// <summary>
+        /// 0, 1 or 2: the duct counterpart of FormPipe.nBendSmall
+        /// </summary>
+        public int DirectionOfDuct { get; set; }
+        /// <summary>
+        /// Layer order; the line-layout form sorts by it, highest first
+        /// </summary>
+        public int nDuctLevel { get; set; }
     }
 }

@@ -56,5 +56,13 @@ namespace WELROREN.DataModel
         /// 管道的绘制方向
         /// </summary>
         public int nDirection{get;set;}
+        /// <summary>
+        /// 0, 1 or 2: the line-layout form groups pipes by it
+        /// </summary>
+        public int nBendSmall{get;set;}
+        /// <summary>
+        /// Layer order; the line-layout form sorts by it, highest first
+        /// </summary>
+        public int nLevel{get;set;}
     }
 }

@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using ZalreNor.Geometry;
 using ZalreNor.TopologySuite;
 using JalleNia.CloudFamily.Utils;
-using JalleNia.CloudFamily.Utils.Geometry;
 using System.Runtime.CompilerServices;
 
 namespace VelbeNex.RevitTopologySuite

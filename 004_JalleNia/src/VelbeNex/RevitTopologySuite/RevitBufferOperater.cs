@@ -3,7 +3,6 @@ using ZalreNor;
 using ZalreNor.Geometry;
 using ZalreNor.TopologySuite;
 using VelbeNex.RuntimeData;
-using JalleNia.CloudFamily.Utils.Geometry;
 using System.Runtime.CompilerServices;
 
 namespace VelbeNex.RevitTopologySuite

@@ -10,7 +10,7 @@ using System.Runtime.CompilerServices;
 
 namespace VelbeNex.RevitTopologySuite
 {
-    public class RevitPolygonBooleanOperater : AbsBooleanOperaterInterface
+    public class RevitPolygonBooleanOperater : BooleanOperationSuite.IBooleanResultProvider
     {
         /// <summary>
         /// 获取Revit多边形的布尔运算结果
@@ -58,14 +58,14 @@ namespace VelbeNex.RevitTopologySuite
                 return false;
             }
             //转换为标准HY多边形，使用较高的精度
-            if (!RevitPolygonBuilder.TryGetHYPolygon(inputOne, out polygonOne , inputOne.Y0iN0332jF())
-                || !RevitPolygonBuilder.TryGetHYPolygon(inputTwo, out polygonTwo , inputTwo.Y0iN0332jF()))
+            if (!RevitPolygonBuilder.TryGetHYPolygon(inputOne, out polygonOne , inputOne.PrecisionDegree)
+                || !RevitPolygonBuilder.TryGetHYPolygon(inputTwo, out polygonTwo , inputTwo.PrecisionDegree))
             {
                 return false;
             }
 
             // Heights are checked after conversion, so both beans have already been converted and
-            // handed to P80NYfyCNQ when a mismatch returns false.
+            // cached in TopologyPolygon when a mismatch returns false.
             if (!CommonHelp.IsEqual(inputOne.NowZ, inputTwo.NowZ))
             {
                 return false;

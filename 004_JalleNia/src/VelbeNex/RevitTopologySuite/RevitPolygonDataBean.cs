@@ -1,5 +1,6 @@
 using Autodesk.Revit.DB;
 using ZalreNor.Geometry;
+using VelbeNex.RuntimeData;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,7 +45,7 @@ namespace VelbeNex.RevitTopologySuite
                 if (!area.HasValue)
                 {
                     HYPolygon temp = null;
-                    if (this.TryNormalGeometry(out temp, PrecisionDegree))
+                    if (RevitPolygonBuilder.TryGetHYPolygon(this, out temp, PrecisionDegree))
                     {
                         area = temp.Area;
                     }
@@ -59,7 +60,7 @@ namespace VelbeNex.RevitTopologySuite
         //用于寻面结果记录
         internal HYPolygon TopologyPolygon { get; set; }
 
-        internal int PrecisionDegree { get; private set; }
+        internal int PrecisionDegree { get; private set; } = HYPointXYZ.m_nDefualtUsePrecisionDegree;
 
         /// <summary>
         /// 基础构造
@@ -122,7 +123,7 @@ namespace VelbeNex.RevitTopologySuite
             // On every false return the out point stays null.
             centerPoint = null;
             HYPolygon temp = null;
-            if (!this.TryNormalGeometry(out temp, PrecisionDegree))
+            if (!RevitPolygonBuilder.TryGetHYPolygon(this, out temp, PrecisionDegree))
             {
                 return false;
             }
@@ -135,7 +136,7 @@ namespace VelbeNex.RevitTopologySuite
             {
                 // The polygon is planar, so NowZ puts back the elevation taken from the input
                 // curves.
-                centerPoint = tempcp.ToXYZ(NowZ);
+                centerPoint = RevitPolygonBuilder.ToRevitPoint(tempcp, NowZ);
                 return true;
             }
         }
@@ -149,7 +150,7 @@ namespace VelbeNex.RevitTopologySuite
         {
             innerPoint = null;
             HYPolygon temp = null;
-            if (!this.TryNormalGeometry(out temp, PrecisionDegree))
+            if (!RevitPolygonBuilder.TryGetHYPolygon(this, out temp, PrecisionDegree))
             {
                 return false;
             }
@@ -160,7 +161,7 @@ namespace VelbeNex.RevitTopologySuite
             }
             else
             {
-                innerPoint = tempcp.ToXYZ(NowZ);
+                innerPoint = RevitPolygonBuilder.ToRevitPoint(tempcp, NowZ);
                 return true;
             }
         }
@@ -209,7 +210,7 @@ namespace VelbeNex.RevitTopologySuite
                 }
             }
             // Only shell curves decide Z here. If no Z is found, construction throws.
-            if (RevitOperationDataBean.TryGetZ(temp, out tempz))
+            if (RevitOperationDataBean.TryGetCurvesHeight(temp, out tempz))
             {
                 NowZ = tempz;
             }
@@ -256,6 +257,7 @@ namespace VelbeNex.RevitTopologySuite
             }
             List<Curve> lstShellCurve1 = new List<Curve>();
             double z = 0;
+            PrecisionDegree = usePrecisionDegree;
             ShellCurveLoop = inputShell;
             LstHolesCurveLoop = inputLstHoles;
             // The shell is checked after assignment, so the hole list is already set when this
@@ -288,7 +290,7 @@ namespace VelbeNex.RevitTopologySuite
             }
             // Unlike the internal constructor, a failed Z lookup here does not throw, and NowZ
             // keeps its prior value.
-            if (RevitOperationDataBean.TryGetZ(lstShellCurve1, out z))
+            if (RevitOperationDataBean.TryGetCurvesHeight(lstShellCurve1, out z))
             {
                 NowZ = z;
             }

@@ -1,5 +1,6 @@
 using Autodesk.Revit.DB;
 using ZalreNor.Geometry;
+using VelbeNex.RuntimeData;
 using ZalreNor.TopologySuite;
 using System;
 using System.Collections.Generic;
@@ -39,7 +40,7 @@ namespace VelbeNex.RevitTopologySuite
             }
             double tempZ = 0;
             // All curves must share one Z. A mismatch throws instead of returning false.
-            if (!RevitOperationDataBean.TryGetZ(lstInputCurves, out tempZ))
+            if (!RevitOperationDataBean.TryGetCurvesHeight(lstInputCurves, out tempZ))
             {
                 throw new ArgumentException();
             }
@@ -61,7 +62,7 @@ namespace VelbeNex.RevitTopologySuite
                 {//无法识别的曲线，暂时没有加入Prompt
                     continue;
                 }
-                if (!RevitBindingOperator.TryGetMetricCurve(curve, out temphymulp, true, usePrecisionDegree))
+                if (!RevitPolygonBuilder.TryGetCurveMulPoint(curve, out temphymulp, true, usePrecisionDegree))
                 {
                     return false;
                 }
@@ -99,7 +100,7 @@ namespace VelbeNex.RevitTopologySuite
                 return false;
             }
             double tempZ = 0;
-            if (!RevitOperationDataBean.TryGetZ(lstInputCurves, out tempZ))
+            if (!RevitOperationDataBean.TryGetCurvesHeight(lstInputCurves, out tempZ))
             {
                 throw new ArgumentException();
             }
@@ -112,7 +113,7 @@ namespace VelbeNex.RevitTopologySuite
                 {//无法识别的曲线，暂时没有加入Prompt
                     continue;
                 }
-                if (!RevitBindingOperator.TryGetMetricCurve(curve, out temphymulp, true, usePrecisionDegree))
+                if (!RevitPolygonBuilder.TryGetCurveMulPoint(curve, out temphymulp, true, usePrecisionDegree))
                 {
                     return false;
                 }
@@ -149,7 +150,7 @@ namespace VelbeNex.RevitTopologySuite
             RevitPolygonDataBean temp = null;
             foreach (var polygon in inputpolygon)
             {
-                if (!polygon.TryCheckClosedRing(tempz, out temp, inputArcs))
+                if (!RevitPolygonBuilder.TryGetRevitPolygon(polygon, tempz, out temp, inputArcs))
                 {
                     return false;
                 }
@@ -176,8 +177,8 @@ namespace VelbeNex.RevitTopologySuite
             HYPolygon temponepolygon = null;
             HYPolygon tempanotherpolygon = null;
             // Each side is normalised with its own precision degree.
-            if ((!inputOne.TryNormalGeometry(out temponepolygon, inputOne.PrecisionDegree))
-                || (!inputTwo.TryNormalGeometry(out tempanotherpolygon, inputTwo.PrecisionDegree)))
+            if ((!RevitPolygonBuilder.TryGetHYPolygon(inputOne, out temponepolygon, inputOne.PrecisionDegree))
+                || (!RevitPolygonBuilder.TryGetHYPolygon(inputTwo, out tempanotherpolygon, inputTwo.PrecisionDegree)))
             {
                 return false;
             }

@@ -147,7 +147,7 @@ namespace VelbeNex.RuntimeData
                 // loop, so it is finished here.
                 if (data_use_arc != null)
                 {
-                    tempCurve = data_use_arc.RP0Nalwidp();
+                    tempCurve = data_use_arc.CreateArc();
                     if (null != tempCurve )
                     {
                         creatCurves.Add(tempCurve);
@@ -196,8 +196,8 @@ namespace VelbeNex.RuntimeData
                             && IfSegmentFitArc(oneArc, startPoint, endPoint, ref arcStepLengths, 2d))
                         {
                             nowArc = new EnhanceArc(oneArc);
-                            nowArc.gHPN309Y2O(startPoint);
-                            nowArc.gHPN309Y2O(endPoint);
+                            nowArc.AppendPoint(startPoint);
+                            nowArc.AppendPoint(endPoint);
                         }
                     }
                 }
@@ -215,15 +215,15 @@ namespace VelbeNex.RuntimeData
             }
             else
             {
-                if (nowArc.IGLNAOYiqx(endPoint))
+                if (nowArc.IfPointOnArc(endPoint))
                 {
-                    nowArc.gHPN309Y2O(endPoint);
+                    nowArc.AppendPoint(endPoint);
                 }
                 else
                 {
                     try
                     {
-                        creatCurve = nowArc.RP0Nalwidp();
+                        creatCurve = nowArc.CreateArc();
                     }
                     catch (Exception)
                     {
@@ -345,11 +345,11 @@ namespace VelbeNex.RuntimeData
             creatPolygon = null;
             if (inputBean == null) { return false; }
 
-            // When xgCNJIhcbn already returns a polygon it is returned as is, so usePrecision has
+            // When TopologyPolygon already holds a polygon it is returned as is, so usePrecision has
             // no effect on a later call for the same bean.
-            if (inputBean.xgCNJIhcbn() != null)
+            if (inputBean.TopologyPolygon != null)
             {
-                creatPolygon = inputBean.xgCNJIhcbn();
+                creatPolygon = inputBean.TopologyPolygon;
                 return true;
             }
 
@@ -375,7 +375,7 @@ namespace VelbeNex.RuntimeData
             }
 
             creatPolygon = new HYPolygon(shellPoints, list_HolePoints);
-            inputBean.P80NYfyCNQ(creatPolygon);
+            inputBean.TopologyPolygon = creatPolygon;
             return true;
         }
 

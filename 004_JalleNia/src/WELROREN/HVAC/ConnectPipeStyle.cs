@@ -9,5 +9,10 @@ public enum ConnectPipeStyle
 	Tee,
 	Cross,
 	Reduce,
-	Back
+	Back,
+	管道T型接口,
+	管道四通接口,
+	管道斜三通接口,
+	管道自由斜接口间接口,
+	管道弯头
 }

@@ -12,5 +12,6 @@ public enum OperatorType
 	Duct,
 	Floor,
 	Level,
-	Undefined
+	Undefined,
+	Line
 }

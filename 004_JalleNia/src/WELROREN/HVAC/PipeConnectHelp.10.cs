@@ -8,7 +8,6 @@ namespace WELROREN.HVAC
     using JalleNia.CloudFamily.Utils.ConnectHelp;
     using JalleNia.CloudFamily.Utils.FamilyHelp;
     using JalleNia.CloudFamily.Utils.MepCurveHelp;
-    using JalleNia.CloudFamily.Utils.RevitGr;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -4,7 +4,7 @@ using JalleNia.CloudFamily.Utils;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using static JalleNia.CloudFamily.Utils.MepCurveHelp;
+using JalleNia.CloudFamily.Utils.MepCurveHelp;
 
 namespace WELROREN.HVAC
 {

@@ -1,14 +1,10 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
-using WELROREN.DataModel.MyLog;
-using JalleNia.CloudFamily.Jig;
 using JalleNia.CloudFamily.RevitAPI2016;
-using JalleNia.CloudFamily.UI;
 using JalleNia.CloudFamily.Utils;
 using JalleNia.CloudFamily.Utils.ConnectHelp;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
-using JalleNia.RevitAPI.ExceptionHelp;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using Autodesk.Revit;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
-using JalleNia.CloudFamily.Utils.Exceptions;
 using System.Runtime.CompilerServices;
 using JalleNia.CloudFamily.Utils.ConnectHelp;
 using Autodesk.Revit.DB.Structure;

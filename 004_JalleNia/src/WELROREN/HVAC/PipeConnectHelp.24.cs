@@ -5,7 +5,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using JalleNia.CloudFamily.Utils;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
-using JalleNia.CloudFamily.Utils.TreeHelp;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using static JalleNia.CloudFamily.Utils.MepCurveHelp;
+using JalleNia.CloudFamily.Utils.MepCurveHelp;
 
 namespace WELROREN.HVAC
 {

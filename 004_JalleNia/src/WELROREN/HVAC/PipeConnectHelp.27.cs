@@ -1,6 +1,7 @@
 namespace WELROREN.HVAC
 {
     using JalleNia.CloudFamily.Utils;
+    using MepCurveHelp = JalleNia.CloudFamily.Utils.MepCurveHelp;
     using Autodesk.Revit.DB;
     using Autodesk.Revit.DB.Mechanical;
     using Autodesk.Revit.DB.Plumbing;

@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace WELROREN.HVAC
 {
-    public class PipeConnectHelp
+    public partial class PipeConnectHelp
     {
         /// <summary>
         /// 根据类型获取Revit内的构件
@@ -172,7 +172,7 @@ namespace WELROREN.HVAC
         /// </summary>
         /// <param name="pipe"></param>
         /// <returns></returns>
-        private string GetPipeType(Pipe pipe)
+        private string GetPipeTypeName(Pipe pipe)
         {
             // This default is returned when PipeType is null or no keyword matches. Shape keywords
             // are checked before any size digits.
@@ -244,7 +244,7 @@ namespace WELROREN.HVAC
                 {
                     //生成一个新的管件类型
                     //1管件类型判定，通过与该管段是矩形反而或是圆形的进行对比
-                    string newNameType = GetPipeType(separatePipe);
+                    string newNameType = GetPipeTypeName(separatePipe);
                     FamilySymbol three = FamilyHelper.GetFamilySymbolByName("转换", newNameType, doc,ref msg);
                     if (three == null)
                     {

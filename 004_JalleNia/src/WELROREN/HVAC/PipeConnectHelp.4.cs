@@ -4,23 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
-using JalleNia.CloudFamily.DataBase;
-using JalleNia.CloudFamily.DataBase.FamilyModel;
-using JalleNia.CloudFamily.GeometryUtil;
-using JalleNia.CloudFamily.HVAC.CreatCurve;
-using JalleNia.CloudFamily.JTools;
-using JalleNia.CloudFamily.JTools.PromptHelper;
-using JalleNia.CloudFamily.JTools.JWpfDialog;
-using JalleNia.CloudFamily.MEPsystem;
-using JalleNia.CloudFamily.MEPsystem.ConnectorManager;
-using JalleNia.CloudFamily.MEPsystem.ElectricDuct;
-using JalleNia.CloudFamily.MEPsystem.Pipe;
 using JalleNia.CloudFamily.RevitAPI2016;
 using JalleNia.CloudFamily.Utils;
 using JalleNia.CloudFamily.Utils.ConnectHelp;
-using JalleNia.CloudFamily.Utils.Filter;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
-using JalleNia.CloudFamily.JTools.JCadTools;
 
 #endregion
 

@@ -9,7 +9,6 @@ using JalleNia.CloudFamily.Utils;
 using JalleNia.CloudFamily.Utils.ConnectHelp;
 using JalleNia.CloudFamily.Utils.FamilyHelp;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
-using JalleNia.PluginRevitAPI;
 using Line = Autodesk.Revit.DB.Line;
 
 

@@ -1,11 +1,6 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using WELROREN.DataModel;
-using WELROREN.FilerProvider;
-using WELROREN.Jig;
-using WELROREN.Plugin.RevitAPIService.Assistance;
-using WELROREN.Plugin.RevitAPIService.Command;
-using WELROREN.Windows.ViewModel;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;

@@ -7,7 +7,6 @@ using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Electrical;
-using Tag = Autodesk.Revit.DB.Tag;
 using JalleNia.CloudFamily.Utils;
 using JalleNia.CloudFamily.RevitAPI2016;
 

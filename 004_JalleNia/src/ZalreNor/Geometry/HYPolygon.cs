@@ -27,11 +27,11 @@ namespace ZalreNor.Geometry
             {
                 if (!m_area.HasValue)
                 {
-                    ZalreNor.TopologySuite.HYPolygonHelper helper = ZalreNor.TopologySuite.HYPolygonHelper.n90UTjjCB();
+                    TopologyConvertTools.TopologyConvertHelper helper = TopologyConvertTools.TopologyConvertHelper.GetInstance();
                     Polygon polygon = null;
                     try
                     {
-                        helper.NyMZswSaa(this, out polygon, false);
+                        helper.TryUseHYPolygonToPolygon(this, out polygon, false);
                         m_area = polygon.Area;
                     }
                     catch (Exception)
@@ -65,13 +65,13 @@ namespace ZalreNor.Geometry
         public bool TryGetCenterPoint(out HYPointXYZ centerPoint)
         {
             centerPoint = null;
-            return HYCenterPointHelper.wZhjUfl4o(this, out centerPoint);
+            return TopologyCentroidTools.PolygonCentroidHelper.TryGetPolygonCentroid(this, out centerPoint);
         }
 
         public bool TryGetOneInnerPoint(out HYPointXYZ innerPoint)
         {
             innerPoint = null;
-            return HYCenterPointHelper.d0USppAkD(this, out innerPoint, 3);
+            return TopologyCentroidTools.PolygonCentroidHelper.TryGetPolygonInteriorPoint(this, out innerPoint, 3);
         }
     }
 }

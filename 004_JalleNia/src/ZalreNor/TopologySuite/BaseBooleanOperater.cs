@@ -1,4 +1,4 @@
-using GeoAPI.Geometries;
+using IGeometry = NetTopologySuite.Geometries.Geometry;
 using NetTopologySuite.Operation.Overlay;
 using System;
 using System.Runtime.CompilerServices;

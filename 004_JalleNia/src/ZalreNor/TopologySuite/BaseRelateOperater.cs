@@ -1,4 +1,5 @@
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
+using IGeometry = NetTopologySuite.Geometries.Geometry;
 using NetTopologySuite.Operation.Relate;
 using System;
 using System.Runtime.CompilerServices;

@@ -1,5 +1,5 @@
-using GeoAPI.Geometries;
-using GeoAPI.Operation.Buffer;
+using IGeometry = NetTopologySuite.Geometries.Geometry;
+using NetTopologySuite.Operation.Buffer;
 using ZalreNor.Geometry;
 using NetTopologySuite.Geometries;
 using System.Runtime.CompilerServices;
@@ -35,7 +35,7 @@ namespace ZalreNor.TopologySuite
             }
 
             // Flat caps end the buffer exactly at the line's two ends and do not round past them.
-            IGeometry buffCurve = usecurve.Buffer(inputDistance, BufferStyle.CapFlat);
+            IGeometry buffCurve = usecurve.Buffer(inputDistance, EndCapStyle.Flat);
             // A result that is not a single Polygon makes this cast null, and the conversion below
             // then returns false.
             Polygon polygon = buffCurve as Polygon;

@@ -1,4 +1,4 @@
-using GeoAPI.Geometries;
+using IGeometry = NetTopologySuite.Geometries.Geometry;
 using ZalreNor.Geometry;
 using NetTopologySuite.Geometries;
 using System.Collections.Generic;

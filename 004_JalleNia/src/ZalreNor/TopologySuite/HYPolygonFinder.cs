@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using TopologyConvertTools;
-using TopologyNodeTools;
+using RegionSearch;
 using TopologyResultConvertTools;
 
 namespace ZalreNor.TopologySuite
@@ -18,7 +18,7 @@ namespace ZalreNor.TopologySuite
         /// <summary>
         /// 几何要素节点分割器
         /// </summary>
-        private GeometryNode geometryNode = null;
+        private PolygonFinder geometryNode = null;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public HYPolygonFinder()
@@ -50,7 +50,7 @@ namespace ZalreNor.TopologySuite
 
             // A new node splitter is made for each call, so results from earlier calls are not
             // carried over.
-            geometryNode = new GeometryNode();
+            geometryNode = new PolygonFinder();
 
             List<LineString> lstLineStrings = new List<LineString>();
             LineString lineString = null;
@@ -74,7 +74,7 @@ namespace ZalreNor.TopologySuite
             List<Polygon> lstNeedResultPolygons = null;
             List<Polygon> lstCreatedPolygonss = null;
             //分离出线和面
-            if (!geometryNode.DoNodeSysterm(lstLineStrings, out lstNeedResultPolygons, out lstCreatedPolygonss, ifSplitInput))
+            if (!geometryNode.TryFindPolygons(lstLineStrings, out lstNeedResultPolygons, out lstCreatedPolygonss, ifSplitInput))
             {
                 return false;
             }
@@ -102,7 +102,7 @@ namespace ZalreNor.TopologySuite
             findPolygon = null;
             // Unlike TryGetPolygons, a curve that fails to convert stops the whole call with
             // false. lstInputCurves must not be null.
-            geometryNode = new GeometryNode();
+            geometryNode = new PolygonFinder();
 
             List<LineString> lstLineStrings = new List<LineString>();
             LineString lineString = null;
@@ -123,7 +123,7 @@ namespace ZalreNor.TopologySuite
 
             Polygon polygon = null;
             //找到最小面
-            if (!geometryNode.TryGetConvexHullPolygon(lstLineStrings, out polygon))
+            if (!geometryNode.TryGetConvexHull(lstLineStrings, out polygon))
             {
                 return false;
             }

@@ -1,4 +1,3 @@
-using GeoAPI.Geometries;
 using ZalreNor.Geometry;
 using NetTopologySuite.Geometries;
 using System;
@@ -70,12 +69,12 @@ namespace ZalreNor.TopologySuite
                 {
                     relateResult = TopologyRelateKindEnum.Disjoint;
                 }
-                else if (useMatrix.IsTouches(Dimension.Line, Dimension.Line))
+                else if (useMatrix.IsTouches(Dimension.Curve, Dimension.Curve))
                 {
                     //线☞线☞触
                     relateResult = TopologyRelateKindEnum.Touches;
                 }
-                else if (useMatrix.IsEquals(Dimension.Line, Dimension.Line))
+                else if (useMatrix.IsEquals(Dimension.Curve, Dimension.Curve))
                 {
                     relateResult = TopologyRelateKindEnum.Equal;
                 }

@@ -37,7 +37,7 @@ namespace Designer.LineTools
 
         public override void OnMouseDown(MouseEventArgs e)
         {
-            Point point = ConvertPoint(e.Location);
+            Point point = ScreenToDesign(e.Location);
 
             if (e.Button == MouseButtons.Left)
             {
@@ -59,7 +59,7 @@ namespace Designer.LineTools
 
         public override void OnMouseMove(MouseEventArgs e)
         {
-            Point point = ConvertPoint(e.Location);
+            Point point = ScreenToDesign(e.Location);
             // Hover feedback runs on every move, even while drawing, so the selected section can
             // change under the cursor mid-line.
             var hittestResult = Panel.HitClickChecked(point);

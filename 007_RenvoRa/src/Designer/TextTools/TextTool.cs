@@ -72,7 +72,7 @@ namespace Designer.TextTools
         {
             base.OnMouseDown(e);
 
-            Point point = ConvertPoint(e.Location);
+            Point point = ScreenToDesign(e.Location);
 
             if (e.Button == MouseButtons.Left)
             {
@@ -118,7 +118,7 @@ namespace Designer.TextTools
         public override void OnMouseClick(MouseEventArgs e)
         {
             base.OnMouseClick(e);
-            Point point = ConvertPoint(e.Location);
+            Point point = ScreenToDesign(e.Location);
 
             // This repeats the hit test from mouse down, so a click that lands on text always ends
             // with that text active.

@@ -27,13 +27,17 @@ namespace RenvoRa.Types
 		Widget,
 		Text,
 		Image,
-		Arrow
+		Arrow,
+		Node,
+		Select
 	}
 
 	public enum DesignStatusType : int
 	{
 		Insert,
-		Edit
+		Edit,
+		None,
+		Normal
 	}
 
 	/// <summary>

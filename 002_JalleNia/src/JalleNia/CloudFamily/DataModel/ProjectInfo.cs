@@ -4,7 +4,7 @@ namespace JalleNia.CloudFamily.DataModel
 {
     /// <summary>
     /// Response carrying one page of results in Page; ProjectInfos differs only in holding an
-    /// InfoPro1 under Detail.
+    /// Infos under Detail.
     /// </summary>
     public class ProjectInfo
     {
@@ -20,7 +20,7 @@ namespace JalleNia.CloudFamily.DataModel
     {
         public int Code { get; set; }
         public string Message { get; set; }
-        public InfoPro1 Detail { get; set; }
+        public Infos Detail { get; set; }
     }
 
     /// <summary>

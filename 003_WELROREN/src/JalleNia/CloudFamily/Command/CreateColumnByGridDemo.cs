@@ -2,7 +2,7 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
-using JalleNia.CloudFamily.MySettings;
+using JalleNia.CloudFamily.Utils;
 using System.Collections.Generic;
 using System.Linq;
 

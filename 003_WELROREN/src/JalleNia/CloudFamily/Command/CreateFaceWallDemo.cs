@@ -15,7 +15,6 @@ namespace JalleNia.CloudFamily.Command
             //定义草图上一个面
             XYZ xyz = new XYZ(-1, 0, 1).Normalize();
             Plane plane = new Plane(xyz, new XYZ(0, 0, 0));
-            SketchPlane sketchPlane = SketchPlane.Create(doc, plane);
             //获取墙类型
             ElementClassFilter elementClassFilter = new ElementClassFilter(typeof(WallType));
             FilteredElementCollector filteredElementCollector = new FilteredElementCollector(doc);
@@ -32,12 +31,14 @@ namespace JalleNia.CloudFamily.Command
                 using (Transaction transaction = new Transaction(doc))
                 {
                     transaction.Start("创建斜墙体");
+                    SketchPlane sketchPlane = SketchPlane.Create(doc, plane);
                     try
                     {
                         // The wall is built on the sketch plane's face reference, with its core
                         // exterior as the location line. A failure is shown in a dialog instead of
                         // being thrown.
                         FaceWall faceWall = FaceWall.Create(doc, wallType.Id, WallLocationLine.CoreExterior, sketchPlane.GetPlaneReference());
+                        transaction.Commit();
                     }
                     catch (Exception ex)
                     {

@@ -2,7 +2,7 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
-using JalleNia.CloudFamily.MySettings;
+using JalleNia.CloudFamily.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -79,7 +79,7 @@ namespace JalleNia.CloudFamily.Command
             // 尝试通过路径加载
             bool success = doc.LoadFamily(
                 familyPath,
-                new MySettings.FamilyLoadOptions(),
+                new Utils.FamilyLoadOptions(),
                 out family
             );
             FamilySymbol fs1 = null;

@@ -1,7 +1,7 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using JalleNia.CloudFamily.MySettings;
+using JalleNia.CloudFamily.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -75,7 +75,7 @@ namespace JalleNia.CloudFamily.Command
 
             }
 
-            Family family = document.LoadFamily(doc1, new MySettings.FamilyLoadOptions());
+            Family family = document.LoadFamily(doc1, new Utils.FamilyLoadOptions());
 
         }
 

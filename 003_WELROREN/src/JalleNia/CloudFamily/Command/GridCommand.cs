@@ -3,7 +3,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
-using JalleNia.CloudFamily.MySettings;
+using JalleNia.CloudFamily.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,7 +8,6 @@ using JalleNia.CloudFamily.Command;
 using JalleNia.Until;
 using JalleNia.CloudFamily.Utils;
 using JalleNia.CloudFamily.DataModel;
-using JalleNia.CloudFamily.Forms.FormFamc;
 using System.Runtime.CompilerServices;
 using JalleNia.CloudFamily;
 

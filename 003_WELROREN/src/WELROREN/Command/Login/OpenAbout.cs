@@ -2,7 +2,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using System.Windows.Forms;
-using LJAPControls;
 using WELROREN.DataModel;
 using WELROREN.Command.FormCmd;
 using System.Runtime.CompilerServices;

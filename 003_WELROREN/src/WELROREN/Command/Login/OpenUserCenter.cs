@@ -2,12 +2,10 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using System.Windows.Forms;
-using LJAPControls;
 using WELROREN.DataModel;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using WELROREN.Command.FormCmd;
-using JalleNia.CloudFamily.Forms.FormFamc;
 using JalleNia.CloudFamily.DataModel;
 using JalleNia.CloudFamily.Utils;
 using WELROREN.Command.Account;
@@ -29,7 +27,7 @@ namespace WELROREN.Command.Login
         ElementSet elements)
         {
             LoginUser LUser = CommonHelp.GetUserTime(true);
-            string navUrl = @"http://{0}/web/usercenter";
+            string navUrl = string.Format(@"http://{0}/web/usercenter", JalleNia.Until.UrlManage.GetPerson());
             // descCode is appended directly, so it must bring any "?" or "/" it needs.
             navUrl += LUser.descCode;
             // Process.Start hands the string to the Windows shell, which picks the program that

@@ -11,7 +11,6 @@ using System.Windows;
 using System.Web.Script.Serialization;
 using System.Windows.Forms;
 using WELROREN.Command.FormCmd;
-using LJAPControls;
 using WELROREN.DataModel;
 using MessageBox = System.Windows.Forms.MessageBox;
 using JalleNia.Until;

@@ -15,7 +15,8 @@ using System.Diagnostics;
 using System.Windows;
 using System.Drawing;
 using ICSharpCode.SharpZipLib.Zip;
-using static JalleNia.CloudFamily.Utils.MepCurveHelp;
+using JalleNia.CloudFamily.Utils.MepCurveHelp;
+using JalleNia.CloudFamily.RevitAPI2016;
 
 namespace JalleNia.CloudFamily.Utils
 {
@@ -604,7 +605,7 @@ namespace JalleNia.CloudFamily.Utils
         public static double getPipeDiameter(Pipe pipe)
         {
             double diameter = 0;
-            diameter = RevitElementExtensions.GetParameter((Element)pipe, BuiltInParameter.RBS_PIPE_DIAMETER_PARAM).AsDouble();
+            diameter = RevitVersionExtension.GetParameter((Element)pipe, BuiltInParameter.RBS_PIPE_DIAMETER_PARAM).AsDouble();
             return diameter;
         }
 

@@ -13,7 +13,6 @@ using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
-using WELROREN.Jig;
 using Microsoft.VisualBasic;
 using JalleNia.CloudFamily.RevitAPI2016;
 
@@ -46,7 +45,7 @@ namespace JalleNia.CloudFamily.Utils
             }
             else
             {
-                var ElemType = RevitElementExtensions.GetElement(elem.GetTypeId(), doc) as ElementType;
+                var ElemType = doc.GetElement(elem.GetTypeId()) as ElementType;
                 return ElemType.GetPreviewImage(new Size(128, 128));
             }
         }

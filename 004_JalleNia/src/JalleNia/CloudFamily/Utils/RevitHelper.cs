@@ -7,7 +7,6 @@ using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using JalleNia.CloudFamily.RevitAPI2016;
-using JalleNia.CloudFamily.RevitAPI2018functions;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -796,7 +795,7 @@ namespace JalleNia.CloudFamily.Utils
         {
             // 2016 is returned when the helper leaves the value unchanged.
             int version = 2016;
-            RevitVersionExtension.GetRevitVersionByNotOpenFile(filePath, ref version);
+            RevitVersionExtension.GetRevitVersionByNotOpenFile(filePath, out version);
             return version;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,6 +1,5 @@
 using WELROREN.Utils;
 using JalleNia.CloudFamily.RevitAPI2016;
-using JalleNia.CloudFamily.Utils.FilterElement;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using System.Collections.Generic;
 using System.IO;
@@ -277,7 +276,7 @@ namespace JalleNia.CloudFamily.Utils
             foreach (var ele in collection)
             {
                 // Groups without mark info are skipped.
-                var parm = ele.GetMarkInfoFromElement();
+                var parm = LogicHelp.GetMarkInfoFromElement(ele);
                 if (parm == null)
                     continue;
                 var strElemID = parm.FirstOrDefault(q => q.Key == "ProductElementId").Value;
@@ -4141,5 +4140,10 @@ namespace JalleNia.CloudFamily.Utils
             return level;
         }
 
+        // Written from its callers (PipeExtend): millimetres to feet, Revit's internal length unit.
+        public static double MillimeterToFeetSharp(double millimeter)
+        {
+            return millimeter / 304.8;
+        }
     }
 }

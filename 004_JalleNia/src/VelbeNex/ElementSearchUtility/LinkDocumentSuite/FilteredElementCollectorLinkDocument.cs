@@ -346,7 +346,7 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
             MyIsLinkDocFilterPack inputFilterPack4LinkDoc = new MyIsLinkDocFilterPack(filter, familyOrderSwapFilterPack, null);
             if (ResultsField == null)
             {
-                ResultsField = LinkDocumentUtility.DocumentFilterWithLinkInstance(DocField, inputFilterPack4LinkDoc, CollectFromActiveView, false);
+                ResultsField = LinkDocumentUtility.GetAllChildElement(DocField, inputFilterPack4LinkDoc, CollectFromActiveView, false);
                 return;
             }
 
@@ -365,11 +365,11 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
                         inverseTransform = inverseTransform.Inverse;
                     }
 
-                    useFilter = inputFilterPack4LinkDoc.ChangeInverseTransform(inverseTransform).GetFatherFilter();
+                    useFilter = inputFilterPack4LinkDoc.ChangeInverseTransform(inverseTransform).GetElementFilter();
                 }
                 else
                 {
-                    useFilter = inputFilterPack4LinkDoc.GetFatherFilter();
+                    useFilter = inputFilterPack4LinkDoc.GetElementFilter();
                 }
 
                 // Results whose element is null are dropped rather than tested.
@@ -406,7 +406,7 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
             if (ResultsField == null)
             {
                 ResultsField =
-                    LinkDocumentUtility.DocumentFilterWithLinkInstance(DocField, inputFilterPack4LinkDoc, CollectFromDocument, false);
+                    LinkDocumentUtility.GetAllChildElement(DocField, inputFilterPack4LinkDoc, CollectFromDocument, false);
                 return;
             }
 
@@ -424,11 +424,11 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
                         inverseTransform = inverseTransform.Inverse;
                     }
 
-                    useFilter = inputFilterPack4LinkDoc.ChangeInverseTransform(inverseTransform).GetFatherFilter();
+                    useFilter = inputFilterPack4LinkDoc.ChangeInverseTransform(inverseTransform).GetElementFilter();
                 }
                 else
                 {
-                    useFilter = inputFilterPack4LinkDoc.GetFatherFilter();
+                    useFilter = inputFilterPack4LinkDoc.GetElementFilter();
                 }
 
                 if (result.UseElement != null && useFilter.PassesFilter(result.UseElement))
@@ -450,7 +450,7 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
             ElementFilter filter;
             if (inputFilter is MyIsLinkDocFilterPack)
             {
-                filter = (inputFilter as MyIsLinkDocFilterPack).GetFatherFilter();
+                filter = (inputFilter as MyIsLinkDocFilterPack).GetElementFilter();
             }
             else
             {
@@ -467,7 +467,7 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
             ElementFilter filter;
             if (inputFilter is MyIsLinkDocFilterPack)
             {
-                filter = (inputFilter as MyIsLinkDocFilterPack).GetFatherFilter();
+                filter = (inputFilter as MyIsLinkDocFilterPack).GetElementFilter();
             }
             else
             {

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Autodesk.Revit.DB;
-using VelbeNex.JsonFileCommands;
 using VelbeNex.TransformUtility;
 using JalleNia.CloudFamily.Utils;
-using JalleNiaMePackages.CommonUtilities;
 
 namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
 {
@@ -236,8 +234,8 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
             var lst_FindLevel = new List<Level>();
             for (var i = 0; i < useLevels.Count - 1; i++)
             {
-                if (useLevels[i].Elevation.Lessthan_Or_Equal(inpuvalue.MinZ) &&
-                    inpuvalue.MaxZ.Lessthan_Or_Equal(useLevels[i + 1].Elevation))
+                if (CommonHelp.Lessthan_Or_Equal(useLevels[i].Elevation, inpuvalue.MinZ) &&
+                    CommonHelp.Lessthan_Or_Equal(inpuvalue.MaxZ, useLevels[i + 1].Elevation))
                 {
                     liWord = useLevels[i];
                     break;
@@ -253,7 +251,7 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
                 var fitGap = double.MaxValue;
                 foreach (var level in useLevels)
                 {
-                    if (inpuvalue.MaxZ.LessThan(level.Elevation) || level.Elevation.LessThan(inpuvalue.MinZ))
+                    if (CommonHelp.LessThan(inpuvalue.MaxZ, level.Elevation) || CommonHelp.LessThan(level.Elevation, inpuvalue.MinZ))
                     {
                         continue;
                     }
@@ -268,7 +266,7 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
                         curgap = Math.Abs(inpuvalue.MinZPoint.Z - level.Elevation);
                     }
 
-                    if (curgap.LessThan(fitGap))
+                    if (CommonHelp.LessThan(curgap, fitGap))
                     {
                         fitGap = curgap;
                         liWord = level;
@@ -444,10 +442,10 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
             {
                 // The two corners are each transformed on their own, and max and min are filled
                 // from them in every slot.
-                locaotrPoint = locaotrPoint.TransformPoint(useTransForm);
+                locaotrPoint = useTransForm.OfPoint(locaotrPoint);
 
-                ptmax = ptmax.TransformPoint(useTransForm);
-                ptmin = ptmin.TransformPoint(useTransForm);
+                ptmax = useTransForm.OfPoint(ptmax);
+                ptmin = useTransForm.OfPoint(ptmin);
             }
 
             bifSucess = true;
@@ -551,7 +549,7 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
             // transform's origin. Example: an origin at (5, 3, 12) gives 12. Rotation has no
             // effect on this value.
             var testPoint = XYZ.Zero;
-            var tempTransform = testPoint.TransformPoint(input);
+            var tempTransform = input.OfPoint(testPoint);
             df_Infect = tempTransform.Z - testPoint.Z;
             return df_Infect;
         }
@@ -578,7 +576,7 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
 
                 // The first level in collector order whose elevation matches within the tolerance
                 // wins. A tolerance of 0 asks for an exact match.
-                if ((result as Level).Elevation.IsEqual(inputElvation, tolerance))
+                if (CommonHelp.IsEqual((result as Level).Elevation, inputElvation, tolerance))
                 {
                     re = true;
                     findedLevel = result as Level;
@@ -658,8 +656,8 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
             {
                 dLower = m_lstLevelValue[i];
                 dHigher = m_lstLevelValue[i + 1];
-                if (dCurElevation.LessThan(dHigher) &&
-                    !dCurElevation.LessThan(dLower))
+                if (CommonHelp.LessThan(dCurElevation, dHigher) &&
+                    !CommonHelp.LessThan(dCurElevation, dLower))
                     return dHigher;
             }
 

@@ -10,7 +10,7 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
     /// Both the father filter and the family-order-swap pack are required. The transform may be
     /// null and is handed to the base class.
     /// </summary>
-    internal class MyIsLinkDocFilterPack: MyPassesInLinkDocFilter
+    internal class MyIsLinkDocFilterPack: FilterSuite.BaseTransformElementFilter
     {
         private ElementFilter FatherFilterField;
 
@@ -31,13 +31,13 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
 
         /// <summary>
         /// Returns a new pack and leaves this one unchanged. The inner pack is re-targeted and the
-        /// transform is recombined through CalculateNewTransform, so one template can be reused for
+        /// transform is recombined through CombineTransform, so one template can be reused for
         /// every result.
         /// </summary>
         internal MyIsLinkDocFilterPack ChangeInverseTransform(Transform inputTransform)
         {
             MyIsLinkSeriesFamilyOrderSwapChangedNumberFilterPack newFilters = FamilyOrderSwapFilterField.ChangeInverseTransform(inputTransform);
-            Transform newTransform = CalculateNewTransform(inputTransform);
+            Transform newTransform = CombineTransform(inputTransform);
             return new MyIsLinkDocFilterPack(FatherFilterField, newFilters, newTransform);
         }
 
@@ -45,14 +45,14 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
         /// When the inner pack holds a link-series instance filter, its filter replaces the father
         /// filter. Otherwise the father filter is returned as given.
         /// </summary>
-        internal override ElementFilter GetFatherFilter()
+        internal override ElementFilter GetElementFilter()
         {
             if (!IsFatherIsLinkSeriesInstanceNumberFilter())
             {
                 return FatherFilterField;
             }
 
-            return FamilyOrderSwapFilterField.GetFatherFilter();
+            return FamilyOrderSwapFilterField.GetElementFilter();
         }
 
         internal bool IsFatherIsLinkSeriesInstanceNumberFilter()

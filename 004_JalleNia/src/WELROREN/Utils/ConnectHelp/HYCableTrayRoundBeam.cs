@@ -1,16 +1,15 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Electrical;
-using WELROREN.Utils.CommandUtils;
-using WELROREN.Utils.Extensions;
 using Microsoft.VisualBasic;
 using JalleNia.CloudFamily.RevitAPI2016;
 using JalleNia.CloudFamily.Utils;
-using JalleNia.CloudFamily.Utils.MathHelp;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using HYCableTray = Model.CableTrayExtend<Autodesk.Revit.DB.Electrical.CableTray>;
+using HYCableTrayConnect = Model.CableTrayConnectHelp;
 
 namespace WELROREN.Utils.ConnectHelp
 {
@@ -443,7 +442,7 @@ namespace WELROREN.Utils.ConnectHelp
             HYCableTray ventB = new HYCableTray(pipeB);
             Connector connectorA = ventA.CustomConnectorStart.Connector.Origin.DistanceTo(StartXYZ) < ventA.CustomConnectorEnd.Connector.Origin.DistanceTo(StartXYZ) ? ventA.CustomConnectorStart.Connector : ventA.CustomConnectorEnd.Connector;
             Connector connectorB = ventB.CustomConnectorStart.Connector.Origin.DistanceTo(EndXYZ) < ventB.CustomConnectorEnd.Connector.Origin.DistanceTo(EndXYZ) ? ventB.CustomConnectorStart.Connector : ventB.CustomConnectorEnd.Connector;
-            connectorA.Document.Create.NewElbowFitting(connectorA, connectorB);
+            connectorA.Owner.Document.Create.NewElbowFitting(connectorA, connectorB);
         }
 
         /// <summary>
@@ -824,7 +823,7 @@ namespace WELROREN.Utils.ConnectHelp
             HYConduit ventB = new HYConduit(pipeB);
             Connector connectorA = ventA.CustomConnectorStart.Connector.Origin.DistanceTo(StartXYZ) < ventA.CustomConnectorEnd.Connector.Origin.DistanceTo(StartXYZ) ? ventA.CustomConnectorStart.Connector : ventA.CustomConnectorEnd.Connector;
             Connector connectorB = ventB.CustomConnectorStart.Connector.Origin.DistanceTo(EndXYZ) < ventB.CustomConnectorEnd.Connector.Origin.DistanceTo(EndXYZ) ? ventB.CustomConnectorStart.Connector : ventB.CustomConnectorEnd.Connector;
-            connectorA.Document.Create.NewElbowFitting(connectorA, connectorB);
+            connectorA.Owner.Document.Create.NewElbowFitting(connectorA, connectorB);
         }
 
         /// <summary>

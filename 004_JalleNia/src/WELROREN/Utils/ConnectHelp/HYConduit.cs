@@ -115,7 +115,7 @@ namespace WELROREN.Utils.ConnectHelp
         /// </summary>
         /// <param name="point"></param>
         /// <returns></returns>
-        public XYZ GetProject(XYZ point, bool unBound)
+        public XYZ GetProject(XYZ point, bool unBound = true)
         {
             // The line is unbound, so the projected point may lie beyond either end of the run.
             LineExtend line = new LineExtend(connectorStart.XYZ, connectorEnd.XYZ);

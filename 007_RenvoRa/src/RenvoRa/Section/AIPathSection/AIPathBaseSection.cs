@@ -216,6 +216,7 @@ namespace RenvoRa.Section.AIPathSection
                 // keeps its last value.
                 if ( FirstLevel <= 0 )
                 {
+                    tempOffsetX = deltaX;
                     return;
                 }
 

@@ -7,6 +7,7 @@ namespace RenvoRa.Section.AIPathSection
     [Serializable]
     public class PipeSection : CircleBaseSection
     {
+        private const string PipeSectionName = "PipeSection";
         public float HeatPreservation;
 
         public PipeSection(PointF location, double Diameter, double Diameters, double heatPreservation, double designScale,

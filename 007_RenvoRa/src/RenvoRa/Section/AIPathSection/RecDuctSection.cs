@@ -9,6 +9,7 @@ namespace RenvoRa.Section.AIPathSection
     [Serializable]
     public class RecDuctSection : RectangleBaseSection
     {
+        private const string RecDuctSectionName = "RecDuctSection";
         public float HeatPreservation;
         protected List<PointF> innerListPointF;
         public RecDuctSection(PointF location, double Width, double Height, double HeatPreservation, double designScale, Color color) : base(location, Width, Height, designScale, color)

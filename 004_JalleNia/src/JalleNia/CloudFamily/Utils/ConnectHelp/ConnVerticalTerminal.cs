@@ -1,7 +1,6 @@
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
-using JalleNia.CloudFamily.Utils.GeomHelp;
 
 namespace JalleNia.CloudFamily.Utils.ConnectHelp
 {

@@ -4,7 +4,6 @@ using Autodesk.Revit.DB.Structure;
 using JalleNia.CloudFamily.Utils.FamilyHelp;
 using JalleNia.CloudFamily.Utils.FilterElement;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
-using PluginUtils;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,8 +1,6 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
-using WELROREN.DataModel.Models.EntityManage.ZJCloudConn;
 using JalleNia.CloudFamily.Utils;
-using JalleNia.CloudFamily.Utils.ConnectModel.Services;
 using JalleNia.CloudFamily.Utils.FamilyHelp;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using System;

@@ -1,7 +1,5 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
-using WELROREN.PluginRevitAPI;
-using JalleNia.CloudFamily.Utils.DeleteHelp;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using System;
 using System.Collections.Generic;

@@ -31,8 +31,6 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
     /// }
     /// </code>
     /// </example>
-    [TransactionAttribute(TransactionMode.Manual)]
-    [RegenerationAttribute(RegenerationOption.Manual)]
     public partial class DuctConnectHelp
     {
         /// <summary>

@@ -9,8 +9,6 @@ using JalleNia.CloudFamily.Utils.ConnectHelp;
 using Point = Autodesk.Revit.DB.Point;
 using Stream = System.IO.Stream;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
-using JalleNia.CloudFamily.Utils.RevitHelp;
-using JalleNia.DataModel.DataServices.AccoreConsole.Model;
 using JalleNia.CloudFamily.Utils.FamilyHelp;
 
 namespace JalleNia.CloudFamily.Utils.ConnectHelp
@@ -18,8 +16,6 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
     /// <summary>
     /// 创建风管
     /// </summary>
-    [Transaction(TransactionMode.Manual)]
-    [Regeneration(RegenerationOption.Manual)]
     public partial class DuctConnectHelp
     {
         /// <summary>

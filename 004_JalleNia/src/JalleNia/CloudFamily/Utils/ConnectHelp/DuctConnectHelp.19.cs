@@ -4,20 +4,15 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using JalleNia.CloudFamily.Utils.FamilyHelp;
-using JalleNia.CloudFamily.Utils.MathHelp;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
-using JalleNia.CloudFamily.Utils.ParamHelp;
 using JalleNia.CloudFamily.RevitAPI2016;
 using DB = Autodesk.Revit.DB;
-using STool = WELROREN.DataModel.Tools.StaticTool;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Attributes;
 using WELROREN.DataModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using WELROREN.DataModel.Enums;
 using Document = Autodesk.Revit.DB.Document;
-using Ex = WELROREN.DataModel.Extensions.ExtensionMethods;
 using Visibility = Autodesk.Revit.DB.Visibility;
 
 namespace JalleNia.CloudFamily.Utils.ConnectHelp

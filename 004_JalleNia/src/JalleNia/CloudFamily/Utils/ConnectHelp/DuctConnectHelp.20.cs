@@ -17,8 +17,6 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
     /// <summary>
     /// 使用风管连接工艺设备
     /// </summary>
-    [Transaction(TransactionMode.Manual)]
-    [Regeneration(RegenerationOption.Manual)]
     public partial class DuctConnectHelp
     {
         /// <summary>

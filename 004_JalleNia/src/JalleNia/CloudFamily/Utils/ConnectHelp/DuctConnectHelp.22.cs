@@ -5,18 +5,14 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Electrical;
-using FamilyLibraryPluginBase;
 using System.Windows;
 using System.Runtime.CompilerServices;
 using JalleNia.CloudFamily.Utils.FamilyHelp;
-using Com.CH_3D.Command.Family;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
-using JalleNia.CloudFamily.Utils.SpatialElementGeomCalculators;
 using Autodesk.Revit.DB.IFC;
-using WELROREN.Utils.Core;
 
 namespace JalleNia.CloudFamily.Utils.ConnectHelp
 {

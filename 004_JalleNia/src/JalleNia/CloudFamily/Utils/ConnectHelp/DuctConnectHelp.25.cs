@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
-using JalleNia.CloudFamily.Utils.CommandHelp;
-using JalleNia.CloudFamily.Utils.DucterHelp;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using JalleNia.CloudFamily.Utils;
 using Autodesk.Revit.UI;

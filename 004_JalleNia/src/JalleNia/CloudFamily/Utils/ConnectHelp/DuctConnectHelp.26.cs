@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
-using JalleNia.CloudFamily.Utils.AlgorithmHelp;
 using JalleNia.CloudFamily.Utils.FamilyHelp;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using JalleNia.CloudFamily.Utils.GeomHelp;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;

@@ -10,7 +10,6 @@ namespace JalleNia.CloudFamily.Utils.FamilyHelp
 
 	using MepCurveHelp;
 	using RevitAPI2016;
-	using HelpUtils;
 
 	public class RotateFamilyHelp
 	{
