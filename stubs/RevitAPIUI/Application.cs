@@ -161,14 +161,24 @@ namespace Autodesk.Revit.UI
         }
     }
 
+    // The view's zoom region keeps the window's 1280x800 aspect ratio, as Revit fits a zoom rectangle into the window.
     public class UIView
     {
-        XYZ min = new XYZ(-50, -50, 0), max = new XYZ(50, 50, 0);
+        const double Aspect = 1280.0 / 800.0;
+        XYZ min = new XYZ(-80, -50, 0), max = new XYZ(80, 50, 0);
         public UIView(ElementId viewId) { ViewId = viewId; }
         public ElementId ViewId { get; }
         public IList<XYZ> GetZoomCorners() => new List<XYZ> { min, max };
-        public void ZoomAndCenterRectangle(XYZ viewCorner1, XYZ viewCorner2) { min = viewCorner1; max = viewCorner2; }
         public Autodesk.Revit.DB.Rectangle GetWindowRectangle() => new Autodesk.Revit.DB.Rectangle(0, 0, 1280, 800);
+
+        public void ZoomAndCenterRectangle(XYZ viewCorner1, XYZ viewCorner2)
+        {
+            XYZ c = (viewCorner1 + viewCorner2) / 2;
+            double w = Math.Abs(viewCorner2.X - viewCorner1.X), h = Math.Abs(viewCorner2.Y - viewCorner1.Y);
+            if (w < h * Aspect) w = h * Aspect; else h = w / Aspect;
+            min = new XYZ(c.X - w / 2, c.Y - h / 2, Math.Min(viewCorner1.Z, viewCorner2.Z));
+            max = new XYZ(c.X + w / 2, c.Y + h / 2, Math.Max(viewCorner1.Z, viewCorner2.Z));
+        }
     }
 
     // The Revit 2013 name of the window rectangle; GetWindowRectangle's DB.Rectangle converts to it.

@@ -13,8 +13,8 @@ namespace SolteRia.LineLayout
     {
         /// <summary>
         /// Rebuilds tempPipes from the laid-out pipe sections and writes their new positions back
-        /// onto allRoomInfo. Sizes and coordinates are divided by JW6uSlpfw5. Convert.ToInt32
-        /// rounds halves to even, so 2.5 becomes 2. A zero JW6uSlpfw5 makes these conversions
+        /// onto allRoomInfo. Sizes and coordinates are divided by TdDrawingZoom. Convert.ToInt32
+        /// rounds halves to even, so 2.5 becomes 2. A zero TdDrawingZoom makes these conversions
         /// throw.
         /// </summary>
         private void RefreshTempLinkData(List<PipeSection> sectionAIPipe)
@@ -24,20 +24,20 @@ namespace SolteRia.LineLayout
             foreach (PipeSection item in sectionAIPipe)
             {
                 // When IsHAlign is false, X is measured from the far side. For example, with
-                // JW6uSlpfw5 = 2, Location.X = 300 and DuBup65SHQ = 1000, Xlocation = 1000 - 150 =
+                // TdDrawingZoom = 2, Location.X = 300 and GqDesignWidth = 1000, Xlocation = 1000 - 150 =
                 // 850.
                 var temp = new EquipmentData()
                 {
                     ProjectGuid = item.Id,
                     LineType = "管道",
-                    Height = Convert.ToInt32(item.HDiameter / JW6uSlpfw5),
-                    Width = Convert.ToInt32(item.WDiameter / JW6uSlpfw5),
+                    Height = Convert.ToInt32(item.HDiameter / TdDrawingZoom),
+                    Width = Convert.ToInt32(item.WDiameter / TdDrawingZoom),
                     HAlign = Convert.ToBoolean(item.IsHAlign),
-                    Xlocation = Convert.ToBoolean(item.IsHAlign) ? Convert.ToInt32(item.Location.X / JW6uSlpfw5) : Convert.ToInt32(DuBup65SHQ - item.Location.X / JW6uSlpfw5),
-                    Ylocation = Convert.ToInt32(item.Location.Y / JW6uSlpfw5),
+                    Xlocation = Convert.ToBoolean(item.IsHAlign) ? Convert.ToInt32(item.Location.X / TdDrawingZoom) : Convert.ToInt32(GqDesignWidth - item.Location.X / TdDrawingZoom),
+                    Ylocation = Convert.ToInt32(item.Location.Y / TdDrawingZoom),
                     LineSystemName = item.SystemName,
                     projectID = 1,
-                    HeatPreservation = Convert.ToInt32(item.HeatPreservation / JW6uSlpfw5),
+                    HeatPreservation = Convert.ToInt32(item.HeatPreservation / TdDrawingZoom),
                     SectionLevel = item.GetLevel()
                 };
                 // Only the diameter, system and position reach the FormPipe. Height and insulation
@@ -77,11 +77,11 @@ namespace SolteRia.LineLayout
                 {
                     ProjectGuid = item.Id,
                     LineType = "桥架",
-                    Height = Convert.ToInt32(item.height / JW6uSlpfw5),
-                    Width = Convert.ToInt32(item.width / JW6uSlpfw5),
+                    Height = Convert.ToInt32(item.height / TdDrawingZoom),
+                    Width = Convert.ToInt32(item.width / TdDrawingZoom),
                     HAlign = Convert.ToBoolean(item.IsHAlign),
-                    Xlocation = Convert.ToBoolean(item.IsHAlign) ? Convert.ToInt32(item.Location.X / JW6uSlpfw5) : Convert.ToInt32(DuBup65SHQ - item.Location.X / JW6uSlpfw5),
-                    Ylocation = Convert.ToInt32(item.Location.Y / JW6uSlpfw5),
+                    Xlocation = Convert.ToBoolean(item.IsHAlign) ? Convert.ToInt32(item.Location.X / TdDrawingZoom) : Convert.ToInt32(GqDesignWidth - item.Location.X / TdDrawingZoom),
+                    Ylocation = Convert.ToInt32(item.Location.Y / TdDrawingZoom),
                     LineSystemName = item.SystemName,
                     projectID = 1,
                     SectionLevel = item.GetLevel()
@@ -119,14 +119,14 @@ namespace SolteRia.LineLayout
                 {
                     ProjectGuid = item.Id,
                     LineType = "风管",
-                    Height = Convert.ToInt32(item.height / JW6uSlpfw5),
-                    Width = Convert.ToInt32(item.width / JW6uSlpfw5),
+                    Height = Convert.ToInt32(item.height / TdDrawingZoom),
+                    Width = Convert.ToInt32(item.width / TdDrawingZoom),
                     HAlign = Convert.ToBoolean(item.IsHAlign),
-                    Xlocation = Convert.ToBoolean(item.IsHAlign) ? Convert.ToInt32(item.Location.X / JW6uSlpfw5) : Convert.ToInt32(DuBup65SHQ - item.Location.X / JW6uSlpfw5),
-                    Ylocation = Convert.ToInt32(item.Location.Y / JW6uSlpfw5),
+                    Xlocation = Convert.ToBoolean(item.IsHAlign) ? Convert.ToInt32(item.Location.X / TdDrawingZoom) : Convert.ToInt32(GqDesignWidth - item.Location.X / TdDrawingZoom),
+                    Ylocation = Convert.ToInt32(item.Location.Y / TdDrawingZoom),
                     LineSystemName = item.SystemName,
                     projectID = 1,
-                    HeatPreservation = Convert.ToInt32(item.HeatPreservation / JW6uSlpfw5),
+                    HeatPreservation = Convert.ToInt32(item.HeatPreservation / TdDrawingZoom),
                     SectionLevel = item.GetLevel()
                 };
                 var tempPipe = new FormDuct();
@@ -164,40 +164,40 @@ namespace SolteRia.LineLayout
             BaseSection.LevelList = new List<double>();
 
             // The manager and its UI are set up only on the first load. Later loads reuse them.
-            if (yjHu5XX6a3 == null)
+            if (td_Drawing == null)
             {
-                yjHu5XX6a3 = new DrawInfoManager();
-                DvwuRQTeCq.InitUI(yjHu5XX6a3);
+                td_Drawing = new DrawInfoManager();
+                designPanel.InitUI(td_Drawing);
             }
 
             // The ratio must be known before the property list and RefreshDesignData, since later
             // conversions divide by it.
-            JW6uSlpfw5 = GetDimensionRatio();
+            TdDrawingZoom = xs();
 
             // The row order is fixed and does not follow the member names. Reordering changes
             // which value each grid row shows.
             List<LinePropertyData> properties = new List<LinePropertyData>()
             {
-                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.a.ToString(), codeValue = "" },
-                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.b.ToString(), codeValue = "" },
-                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.d.ToString(), codeValue = "" },
-                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.g.ToString(), codeValue = "" },
-                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.e.ToString(), codeValue = "" },
-                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.h.ToString(), codeValue = "" },
-                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.i.ToString(), codeValue = "" },
-                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.c.ToString(), codeValue = "" },
-                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.qf.ToString(), codeValue = "" },
-                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.rf.ToString(), codeValue = "" },
-                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.j.ToString(), codeValue = "" },
-                new LinePropertyData() { PropertyName = "", PropertyValue = JonuthWnf0.k.ToString(), codeValue = "" },
-                new LinePropertyData() { PropertyName = "", PropertyValue = DuBup65SHQ.ToString(), codeValue = "" },
-                new LinePropertyData() { PropertyName = "", PropertyValue = Ewgu9S8Cke.ToString(), codeValue = "" }
+                new LinePropertyData() { PropertyName = "", PropertyValue = m_matchingValue.a.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = m_matchingValue.b.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = m_matchingValue.d.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = m_matchingValue.g.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = m_matchingValue.e.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = m_matchingValue.h.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = m_matchingValue.i.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = m_matchingValue.c.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = m_matchingValue.qf.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = m_matchingValue.rf.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = m_matchingValue.j.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = m_matchingValue.k.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = GqDesignWidth.ToString(), codeValue = "" },
+                new LinePropertyData() { PropertyName = "", PropertyValue = GqDesignHeight.ToString(), codeValue = "" }
             };
             // A plain List raises no change events, so later edits to it do not reach the grid
             // without rebinding.
-            b8TuPIEYc8.DataSource = properties;
+            dgvLines.DataSource = properties;
 
-            RefreshDesignData();
+            LoadEquipmentList();
         }
 
         /// <summary>
@@ -229,32 +229,32 @@ namespace SolteRia.LineLayout
 
             // A depth of 1 lays everything out as one row by direction. A depth above 1 stacks
             // group by group. Any other depth places nothing.
-            int _branchDepth = getBranchDepth(roomInfo1);
+            int _branchDepth = GetEquipmentTagNumber(roomInfo1);
 
-            // Without auto layout, or with no JonuthWnf0, the sorted data comes back unplaced.
-            if (JonuthWnf0 != null && isAutoLay)
+            // Without auto layout, or with no m_matchingValue, the sorted data comes back unplaced.
+            if (m_matchingValue != null && isAutoLay)
             {
                 var itemSection = new List<BaseSection>();
 
                 // Iterating a copy keeps the loop valid if Refresh alters AllSections.
-                if (DvwuRQTeCq._DrawInfoOperator != null && DvwuRQTeCq._DrawInfoOperator.AllSections != null)
+                if (designPanel._DrawInfoOperator != null && designPanel._DrawInfoOperator.AllSections != null)
                 {
-                    itemSection.AddRange(DvwuRQTeCq._DrawInfoOperator.AllSections);
+                    itemSection.AddRange(designPanel._DrawInfoOperator.AllSections);
                     foreach (BaseSection item in itemSection)
                     {
-                        DvwuRQTeCq._DrawInfoOperator.Refresh(item);
+                        designPanel._DrawInfoOperator.Refresh(item);
                     }
                 }
 
                 // 初始化排布参数
 
                 string ductLabelMsg = "";
-                var ductHeight = GetDuctLayoutHeight(roomInfo1.lstDuct, ref ductLabelMsg);
+                var ductHeight = GetDuctHeight(roomInfo1.lstDuct, ref ductLabelMsg);
                 string dToRoomDuctLableMsg = ductLabelMsg;
                 double firstLineY;
                 // Example for depth above 1: ductHeight 400, a 100 and c 200 give firstLineY = 400
                 // + 100 + 100 = 600.
-                firstLineY = _branchDepth != 1 ? ductHeight + JonuthWnf0.a + JonuthWnf0.c / 2 : GetMainDuctTop(roomInfo1, ref dToRoomDuctLableMsg) + JonuthWnf0.c / 2;
+                firstLineY = _branchDepth != 1 ? ductHeight + m_matchingValue.a + m_matchingValue.c / 2 : GetCableTrayStandHeight(roomInfo1, ref dToRoomDuctLableMsg) + m_matchingValue.c / 2;
 
                 if (_branchDepth == 1)
                 {
@@ -286,7 +286,7 @@ namespace SolteRia.LineLayout
                     roomInfo1.lstDuct = roomInfo1.lstDuct.OrderBy(v => v.nDuctLeft).ThenByDescending(v => v.nDuctDimmerOrWidth).ToList();
                     roomInfo1.lstCableTray = roomInfo1.lstCableTray.OrderBy(v => v.nCableTrayLeft).ThenByDescending(v => v.nCableTrayHeight).ToList();
 
-                    List<RoomInfoSeciton> layoutList = splitRoomInfo(roomInfo1);
+                    List<RoomInfoSeciton> layoutList = CutListData(roomInfo1);
                     foreach (var item1 in layoutList)
                     {
                         // A group holding only ducts is stacked below the previous group.
@@ -303,17 +303,17 @@ namespace SolteRia.LineLayout
                                 nInitNextDuctDistanceTemp = typeInterval;
                                 // Example: previous typeInterval 600, duct height 400, a 100 and c
                                 // 200 give 1300. The ducts then start at 600 + 100 = 700.
-                                typeInterval = GetDuctLayoutHeight(item1.lstDuct, ref ductLabelMsg) + JonuthWnf0.a + typeInterval + JonuthWnf0.c;
+                                typeInterval = GetDuctHeight(item1.lstDuct, ref ductLabelMsg) + m_matchingValue.a + typeInterval + m_matchingValue.c;
                             }
 
                             // ductLabelMsg is passed by ref and shared across groups, so each
                             // group gets the message left by the latest height call.
                             List<FormDuct> listDuctTemp = item1.lstDuct.OrderByDescending(v => v.nDuctHeight).ThenByDescending(v => v.nDuctDimmerOrWidth).ToList();
 
-                            RecDuctSection recDuctSectionOutput = LayoutDucts(
+                            RecDuctSection recDuctSectionOutput = SetRecDuctSection(
                                 null,
                                 listDuctTemp,
-                                (index == 1 ? 0 : nInitNextDuctDistanceTemp + JonuthWnf0.c / 2),
+                                (index == 1 ? 0 : nInitNextDuctDistanceTemp + m_matchingValue.c / 2),
                                 typeInterval,
                                 ductLabelMsg,
                                 0
@@ -327,7 +327,7 @@ namespace SolteRia.LineLayout
                             // grows by the group's height plus c.
                             double firstPointHasUpLine = typeInterval;
 
-                            typeInterval = GetBranchLayoutHeight(item1, ref branchMsg) + typeInterval + JonuthWnf0.c;
+                            typeInterval = GetPipeStandHeight(item1, ref branchMsg) + typeInterval + m_matchingValue.c;
 
                             double upperX = 0, lowerX = 0;
 
@@ -369,7 +369,7 @@ namespace SolteRia.LineLayout
 
             List<FormDuct> ductList = roomInfo1.lstDuct.Where(v => v.nDirection == d).ToList();
 
-            diametersX = LayoutEquipmentByDirection(d, pipeList, ductList, cabList, diametersX, typeInterval);
+            diametersX = MoreRightPlace(d, pipeList, ductList, cabList, diametersX, typeInterval);
             return diametersX;
         }
 
@@ -395,42 +395,42 @@ namespace SolteRia.LineLayout
             RecDuctSection recDuctSection = null;
 
             // Example: firstPointHasUpLine 600 and c 200 give startX 700.
-            double startX = firstPointHasUpLine + JonuthWnf0.c / 2;
+            double startX = firstPointHasUpLine + m_matchingValue.c / 2;
 
             if (ductList.Count > 0)
             {
                 if (roomInfo1.lstPipe.Count > 0)
                 {
-                    pipeSection = LayoutPipes(roomInfo1.lstPipe, startX, typeInterval, "", odlY, index);
-                    recDuctSection = LayoutDucts(pipeSection, ductList, index == 1 ? 0 : startX, typeInterval, "", odlY, index);
+                    pipeSection = SetPipeSection(roomInfo1.lstPipe, startX, typeInterval, "", odlY, index);
+                    recDuctSection = SetRecDuctSection(pipeSection, ductList, index == 1 ? 0 : startX, typeInterval, "", odlY, index);
 
                     if (roomInfo1.lstCableTray.Count > 0)
                     {
-                        cableTraySection = LayoutCableTrays(recDuctSection, roomInfo1.lstCableTray, startX, typeInterval, "", odlY, index, 9);
+                        cableTraySection = CreateCableTraySection(recDuctSection, roomInfo1.lstCableTray, startX, typeInterval, "", odlY, index, 9);
                     }
                 }
                 else if (roomInfo1.lstCableTray.Count > 0)
                 {
-                    recDuctSection = LayoutDucts(null, ductList, index == 1 ? 0 : startX, typeInterval, "", odlY, index);
-                    cableTraySection = LayoutCableTrays(recDuctSection, roomInfo1.lstCableTray, startX, typeInterval, "", odlY, index, 9);
+                    recDuctSection = SetRecDuctSection(null, ductList, index == 1 ? 0 : startX, typeInterval, "", odlY, index);
+                    cableTraySection = CreateCableTraySection(recDuctSection, roomInfo1.lstCableTray, startX, typeInterval, "", odlY, index, 9);
                 }
                 else
                 {
-                    recDuctSection = LayoutDucts(null, ductList, index == 1 ? 0 : startX, typeInterval, "", odlY, index);
+                    recDuctSection = SetRecDuctSection(null, ductList, index == 1 ? 0 : startX, typeInterval, "", odlY, index);
                 }
             }
             else if (pipeList.Count > 0)
             {
-                pipeSection = LayoutPipes(pipeList, startX, typeInterval, "", odlY, index);
+                pipeSection = SetPipeSection(pipeList, startX, typeInterval, "", odlY, index);
 
                 if (cabList.Count > 0)
                 {
-                    cableTraySection = LayoutCableTrays(pipeSection, cabList, startX, typeInterval, "", 0, index, 9);
+                    cableTraySection = CreateCableTraySection(pipeSection, cabList, startX, typeInterval, "", 0, index, 9);
                 }
             }
             else if (cabList.Count > 0)
             {
-                cableTraySection = LayoutCableTrays(null, cabList, startX, typeInterval, "", odlY, index, 9);
+                cableTraySection = CreateCableTraySection(null, cabList, startX, typeInterval, "", odlY, index, 9);
             }
 
             // Trays take precedence over pipes, and pipes over ducts, when choosing the returned
@@ -438,17 +438,17 @@ namespace SolteRia.LineLayout
             // ducts, all in converted units.
             if (cableTraySection != null)
             {
-                odlY = cableTraySection.Location.X / JW6uSlpfw5 - cableTraySection.width / JW6uSlpfw5 / 2;
+                odlY = cableTraySection.Location.X / TdDrawingZoom - cableTraySection.width / TdDrawingZoom / 2;
             }
             else if (pipeSection != null)
             {
-                // Example: Location.X 2000, WDiameter 400, insulation 0 and JW6uSlpfw5 2 give 1000
+                // Example: Location.X 2000, WDiameter 400, insulation 0 and TdDrawingZoom 2 give 1000
                 // - 100 = 900.
-                odlY = pipeSection.Location.X / JW6uSlpfw5 - pipeSection.WDiameter / JW6uSlpfw5 / 2 - pipeSection.HeatPreservation / JW6uSlpfw5;
+                odlY = pipeSection.Location.X / TdDrawingZoom - pipeSection.WDiameter / TdDrawingZoom / 2 - pipeSection.HeatPreservation / TdDrawingZoom;
             }
             else if (recDuctSection != null)
             {
-                odlY = recDuctSection.Location.X / JW6uSlpfw5 - recDuctSection.width / JW6uSlpfw5 / 2 - recDuctSection.HeatPreservation / JW6uSlpfw5;
+                odlY = recDuctSection.Location.X / TdDrawingZoom - recDuctSection.width / TdDrawingZoom / 2 - recDuctSection.HeatPreservation / TdDrawingZoom;
             }
 
             return odlY;

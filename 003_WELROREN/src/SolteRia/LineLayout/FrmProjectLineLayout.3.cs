@@ -8,10 +8,8 @@ using RenvoRa;
 using RenvoRa.Section;
 using RenvoRa.Section.AIPathSection;
 
-using HYViewModel;
 
 using WELROREN.DataModel;
-using WELROREN.DataModel.Extensions;
 using WELROREN.Utils;
 
 using Newtonsoft.Json;
@@ -36,11 +34,11 @@ namespace SolteRia.LineLayout
         /// </summary>
         private double MoreRightPlace(int index, List<FormPipe> lstPipesol, List<FormDuct> lstDuctsol, List<FormCableTray> lstCableTraysol,double x, double realLevel )
         {
-            PipeSection circleBaseSection = CreatePipeSection(lstPipesol, 0,realLevel, "",  x, 0);
+            PipeSection circleBaseSection = SetPipeSection(lstPipesol, 0,realLevel, "",  x, 0);
 
             // The ducts are anchored on the pipe section, so they start past the pipes' outer
             // edge. The trays then anchor on whichever of the two was built last.
-            RecDuctSection recBaseSection = CreateRecDuctSection( circleBaseSection, lstDuctsol, 0, realLevel, "",  x, 0);
+            RecDuctSection recBaseSection = SetRecDuctSection( circleBaseSection, lstDuctsol, 0, realLevel, "",  x, 0);
 
             CableTraySection temp = null;
 
@@ -57,18 +55,18 @@ namespace SolteRia.LineLayout
 
             if (temp != null)
             {
-                // Section locations and widths are stored multiplied by scale, hence the
-                // divisions. Example: X 1200, width 400, scale 2 gives 600 - 100 = 500.
-                x = temp.Location.X / scale - temp.width / scale / 2;
+                // Section locations and widths are stored multiplied by TdDrawingZoom, hence the
+                // divisions. Example: X 1200, width 400, TdDrawingZoom 2 gives 600 - 100 = 500.
+                x = temp.Location.X / TdDrawingZoom - temp.width / TdDrawingZoom / 2;
             }
             else if (recBaseSection != null)
             {
                 // Insulation thickness counts toward the edge, so the next item clears it.
-                x = recBaseSection.Location.X / scale - recBaseSection.width / scale / 2 - recBaseSection.HeatPreservation / scale;
+                x = recBaseSection.Location.X / TdDrawingZoom - recBaseSection.width / TdDrawingZoom / 2 - recBaseSection.HeatPreservation / TdDrawingZoom;
             }
             else if (circleBaseSection != null)
             {
-                x = circleBaseSection.Location.X / scale - circleBaseSection.WDiameter / scale / 2 - circleBaseSection.HeatPreservation / scale;
+                x = circleBaseSection.Location.X / TdDrawingZoom - circleBaseSection.WDiameter / TdDrawingZoom / 2 - circleBaseSection.HeatPreservation / TdDrawingZoom;
             }
 
             return x;
@@ -76,7 +74,7 @@ namespace SolteRia.LineLayout
 
         /// <summary>
         /// Rebuilds the cross-section from the stored room data plus the temporary items and
-        /// returns the merged lists. With init false or no layoutLocation, only the lists are
+        /// returns the merged lists. With init false or no m_matchingValue, only the lists are
         /// rebuilt and the panel redrawn.
         /// </summary>
         private RoomInfoSeciton InitR(bool init = true)
@@ -96,7 +94,7 @@ namespace SolteRia.LineLayout
 
             // This runs before the temporary items are appended, so only the items from
             // allRoomInfo pass through it here.
-            EraseList(sol);
+            EnsureUniqueGuids(sol);
 
             sol.lstPipe.AddRange(tempPipes);
             sol.lstDuct.AddRange(tempDucts);
@@ -113,41 +111,41 @@ namespace SolteRia.LineLayout
                 return sol;
             }
 
-            int index = GetMaxLevel(sol);
+            int index = GetEquipmentTagNumber(sol);
 
-            if (layoutLocation != null && init)
+            if (m_matchingValue != null && init)
             {
                 List<BaseSection> lstSections = new List<BaseSection>();
-                if (designPanel1._DrawInfoOperator!=null && designPanel1._DrawInfoOperator.AllSections != null)
+                if (designPanel._DrawInfoOperator!=null && designPanel._DrawInfoOperator.AllSections != null)
                 {
-                    lstSections.AddRange(designPanel1._DrawInfoOperator.AllSections);
+                    lstSections.AddRange(designPanel._DrawInfoOperator.AllSections);
                     foreach (var item in lstSections)
                     {
-                        designPanel1._DrawInfoOperator.Refresh(item);
+                        designPanel._DrawInfoOperator.Refresh(item);
                     }
                 }
                 string strbase = "";
-                double level = GetBaseLevel(sol.lstDuct, ref strbase);
+                double level = GetDuctHeight(sol.lstDuct, ref strbase);
                 string str = strbase;
                 // With several layers, the first height comes from the duct base plus spacing a
                 // and half of c. A single layer uses GetFirstLevel instead. Example: base 400, a
                 // 100, c 50 gives 525.
-                double realLevel = index != 1 ? (level + layoutLocation.a + layoutLocation.c / 2) : (GetFirstLevel(sol, ref str) + layoutLocation.c / 2);
+                double realLevel = index != 1 ? (level + m_matchingValue.a + m_matchingValue.c / 2) : (GetCableTrayStandHeight(sol, ref str) + m_matchingValue.c / 2);
                 // The level fields on BaseSection are static and shared by every section, so they
                 // are cleared before new levels are recorded.
                 BaseSection.RefreshLevel();
                 BaseSection.LevelList.Clear();
-                BaseSection.FirstLevel = realLevel * scale;
+                BaseSection.FirstLevel = realLevel * TdDrawingZoom;
 
                 if (index == 1)
                 {
-                    SupportSection supportSection1 = CreateSupportSection(realLevel, layoutLocation.c);
+                    SupportSection supportSection1 = CreateSupport(realLevel, m_matchingValue.c);
 
-                    AddSupportSection(supportSection1);
+                    CreateTag(supportSection1);
 
-                    PipeSection circleBaseSection = CreatePipeSection(sol.lstPipe, 0, realLevel, str, 0, 0);
+                    PipeSection circleBaseSection = SetPipeSection(sol.lstPipe, 0, realLevel, str, 0, 0);
 
-                    RecDuctSection recBaseSection = CreateRecDuctSection(circleBaseSection, sol.lstDuct, 0, realLevel, str, 0, 0);
+                    RecDuctSection recBaseSection = SetRecDuctSection(circleBaseSection, sol.lstDuct, 0, realLevel, str, 0, 0);
 
                     if (recBaseSection != null)
                     {
@@ -169,7 +167,7 @@ namespace SolteRia.LineLayout
                     SupportSection supporto = null;
                     // Each entry is one layer. realLevelo carries the previous layer's height
                     // forward, so the order of this list sets the stacking order.
-                    List<RoomInfoSeciton> lstr = GetStructList(sol);
+                    List<RoomInfoSeciton> lstr = CutListData(sol);
 
                     foreach (var item in lstr)
                     {
@@ -186,12 +184,12 @@ namespace SolteRia.LineLayout
                                 // Later duct-only layers stack on the previous one. Example:
                                 // previous 525, duct base 300, a 100, c 50 gives 300 + 100 + 525 +
                                 // 50 = 975. Their bottom reference becomes 525 + 25 = 550.
-                                realLevelo = GetBaseLevel(item.lstDuct, ref strbase) + layoutLocation.a + realLevelo + layoutLocation.c;
+                                realLevelo = GetDuctHeight(item.lstDuct, ref strbase) + m_matchingValue.a + realLevelo + m_matchingValue.c;
                             }
-                            supporto = CreateSupportSection(realLevelo, layoutLocation.c);
+                            supporto = CreateSupport(realLevelo, m_matchingValue.c);
                             // The first layer's ducts measure from 0; later ones measure from the
                             // previous height plus half of c.
-                            CreateRecDuctSection(null, item.lstDuct, i == 1 ? 0 : realLevelooo+ layoutLocation.c/2, realLevelo, strbase, 0, 0);
+                            SetRecDuctSection(null, item.lstDuct, i == 1 ? 0 : realLevelooo+ m_matchingValue.c/2, realLevelo, strbase, 0, 0);
                            
                         }
                         else
@@ -203,45 +201,45 @@ namespace SolteRia.LineLayout
 
                             // Mixed layers add no spacing a. On the first pass realLevelo is still
                             // 0, so the height is the structure base plus c.
-                            realLevelo = GetStructBase(item, ref str1) + realLevelo + layoutLocation.c;
+                            realLevelo = GetPipeStandHeight(item, ref str1) + realLevelo + m_matchingValue.c;
 
-                            supporto = CreateSupportSection(realLevelo, layoutLocation.c);
+                            supporto = CreateSupport(realLevelo, m_matchingValue.c);
 
 
                             if (item.lstDuct.Count > 0)
                             {
                                 if (item.lstPipe.Count > 0)
                                 {
-                                    PipeSection circleBaseSection = CreatePipeSection(item.lstPipe, realLevelooo + layoutLocation.c / 2, realLevelo, str1, 0, 0);
+                                    PipeSection circleBaseSection = SetPipeSection(item.lstPipe, realLevelooo + m_matchingValue.c / 2, realLevelo, str1, 0, 0);
 
                                     // Ducts here take strbase, the value last written by
                                     // GetBaseLevel, while pipes and trays take str1.
-                                    RecDuctSection recBaseSection = CreateRecDuctSection(circleBaseSection, item.lstDuct, i == 1 ? 0 : realLevelooo + layoutLocation.c / 2, realLevelo, strbase, 0, 0);
+                                    RecDuctSection recBaseSection = SetRecDuctSection(circleBaseSection, item.lstDuct, i == 1 ? 0 : realLevelooo + m_matchingValue.c / 2, realLevelo, strbase, 0, 0);
 
 
                                     if (item.lstCableTray.Count > 0)
                                     {
-                                        CreateCableTraySection(recBaseSection, item.lstCableTray, realLevelooo + layoutLocation.c / 2, realLevelo, str1, 0, 0);
+                                        CreateCableTraySection(recBaseSection, item.lstCableTray, realLevelooo + m_matchingValue.c / 2, realLevelo, str1, 0, 0);
                                     }
                                 }
                                 else if (item.lstCableTray.Count > 0)
                                 {
-                                    RecDuctSection recBaseSection = CreateRecDuctSection(null, item.lstDuct, i == 1 ? 0 : realLevelooo + layoutLocation.c/2, realLevelo, strbase, 0, 0);
-                                    CreateCableTraySection(recBaseSection, item.lstCableTray, realLevelooo + layoutLocation.c / 2, realLevelo, str1, 0, 0);
+                                    RecDuctSection recBaseSection = SetRecDuctSection(null, item.lstDuct, i == 1 ? 0 : realLevelooo + m_matchingValue.c/2, realLevelo, strbase, 0, 0);
+                                    CreateCableTraySection(recBaseSection, item.lstCableTray, realLevelooo + m_matchingValue.c / 2, realLevelo, str1, 0, 0);
                                 }
                                 else
                                 {
-                                    RecDuctSection recBaseSection = CreateRecDuctSection(null, item.lstDuct, i == 1 ? 0 : realLevelooo + layoutLocation.c/2, realLevelo, strbase, 0, 0);
+                                    RecDuctSection recBaseSection = SetRecDuctSection(null, item.lstDuct, i == 1 ? 0 : realLevelooo + m_matchingValue.c/2, realLevelo, strbase, 0, 0);
                                 
                                 }
                             }
                             else if (item.lstPipe.Count > 0)
                             {
-                                PipeSection circleBaseSection = CreatePipeSection(item.lstPipe, realLevelooo + layoutLocation.c / 2, realLevelo, str1, 0, 0);
+                                PipeSection circleBaseSection = SetPipeSection(item.lstPipe, realLevelooo + m_matchingValue.c / 2, realLevelo, str1, 0, 0);
 
                                 if (item.lstCableTray.Count > 0)
                                 {
-                                    CreateCableTraySection(circleBaseSection, item.lstCableTray, realLevelooo + layoutLocation.c / 2, realLevelo, str1, 0, 0);
+                                    CreateCableTraySection(circleBaseSection, item.lstCableTray, realLevelooo + m_matchingValue.c / 2, realLevelo, str1, 0, 0);
                                 }
 
 
@@ -251,7 +249,7 @@ namespace SolteRia.LineLayout
                           
                                 if (item.lstCableTray.Count > 0)
                                 {
-                                    CreateCableTraySection(null, item.lstCableTray, realLevelooo + layoutLocation.c / 2, realLevelo, str1, 0, 0);
+                                    CreateCableTraySection(null, item.lstCableTray, realLevelooo + m_matchingValue.c / 2, realLevelo, str1, 0, 0);
                                 }
 
                             }
@@ -264,29 +262,29 @@ namespace SolteRia.LineLayout
                         // layer still goes into LevelList.
                         if (BaseSection.FirstLevel == 0)
                         {
-                            BaseSection.FirstLevel = realLevelo * scale;
+                            BaseSection.FirstLevel = realLevelo * TdDrawingZoom;
                         }
                         else if (BaseSection.SecondLevel == 0)
                         {
-                            BaseSection.SecondLevel = realLevelo * scale;
+                            BaseSection.SecondLevel = realLevelo * TdDrawingZoom;
                         }
                         else if (BaseSection.ThirdLevel == 0)
                         {
-                            BaseSection.ThirdLevel = realLevelo * scale;
+                            BaseSection.ThirdLevel = realLevelo * TdDrawingZoom;
                         }
                         else if (BaseSection.FourthLevel == 0)
                         {
-                            BaseSection.FourthLevel = realLevelo * scale;
+                            BaseSection.FourthLevel = realLevelo * TdDrawingZoom;
                         }
 
-                        BaseSection.LevelList.Add(realLevelo * scale);
+                        BaseSection.LevelList.Add(realLevelo * TdDrawingZoom);
 
                         i++;
                     }
 
                     if (supporto != null)
                     {
-                        AddSupportSection(supporto);
+                        CreateTag(supporto);
                     }
 
                 }
@@ -295,8 +293,8 @@ namespace SolteRia.LineLayout
             }
 
             // Runs on every non-empty call, including when nothing was rebuilt.
-            designPanel1.Refresh();
-            designPanel1.Invalidate();
+            designPanel.Refresh();
+            designPanel.Invalidate();
 
             return sol;
         }
@@ -315,17 +313,17 @@ namespace SolteRia.LineLayout
             {
                 if (index > 4)
                 {
-                    x = panelWidth - layoutLocation.b;
+                    x = GqDesignWidth - m_matchingValue.b;
                 }
                 else
                 {
-                    x = layoutLocation.b;
+                    x = m_matchingValue.b;
                 }
             }
             else
             {
-                if (index > 4) x -= layoutLocation.b;
-                else x += layoutLocation.b;
+                if (index > 4) x -= m_matchingValue.b;
+                else x += m_matchingValue.b;
             }
 
             // Next to an existing pipe or duct, the start moves past its outer edge, insulation
@@ -336,16 +334,16 @@ namespace SolteRia.LineLayout
                 if (sectionHistory is PipeSection)
                 {
                     if (index > 4)
-                        x = sectionHistory.Location.X / scale - ((PipeSection)sectionHistory).WDiameter / scale / 2 - ((PipeSection)sectionHistory).HeatPreservation / scale - layoutLocation.i;
+                        x = sectionHistory.Location.X / TdDrawingZoom - ((PipeSection)sectionHistory).WDiameter / TdDrawingZoom / 2 - ((PipeSection)sectionHistory).HeatPreservation / TdDrawingZoom - m_matchingValue.i;
                     else
-                        x = sectionHistory.Location.X / scale + ((PipeSection)sectionHistory).WDiameter / scale / 2 + ((PipeSection)sectionHistory).HeatPreservation / scale + layoutLocation.i;
+                        x = sectionHistory.Location.X / TdDrawingZoom + ((PipeSection)sectionHistory).WDiameter / TdDrawingZoom / 2 + ((PipeSection)sectionHistory).HeatPreservation / TdDrawingZoom + m_matchingValue.i;
                 }
                 else if (sectionHistory is RecDuctSection)
                 {
                     if (index > 4)
-                        x = sectionHistory.Location.X / scale - ((RecDuctSection)sectionHistory).width / scale / 2 - ((RecDuctSection)sectionHistory).HeatPreservation / scale - layoutLocation.i;
+                        x = sectionHistory.Location.X / TdDrawingZoom - ((RecDuctSection)sectionHistory).width / TdDrawingZoom / 2 - ((RecDuctSection)sectionHistory).HeatPreservation / TdDrawingZoom - m_matchingValue.i;
                     else
-                        x = sectionHistory.Location.X / scale + ((RecDuctSection)sectionHistory).width / scale / 2 + ((RecDuctSection)sectionHistory).HeatPreservation / scale + layoutLocation.i;
+                        x = sectionHistory.Location.X / TdDrawingZoom + ((RecDuctSection)sectionHistory).width / TdDrawingZoom / 2 + ((RecDuctSection)sectionHistory).HeatPreservation / TdDrawingZoom + m_matchingValue.i;
                 }
             }
 
@@ -362,19 +360,19 @@ namespace SolteRia.LineLayout
                     {
                         if (sectionHistory is PipeSection)
                         {
-                            tagSection = CreateSpaSection(sectionHistory.Location.X / scale - ((PipeSection)sectionHistory).HeatPreservation / scale - ((PipeSection)sectionHistory).WDiameter / scale / 2, TopLocation(height, item.nCableTrayHeight, layoutLocation.c), x, TopLocation(height, item.nCableTrayHeight, layoutLocation.c), "桥架");
+                            tagSection = SetTag(sectionHistory.Location.X / TdDrawingZoom - ((PipeSection)sectionHistory).HeatPreservation / TdDrawingZoom - ((PipeSection)sectionHistory).WDiameter / TdDrawingZoom / 2, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), x, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), "桥架");
 
                         }
                         else if (sectionHistory is RecDuctSection)
                         {
-                            tagSection = CreateSpaSection(sectionHistory.Location.X / scale - ((RecDuctSection)sectionHistory).HeatPreservation / scale - ((RecDuctSection)sectionHistory).width / scale / 2, TopLocation(height, item.nCableTrayHeight, layoutLocation.c), x, TopLocation(height, item.nCableTrayHeight, layoutLocation.c), "桥架");
+                            tagSection = SetTag(sectionHistory.Location.X / TdDrawingZoom - ((RecDuctSection)sectionHistory).HeatPreservation / TdDrawingZoom - ((RecDuctSection)sectionHistory).width / TdDrawingZoom / 2, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), x, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), "桥架");
 
                         }
 
                     }
                     else
                     {
-                        tagSection = CreateSpaSection(panelWidth, TopLocation(height, item.nCableTrayHeight, layoutLocation.c), x, TopLocation(height, item.nCableTrayHeight, layoutLocation.c), "桥架");
+                        tagSection = SetTag(GqDesignWidth, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), x, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), "桥架");
 
                     }
                     first = false;
@@ -386,11 +384,11 @@ namespace SolteRia.LineLayout
                 if (item.nDirection < 4 && item.nDirection > 0)
                 {
                     historyCableTrayx += item.nCableTrayWidth / 2;
-                    CableTraySection sectionTemp = AddCableTraySection(historyCableTrayx, TopLocation(height, item.nCableTrayHeight, layoutLocation.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    CableTraySection sectionTemp = CreateCableTray(historyCableTrayx, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
                     // Convert.ToInt16 rounds to the nearest value, ties to even, and throws
                     // OverflowException outside -32768 to 32767.
                     item.nCableTrayLeft = Convert.ToInt16(historyCableTrayx);
-                    item.nCableTrayTop = Convert.ToInt16(TopLocation(height, item.nCableTrayHeight, layoutLocation.c));
+                    item.nCableTrayTop = Convert.ToInt16(TopLocation(height, item.nCableTrayHeight, m_matchingValue.c));
                     // Level 0 means none was given and is stored as 1.
                     if (level == 0)
                     {
@@ -412,7 +410,7 @@ namespace SolteRia.LineLayout
                     {
                         // The tag spans from the previous tray's left edge to this tray's right
                         // edge and is linked to both trays.
-                        tagSection = CreateSpaSection(fbase.Location.X / scale - fbase.width / scale / 2, fbase.Location.Y / scale, historyCableTrayx + item.nCableTrayWidth / 2, fbase.Location.Y / scale, "桥架");
+                        tagSection = SetTag(fbase.Location.X / TdDrawingZoom - fbase.width / TdDrawingZoom / 2, fbase.Location.Y / TdDrawingZoom, historyCableTrayx + item.nCableTrayWidth / 2, fbase.Location.Y / TdDrawingZoom, "桥架");
                      
                         if (tagSection != null)
                         {
@@ -430,7 +428,7 @@ namespace SolteRia.LineLayout
                     // oy.
                     if (item.strCableTraySystemType == ysystemtype)
                     {
-                        tagSection = CreateSpaSection(historyCableTrayx, TopLocation(height, item.nCableTrayHeight, layoutLocation.c) - item.nCableTrayHeight / 2, historyCableTrayx, oy, "坐标");
+                        tagSection = SetTag(historyCableTrayx, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c) - item.nCableTrayHeight / 2, historyCableTrayx, oy, "坐标");
                         if (tagSection != null)
                         {
                             fbase.tagGuids.Add(tagSection.TagGuid);
@@ -438,14 +436,14 @@ namespace SolteRia.LineLayout
                     }
 
                     historyCableTrayx += item.nCableTrayWidth / 2;
-                    historyCableTrayx += layoutLocation.h;
+                    historyCableTrayx += m_matchingValue.h;
                 }
                 else
                 {
                     x -= item.nCableTrayWidth / 2;
-                    CableTraySection sectionTemp = AddCableTraySection(x, TopLocation(height, item.nCableTrayHeight, layoutLocation.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    CableTraySection sectionTemp = CreateCableTray(x, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
                     item.nCableTrayLeft = Convert.ToInt16(x);
-                    item.nCableTrayTop = Convert.ToInt16(TopLocation(height, item.nCableTrayHeight, layoutLocation.c));
+                    item.nCableTrayTop = Convert.ToInt16(TopLocation(height, item.nCableTrayHeight, m_matchingValue.c));
                     if (level == 0)
                     {
                         item.Level = 1;
@@ -464,7 +462,7 @@ namespace SolteRia.LineLayout
 
                     if (fbase != null)
                     {
-                        tagSection = CreateSpaSection(fbase.Location.X / scale - fbase.width / scale / 2, fbase.Location.Y / scale, x + item.nCableTrayWidth / 2, fbase.Location.Y / scale, "桥架");
+                        tagSection = SetTag(fbase.Location.X / TdDrawingZoom - fbase.width / TdDrawingZoom / 2, fbase.Location.Y / TdDrawingZoom, x + item.nCableTrayWidth / 2, fbase.Location.Y / TdDrawingZoom, "桥架");
 
                         if (tagSection != null)
                         {
@@ -482,7 +480,7 @@ namespace SolteRia.LineLayout
                     fbase = sectionTemp;
                     if (item.strCableTraySystemType == ysystemtype)
                     {
-                        tagSection = CreateSpaSection(x, TopLocation(height, item.nCableTrayHeight, layoutLocation.c) - item.nCableTrayHeight / 2, x, oy, "坐标");
+                        tagSection = SetTag(x, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c) - item.nCableTrayHeight / 2, x, oy, "坐标");
                         if (tagSection != null)
                         {
                             fbase.tagGuids.Add(tagSection.TagGuid);
@@ -490,7 +488,7 @@ namespace SolteRia.LineLayout
                     }
 
                     x -= item.nCableTrayWidth / 2;
-                    x -= layoutLocation.h;
+                    x -= m_matchingValue.h;
                 }
             }
             // Returns the last tray placed, or null for an empty list.
@@ -509,28 +507,28 @@ namespace SolteRia.LineLayout
             bool first = true;
             if (x == 0)
             {
-                x = panelWidth - layoutLocation.g;
+                x = GqDesignWidth - m_matchingValue.g;
             }
             else
             {
-                x -= layoutLocation.g;
+                x -= m_matchingValue.g;
             }
 
             if (sectionHistory != null)
             {
                 if (sectionHistory is PipeSection)
                 {
-                    x = sectionHistory.Location.X / scale - ((PipeSection)sectionHistory).WDiameter / scale / 2 - ((PipeSection)sectionHistory).HeatPreservation / scale - layoutLocation.i;
+                    x = sectionHistory.Location.X / TdDrawingZoom - ((PipeSection)sectionHistory).WDiameter / TdDrawingZoom / 2 - ((PipeSection)sectionHistory).HeatPreservation / TdDrawingZoom - m_matchingValue.i;
                 }
                 else if (sectionHistory is RecDuctSection)
                 {
-                    x = sectionHistory.Location.X / scale - ((RecDuctSection)sectionHistory).width / scale / 2 - ((RecDuctSection)sectionHistory).HeatPreservation / scale - layoutLocation.i;
+                    x = sectionHistory.Location.X / TdDrawingZoom - ((RecDuctSection)sectionHistory).width / TdDrawingZoom / 2 - ((RecDuctSection)sectionHistory).HeatPreservation / TdDrawingZoom - m_matchingValue.i;
                 }
             }
 
             // Rightward trays (nDirection 1 to 3) start from margin g at the left here, whatever x
             // is.
-            double historyCableTrayx = layoutLocation.g;
+            double historyCableTrayx = m_matchingValue.g;
             foreach (FormCableTray item in cabletraysol)
             {
                 if (first)
@@ -539,19 +537,19 @@ namespace SolteRia.LineLayout
                     {
                         if (sectionHistory is PipeSection)
                         {
-                            tagSection = CreateSpaSection(sectionHistory.Location.X / scale - ((PipeSection)sectionHistory).HeatPreservation / scale - ((PipeSection)sectionHistory).WDiameter / scale / 2, TopLocation(height, item.nCableTrayHeight, layoutLocation.c), x, TopLocation(height, item.nCableTrayHeight, layoutLocation.c), "桥架");
+                            tagSection = SetTag(sectionHistory.Location.X / TdDrawingZoom - ((PipeSection)sectionHistory).HeatPreservation / TdDrawingZoom - ((PipeSection)sectionHistory).WDiameter / TdDrawingZoom / 2, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), x, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), "桥架");
 
                         }
                         else if (sectionHistory is RecDuctSection)
                         {
-                            tagSection = CreateSpaSection(sectionHistory.Location.X / scale - ((RecDuctSection)sectionHistory).HeatPreservation / scale - ((RecDuctSection)sectionHistory).width / scale / 2, TopLocation(height, item.nCableTrayHeight, layoutLocation.c), x, TopLocation(height, item.nCableTrayHeight, layoutLocation.c), "桥架");
+                            tagSection = SetTag(sectionHistory.Location.X / TdDrawingZoom - ((RecDuctSection)sectionHistory).HeatPreservation / TdDrawingZoom - ((RecDuctSection)sectionHistory).width / TdDrawingZoom / 2, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), x, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), "桥架");
 
                         }
 
                     }
                     else
                     {
-                        tagSection = CreateSpaSection(panelWidth, TopLocation(height, item.nCableTrayHeight, layoutLocation.c), x, TopLocation(height, item.nCableTrayHeight, layoutLocation.c), "桥架");
+                        tagSection = SetTag(GqDesignWidth, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), x, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), "桥架");
 
                     }
                     first = false;
@@ -561,9 +559,9 @@ namespace SolteRia.LineLayout
                 if (item.nDirection < 4 && item.nDirection > 0)
                 {
                     historyCableTrayx += item.nCableTrayWidth / 2;
-                    CableTraySection sectionTemp = AddCableTraySection(historyCableTrayx, TopLocation(height, item.nCableTrayHeight, layoutLocation.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    CableTraySection sectionTemp = CreateCableTray(historyCableTrayx, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
                     item.nCableTrayLeft = Convert.ToInt16(historyCableTrayx);
-                    item.nCableTrayTop = Convert.ToInt16(TopLocation(height, item.nCableTrayHeight, layoutLocation.c));
+                    item.nCableTrayTop = Convert.ToInt16(TopLocation(height, item.nCableTrayHeight, m_matchingValue.c));
                     if (level == 0)
                     {
                         item.Level = 1;
@@ -581,7 +579,7 @@ namespace SolteRia.LineLayout
 
                     if (fbase != null)
                     {
-                        tagSection = CreateSpaSection(fbase.Location.X / scale - fbase.width / scale / 2, fbase.Location.Y / scale, historyCableTrayx + item.nCableTrayWidth / 2, fbase.Location.Y / scale, "桥架");
+                        tagSection = SetTag(fbase.Location.X / TdDrawingZoom - fbase.width / TdDrawingZoom / 2, fbase.Location.Y / TdDrawingZoom, historyCableTrayx + item.nCableTrayWidth / 2, fbase.Location.Y / TdDrawingZoom, "桥架");
 
                         if (tagSection != null)
                         {
@@ -597,7 +595,7 @@ namespace SolteRia.LineLayout
                     fbase = sectionTemp;
                     if (item.strCableTraySystemType == ysystemtype)
                     {
-                        tagSection = CreateSpaSection(historyCableTrayx, TopLocation(height, item.nCableTrayHeight, layoutLocation.c) - item.nCableTrayHeight / 2, historyCableTrayx, oy, "坐标");
+                        tagSection = SetTag(historyCableTrayx, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c) - item.nCableTrayHeight / 2, historyCableTrayx, oy, "坐标");
                         if (tagSection != null)
                         {
                             fbase.tagGuids.Add(tagSection.TagGuid);
@@ -605,14 +603,14 @@ namespace SolteRia.LineLayout
                     }
 
                     historyCableTrayx += item.nCableTrayWidth / 2;
-                    historyCableTrayx += layoutLocation.h;
+                    historyCableTrayx += m_matchingValue.h;
                 }
                 else
                 {
                     x -= item.nCableTrayWidth / 2;
-                    CableTraySection sectionTemp = AddCableTraySection(x, TopLocation(height, item.nCableTrayHeight, layoutLocation.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    CableTraySection sectionTemp = CreateCableTray(x, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
                     item.nCableTrayLeft = Convert.ToInt16(x);
-                    item.nCableTrayTop = Convert.ToInt16(TopLocation(height, item.nCableTrayHeight, layoutLocation.c));
+                    item.nCableTrayTop = Convert.ToInt16(TopLocation(height, item.nCableTrayHeight, m_matchingValue.c));
                     if (level == 0)
                     {
                         item.Level = 1;
@@ -631,7 +629,7 @@ namespace SolteRia.LineLayout
 
                     if (fbase != null)
                     {
-                        tagSection = CreateSpaSection(fbase.Location.X / scale - fbase.width / scale / 2, fbase.Location.Y / scale, x + item.nCableTrayWidth / 2, fbase.Location.Y / scale, "桥架");
+                        tagSection = SetTag(fbase.Location.X / TdDrawingZoom - fbase.width / TdDrawingZoom / 2, fbase.Location.Y / TdDrawingZoom, x + item.nCableTrayWidth / 2, fbase.Location.Y / TdDrawingZoom, "桥架");
 
 
                         if (tagSection != null)
@@ -649,7 +647,7 @@ namespace SolteRia.LineLayout
                     fbase = sectionTemp;
                     if (item.strCableTraySystemType == ysystemtype)
                     {
-                        tagSection = CreateSpaSection(x, TopLocation(height, item.nCableTrayHeight, layoutLocation.c) - item.nCableTrayHeight / 2, x, oy, "坐标");
+                        tagSection = SetTag(x, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c) - item.nCableTrayHeight / 2, x, oy, "坐标");
                         if (tagSection != null)
                         {
                             fbase.tagGuids.Add(tagSection.TagGuid);
@@ -657,7 +655,7 @@ namespace SolteRia.LineLayout
                     }
 
                     x -= item.nCableTrayWidth / 2;
-                    x -= layoutLocation.h;
+                    x -= m_matchingValue.h;
                 }
             }
             return fbase;

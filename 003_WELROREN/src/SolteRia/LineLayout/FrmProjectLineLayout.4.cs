@@ -1,6 +1,5 @@
 using RenvoRa.Section;
 using RenvoRa.Section.AIPathSection;
-using SolteRia.DuctPipeImpl;
 using WELROREN.DataModel;
 using Microsoft.VisualBasic;
 using System;
@@ -32,36 +31,36 @@ namespace SolteRia.LineLayout
             bool firstFlag = true;
             TagSection tag = null;
             // An x of zero means a fresh row. Direction 4 and above starts b inside the right edge
-            // DuBup65SHQ, and lower directions start b inside the left edge. A non-zero x is
+            // GqDesignWidth, and lower directions start b inside the left edge. A non-zero x is
             // continued after a further gap b, so a row cannot be continued from exactly 0.
             if (x == 0)
             {
                 if (direction >= 4)
-                    x = DuBup65SHQ - JonuthWnf0.b;
+                    x = GqDesignWidth - m_matchingValue.b;
                 else
-                    x = JonuthWnf0.b;
+                    x = m_matchingValue.b;
             }
             else
             {
                 if (direction >= 4)
-                    x = x - JonuthWnf0.b;
+                    x = x - m_matchingValue.b;
                 else
-                    x = x + JonuthWnf0.b;
+                    x = x + m_matchingValue.b;
             }
 
             // When a pipe section is given, its position replaces x. The new x is clearance k
             // beyond the pipe's insulated left face for direction 4 and above, or beyond its right
-            // face otherwise. Location, WDiameter and HeatPreservation are divided by JW6uSlpfw5
-            // before being mixed with x and the JonuthWnf0 spacings.
+            // face otherwise. Location, WDiameter and HeatPreservation are divided by TdDrawingZoom
+            // before being mixed with x and the m_matchingValue spacings.
             if (pipeSection != null)
             {
                 if (direction >= 4)
                 {
-                    x = pipeSection.Location.X / JW6uSlpfw5 - pipeSection.WDiameter / JW6uSlpfw5 / 2 - pipeSection.HeatPreservation / JW6uSlpfw5 - JonuthWnf0.k;
+                    x = pipeSection.Location.X / TdDrawingZoom - pipeSection.WDiameter / TdDrawingZoom / 2 - pipeSection.HeatPreservation / TdDrawingZoom - m_matchingValue.k;
                 }
                 else
                 {
-                    x = pipeSection.Location.X / JW6uSlpfw5 + pipeSection.WDiameter / JW6uSlpfw5 / 2 + pipeSection.HeatPreservation / JW6uSlpfw5 + JonuthWnf0.k;
+                    x = pipeSection.Location.X / TdDrawingZoom + pipeSection.WDiameter / TdDrawingZoom / 2 + pipeSection.HeatPreservation / TdDrawingZoom + m_matchingValue.k;
                 }
             }
 
@@ -75,17 +74,17 @@ namespace SolteRia.LineLayout
                     if (pipeSection != null)
                     {
                         // The first duct gets a horizontal guide line at its centre Y. The line
-                        // runs from the pipe section's insulated left face, or from DuBup65SHQ
+                        // runs from the pipe section's insulated left face, or from GqDesignWidth
                         // when there is none, to the start point.
-                        tag = GetTagSection(pipeSection.Location.X / JW6uSlpfw5 - pipeSection.HeatPreservation / JW6uSlpfw5 - pipeSection.WDiameter / JW6uSlpfw5 / 2d,
-                            GetPercent(ductY, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation),
-                            x, GetPercent(ductY, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation),
+                        tag = GetTagSection(pipeSection.Location.X / TdDrawingZoom - pipeSection.HeatPreservation / TdDrawingZoom - pipeSection.WDiameter / TdDrawingZoom / 2d,
+                            GetPercent(ductY, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation),
+                            x, GetPercent(ductY, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation),
                             PublicInfo.BENCH_LINE_COLOR.ToArgb());
                     }
                     else
                     {
-                        tag = GetTagSection(DuBup65SHQ, GetPercent(ductY, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation),
-                            x, GetPercent(ductY, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation),
+                        tag = GetTagSection(GqDesignWidth, GetPercent(ductY, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation),
+                            x, GetPercent(ductY, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation),
                             PublicInfo.BENCH_LINE_BASE_COLOR.ToArgb());
                     }
                     firstFlag = false;
@@ -96,14 +95,14 @@ namespace SolteRia.LineLayout
                     // past the far face and spacing j. Example: dx 200, width 600 and insulation
                     // 50 put the centre at 550 and the next start at 900 + j.
                     dx += duct.nDuctDimmerOrWidth / 2 + duct.nHeatPreservation;
-                    RecDuctSection resShape = GetRecDuctSection(dx, GetPercent(ductY, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation),
+                    RecDuctSection resShape = CreateRecDuct(dx, GetPercent(ductY, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation),
                         duct.nDuctDimmerOrWidth, duct.nDuctHeight, duct.nHeatPreservation, duct.strGuid, duct.strDuctSystemType);
 
                     //设置Y高度
                     duct.nDuctLeft = Convert.ToInt16(dx);
                     // Positions are stored as Int16. Convert.ToInt16 rounds halves to even and
                     // throws OverflowException outside -32768..32767.
-                    duct.nDuctTop = Convert.ToInt16(GetPercent(ductY, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation));
+                    duct.nDuctTop = Convert.ToInt16(GetPercent(ductY, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation));
                     // An nLevel of 0 means the default level 1.
                     if (nLevel != 0)
                     {
@@ -125,9 +124,9 @@ namespace SolteRia.LineLayout
                     {
                         // The link line runs at the previous shape's Y, from its insulated left
                         // face to this duct's insulated right face. It is recorded on both shapes.
-                        tag = GetTagSection(recturn.Location.X / JW6uSlpfw5 - recturn.width / JW6uSlpfw5 / 2d - recturn.HeatPreservation / JW6uSlpfw5,
-                            recturn.Location.Y / JW6uSlpfw5, dx + duct.nDuctDimmerOrWidth / 2 + duct.nHeatPreservation,
-                            recturn.Location.Y / JW6uSlpfw5, PublicInfo.BENCH_LINE_BASE_COLOR.ToArgb());
+                        tag = GetTagSection(recturn.Location.X / TdDrawingZoom - recturn.width / TdDrawingZoom / 2d - recturn.HeatPreservation / TdDrawingZoom,
+                            recturn.Location.Y / TdDrawingZoom, dx + duct.nDuctDimmerOrWidth / 2 + duct.nHeatPreservation,
+                            recturn.Location.Y / TdDrawingZoom, PublicInfo.BENCH_LINE_BASE_COLOR.ToArgb());
                         if (tag != null)
                         {
                             resShape.tagGuids.Add(tag.TagGuid);
@@ -145,7 +144,7 @@ namespace SolteRia.LineLayout
                         // less half the height and the insulation to pipeY. This line also carries
                         // over in tag to the next duct.
                         tag = GetTagSection(dx,
-                            GetPercent(ductY, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation) - duct.nDuctHeight / 2 - duct.nHeatPreservation,
+                            GetPercent(ductY, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation) - duct.nDuctHeight / 2 - duct.nHeatPreservation,
                             dx, pipeY, PublicInfo.BENCH_LINE_HEIGHT_COLOR.ToArgb());
                         if (tag != null)
                         {
@@ -153,7 +152,7 @@ namespace SolteRia.LineLayout
                         }
                     }
                     dx += duct.nDuctDimmerOrWidth / 2 + duct.nHeatPreservation;
-                    dx += JonuthWnf0.j;
+                    dx += m_matchingValue.j;
                     x = dx;
                 }
                 else
@@ -161,13 +160,13 @@ namespace SolteRia.LineLayout
                     // Leftward placement: x moves to the duct centre, and after the shape is made
                     // it moves past the near face and spacing j.
                     x = x - (duct.nDuctDimmerOrWidth / 2 + duct.nHeatPreservation);
-                    RecDuctSection resShape = GetRecDuctSection(x, GetPercent(ductY, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation), 
+                    RecDuctSection resShape = CreateRecDuct(x, GetPercent(ductY, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation), 
                         duct.nDuctDimmerOrWidth, duct.nDuctHeight, duct.nHeatPreservation, 
                         duct.strGuid, duct.strDuctSystemType);
 
                     //设置Y高度
                     duct.nDuctLeft = Convert.ToInt16(x);
-                    duct.nDuctTop = Convert.ToInt16(GetPercent(ductY, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation));
+                    duct.nDuctTop = Convert.ToInt16(GetPercent(ductY, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation));
                     if (nLevel != 0)
                     {
                         duct.Level = nLevel;
@@ -183,9 +182,9 @@ namespace SolteRia.LineLayout
                     }
                     if (recturn != null)
                     {
-                        tag = GetTagSection(recturn.Location.X / JW6uSlpfw5 - recturn.width / JW6uSlpfw5 / 2d - recturn.HeatPreservation / JW6uSlpfw5,
-                            recturn.Location.Y / JW6uSlpfw5, x + duct.nDuctDimmerOrWidth / 2 + duct.nHeatPreservation,
-                            recturn.Location.Y / JW6uSlpfw5, PublicInfo.BENCH_LINE_BASE_COLOR.ToArgb());
+                        tag = GetTagSection(recturn.Location.X / TdDrawingZoom - recturn.width / TdDrawingZoom / 2d - recturn.HeatPreservation / TdDrawingZoom,
+                            recturn.Location.Y / TdDrawingZoom, x + duct.nDuctDimmerOrWidth / 2 + duct.nHeatPreservation,
+                            recturn.Location.Y / TdDrawingZoom, PublicInfo.BENCH_LINE_BASE_COLOR.ToArgb());
                         if (tag != null)
                         {
                             resShape.tagGuids.Add(tag.TagGuid);
@@ -200,14 +199,14 @@ namespace SolteRia.LineLayout
                     if (duct.strDuctSystemType == strSystemType)
                     {
                         tag = GetTagSection(x,
-                            GetPercent(ductY, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation) - duct.nDuctHeight / 2 - duct.nHeatPreservation, x, pipeY, PublicInfo.BENCH_LINE_HEIGHT_COLOR.ToArgb());
+                            GetPercent(ductY, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation) - duct.nDuctHeight / 2 - duct.nHeatPreservation, x, pipeY, PublicInfo.BENCH_LINE_HEIGHT_COLOR.ToArgb());
                         if (tag != null)
                         {
                             resShape.tagGuids.Add(tag.TagGuid);
                         }
                     }
                     x = x - (duct.nDuctDimmerOrWidth / 2 + duct.nHeatPreservation);
-                    x = x - JonuthWnf0.j;
+                    x = x - m_matchingValue.j;
                 }
             }
             return recturn;
@@ -223,23 +222,23 @@ namespace SolteRia.LineLayout
         /// <returns>倒角风管最边界</returns>
         private RecDuctSection SetRecDuctSection(PipeSection pipeSection, List<FormDuct> ducts, double pipeY, double ductY, string strSystemType,double x=0d, int nLevel = 0)
         {
-            // Same steps as the directional overload, but always right to left from DuBup65SHQ
+            // Same steps as the directional overload, but always right to left from GqDesignWidth
             // less b. x is passed by value, so the end position does not reach the caller.
             RecDuctSection recturn = null;
             bool firstFlag = true;
             TagSection tag = null;
             if (x == 0)
             {
-                x = DuBup65SHQ - JonuthWnf0.b;
+                x = GqDesignWidth - m_matchingValue.b;
             }
             else
             {
-                x -= JonuthWnf0.b;
+                x -= m_matchingValue.b;
             }
 
             if (pipeSection != null) 
             {
-                x = pipeSection.Location.X / JW6uSlpfw5 - pipeSection.WDiameter / JW6uSlpfw5 / 2d - pipeSection.HeatPreservation / JW6uSlpfw5 - JonuthWnf0.k;
+                x = pipeSection.Location.X / TdDrawingZoom - pipeSection.WDiameter / TdDrawingZoom / 2d - pipeSection.HeatPreservation / TdDrawingZoom - m_matchingValue.k;
             }
 
             //生成数据
@@ -249,22 +248,22 @@ namespace SolteRia.LineLayout
                 {
                     if (pipeSection != null)
                     {
-                        tag = GetTagSection(pipeSection.Location.X / JW6uSlpfw5 - pipeSection.HeatPreservation / JW6uSlpfw5 - pipeSection.WDiameter / JW6uSlpfw5 / 2d,
-                            GetPercent(ductY, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation), x, GetPercent(ductY, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation), PublicInfo.BENCH_LINE_COLOR.ToArgb());
+                        tag = GetTagSection(pipeSection.Location.X / TdDrawingZoom - pipeSection.HeatPreservation / TdDrawingZoom - pipeSection.WDiameter / TdDrawingZoom / 2d,
+                            GetPercent(ductY, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation), x, GetPercent(ductY, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation), PublicInfo.BENCH_LINE_COLOR.ToArgb());
                     }
                     else
                     {
-                        tag = GetTagSection(DuBup65SHQ, GetPercent(ductY, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation), x, GetPercent(ductY, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation), PublicInfo.BENCH_LINE_BASE_COLOR.ToArgb());
+                        tag = GetTagSection(GqDesignWidth, GetPercent(ductY, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation), x, GetPercent(ductY, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation), PublicInfo.BENCH_LINE_BASE_COLOR.ToArgb());
                     }
                     firstFlag = false;
                 }
                 x -= duct.nDuctDimmerOrWidth / 2 + duct.nHeatPreservation;
-                RecDuctSection resShape = GetRecDuctSection(x, GetPercent(ductY, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation),
+                RecDuctSection resShape = CreateRecDuct(x, GetPercent(ductY, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation),
                     duct.nDuctDimmerOrWidth, duct.nDuctHeight, duct.nHeatPreservation, duct.strGuid, duct.strDuctSystemType);
                 
                 //设置Y高度
                 duct.nDuctLeft = Convert.ToInt16(x);
-                duct.nDuctTop = Convert.ToInt16(GetPercent(ductY, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation));
+                duct.nDuctTop = Convert.ToInt16(GetPercent(ductY, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation));
                 if (nLevel != 0)
                 {
                     duct.Level = nLevel;
@@ -280,9 +279,9 @@ namespace SolteRia.LineLayout
                 }
                 if (recturn != null)
                 {
-                    tag = GetTagSection(recturn.Location.X / JW6uSlpfw5 - recturn.width / JW6uSlpfw5 / 2d - recturn.HeatPreservation / JW6uSlpfw5,
-                        recturn.Location.Y / JW6uSlpfw5, x + duct.nDuctDimmerOrWidth / 2 + duct.nHeatPreservation,
-                        recturn.Location.Y / JW6uSlpfw5, PublicInfo.BENCH_LINE_BASE_COLOR.ToArgb());
+                    tag = GetTagSection(recturn.Location.X / TdDrawingZoom - recturn.width / TdDrawingZoom / 2d - recturn.HeatPreservation / TdDrawingZoom,
+                        recturn.Location.Y / TdDrawingZoom, x + duct.nDuctDimmerOrWidth / 2 + duct.nHeatPreservation,
+                        recturn.Location.Y / TdDrawingZoom, PublicInfo.BENCH_LINE_BASE_COLOR.ToArgb());
                     if (tag != null)
                     {
                         resShape.tagGuids.Add(tag.TagGuid);
@@ -297,14 +296,14 @@ namespace SolteRia.LineLayout
                 if (duct.strDuctSystemType == strSystemType) 
                 {
                     tag = GetTagSection(x,
-                        GetPercent(ductY, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation) - duct.nDuctHeight / 2 - duct.nHeatPreservation, x, pipeY, PublicInfo.BENCH_LINE_HEIGHT_COLOR.ToArgb());
+                        GetPercent(ductY, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation) - duct.nDuctHeight / 2 - duct.nHeatPreservation, x, pipeY, PublicInfo.BENCH_LINE_HEIGHT_COLOR.ToArgb());
                     if (tag != null)
                     {
                         resShape.tagGuids.Add(tag.TagGuid);
                     }
                 }
                 x -= duct.nDuctDimmerOrWidth / 2 + duct.nHeatPreservation;
-                x = x - JonuthWnf0.j;
+                x = x - m_matchingValue.j;
             }
             return recturn;
         }
@@ -318,18 +317,18 @@ namespace SolteRia.LineLayout
         /// <returns>倒角管道最边界</returns>
         private PipeSection SetPipeSection(List<FormPipe> pipes, double pipeY, double ductY, string strSystemType, double x = 0d, int nLevel = 0)
         {
-            // Places pipes right to left, starting d inside DuBup65SHQ, with spacing e. The method
+            // Places pipes right to left, starting d inside GqDesignWidth, with spacing e. The method
             // returns the last placed section, or null when none is placed.
             PipeSection recturn = null;
             bool firstFlag = true;
             TagSection tag = null;
             if (x == 0)
             {
-                x = DuBup65SHQ - JonuthWnf0.d;
+                x = GqDesignWidth - m_matchingValue.d;
             }
             else
             {
-                x -= JonuthWnf0.d;
+                x -= m_matchingValue.d;
             }
 
             //生成模型数据
@@ -342,17 +341,17 @@ namespace SolteRia.LineLayout
                 }
                 if (firstFlag)
                 {
-                    // The start line always begins at DuBup65SHQ and uses BENCH_LINE_IMG_COLOR,
+                    // The start line always begins at GqDesignWidth and uses BENCH_LINE_IMG_COLOR,
                     // unlike the duct methods.
-                    tag = GetTagSection(DuBup65SHQ, GetPercent(ductY, pipe.nPipeDimmer, JonuthWnf0.c, pipe.nHeatPreservation), x, GetPercent(ductY, pipe.nPipeDimmer, JonuthWnf0.c, pipe.nHeatPreservation), PublicInfo.BENCH_LINE_IMG_COLOR.ToArgb());
+                    tag = GetTagSection(GqDesignWidth, GetPercent(ductY, pipe.nPipeDimmer, m_matchingValue.c, pipe.nHeatPreservation), x, GetPercent(ductY, pipe.nPipeDimmer, m_matchingValue.c, pipe.nHeatPreservation), PublicInfo.BENCH_LINE_IMG_COLOR.ToArgb());
                     firstFlag = false;
                 }
                 x -= pipe.nPipeDimmer / 2 + pipe.nHeatPreservation;
                 // nPipeDimmer is passed as both size arguments of the section.
-                PipeSection resShape = GetPipeSection(x, GetPercent(ductY, pipe.nPipeDimmer, JonuthWnf0.c, pipe.nHeatPreservation), pipe.nPipeDimmer, pipe.nPipeDimmer, pipe.nHeatPreservation, pipe.strGuid, pipe.strPipeSystemType);
+                PipeSection resShape = CreatePipe(x, GetPercent(ductY, pipe.nPipeDimmer, m_matchingValue.c, pipe.nHeatPreservation), pipe.nPipeDimmer, pipe.nPipeDimmer, pipe.nHeatPreservation, pipe.strGuid, pipe.strPipeSystemType);
                 //设置Y
                 pipe.nPipeLeft = Convert.ToInt16(x);
-                pipe.nPipeTop = Convert.ToInt16((GetPercent(ductY, pipe.nPipeDimmer, JonuthWnf0.c, pipe.nHeatPreservation)));
+                pipe.nPipeTop = Convert.ToInt16((GetPercent(ductY, pipe.nPipeDimmer, m_matchingValue.c, pipe.nHeatPreservation)));
                 if (nLevel == 0)
                 {
                     pipe.Level = 1;
@@ -368,8 +367,8 @@ namespace SolteRia.LineLayout
                 }
                 if (recturn != null)
                 {
-                    tag = GetTagSection(recturn.Location.X / JW6uSlpfw5 - recturn.WDiameter / JW6uSlpfw5 / 2d - recturn.HeatPreservation / JW6uSlpfw5,
-                        recturn.Location.Y / JW6uSlpfw5, x + pipe.nPipeDimmer / 2 + pipe.nHeatPreservation, recturn.Location.Y / JW6uSlpfw5, PublicInfo.BENCH_LINE_BASE_COLOR.ToArgb());
+                    tag = GetTagSection(recturn.Location.X / TdDrawingZoom - recturn.WDiameter / TdDrawingZoom / 2d - recturn.HeatPreservation / TdDrawingZoom,
+                        recturn.Location.Y / TdDrawingZoom, x + pipe.nPipeDimmer / 2 + pipe.nHeatPreservation, recturn.Location.Y / TdDrawingZoom, PublicInfo.BENCH_LINE_BASE_COLOR.ToArgb());
                     if (tag != null)
                     {
                         resShape.tagGuids.Add(tag.TagGuid);
@@ -384,14 +383,14 @@ namespace SolteRia.LineLayout
                 //取最后一个风管，并取X坐标
                 if (pipe.strPipeSystemType == strSystemType)
                 {
-                    tag = GetTagSection(x, GetPercent(ductY, pipe.nPipeDimmer, JonuthWnf0.c, pipe.nHeatPreservation) - pipe.nPipeDimmer / 2 - pipe.nHeatPreservation, x, pipeY, PublicInfo.BENCH_LINE_HEIGHT_COLOR.ToArgb());
+                    tag = GetTagSection(x, GetPercent(ductY, pipe.nPipeDimmer, m_matchingValue.c, pipe.nHeatPreservation) - pipe.nPipeDimmer / 2 - pipe.nHeatPreservation, x, pipeY, PublicInfo.BENCH_LINE_HEIGHT_COLOR.ToArgb());
                     if (tag != null)
                     {
                         resShape.tagGuids.Add(tag.TagGuid);
                     }
                 }
                 x -= pipe.nPipeDimmer / 2 + pipe.nHeatPreservation;
-                x -= JonuthWnf0.e;
+                x -= m_matchingValue.e;
             }
             return recturn;
         }
@@ -415,16 +414,16 @@ namespace SolteRia.LineLayout
             if (x == 0)
             {
                 if (direction > 4)
-                    x = DuBup65SHQ - JonuthWnf0.b;
+                    x = GqDesignWidth - m_matchingValue.b;
                 else
-                    x = JonuthWnf0.b;
+                    x = m_matchingValue.b;
             }
             else
             {
                 if (direction > 4)
-                    x = x - JonuthWnf0.b;
+                    x = x - m_matchingValue.b;
                 else
-                    x = x + JonuthWnf0.b;
+                    x = x + m_matchingValue.b;
             }
 
             //定位数据
@@ -438,7 +437,7 @@ namespace SolteRia.LineLayout
                 }
                 if (firstFlag)
                 {
-                    tag = GetTagSection(DuBup65SHQ, GetPercent(ductY, pipe.nPipeDimmer, JonuthWnf0.c, pipe.nHeatPreservation), x, GetPercent(ductY, pipe.nPipeDimmer, JonuthWnf0.c, pipe.nHeatPreservation), PublicInfo.BENCH_LINE_IMG_COLOR.ToArgb());
+                    tag = GetTagSection(GqDesignWidth, GetPercent(ductY, pipe.nPipeDimmer, m_matchingValue.c, pipe.nHeatPreservation), x, GetPercent(ductY, pipe.nPipeDimmer, m_matchingValue.c, pipe.nHeatPreservation), PublicInfo.BENCH_LINE_IMG_COLOR.ToArgb());
                     firstFlag = false;
                 }
                 // Pipes with nDirection 1 to 3 grow rightwards from dx, and the rest grow
@@ -446,10 +445,10 @@ namespace SolteRia.LineLayout
                 if (pipe.nDirection < 4 && pipe.nDirection > 0)
                 {
                     dx += pipe.nPipeDimmer / 2 + pipe.nHeatPreservation;
-                    PipeSection vmPipe = GetPipeSection(dx, GetPercent(ductY, pipe.nPipeDimmer, JonuthWnf0.c, pipe.nHeatPreservation), pipe.nPipeDimmer, pipe.nPipeDimmer, pipe.nHeatPreservation, pipe.strGuid, pipe.strPipeSystemType);
+                    PipeSection vmPipe = CreatePipe(dx, GetPercent(ductY, pipe.nPipeDimmer, m_matchingValue.c, pipe.nHeatPreservation), pipe.nPipeDimmer, pipe.nPipeDimmer, pipe.nHeatPreservation, pipe.strGuid, pipe.strPipeSystemType);
                     //设置Y
                     pipe.nPipeLeft = Convert.ToInt16(dx);
-                    pipe.nPipeTop = Convert.ToInt16((GetPercent(ductY, pipe.nPipeDimmer, JonuthWnf0.c, pipe.nHeatPreservation)));
+                    pipe.nPipeTop = Convert.ToInt16((GetPercent(ductY, pipe.nPipeDimmer, m_matchingValue.c, pipe.nHeatPreservation)));
                     if (nLevel == 0)
                     {
                         pipe.Level = 1;
@@ -468,8 +467,8 @@ namespace SolteRia.LineLayout
                     //连接上一个图形
                     if (resPipeSection != null)
                     {
-                        tag = GetTagSection(resPipeSection.Location.X / JW6uSlpfw5 - resPipeSection.WDiameter / JW6uSlpfw5 / 2d - resPipeSection.HeatPreservation / JW6uSlpfw5,
-                             resPipeSection.Location.Y / JW6uSlpfw5, x + pipe.nPipeDimmer / 2 + pipe.nHeatPreservation, resPipeSection.Location.Y / JW6uSlpfw5, PublicInfo.BENCH_LINE_BASE_COLOR.ToArgb());
+                        tag = GetTagSection(resPipeSection.Location.X / TdDrawingZoom - resPipeSection.WDiameter / TdDrawingZoom / 2d - resPipeSection.HeatPreservation / TdDrawingZoom,
+                             resPipeSection.Location.Y / TdDrawingZoom, x + pipe.nPipeDimmer / 2 + pipe.nHeatPreservation, resPipeSection.Location.Y / TdDrawingZoom, PublicInfo.BENCH_LINE_BASE_COLOR.ToArgb());
                         if (tag != null)
                         {
                             vmPipe.tagGuids.Add(tag.TagGuid);
@@ -484,23 +483,23 @@ namespace SolteRia.LineLayout
                     //取最后一个风管，并取X坐标
                     if (pipe.strPipeSystemType == strSystemType)
                     {
-                        tag = GetTagSection(dx, GetPercent(ductY, pipe.nPipeDimmer, JonuthWnf0.c, pipe.nHeatPreservation) - pipe.nPipeDimmer / 2 - pipe.nHeatPreservation, dx, pipeY, PublicInfo.BENCH_LINE_HEIGHT_COLOR.ToArgb());
+                        tag = GetTagSection(dx, GetPercent(ductY, pipe.nPipeDimmer, m_matchingValue.c, pipe.nHeatPreservation) - pipe.nPipeDimmer / 2 - pipe.nHeatPreservation, dx, pipeY, PublicInfo.BENCH_LINE_HEIGHT_COLOR.ToArgb());
                         if (tag != null)
                         {
                             vmPipe.tagGuids.Add(tag.TagGuid);
                         }
                     }
                     dx += pipe.nPipeDimmer / 2 + pipe.nHeatPreservation;
-                    dx += JonuthWnf0.e;
+                    dx += m_matchingValue.e;
                     x = dx;
                 }
                 else
                 {
                     x = x - (pipe.nPipeDimmer / 2 + pipe.nHeatPreservation);
-                    PipeSection vmPipe = GetPipeSection(x, GetPercent(ductY, pipe.nPipeDimmer, JonuthWnf0.c, pipe.nHeatPreservation), pipe.nPipeDimmer, pipe.nPipeDimmer, pipe.nHeatPreservation, pipe.strGuid, pipe.strPipeSystemType);
+                    PipeSection vmPipe = CreatePipe(x, GetPercent(ductY, pipe.nPipeDimmer, m_matchingValue.c, pipe.nHeatPreservation), pipe.nPipeDimmer, pipe.nPipeDimmer, pipe.nHeatPreservation, pipe.strGuid, pipe.strPipeSystemType);
                     //设置Y
                     pipe.nPipeLeft = Convert.ToInt16(x);
-                    pipe.nPipeTop = Convert.ToInt16((GetPercent(ductY, pipe.nPipeDimmer, JonuthWnf0.c, pipe.nHeatPreservation)));
+                    pipe.nPipeTop = Convert.ToInt16((GetPercent(ductY, pipe.nPipeDimmer, m_matchingValue.c, pipe.nHeatPreservation)));
                     if (nLevel == 0)
                     {
                         pipe.Level = 1;
@@ -517,8 +516,8 @@ namespace SolteRia.LineLayout
                     //连接上一个图形
                     if (resPipeSection != null)
                     {
-                        tag = GetTagSection(resPipeSection.Location.X / JW6uSlpfw5 - resPipeSection.WDiameter / JW6uSlpfw5 / 2d - resPipeSection.HeatPreservation / JW6uSlpfw5,
-                             resPipeSection.Location.Y / JW6uSlpfw5, x + pipe.nPipeDimmer / 2 + pipe.nHeatPreservation, resPipeSection.Location.Y / JW6uSlpfw5, PublicInfo.BENCH_LINE_BASE_COLOR.ToArgb());
+                        tag = GetTagSection(resPipeSection.Location.X / TdDrawingZoom - resPipeSection.WDiameter / TdDrawingZoom / 2d - resPipeSection.HeatPreservation / TdDrawingZoom,
+                             resPipeSection.Location.Y / TdDrawingZoom, x + pipe.nPipeDimmer / 2 + pipe.nHeatPreservation, resPipeSection.Location.Y / TdDrawingZoom, PublicInfo.BENCH_LINE_BASE_COLOR.ToArgb());
                         if (tag != null)
                         {
                             vmPipe.tagGuids.Add(tag.TagGuid);
@@ -532,14 +531,14 @@ namespace SolteRia.LineLayout
                     //取最后一个风管，并取X坐标
                     if (pipe.strPipeSystemType == strSystemType)
                     {
-                        tag = GetTagSection(x, GetPercent(ductY, pipe.nPipeDimmer, JonuthWnf0.c, pipe.nHeatPreservation) - pipe.nPipeDimmer / 2 - pipe.nHeatPreservation, x, pipeY, PublicInfo.BENCH_LINE_HEIGHT_COLOR.ToArgb());
+                        tag = GetTagSection(x, GetPercent(ductY, pipe.nPipeDimmer, m_matchingValue.c, pipe.nHeatPreservation) - pipe.nPipeDimmer / 2 - pipe.nHeatPreservation, x, pipeY, PublicInfo.BENCH_LINE_HEIGHT_COLOR.ToArgb());
                         if (tag != null)
                         {
                             vmPipe.tagGuids.Add(tag.TagGuid);
                         }
                     }
                     x = x - (pipe.nPipeDimmer / 2 + pipe.nHeatPreservation);
-                    x = x - JonuthWnf0.e;
+                    x = x - m_matchingValue.e;
                 }
             }
             return resPipeSection;
@@ -547,7 +546,7 @@ namespace SolteRia.LineLayout
 
         /// <summary>
         /// Splits one room's ducts, pipes and cable trays into rows that each fit within
-        /// DuBup65SHQ. Rows are returned in this order: full duct rows, then the row that may share
+        /// GqDesignWidth. Rows are returned in this order: full duct rows, then the row that may share
         /// the last ducts with pipes or trays, then a second pipe and tray row, then a row of trays
         /// that fit neither. An item always goes into a row whole, and items keep their input order
         /// within a row. An input with no ducts, pipes or trays gives an empty list.
@@ -566,30 +565,30 @@ namespace SolteRia.LineLayout
 
 
             newf.init();
-            double Stratdx = JonuthWnf0.b;
+            double Stratdx = m_matchingValue.b;
             int i = 0;
             foreach (var eachuduct in oldData.lstDuct)
             {
                 i += 1;
                 // A duct wider than the room is skipped. It appears in no returned row and gets no
                 // position.
-                if (eachuduct.nDuctDimmerOrWidth > DuBup65SHQ)
+                if (eachuduct.nDuctDimmerOrWidth > GqDesignWidth)
                 {
                     continue;
                 }
                 // The duct's width and the spacing j are added before the test, so the trailing
-                // gap must also fit. Example: DuBup65SHQ 10000, b 200, j 300 and widths 4000,
+                // gap must also fit. Example: GqDesignWidth 10000, b 200, j 300 and widths 4000,
                 // 4000, 3000 give running totals of 4500, 8800 and 12100. The third duct therefore
                 // opens a new row, which starts at 200 + 3000 + 300 = 3500.
-                Stratdx += eachuduct.nDuctDimmerOrWidth + JonuthWnf0.j;
-                if (DuBup65SHQ > Stratdx)
+                Stratdx += eachuduct.nDuctDimmerOrWidth + m_matchingValue.j;
+                if (GqDesignWidth > Stratdx)
                 {
                     newf.lstDuct.Add(eachuduct);
                 }
                 else
                 {
                     NewData.Add(newf);
-                    Stratdx = JonuthWnf0.b + eachuduct.nDuctDimmerOrWidth + JonuthWnf0.j;
+                    Stratdx = m_matchingValue.b + eachuduct.nDuctDimmerOrWidth + m_matchingValue.j;
                     newf = new RoomInfoSeciton();
                     newf.init();
                     newf.lstDuct.Add(eachuduct);
@@ -603,7 +602,7 @@ namespace SolteRia.LineLayout
                 // The last duct row stays open for the next group only when there are pipes but no
                 // trays, or trays but no pipes, and the first of them fits after the ducts. When
                 // both pipes and trays are present, the duct row is always closed here.
-                if (oldData.lstPipe.Count > 0 && oldData.lstCableTray.Count == 0 && Stratdx + oldData.lstPipe.First().nPipeDimmer + JonuthWnf0.e < DuBup65SHQ)
+                if (oldData.lstPipe.Count > 0 && oldData.lstCableTray.Count == 0 && Stratdx + oldData.lstPipe.First().nPipeDimmer + m_matchingValue.e < GqDesignWidth)
                 {
                     rightw = Stratdx;
                     // newfFd becomes the same object as the last duct row. Pipes or trays added
@@ -611,7 +610,7 @@ namespace SolteRia.LineLayout
                     // checks at the end.
                     newfFd = newf;
                 }
-                else if (oldData.lstPipe.Count == 0 && oldData.lstCableTray.Count > 0 && Stratdx + oldData.lstCableTray.First().nCableTrayWidth + JonuthWnf0.i < DuBup65SHQ)
+                else if (oldData.lstPipe.Count == 0 && oldData.lstCableTray.Count > 0 && Stratdx + oldData.lstCableTray.First().nCableTrayWidth + m_matchingValue.i < GqDesignWidth)
                 {
                     rightw = Stratdx;
                     newfFd = newf;
@@ -633,11 +632,11 @@ namespace SolteRia.LineLayout
                 // keeps Stratdx instead.
                 if (rightw == 0)
                 {
-                    rightw += JonuthWnf0.d;
+                    rightw += m_matchingValue.d;
                 }
                 // Pipes go to the first row while they fit. A later, smaller pipe can still land
                 // in the first row after an earlier one fell through to the second.
-                if (rightw + cablepipe.nPipeDimmer + JonuthWnf0.e < DuBup65SHQ)
+                if (rightw + cablepipe.nPipeDimmer + m_matchingValue.e < GqDesignWidth)
                 {
 
                     // The last pipe adds no trailing spacing e. The gap before trays is added
@@ -648,7 +647,7 @@ namespace SolteRia.LineLayout
                     }
                     else
                     {
-                        rightw += cablepipe.nPipeDimmer + JonuthWnf0.e;
+                        rightw += cablepipe.nPipeDimmer + m_matchingValue.e;
                     }
                     newfFd.lstPipe.Add(cablepipe);
                 }
@@ -657,10 +656,10 @@ namespace SolteRia.LineLayout
 
                     if (leftw == 0)
                     {
-                        leftw += JonuthWnf0.d;
+                        leftw += m_matchingValue.d;
                     }
                     // A pipe that fits neither row is left out of every returned row.
-                    if (leftw + cablepipe.nPipeDimmer + JonuthWnf0.e < DuBup65SHQ)
+                    if (leftw + cablepipe.nPipeDimmer + m_matchingValue.e < GqDesignWidth)
                     {
                         if (j == oldData.lstPipe.Count)
                         {
@@ -668,7 +667,7 @@ namespace SolteRia.LineLayout
                         }
                         else
                         {
-                            leftw += cablepipe.nPipeDimmer + JonuthWnf0.e;
+                            leftw += cablepipe.nPipeDimmer + m_matchingValue.e;
                         }
                         newS.lstPipe.Add(cablepipe);
                     }
@@ -681,18 +680,18 @@ namespace SolteRia.LineLayout
                 // Gap i separates trays from pipes only in a row that already holds something.
                 if (rightw > 0 )
                 {
-                    rightw += JonuthWnf0.i;
+                    rightw += m_matchingValue.i;
                 }
 
                 if (leftw > 0)
                 {
-                    leftw += JonuthWnf0.i;
+                    leftw += m_matchingValue.i;
                 }
 
                 // Margin g is added to both rows even when they are empty, so a tray-only row
                 // starts at g.
-                rightw += JonuthWnf0.g;
-                leftw += JonuthWnf0.g;
+                rightw += m_matchingValue.g;
+                leftw += m_matchingValue.g;
                 int left = 0;
                 int right = 0;
 
@@ -701,28 +700,28 @@ namespace SolteRia.LineLayout
                     // Here left counts trays put in newfFd and right counts those put in newS. The
                     // first tray in a row takes no spacing h, and later ones add h before their
                     // width. Trays are tested with <=, where ducts and pipes use <, so a tray may
-                    // end exactly at DuBup65SHQ.
-                    if (left == 0 && rightw +  beCableTray.nCableTrayWidth <= DuBup65SHQ)
+                    // end exactly at GqDesignWidth.
+                    if (left == 0 && rightw +  beCableTray.nCableTrayWidth <= GqDesignWidth)
                     {
                         rightw += beCableTray.nCableTrayWidth;
                         newfFd.lstCableTray.Add(beCableTray);
                         left += 1;
                     }
-                    else if (left != 0 && rightw + beCableTray.nCableTrayWidth + JonuthWnf0.h <= DuBup65SHQ)
+                    else if (left != 0 && rightw + beCableTray.nCableTrayWidth + m_matchingValue.h <= GqDesignWidth)
                     {
-                        rightw += beCableTray.nCableTrayWidth + JonuthWnf0.h;
+                        rightw += beCableTray.nCableTrayWidth + m_matchingValue.h;
                         newfFd.lstCableTray.Add(beCableTray);
                         left += 1;
                     }
-                    else if (right == 0 && leftw + beCableTray.nCableTrayWidth <= DuBup65SHQ)
+                    else if (right == 0 && leftw + beCableTray.nCableTrayWidth <= GqDesignWidth)
                     {
                         leftw += beCableTray.nCableTrayWidth;
                         newS.lstCableTray.Add(beCableTray);
                         right += 1;
                     }
-                    else if (right != 0 && leftw + beCableTray.nCableTrayWidth + JonuthWnf0.h <= DuBup65SHQ)
+                    else if (right != 0 && leftw + beCableTray.nCableTrayWidth + m_matchingValue.h <= GqDesignWidth)
                     {
-                        leftw += beCableTray.nCableTrayWidth + JonuthWnf0.h;
+                        leftw += beCableTray.nCableTrayWidth + m_matchingValue.h;
                         newS.lstCableTray.Add(beCableTray);
                         right += 1;
                     }

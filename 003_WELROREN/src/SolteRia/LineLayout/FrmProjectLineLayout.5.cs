@@ -11,17 +11,14 @@ using RenvoRa;
 using RenvoRa.Section;
 using RenvoRa.Section.AIPathSection;
 using WELROREN.Command.FormCmd;
-using WELROREN.Command.SolteRiaJig;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using System.Data.SqlTypes;
-using RenvoRa.Section.AIPathSection.EquipmentSection;
 using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Electrical;
 using WELROREN.DataModel;
-using WELROREN.DataModel.Common;
 using System.Xml.Linq;
 using System.Data.Common;
 using Point = System.Drawing.Point;
@@ -44,14 +41,14 @@ namespace SolteRia.LineLayout
             roomleft.init();
             roomRight.init();
             // Ducts are laid out from the left, with a gap of j before each one. Once the running
-            // edge reaches DuBup65SHQ, that duct and every later one go right, because the length
+            // edge reaches GqDesignWidth, that duct and every later one go right, because the length
             // only grows for non-negative widths. Example: j 100, widths 300 and 400, room 800
             // gives edges 500 and 1000, so the first goes left and the second right.
-            double _leftlength = JonuthWnf0.j;
+            double _leftlength = m_matchingValue.j;
             foreach (var i in roomInfoSeciton.lstDuct)
             {
-                _leftlength = _leftlength + i.nDuctDimmerOrWidth + JonuthWnf0.j;
-                if (DuBup65SHQ > _leftlength)
+                _leftlength = _leftlength + i.nDuctDimmerOrWidth + m_matchingValue.j;
+                if (GqDesignWidth > _leftlength)
                 {
                     roomleft.lstDuct.Add(i);
                 }
@@ -127,16 +124,16 @@ namespace SolteRia.LineLayout
             string _pipesystemtype = "";
             // Each measure gets its own clearance: pipes and ducts add a, weak-current trays add
             // rf and other trays add qf. Zero stays zero, so an absent category adds no clearance.
-            double _pipelength = GetMaxPipeHeight(roomInfoSeciton.lstPipe, ref _pipesystemtype) > 0 ? GetMaxPipeHeight(roomInfoSeciton.lstPipe, ref _pipesystemtype) + JonuthWnf0.a : 0;
+            double _pipelength = GetMaxPipeHeight(roomInfoSeciton.lstPipe, ref _pipesystemtype) > 0 ? GetMaxPipeHeight(roomInfoSeciton.lstPipe, ref _pipesystemtype) + m_matchingValue.a : 0;
 
             string _ductsystemtype = "";
-            double _ductheight = GetDuctHeight(roomInfoSeciton.lstDuct, ref _ductsystemtype) > 0 ? GetDuctHeight(roomInfoSeciton.lstDuct, ref _ductsystemtype) + JonuthWnf0.a : 0;
+            double _ductheight = GetDuctHeight(roomInfoSeciton.lstDuct, ref _ductsystemtype) > 0 ? GetDuctHeight(roomInfoSeciton.lstDuct, ref _ductsystemtype) + m_matchingValue.a : 0;
 
             string _systemtypehight = "";
-            double _trayheight = GetCableTray_KHight(roomInfoSeciton.lstCableTray, ref _systemtypehight) > 0 ? GetCableTray_KHight(roomInfoSeciton.lstCableTray, ref _systemtypehight) + JonuthWnf0.rf : 0;
+            double _trayheight = GetCableTray_KHight(roomInfoSeciton.lstCableTray, ref _systemtypehight) > 0 ? GetCableTray_KHight(roomInfoSeciton.lstCableTray, ref _systemtypehight) + m_matchingValue.rf : 0;
 
             string _systemtypeheight = "";
-            double _trayheight_2 = GetCableTray_RHight(roomInfoSeciton.lstCableTray, ref _systemtypeheight) > 0 ? GetCableTray_RHight(roomInfoSeciton.lstCableTray, ref _systemtypeheight) + JonuthWnf0.qf : 0;
+            double _trayheight_2 = GetCableTray_RHight(roomInfoSeciton.lstCableTray, ref _systemtypeheight) > 0 ? GetCableTray_RHight(roomInfoSeciton.lstCableTray, ref _systemtypeheight) + m_matchingValue.qf : 0;
 
             Dictionary<string, double> _dictory = new Dictionary<string, double>();
             if (!string.IsNullOrEmpty(_pipesystemtype))
@@ -172,16 +169,16 @@ namespace SolteRia.LineLayout
 
             string pipesystemtype = "";
             // Unlike the cable tray overload, pipes here get rf clearance rather than a.
-            double _pipelength = GetPipeHeight(roomInfoSeciton.lstPipe, ref pipesystemtype) > 0 ? GetPipeHeight(roomInfoSeciton.lstPipe, ref pipesystemtype) + JonuthWnf0.rf : 0;
+            double _pipelength = GetPipeHeight(roomInfoSeciton.lstPipe, ref pipesystemtype) > 0 ? GetPipeHeight(roomInfoSeciton.lstPipe, ref pipesystemtype) + m_matchingValue.rf : 0;
 
             string _systemtypehight = "";
-            double _trayheight = GetCableTray_KHight(roomInfoSeciton.lstCableTray, ref _systemtypehight) > 0 ? GetCableTray_KHight(roomInfoSeciton.lstCableTray, ref _systemtypehight) + JonuthWnf0.rf : 0;
+            double _trayheight = GetCableTray_KHight(roomInfoSeciton.lstCableTray, ref _systemtypehight) > 0 ? GetCableTray_KHight(roomInfoSeciton.lstCableTray, ref _systemtypehight) + m_matchingValue.rf : 0;
 
             string _systemtypeheight = "";
-            double _trayheight_2 = GetCableTray_RHight(roomInfoSeciton.lstCableTray, ref _systemtypeheight) > 0 ? GetCableTray_RHight(roomInfoSeciton.lstCableTray, ref _systemtypeheight) + JonuthWnf0.qf : 0;
+            double _trayheight_2 = GetCableTray_RHight(roomInfoSeciton.lstCableTray, ref _systemtypeheight) > 0 ? GetCableTray_RHight(roomInfoSeciton.lstCableTray, ref _systemtypeheight) + m_matchingValue.qf : 0;
 
             string _systemtypesduct = "";
-            double _ductlength = GetDuctHeight(roomInfoSeciton.lstDuct, ref _systemtypesduct) > 0 ? GetDuctHeight(roomInfoSeciton.lstDuct, ref _systemtypesduct) + JonuthWnf0.a : 0;
+            double _ductlength = GetDuctHeight(roomInfoSeciton.lstDuct, ref _systemtypesduct) > 0 ? GetDuctHeight(roomInfoSeciton.lstDuct, ref _systemtypesduct) + m_matchingValue.a : 0;
 
             Dictionary<string, double> _dictory = new Dictionary<string, double>();
             if (!string.IsNullOrEmpty(pipesystemtype))
@@ -339,13 +336,13 @@ namespace SolteRia.LineLayout
             if (roomInfoSeciton.lstPipe.Count > 0 && roomInfoSeciton.lstDuct.Count > 0)
             {
                 // Extra allowance i applies only when pipes and ducts are both present.
-                _singPipeHorizontal = _singPipeHorizontal + JonuthWnf0.i;
+                _singPipeHorizontal = _singPipeHorizontal + m_matchingValue.i;
             }
-            double _wallHeght = JonuthWnf0.d + JonuthWnf0.g + _singPipeHorizontal + JonuthWnf0.b;
+            double _wallHeght = m_matchingValue.d + m_matchingValue.g + _singPipeHorizontal + m_matchingValue.b;
             // A room with only ducts uses b alone as its allowance.
             if (roomInfoSeciton.lstDuct.Count > 0 && roomInfoSeciton.lstPipe.Count == 0 && roomInfoSeciton.lstCableTray.Count == 0)
             {
-                _wallHeght = JonuthWnf0.b;
+                _wallHeght = m_matchingValue.b;
             }
 
             double _width = 0;
@@ -359,7 +356,7 @@ namespace SolteRia.LineLayout
 
                 // Pipes and ducts add one gap fewer than their count. Trays add one gap of h per
                 // tray.
-                _width += roomInfoSeciton.lstPipe.Count > 0 ? (roomInfoSeciton.lstPipe.Count - 1) * JonuthWnf0.e : 0;
+                _width += roomInfoSeciton.lstPipe.Count > 0 ? (roomInfoSeciton.lstPipe.Count - 1) * m_matchingValue.e : 0;
             }
             if (roomInfoSeciton.lstDuct != null && roomInfoSeciton.lstDuct.Count > 0)
             {
@@ -368,7 +365,7 @@ namespace SolteRia.LineLayout
                     _width += duct.nDuctDimmerOrWidth;
                 }
 
-                _width += roomInfoSeciton.lstDuct.Count > 0 ? (roomInfoSeciton.lstDuct.Count - 1) * JonuthWnf0.j : 0;
+                _width += roomInfoSeciton.lstDuct.Count > 0 ? (roomInfoSeciton.lstDuct.Count - 1) * m_matchingValue.j : 0;
             }
             if (roomInfoSeciton.lstCableTray != null && roomInfoSeciton.lstCableTray.Count > 0)
             {
@@ -377,15 +374,15 @@ namespace SolteRia.LineLayout
                     _width += tray.nCableTrayWidth;
                 }
 
-                _width += roomInfoSeciton.lstCableTray.Count * JonuthWnf0.h;
+                _width += roomInfoSeciton.lstCableTray.Count * m_matchingValue.h;
             }
 
             // Example: room size 3000 with a total of 4500 gives 2, and 6001 gives 3.
-            if ((_width + _wallHeght) > DuBup65SHQ && (_width + _wallHeght) <= 2 * DuBup65SHQ)
+            if ((_width + _wallHeght) > GqDesignWidth && (_width + _wallHeght) <= 2 * GqDesignWidth)
             {
                 i = 2;
             }
-            else if ((_width + _wallHeght) > 2 * DuBup65SHQ)
+            else if ((_width + _wallHeght) > 2 * GqDesignWidth)
             {
                 i = 3;
             }
@@ -398,8 +395,8 @@ namespace SolteRia.LineLayout
         private void dataGridView1_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
             // The 名称 column supplies the number and the 值 column names what it applies to.
-            string cellValue = Convert.ToString(b8TuPIEYc8.Rows[e.RowIndex].Cells["名称"].Value);
-            string head = Convert.ToString(b8TuPIEYc8.Rows[e.RowIndex].Cells["值"].Value);
+            string cellValue = Convert.ToString(dgvLines.Rows[e.RowIndex].Cells["名称"].Value);
+            string head = Convert.ToString(dgvLines.Rows[e.RowIndex].Cells["值"].Value);
             if (string.IsNullOrEmpty(cellValue) || string.IsNullOrEmpty(head))
             {
                 MessageBox.Show("请输入可用值");
@@ -411,27 +408,27 @@ namespace SolteRia.LineLayout
                 // Elevation only stores the value and returns before the layout is rebuilt.
                 if (head == "房间标高(米)")
                 {
-                    Ewgu9S8Cke = Convert.ToDouble(cellValue);
+                    GqDesignHeight = Convert.ToDouble(cellValue);
                     return;
                 }
 
                 if (head == "房间大小(米)")
                 {
-                    DuBup65SHQ = Convert.ToDouble(cellValue);
-                    // A new room size changes the drawing scale, so the layout is rebuilt below.
-                    JW6uSlpfw5 = transformScale();
+                    GqDesignWidth = Convert.ToDouble(cellValue);
+                    // A new room size changes the drawing TdDrawingZoom, so the layout is rebuilt below.
+                    TdDrawingZoom = xs();
                 }
                 else
                 {
-                    Type _layoutLocationType = JonuthWnf0.GetType();
-                    // Any other name is matched to a JonuthWnf0 property by reflection. An unknown
+                    Type _layoutLocationType = m_matchingValue.GetType();
+                    // Any other name is matched to a m_matchingValue property by reflection. An unknown
                     // name or a non-integer value throws, and the catch shows the message.
                     PropertyInfo propertyInfo = _layoutLocationType.GetProperty(head);
-                    propertyInfo.SetValue(JonuthWnf0, Convert.ToInt32(cellValue), null);
+                    propertyInfo.SetValue(m_matchingValue, Convert.ToInt32(cellValue), null);
                 }
 
 
-                transformLocLocationModel(true);
+                UpdateTagList(new List<EquipmentInfo>());
             }
             catch (Exception)
             {
@@ -445,9 +442,9 @@ namespace SolteRia.LineLayout
         {
             Point _point = new Point(0, 0);
 
-            if (DvwuRQTeCq._DrawInfoOperator.CurrentSection != null)
+            if (designPanel._DrawInfoOperator.CurrentSection != null)
             {
-                var _po = DvwuRQTeCq._DrawInfoOperator.CurrentSection.Location;
+                var _po = designPanel._DrawInfoOperator.CurrentSection.Location;
                 // Convert.ToInt32 rounds halves to the nearest even integer. With no current
                 // section, zoom centres on the origin.
                 _point = new Point(Convert.ToInt32(_po.X), Convert.ToInt32(_po.Y));
@@ -459,24 +456,24 @@ namespace SolteRia.LineLayout
 
         private void button2_Click(object sender, EventArgs e)
         {
-            DvwuRQTeCq.OnScaling(-0.1, GetSectionLocation());
+            designPanel.OnScaling(-0.1, GetSectionLocation());
 
         }
 
         private void button1_Click(object sender, EventArgs e)
         {
-            DvwuRQTeCq.OnScaling(0.1, GetSectionLocation());
+            designPanel.OnScaling(0.1, GetSectionLocation());
         }
 
 
         private void pickButton_Click(object sender, EventArgs e)
         {
-            HRvuv8lCbX = new FrmTag();
+            DrawTag = new FrmTag();
 
             // Point picking is armed only when the tag dialog is confirmed.
-            if (HRvuv8lCbX.ShowDialog() == DialogResult.OK)
+            if (DrawTag.ShowDialog() == DialogResult.OK)
             {
-                DvwuRQTeCq.Cursor = System.Windows.Forms.Cursors.Cross;
+                designPanel.Cursor = System.Windows.Forms.Cursors.Cross;
 
                 onPickPoint();
 
@@ -486,21 +483,21 @@ namespace SolteRia.LineLayout
         private bool onPickPoint()
         {
 
-            DvwuRQTeCq.isPick = true;
+            designPanel.isPick = true;
 
             return true;
         }
-        private void designPanel1_DividLocation(RenvoRa.Section.AIPathSection.AIPathBaseSection firstsection, RenvoRa.Section.AIPathSection.AIPathBaseSection lastsection, PointF firstPoint, PointF lastPoint)
+        private void OnPickEvent(RenvoRa.Section.AIPathSection.AIPathBaseSection firstsection, RenvoRa.Section.AIPathSection.AIPathBaseSection lastsection, PointF firstPoint, PointF lastPoint)
         {
             try
             {
                 // With the tag option checked, the height typed in the dialog drives the move.
                 // Text that is not a number throws, and the empty catch below swallows it.
-                if (HRvuv8lCbX != null && HRvuv8lCbX.checkBox1.Checked)
+                if (DrawTag != null && DrawTag.checkBox1.Checked)
                 {
                     if (firstsection != null && lastsection != null)
                     {
-                        SectionsChange_RecH(firstsection, lastsection, Convert.ToDouble(HRvuv8lCbX.textBox1.Text));
+                        LeadOutSectionFromSection(firstsection, lastsection, Convert.ToDouble(DrawTag.textBox1.Text));
 
 
                     }
@@ -520,7 +517,7 @@ namespace SolteRia.LineLayout
                             dpoint = firstPoint;
                         }
 
-                        SectionChange(aIPathBaseSection, dpoint, Convert.ToDouble((HRvuv8lCbX.textBox1.Text)));
+                        SectionChange(aIPathBaseSection, dpoint, Convert.ToDouble((DrawTag.textBox1.Text)));
 
                     }
                     else
@@ -575,7 +572,7 @@ namespace SolteRia.LineLayout
                         _lastOffset = ((CircleBaseSection)lastsection).WDiameter / 2f;
                     }
                     string systemtype = "";
-                    SectionsChange(firstsection, lastsection, 0, _firstOffSet, _lastOffset, ref systemtype, lastsection.Location.X);
+                    CreateLeaderBetweenSections(firstsection, lastsection, 0, _firstOffSet, _lastOffset, ref systemtype, lastsection.Location.X);
                 }
                 else if (firstsection != null || lastsection != null)
                 {
@@ -613,15 +610,15 @@ namespace SolteRia.LineLayout
                     }
 
                     string systemtype = "";
-                    SectionChange(dpoint, aIPathBaseSection, _Offset, ref systemtype, aIPathBaseSection.Location.X);
+                    CreateLeaderFromPoint(dpoint, aIPathBaseSection, _Offset, ref systemtype, aIPathBaseSection.Location.X);
 
                 }
 
                 // The cursor goes back to default after a handled pick, since picking set it to a
                 // cross.
-                if (DvwuRQTeCq.Cursor != System.Windows.Forms.Cursors.Default)
+                if (designPanel.Cursor != System.Windows.Forms.Cursors.Default)
                 {
-                    DvwuRQTeCq.Cursor = System.Windows.Forms.Cursors.Default;
+                    designPanel.Cursor = System.Windows.Forms.Cursors.Default;
                 }
 
             }
@@ -690,25 +687,25 @@ namespace SolteRia.LineLayout
             {
                 if (aIPathBaseSection.Location.Y > BaseSection.FirstLevel)
                 {
-                    // Target centre sits dHeight above the first level, plus half of JonuthWnf0.c,
+                    // Target centre sits dHeight above the first level, plus half of m_matchingValue.c,
                     // scaled to the drawing, plus the section's half height. Example: FirstLevel
-                    // 100, c 200, dHeight 300, scale 0.5, offset 25 gives 100 + 400 * 0.5 + 25 =
+                    // 100, c 200, dHeight 300, TdDrawingZoom 0.5, offset 25 gives 100 + 400 * 0.5 + 25 =
                     // 325.
-                    double _secondLine = BaseSection.FirstLevel + (JonuthWnf0.c / 2 + dHeight) * JW6uSlpfw5 + _firstOffSet;
+                    double _secondLine = BaseSection.FirstLevel + (m_matchingValue.c / 2 + dHeight) * TdDrawingZoom + _firstOffSet;
 
                     double fdiscanceHeight = _secondLine - aIPathBaseSection.Location.Y;
                     // The whole second level is moved before the tag is added, so the tag below is
                     // measured from the section's new position.
-                    DvwuRQTeCq._DrawInfoOperator.MoveSecondLevelSection(0, fdiscanceHeight);
-                    DvwuRQTeCq._DrawInfoOperator.DeleteSecondLevelTagSection();
+                    designPanel._DrawInfoOperator.MoveSecondLevelSection(0, fdiscanceHeight);
+                    designPanel._DrawInfoOperator.DeleteSecondLevelTagSection();
 
-                    // Tag endpoints are divided by the scale to turn drawing units back into
+                    // Tag endpoints are divided by the TdDrawingZoom to turn drawing units back into
                     // layout units. The tag runs from half of c above the first level down to the
                     // section's near edge.
-                    tagSection = AddTagSection(aIPathBaseSection.Location.X / JW6uSlpfw5,
-                                    (BaseSection.FirstLevel) / JW6uSlpfw5 + JonuthWnf0.c / 2,
-                                    aIPathBaseSection.Location.X / JW6uSlpfw5,
-                                    (aIPathBaseSection.Location.Y - _firstOffSet) / JW6uSlpfw5);
+                    tagSection = SetTag(aIPathBaseSection.Location.X / TdDrawingZoom,
+                                    (BaseSection.FirstLevel) / TdDrawingZoom + m_matchingValue.c / 2,
+                                    aIPathBaseSection.Location.X / TdDrawingZoom,
+                                    (aIPathBaseSection.Location.Y - _firstOffSet) / TdDrawingZoom);
                     BaseSection.SecondLevel = BaseSection.SecondLevel + fdiscanceHeight;
 
                     aIPathBaseSection.tagGuids.Add(tagSection.TagGuid);
@@ -719,16 +716,16 @@ namespace SolteRia.LineLayout
                     // Section is at or below the first level, so its distance is measured from
                     // zero. Every section moves and every tag is deleted, and both level lines
                     // shift by the same amount.
-                    double _secondLine = dHeight * JW6uSlpfw5 + _firstOffSet;
+                    double _secondLine = dHeight * TdDrawingZoom + _firstOffSet;
 
                     double fdiscanceHeight = _secondLine - aIPathBaseSection.Location.Y;
-                    DvwuRQTeCq._DrawInfoOperator.MoveAllSection(0, fdiscanceHeight);
-                    DvwuRQTeCq._DrawInfoOperator.DeleteAllTagSection();
+                    designPanel._DrawInfoOperator.MoveAllSection(0, fdiscanceHeight);
+                    designPanel._DrawInfoOperator.DeleteAllTagSection();
 
-                    tagSection = AddTagSection(aIPathBaseSection.Location.X / JW6uSlpfw5,
-                                    (0) / JW6uSlpfw5,
-                                    aIPathBaseSection.Location.X / JW6uSlpfw5,
-                                    (aIPathBaseSection.Location.Y - _firstOffSet) / JW6uSlpfw5);
+                    tagSection = SetTag(aIPathBaseSection.Location.X / TdDrawingZoom,
+                                    (0) / TdDrawingZoom,
+                                    aIPathBaseSection.Location.X / TdDrawingZoom,
+                                    (aIPathBaseSection.Location.Y - _firstOffSet) / TdDrawingZoom);
                     BaseSection.FirstLevel = BaseSection.FirstLevel + fdiscanceHeight;
                     BaseSection.SecondLevel = BaseSection.SecondLevel + fdiscanceHeight;
 
@@ -743,25 +740,25 @@ namespace SolteRia.LineLayout
                 var _x = aIPathBaseSection.Location.X;
 
                 // A point to the left measures from the left wall at zero. Otherwise it measures
-                // back from the right wall at DuBup65SHQ times the scale. Example: DuBup65SHQ 4,
-                // scale 100, dHeight 0.5, half width 20 puts the centre at 400 - (50 + 20) = 330.
+                // back from the right wall at GqDesignWidth times the TdDrawingZoom. Example: GqDesignWidth 4,
+                // TdDrawingZoom 100, dHeight 0.5, half width 20 puts the centre at 400 - (50 + 20) = 330.
                 if (_dpoint.X < aIPathBaseSection.Location.X)
                 {
-                    _xdicanceHeight = dHeight * JW6uSlpfw5 + _lastOffset;
+                    _xdicanceHeight = dHeight * TdDrawingZoom + _lastOffset;
                 }
                 else
                 {
-                    _xdicanceHeight = DuBup65SHQ * JW6uSlpfw5 - (dHeight * JW6uSlpfw5 + _lastOffset);
+                    _xdicanceHeight = GqDesignWidth * TdDrawingZoom - (dHeight * TdDrawingZoom + _lastOffset);
                 }
 
                 double fxdiscanceHeight = _xdicanceHeight - aIPathBaseSection.Location.X;
                 // Only this section moves, and EndMove must follow so the move is committed before
                 // tagging.
-                DvwuRQTeCq._DrawInfoOperator.MoveSection(aIPathBaseSection, fxdiscanceHeight, 0);
+                designPanel._DrawInfoOperator.MoveSection(aIPathBaseSection, fxdiscanceHeight, 0);
                 aIPathBaseSection.EndMove();
 
                 string systemtype = "";
-                TagSectionChange(_dpoint, aIPathBaseSection, aIPathBaseSection.Location.Y, _x, _lastOffset, ref systemtype);
+                CreateSideLeaderFromPoint(_dpoint, aIPathBaseSection, aIPathBaseSection.Location.Y, _x, _lastOffset, ref systemtype);
 
             }
         }

@@ -5,6 +5,7 @@ using RenvoRa.Section.AIPathSection;
 using WELROREN.Command.FormCmd;
 using WELROREN.DataModel;
 using JalleNia.CloudFamily.Utils;
+using JalleNia.CloudFamily.RevitAPI2016;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -31,9 +32,9 @@ namespace SolteRia.LineLayout
 			double leaderHalfWidth = 0.0;
 			double outHalfWidth = 0.0;
 			double targetX = 0.0;
-			// Spacing is multiplied by JW6uSlpfw5 here so it matches Location; coordinates are
-			// divided by JW6uSlpfw5 again when tags are created.
-			spacing *= JW6uSlpfw5;
+			// Spacing is multiplied by TdDrawingZoom here so it matches Location; coordinates are
+			// divided by TdDrawingZoom again when tags are created.
+			spacing *= TdDrawingZoom;
 			if (leaderSection is RectangleBaseSection)
 			{
 				leaderHalfWidth = ((RectangleBaseSection)leaderSection).width / 2f;
@@ -65,7 +66,7 @@ namespace SolteRia.LineLayout
 			// This moves the out section horizontally so its centre lands on targetX. The Y offset
 			// of zero keeps it at its current height, and the tag guid travels with the move.
 			double offsetX = targetX - outSection.Location.X;
-			DvwuRQTeCq._DrawInfoOperator.MoveSection(outSection, offsetX, 0.0, tagGuid, false);
+			designPanel._DrawInfoOperator.MoveSection(outSection, offsetX, 0.0, tagGuid, false);
 			outSection.EndMove();
 		}
 
@@ -86,19 +87,19 @@ namespace SolteRia.LineLayout
 			halfHeight = ((outSection is RectangleBaseSection) ? (((RectangleBaseSection)outSection).height / 2f) : (((CircleBaseSection)outSection).HDiameter / 2f));
 			if (leaderPoint.Y < outSection.Location.Y - halfHeight)
 			{
-				// A section above FirstLevel gets a vertical tag starting half a JonuthWnf0.c
+				// A section above FirstLevel gets a vertical tag starting half a m_matchingValue.c
 				// above the nearest level below it. Otherwise the tag starts at 0.
-				tag = ((!(outSection.Location.Y < BaseSection.FirstLevel)) ? K5gZ9T56G9(outSection.Location.X / JW6uSlpfw5, GetLevelBelow(outSection.Location.Y) / JW6uSlpfw5 + JonuthWnf0.c / 2, outSection.Location.X / JW6uSlpfw5, (outSection.Location.Y - halfHeight) / JW6uSlpfw5) : K5gZ9T56G9(outSection.Location.X / JW6uSlpfw5, 0.0, outSection.Location.X / JW6uSlpfw5, (outSection.Location.Y - halfHeight) / JW6uSlpfw5));
+				tag = ((!(outSection.Location.Y < BaseSection.FirstLevel)) ? SetTag(outSection.Location.X / TdDrawingZoom, GetLevelBelow(outSection.Location.Y) / TdDrawingZoom + m_matchingValue.c / 2, outSection.Location.X / TdDrawingZoom, (outSection.Location.Y - halfHeight) / TdDrawingZoom) : SetTag(outSection.Location.X / TdDrawingZoom, 0.0, outSection.Location.X / TdDrawingZoom, (outSection.Location.Y - halfHeight) / TdDrawingZoom));
 			}
 			else if (leaderPoint.X < outSection.Location.X)
 			{
-				tag = K5gZ9T56G9(0.0, outSection.Location.Y / JW6uSlpfw5, (outSection.Location.X - spacing) / JW6uSlpfw5, outSection.Location.Y / JW6uSlpfw5);
+				tag = SetTag(0.0, outSection.Location.Y / TdDrawingZoom, (outSection.Location.X - spacing) / TdDrawingZoom, outSection.Location.Y / TdDrawingZoom);
 			}
 			else
 			{
 				// Convert.ToInt32 rounds to the nearest integer, with ties to even, rather than
 				// truncating.
-				tag = DmFZt0BljC(DuBup65SHQ - 2.0, outSection.Location.Y / JW6uSlpfw5, (outSection.Location.X + spacing) / JW6uSlpfw5, outSection.Location.Y / JW6uSlpfw5, Convert.ToInt32(DuBup65SHQ - (outSection.Location.X + spacing) / JW6uSlpfw5));
+				tag = SetTag(GqDesignWidth - 2.0, outSection.Location.Y / TdDrawingZoom, (outSection.Location.X + spacing) / TdDrawingZoom, outSection.Location.Y / TdDrawingZoom, Convert.ToInt32(GqDesignWidth - (outSection.Location.X + spacing) / TdDrawingZoom));
 			}
 			if (tag != null)
 			{
@@ -151,7 +152,7 @@ namespace SolteRia.LineLayout
 			// right.
 			if (!(leaderPoint.Y > outSection.Location.Y + halfHeight))
 			{
-				tag = ((!(leaderPoint.X < splitX)) ? DmFZt0BljC(DuBup65SHQ - 2.0, outSection.Location.Y / JW6uSlpfw5, (outSection.Location.X + spacing) / JW6uSlpfw5, outSection.Location.Y / JW6uSlpfw5, Convert.ToInt32(DuBup65SHQ - (outSection.Location.X + spacing) / JW6uSlpfw5)) : K5gZ9T56G9(0.0, outSection.Location.Y / JW6uSlpfw5, (outSection.Location.X - spacing) / JW6uSlpfw5, outSection.Location.Y / JW6uSlpfw5));
+				tag = ((!(leaderPoint.X < splitX)) ? SetTag(GqDesignWidth - 2.0, outSection.Location.Y / TdDrawingZoom, (outSection.Location.X + spacing) / TdDrawingZoom, outSection.Location.Y / TdDrawingZoom, Convert.ToInt32(GqDesignWidth - (outSection.Location.X + spacing) / TdDrawingZoom)) : SetTag(0.0, outSection.Location.Y / TdDrawingZoom, (outSection.Location.X - spacing) / TdDrawingZoom, outSection.Location.Y / TdDrawingZoom));
 				if (tag != null)
 				{
 					tagGuid = tag.TagGuid;
@@ -183,7 +184,7 @@ namespace SolteRia.LineLayout
 				{
 					targetX = leaderSection.Location.X - (spacing + leaderHalfWidth + outHalfWidth);
 				}
-				tag = K5gZ9T56G9((leaderSection.Location.X - leaderHalfWidth) / JW6uSlpfw5, leaderSection.Location.Y / JW6uSlpfw5, (targetX + outHalfWidth) / JW6uSlpfw5, leaderSection.Location.Y / JW6uSlpfw5);
+				tag = SetTag((leaderSection.Location.X - leaderHalfWidth) / TdDrawingZoom, leaderSection.Location.Y / TdDrawingZoom, (targetX + outHalfWidth) / TdDrawingZoom, leaderSection.Location.Y / TdDrawingZoom);
 			}
 			else
 			{
@@ -191,7 +192,7 @@ namespace SolteRia.LineLayout
 				{
 					targetX = leaderSection.Location.X + (spacing + leaderHalfWidth + outHalfWidth);
 				}
-				tag = K5gZ9T56G9((leaderSection.Location.X + leaderHalfWidth) / JW6uSlpfw5, leaderSection.Location.Y / JW6uSlpfw5, (targetX - outHalfWidth) / JW6uSlpfw5, leaderSection.Location.Y / JW6uSlpfw5);
+				tag = SetTag((leaderSection.Location.X + leaderHalfWidth) / TdDrawingZoom, leaderSection.Location.Y / TdDrawingZoom, (targetX - outHalfWidth) / TdDrawingZoom, leaderSection.Location.Y / TdDrawingZoom);
 			}
 			if (tag != null)
 			{
@@ -220,42 +221,42 @@ namespace SolteRia.LineLayout
 			// A section selected on the canvas takes priority over the grid. In the grid, a whole
 			// selected row beats a single selected cell. Column 4 holds the guid and column 0 the
 			// type key.
-			if (DvwuRQTeCq._DrawInfoOperator.CurrentSection != null && (DvwuRQTeCq._DrawInfoOperator.CurrentSection is PipeSection || DvwuRQTeCq._DrawInfoOperator.CurrentSection is RecDuctSection || DvwuRQTeCq._DrawInfoOperator.CurrentSection is CableTraySection))
+			if (designPanel._DrawInfoOperator.CurrentSection != null && (designPanel._DrawInfoOperator.CurrentSection is PipeSection || designPanel._DrawInfoOperator.CurrentSection is RecDuctSection || designPanel._DrawInfoOperator.CurrentSection is CableTraySection))
 			{
-				guid = ((AIPathBaseSection)DvwuRQTeCq._DrawInfoOperator.CurrentSection).Id;
-				if (DvwuRQTeCq._DrawInfoOperator.CurrentSection is PipeSection)
+				guid = ((AIPathBaseSection)designPanel._DrawInfoOperator.CurrentSection).Id;
+				if (designPanel._DrawInfoOperator.CurrentSection is PipeSection)
 				{
 					sectionType = NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(566);
 				}
-				else if (DvwuRQTeCq._DrawInfoOperator.CurrentSection is RecDuctSection)
+				else if (designPanel._DrawInfoOperator.CurrentSection is RecDuctSection)
 				{
 					sectionType = NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(558);
 				}
-				else if (DvwuRQTeCq._DrawInfoOperator.CurrentSection is CableTraySection)
+				else if (designPanel._DrawInfoOperator.CurrentSection is CableTraySection)
 				{
 					sectionType = NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(574);
 				}
 			}
-			else if (K26udTRJdh.SelectedRows != null && K26udTRJdh.SelectedRows.Count > 0)
+			else if (dgvEquipment.SelectedRows != null && dgvEquipment.SelectedRows.Count > 0)
 			{
-				DataGridViewRow row = K26udTRJdh.SelectedRows[0];
+				DataGridViewRow row = dgvEquipment.SelectedRows[0];
 				// A null cell value makes ToString throw.
 				guid = row.Cells[4].Value.ToString();
 				sectionType = row.Cells[0].Value.ToString();
 			}
-			else if (K26udTRJdh.SelectedCells != null && K26udTRJdh.SelectedCells.Count > 0)
+			else if (dgvEquipment.SelectedCells != null && dgvEquipment.SelectedCells.Count > 0)
 			{
-				int index = K26udTRJdh.SelectedCells[0].RowIndex;
-				guid = K26udTRJdh.Rows[index].Cells[4].Value.ToString();
-				sectionType = K26udTRJdh.Rows[index].Cells[0].Value.ToString();
+				int index = dgvEquipment.SelectedCells[0].RowIndex;
+				guid = dgvEquipment.Rows[index].Cells[4].Value.ToString();
+				sectionType = dgvEquipment.Rows[index].Cells[0].Value.ToString();
 			}
 			if (!string.IsNullOrEmpty(guid))
 			{
 				// The canvas section is removed first, then its grid row, then its entry in the
 				// backing lists for its type.
-				DvwuRQTeCq.DeleteSectionByGuid(guid);
-				DvwuRQTeCq.Refresh();
-				DvwuRQTeCq.Invalidate();
+				designPanel.DeleteSectionByGuid(guid);
+				designPanel.Refresh();
+				designPanel.Invalidate();
 				RemoveEquipmentRowByGuid(guid);
 				if (sectionType == NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(566))
 				{
@@ -304,7 +305,7 @@ namespace SolteRia.LineLayout
 			List<EquipmentInfo> list = new List<EquipmentInfo>();
 			// The cast requires DataSource to be a List<EquipmentInfo>. A new list instance is
 			// assigned back so the grid rebinds; reassigning the same instance would not.
-			list.AddRange((List<EquipmentInfo>)K26udTRJdh.DataSource);
+			list.AddRange((List<EquipmentInfo>)dgvEquipment.DataSource);
 			if (list != null && list.Count > 0)
 			{
 				foreach (EquipmentInfo item in list)
@@ -318,7 +319,7 @@ namespace SolteRia.LineLayout
 					}
 				}
 			}
-			K26udTRJdh.DataSource = list;
+			dgvEquipment.DataSource = list;
 		}
 
 		/// <summary>
@@ -331,7 +332,7 @@ namespace SolteRia.LineLayout
 		{
 			try
 			{
-				FrmElementDetail frmElementDetail = new FrmElementDetail(oyBu673SvQ);
+				FrmElementDetail frmElementDetail = new FrmElementDetail(_doc);
 				if (frmElementDetail.ShowDialog() != DialogResult.OK)
 				{
 					return;
@@ -376,7 +377,7 @@ namespace SolteRia.LineLayout
 					tempCableTrays.Add((FormCableTray)obj);
 				}
 				List<EquipmentInfo> list = new List<EquipmentInfo>();
-				TyoZV4jRyA(list, false);
+				UpdateTagList(list, false);
 				DrawFormElement(obj);
 			}
 			catch (Exception)
@@ -390,57 +391,57 @@ namespace SolteRia.LineLayout
 		{
 			// num is the first level in unscaled units. While none exists, it is derived from the
 			// first item drawn.
-			double num = BaseSection.FirstLevel / JW6uSlpfw5;
+			double num = BaseSection.FirstLevel / TdDrawingZoom;
 			if (formElement is FormPipe)
 			{
 				FormPipe pipe = (FormPipe)formElement;
 				if (num == 0.0)
 				{
-					// Example: diameter 100 with insulation 10 gives 120 + JonuthWnf0.a +
-					// JonuthWnf0.c / 2.
-					num = pipe.nPipeDimmer + pipe.nHeatPreservation * 2 + JonuthWnf0.a + JonuthWnf0.c / 2;
+					// Example: diameter 100 with insulation 10 gives 120 + m_matchingValue.a +
+					// m_matchingValue.c / 2.
+					num = pipe.nPipeDimmer + pipe.nHeatPreservation * 2 + m_matchingValue.a + m_matchingValue.c / 2;
 				}
 				// The X centre sits 50 plus the half-width plus insulation from the origin, using
 				// integer division. Example: diameter 101 with insulation 10 gives 110.
-				TwZZK5iTKl((double)(50 + pipe.nPipeDimmer / 2 + pipe.nHeatPreservation), lrgZ2kqMf5(num, pipe.nPipeDimmer, JonuthWnf0.c, pipe.nHeatPreservation), pipe.nPipeDimmer, pipe.nPipeDimmer, pipe.nHeatPreservation, pipe.strGuid, pipe.strPipeSystemType);
+				CreatePipe((double)(50 + pipe.nPipeDimmer / 2 + pipe.nHeatPreservation), GetPercent(num, pipe.nPipeDimmer, m_matchingValue.c, pipe.nHeatPreservation), pipe.nPipeDimmer, pipe.nPipeDimmer, pipe.nHeatPreservation, pipe.strGuid, pipe.strPipeSystemType);
 			}
 			else if (formElement is FormDuct)
 			{
 				FormDuct duct = (FormDuct)formElement;
 				if (num == 0.0)
 				{
-					num = duct.nDuctHeight + duct.nHeatPreservation * 2 + JonuthWnf0.a + JonuthWnf0.c / 2;
+					num = duct.nDuctHeight + duct.nHeatPreservation * 2 + m_matchingValue.a + m_matchingValue.c / 2;
 				}
-				TsoZ6GMs6K((double)(50 + duct.nDuctDimmerOrWidth / 2 + duct.nHeatPreservation), lrgZ2kqMf5(num, duct.nDuctHeight, JonuthWnf0.c, duct.nHeatPreservation), duct.nDuctDimmerOrWidth, duct.nDuctHeight, duct.nHeatPreservation, duct.strGuid, duct.strDuctSystemType);
+				CreateRecDuct((double)(50 + duct.nDuctDimmerOrWidth / 2 + duct.nHeatPreservation), GetPercent(num, duct.nDuctHeight, m_matchingValue.c, duct.nHeatPreservation), duct.nDuctDimmerOrWidth, duct.nDuctHeight, duct.nHeatPreservation, duct.strGuid, duct.strDuctSystemType);
 			}
 			else if (formElement is FormCableTray)
 			{
 				FormCableTray cableTray = (FormCableTray)formElement;
 				if (num == 0.0)
 				{
-					// The clearance is JonuthWnf0.rf when the system type contains key 1218, and
-					// JonuthWnf0.qf otherwise.
+					// The clearance is m_matchingValue.rf when the system type contains key 1218, and
+					// m_matchingValue.qf otherwise.
 					if (cableTray.strCableTraySystemType.Contains(NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1218)))
 					{
-						num = cableTray.nCableTrayHeight + JonuthWnf0.rf + JonuthWnf0.c / 2;
+						num = cableTray.nCableTrayHeight + m_matchingValue.rf + m_matchingValue.c / 2;
 					}
 					else
 					{
-						num = cableTray.nCableTrayHeight + JonuthWnf0.qf + JonuthWnf0.c / 2;
+						num = cableTray.nCableTrayHeight + m_matchingValue.qf + m_matchingValue.c / 2;
 					}
 				}
-				pB2Z5nq28n((double)(50 + cableTray.nCableTrayWidth / 2), e0RZARmvUq(num, cableTray.nCableTrayHeight, JonuthWnf0.c), cableTray.nCableTrayWidth, cableTray.nCableTrayHeight, cableTray.strGuid, cableTray.strCableTraySystemType);
+				CreateCableTray((double)(50 + cableTray.nCableTrayWidth / 2), TopLocation(num, cableTray.nCableTrayHeight, m_matchingValue.c), cableTray.nCableTrayWidth, cableTray.nCableTrayHeight, cableTray.strGuid, cableTray.strCableTraySystemType);
 			}
 			// Only the first drawn item sets FirstLevel and adds the support section. Later items
 			// reuse that level.
 			if (BaseSection.FirstLevel == 0.0 && num > 0.0)
 			{
-				BaseSection.FirstLevel = num * JW6uSlpfw5;
-				SupportSection supportSection = fOPZSeU7rO(num, JonuthWnf0.c);
-				QSpZpttht4(supportSection);
+				BaseSection.FirstLevel = num * TdDrawingZoom;
+				SupportSection supportSection = CreateSupport(num, m_matchingValue.c);
+				CreateTag(supportSection);
 			}
-			DvwuRQTeCq.Refresh();
-			DvwuRQTeCq.Invalidate();
+			designPanel.Refresh();
+			designPanel.Invalidate();
 		}
 
 		/// <summary>
@@ -452,13 +453,13 @@ namespace SolteRia.LineLayout
 		private void DgvEquipment_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
 		{
 			int index = e.RowIndex;
-			DataGridViewRow row = K26udTRJdh.Rows[index];
+			DataGridViewRow row = dgvEquipment.Rows[index];
 			string category = row.Cells[0].Value.ToString();
 			string typeName = row.Cells[1].Value.ToString();
 			row.Cells[3].Value.ToString();
 			List<Element> list = new List<Element>();
 			// The search covers only elements visible in the active view.
-			FilteredElementCollector collector = new FilteredElementCollector(oyBu673SvQ, oyBu673SvQ.ActiveView.Id);
+			FilteredElementCollector collector = new FilteredElementCollector(_doc, _doc.ActiveView.Id);
 			// These checks are independent. An unmatched category leaves the list empty and
 			// nothing is located.
 			if (category.Equals(NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(558)))
@@ -480,7 +481,7 @@ namespace SolteRia.LineLayout
 				// type's name is compared with column 1.
 				Parameter parameter = item.GetParameter(NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1328));
 				ElementId typeId = parameter.AsElementId();
-				Element typeElement = oyBu673SvQ.GetElement(typeId);
+				Element typeElement = _doc.GetElement(typeId);
 				string text = typeElement.Name;
 				if (text.Equals(typeName))
 				{
@@ -504,13 +505,13 @@ namespace SolteRia.LineLayout
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void DgvEquipment_SelectionChanged(object sender, EventArgs e)
 		{
-			if (K26udTRJdh.SelectedCells != null && K26udTRJdh.SelectedCells.Count > 0)
+			if (dgvEquipment.SelectedCells != null && dgvEquipment.SelectedCells.Count > 0)
 			{
-				DataGridViewCell cell = K26udTRJdh.SelectedCells[0];
+				DataGridViewCell cell = dgvEquipment.SelectedCells[0];
 				int index = cell.RowIndex;
-				DataGridViewRow row = K26udTRJdh.Rows[index];
+				DataGridViewRow row = dgvEquipment.Rows[index];
 				string theGuid = row.Cells[4].Value.ToString();
-				DvwuRQTeCq.OnSectionSelectedByGuid(theGuid);
+				designPanel.OnSectionSelectedByGuid(theGuid);
 			}
 		}
 
@@ -524,7 +525,7 @@ namespace SolteRia.LineLayout
 		{
 			if (System.Windows.Forms.MessageBox.Show(NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1340), "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.Cancel)
 			{
-				QIrZPcm4iX(true);
+				UpdateTagList(new List<EquipmentInfo>());
 			}
 		}
 
@@ -536,15 +537,15 @@ namespace SolteRia.LineLayout
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void DgvSection_SelectionChanged(object sender, EventArgs e)
 		{
-			// Grid-to-canvas selection is skipped while RrwuGcRLqs is set. This grid keeps the
+			// Grid-to-canvas selection is skipped while isSelecting is set. This grid keeps the
 			// guid in column 2, not 4.
-			if (b8TuPIEYc8.SelectedCells != null && b8TuPIEYc8.SelectedCells.Count > 0 && !RrwuGcRLqs)
+			if (dgvLines.SelectedCells != null && dgvLines.SelectedCells.Count > 0 && !isSelecting)
 			{
-				DataGridViewCell cell = b8TuPIEYc8.SelectedCells[0];
+				DataGridViewCell cell = dgvLines.SelectedCells[0];
 				int index = cell.RowIndex;
-				DataGridViewRow row = b8TuPIEYc8.Rows[index];
+				DataGridViewRow row = dgvLines.Rows[index];
 				string theGuid = row.Cells[2].Value.ToString();
-				DvwuRQTeCq.OnSectionSelectedByGuid(theGuid);
+				designPanel.OnSectionSelectedByGuid(theGuid);
 			}
 		}
 
@@ -570,10 +571,10 @@ namespace SolteRia.LineLayout
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void Dispose(bool disposing)
 		{
-			// Nfnua7tTFb is disposed before the base form releases its controls.
-			if (disposing && Nfnua7tTFb != null)
+			// components is disposed before the base form releases its controls.
+			if (disposing && components != null)
 			{
-				Nfnua7tTFb.Dispose();
+				components.Dispose();
 			}
 			base.Dispose(disposing);
 		}

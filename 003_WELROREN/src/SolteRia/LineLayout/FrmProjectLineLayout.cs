@@ -368,7 +368,7 @@ namespace SolteRia.LineLayout
 
         private void UpdateTagList(List<EquipmentInfo> list, bool isCreateSection = true)
         {
-            RoomInfoSeciton _allRoomInfo = GetAllRoomInfo(isCreateSection);
+            RoomInfoSeciton _allRoomInfo = InitR(isCreateSection);
             foreach (FormPipe asd in _allRoomInfo.lstPipe)
             {
                 // Pipes with a diameter of 0 are left out of the list.
@@ -461,8 +461,8 @@ namespace SolteRia.LineLayout
             double basedata = designPanel.Height / TdDrawingZoom;
             //获取标高
 
-            double nowelevation = _doc.GetCurrentdElevation();
-            Level upLevel = _doc.GetUpLevelByElevation(nowelevation);
+            double nowelevation = RevitToolsHelp.GetCurrentdElevation(_doc);
+            Level upLevel = RevitToolsHelp.GetUpLevelByElevation(_doc, nowelevation);
             // Without a level above, the limit is 3 m written in feet (3 / 0.3048 ≈ 9.84 ft),
             // since Revit elevations are in feet.
             double ElevationTo = upLevel != null ? upLevel.Elevation : 3 / 0.3048;
@@ -565,9 +565,9 @@ namespace SolteRia.LineLayout
                     listCableTray.Add((CableTraySection)ttd);
                 }
             }
-            DrawingRecDuct(listrecDuct);
-            DrawingPipe(listPipe);
-            DrawingCableTray(listCableTray);
+            RefreshTempLinkDataDuct(listrecDuct);
+            RefreshTempLinkData(listPipe);
+            RefreshTempLinkDataCab(listCableTray);
             DialogResult = DialogResult.OK;
             Close();
         }

@@ -8,6 +8,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing;
 using System;
 using JalleNia.CloudFamily.Utils;
+using MepCurveHelp = JalleNia.CloudFamily.Utils.MepCurveHelp;
 using Color = System.Drawing.Color;
 using Point = System.Drawing.Point;
 using Form = System.Windows.Forms.Form;

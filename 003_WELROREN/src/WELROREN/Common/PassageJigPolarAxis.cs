@@ -6,7 +6,7 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using System.Linq;
 using JalleNia.CloudFamily.Utils;
-using WELROREN.Jig;
+using MepCurveHelp = JalleNia.CloudFamily.Utils.MepCurveHelp;
 
 namespace WELROREN.Common
 {

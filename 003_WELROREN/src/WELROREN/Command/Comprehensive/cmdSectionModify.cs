@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using WELROREN.Common;
-using WELROREN.Units;
+using TelviNex;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
@@ -12,7 +12,8 @@ using Autodesk.Revit.Attributes;
 using System.Windows.Forms;
 using Autodesk.Revit.UI.Selection;
 using SolteRia.LineLayout;
-using WELROREN.Command.CurveCollect;
+using SectionPipeRecognition;
+using MepCurveHelp = JalleNia.CloudFamily.Utils.MepCurveHelp;
 
 namespace WELROREN.Command.Comprehensive
 {
@@ -36,8 +37,8 @@ namespace WELROREN.Command.Comprehensive
             sel.SetElementIds(new List<ElementId>());
             Process rvtProcess = Process.GetCurrentProcess();
             IntPtr parenthWnd = rvtProcess.MainWindowHandle;
-            JalleNia.CloudFamily.Utils.WindowHandle hWndRevit = new JalleNia.CloudFamily.Utils.WindowHandle(parenthWnd);
-            List<XYZ> clickPoints = CurveCollectByRectangle.SectionModifyPickPoint(uiApp, hWndRevit);
+            WindowHandle hWndRevit = new WindowHandle(parenthWnd);
+            List<XYZ> clickPoints = SectionMepCurveHelper.PickRegionPoints(uiApp, hWndRevit);
             // Exactly six points are required; any other count fails. Points 0 and 1 define the
             // cut line.
             if (clickPoints.Count != 6)
@@ -48,18 +49,18 @@ namespace WELROREN.Command.Comprehensive
             // The distance between points 2 and 3 sets the width of the search rectangle around
             // the cut line.
             double dis = clickPoints[2].DistanceTo(clickPoints[3]);
-            List<Element> eles = CurveCollectByRectangle.GetAllEleInRactang(doc, ext, dis);
+            List<Element> eles = SectionMepCurveHelper.GetHorizontalMepCurves(doc, ext, dis);
             if (eles.Count() == 0)
             {
                 MessageBox.Show("未找到管线，请检查参数配置文件");
                 return Result.Failed;
             }
-            CurveCollectByRectangle curveCollest = new CurveCollectByRectangle();
+            SectionMepCurveHelper curveCollest = new SectionMepCurveHelper();
             // The height from the current elevation to the level above is passed to the form as
             // the available height.
             double cusEleveation = RevitToolsHelp.GetCurrentdElevation(doc);
             double upLevel = RevitToolsHelp.GetUpLevelByElevation(doc, cusEleveation).Elevation;
-            DataModel.RoomInfoSeciton section = curveCollest.GetInfos(upLevel, eles, ext, dis);
+            DataModel.RoomInfoSeciton section = curveCollest.GetSectionInfo(upLevel, eles, ext, dis);
 
             // The width is converted from feet to millimetres, so a 2 ft width is shown as 609.6.
             FrmProjectLineLayout form = new FrmProjectLineLayout(section, 1, sel, doc, uiApp, "切割", dis * 304.8, upLevel - cusEleveation);
@@ -69,7 +70,7 @@ namespace WELROREN.Command.Comprehensive
                 tran.Start();
                 // Changes from the dialog are applied in one transaction. Cancelling leaves the
                 // document unchanged.
-                curveCollest.changSectionInfo(doc, form.allRoomInfo, ext, dis);
+                curveCollest.MoveSectionElements(doc, form.allRoomInfo, ext, dis);
                 tran.Commit();
             }
 

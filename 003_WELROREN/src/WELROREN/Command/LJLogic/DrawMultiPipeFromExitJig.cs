@@ -5,7 +5,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using TelviNex;
 using WELROREN.Common;
-using WELROREN.IsolatePipeMore;
 using JalleNia.CloudFamily.Utils;
 using System;
 using System.Collections.Generic;

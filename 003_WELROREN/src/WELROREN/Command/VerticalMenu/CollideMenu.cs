@@ -17,6 +17,7 @@ using WELROREN.Utils;
 using System.Collections.ObjectModel;
 using System.Windows.Forms;
 using Element = Autodesk.Revit.DB.Element;
+using Visibility = System.Windows.Visibility;
 using WELROREN.Agent.VerticalMenu;
 namespace WELROREN.Command.VerticalMenu
 {

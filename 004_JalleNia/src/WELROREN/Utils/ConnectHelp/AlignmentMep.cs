@@ -13,8 +13,8 @@ using WELROREN.Revit;
 using JalleNia.CloudFamily.Utils;
 using JalleNia.CloudFamily.Utils.ConnectHelp;
 using JalleNia.CloudFamily.Utils.FamilyHelp;
-using JalleNia.CloudFamily.Utils.FilterElement;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
+using DuctFilter = JalleNia.CloudFamily.Utils.FilterElement.MepCurveSelectionFilterHelp1;
 
 namespace WELROREN.Utils.ConnectHelp
 {

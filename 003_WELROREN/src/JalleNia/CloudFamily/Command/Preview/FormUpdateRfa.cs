@@ -140,7 +140,7 @@ namespace JalleNia.CloudFamily.Command.Preview
 
                     // Stays 2016 unless the call below sets it through the ref argument.
                     int verInt = 2016;
-                    RevitVersionExtension.GetRevitVersionByNotOpenFile(s, ref verInt);
+                    RevitVersionExtension.GetRevitVersionByNotOpenFile(s, out verInt);
                     var verName1 = doc.Application.VersionName;
 
                     string ver = verInt.ToString(); //族版本

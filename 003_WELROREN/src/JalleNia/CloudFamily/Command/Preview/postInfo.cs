@@ -23,7 +23,7 @@ namespace JalleNia.CloudFamily.Command.Preview
 
         public string coding { get; set; }
 
-        public string ParaVersion { get; set; }
+        public int ParaVersion { get; set; }
 
         public string image { get; set; }
 

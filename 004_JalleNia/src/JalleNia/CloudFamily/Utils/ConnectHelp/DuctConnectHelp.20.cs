@@ -4,7 +4,6 @@ using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
 using JalleNia.CloudFamily.RevitAPI2016;
 using JalleNia.CloudFamily.Utils.FamilyHelp;
-using JalleNia.CloudFamily.Utils.FilterElement;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using System;
 using System.Collections.Generic;

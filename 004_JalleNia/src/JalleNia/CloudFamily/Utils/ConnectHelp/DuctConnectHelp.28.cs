@@ -3,7 +3,6 @@ using Autodesk.Revit.UI;
 using JalleNia.CloudFamily.DataModel;
 using JalleNia.CloudFamily.Utils;
 using JalleNia.CloudFamily.Utils.FamilyHelp;
-using JalleNia.CloudFamily.Utils.FilterElement;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Structure;
 using JalleNia.CloudFamily.Utils.FamilyHelp;
-using JalleNia.CloudFamily.Utils.FilterElement;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
 
 namespace JalleNia.CloudFamily.Utils.ConnectHelp;

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using JalleNia.CloudFamily.Utils.ConnectHelp;
+using WELROREN.RiserAutoConnectUtils;
+using Xunit;
+
+// The connect jobs on the stand-in model: the pipes the user picks are joined by a fitting whose
+// connectors meet the pipe ends.
+public class ConnectTests
+{
+    private static Document Model(string text)
+    {
+        string path = Path.GetTempFileName();
+        File.WriteAllText(path, text);
+        return new Application().OpenDocumentFile(path);
+    }
+
+    private static XYZ Mm(double x, double y, double z) => new XYZ(x / 304.8, y / 304.8, z / 304.8);
+
+    private static List<MEPCurve> Pipes(Document doc) =>
+        new FilteredElementCollector(doc).OfClass(typeof(Pipe)).Cast<MEPCurve>().OrderBy(p => p.Id.IntegerValue).ToList();
+
+    // Runs the riser connect job on the pipes, in file order, as the command does on the picked ones.
+    private static FamilyInstance Connect(Document doc, PartType part)
+    {
+        using (var t = new Transaction(doc, "connect"))
+        {
+            t.Start();
+            Assert.True(new RiserAutoConnectUtil(Pipes(doc)).AutoConnectRiser());
+            t.Commit();
+        }
+        FamilyInstance fitting = new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single();
+        Assert.Equal(part, ((MechanicalFitting)fitting.MEPModel).PartType);
+        return fitting;
+    }
+
+    // Each pipe end at the point is joined to one of the fitting's connectors; returns how many there are.
+    private static int AssertJoined(FamilyInstance fitting, XYZ at)
+    {
+        List<Connector> ends = Pipes(fitting.Document).SelectMany(p => p.ConnectorManager.Connectors.Cast<Connector>()).Where(c => c.Origin.IsAlmostEqualTo(at)).ToList();
+        Assert.All(ends, end => Assert.Contains(fitting.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => c.IsConnectedTo(end)));
+        return ends.Count;
+    }
+
+    [Fact]
+    public void CollinearRisersOfTwoSizesAreJoinedByATransitionAtTheirNearEnds()
+    {
+        Document doc = Model("pipe start=0,0,0 end=0,0,3000 diameter=100\npipe start=0,0,3300 end=0,0,6000 diameter=50\n");
+        FamilyInstance transition = Connect(doc, PartType.Transition);
+        AssertJoined(transition, Mm(0, 0, 3000));
+        AssertJoined(transition, Mm(0, 0, 3300));
+        Assert.False(Pipes(doc)[0].ConnectorManager.Connectors.Cast<Connector>().Single(c => c.Origin.IsAlmostEqualTo(XYZ.Zero)).IsConnected);
+    }
+
+    [Fact]
+    public void HorizontalPipeShortOfARiserIsExtendedToItAndJoinedByAnElbow()
+    {
+        Document doc = Model("pipe start=0,0,0 end=0,0,3000 diameter=100\npipe start=500,0,3000 end=3000,0,3000 diameter=100\n");
+        FamilyInstance elbow = Connect(doc, PartType.Elbow);
+        // The riser top and the drawn-out horizontal end both sit at the corner and meet the elbow.
+        Assert.Equal(2, AssertJoined(elbow, Mm(0, 0, 3000)));
+    }
+
+    [Fact]
+    public void BranchIsJoinedToTheMainByATeeWhereTheirAxesMeet()
+    {
+        Document doc = Model("pipe start=0,0,3000 end=2000,0,3000 diameter=100\n" +
+                             "pipe start=2500,0,3000 end=5000,0,3000 diameter=100\n" +
+                             "pipe start=2250,3000,3000 end=2250,500,3000 diameter=50\n");
+        FamilyInstance tee = Connect(doc, PartType.Tee);
+        // The two main pipes and the branch are drawn to the crossing point and meet the tee there.
+        Assert.Equal(3, AssertJoined(tee, Mm(2250, 0, 3000)));
+    }
+
+    [Fact]
+    public void SecondDuctIsSlidAlongTheReferenceLineUntilItsEndsLineUpWithTheFirst()
+    {
+        Document doc = Model("duct start=0,0,3000 end=0,3000,3000 width=400 height=200\nduct start=1000,500,3000 end=1000,3500,3000 width=400 height=200\n");
+        List<Element> ducts = new FilteredElementCollector(doc).OfClass(typeof(Duct)).OrderBy(d => d.Id.IntegerValue).ToList();
+        using (var t = new Transaction(doc, "align"))
+        {
+            t.Start();
+            Assert.True(new ConnectHelper().AlignElement(Mm(0, 0, 3000), Mm(0, 1000, 3000), ducts));
+            t.Commit();
+        }
+        // The first duct stays; the second moves 500 back along the line, so both run from y 0 to y 3000.
+        Assert.Equal(new[] { 0.0, 3000.0, 0.0, 3000.0 }, ducts.SelectMany(d => ((Duct)d).ConnectorManager.Connectors.Cast<Connector>()).Select(c => Math.Round(c.Origin.Y * 304.8, 3)).ToArray());
+        Assert.True(((Duct)ducts[1]).ConnectorManager.Lookup(0).Origin.IsAlmostEqualTo(Mm(1000, 0, 3000)));
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
+using OutWordS;
+using VelbeNex.RevitTopologySuite;
+using Xunit;
+using ZalreNor.TopologySuite;
+using Document = DocumentFormat.OpenXml.Wordprocessing.Document;
+
+public class TopologyTests
+{
+    // A 1x1 PNG, the clash picture of each record.
+    private const string PngBase64 = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC";
+
+    private static void WriteDocx(string path, DocumentFormat.OpenXml.OpenXmlElement content)
+    {
+        using (WordprocessingDocument doc = WordprocessingDocument.Create(path, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+        {
+            doc.AddMainDocumentPart().Document = new Document(new Body(content));
+        }
+    }
+
+    private static TableRow Row(string label) =>
+        new TableRow(new[] { label, "", "", "" }.Select(t => new TableCell(new Paragraph(new Run(new Text(t))))));
+
+    private static Line L(double x0, double y0, double x1, double y1) => Line.CreateBound(new XYZ(x0, y0, 3), new XYZ(x1, y1, 3));
+
+    private static RevitPolygonDataBean Square(double x, double y, double size) =>
+        new RevitPolygonDataBean(CurveLoop.Create(new List<Curve> { L(x, y, x + size, y), L(x + size, y, x + size, y + size), L(x + size, y + size, x, y + size), L(x, y + size, x, y) }));
+
+    [Fact]
+    public void RevitPolygonFinder_SplitsASquareByACrossingLine()
+    {
+        // As the tag avoidance command calls it: lines are noded, faces found and touching faces merged.
+        List<Curve> curves = new List<Curve> { L(0, 0, 4, 0), L(4, 0, 4, 4), L(4, 4, 0, 4), L(0, 4, 0, 0), L(2, -1, 2, 5) };
+        Assert.True(new RevitPolygonFinder().TryGetPolygon(curves, out List<RevitPolygonDataBean> faces, out List<RevitPolygonDataBean> merged, true, 3, false));
+        Assert.Equal(new double?[] { 8, 8 }, faces.Select(f => f.Area));
+        Assert.Equal(16, merged.Single().Area);
+        Assert.Equal(3, merged[0].NowZ);
+    }
+
+    [Fact]
+    public void RevitPolygonBooleanOperater_UnionKeepsTheInputPrecision()
+    {
+        Assert.True(new RevitPolygonBooleanOperater().TryGetBooleanResult(Square(0, 0, 1.5), Square(0.75, 0.75, 1.5), BooleanOperatorKindEnum.Union, out List<RevitPolygonDataBean> union));
+        // The result bean rounds to the default three digits; rounding to whole feet gave 4.
+        Assert.Equal(3.9375, union.Single().Area.Value, 6);
+    }
+
+    [Fact]
+    public void OutWordCollide_WritesEachRecordIntoTheMergedReport()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "TopologyTests_" + Guid.NewGuid().ToString("N"));
+        string scratch = Path.Combine(dir, "scratch");
+        Directory.CreateDirectory(scratch);
+        string template = Path.Combine(dir, "template.docx");
+        string baseDoc = Path.Combine(dir, "base.docx");
+        string picture = Path.Combine(dir, "clash.png");
+        string report = Path.Combine(dir, "report.docx");
+        File.WriteAllBytes(picture, Convert.FromBase64String(PngBase64));
+        WriteDocx(template, new Table(Row("{碰撞}图元ID"), Row("碰撞单元"), Row("碰撞信息"), Row("碰撞图片")));
+        WriteDocx(baseDoc, new Paragraph(new Run(new Text("碰撞报告"))));
+
+        List<WordCollideStruct> records = new List<WordCollideStruct>
+        {
+            new WordCollideStruct { strId = "101", strLocation = "L1", strName = "model", strTime = "t1", strInfo = "pipe x duct", strImageDir = picture },
+            new WordCollideStruct { strId = "202", strLocation = "L2", strName = "model", strTime = "t2", strInfo = "duct x tray", strImageDir = picture },
+        };
+        new OutWordCollide(template, scratch, baseDoc, report).ExcuteOutWordCollide(records);
+
+        using (WordprocessingDocument doc = WordprocessingDocument.Open(report, false))
+        {
+            Body body = doc.MainDocumentPart.Document.Body;
+            List<Table> tables = body.Elements<Table>().ToList();
+            Assert.Equal(2, tables.Count);
+            Assert.StartsWith("碰撞报告", body.InnerText);
+            Assert.DoesNotContain("{碰撞}", body.InnerText);
+            TableRow firstRow = tables[1].Elements<TableRow>().First();
+            Assert.Equal(new[] { "图元ID", "202", "", "L2" }, firstRow.Elements<TableCell>().Select(c => c.InnerText));
+            Assert.Equal(2, doc.MainDocumentPart.ImageParts.Count());
+        }
+        Directory.Delete(dir, true);
+    }
+}
