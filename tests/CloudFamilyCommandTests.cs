@@ -11,9 +11,10 @@ using RevitAPIUI;
 using Xunit;
 
 /// <summary>
-/// Issue 8: the CloudFamily sample commands, the login commands and the modeless dialog's request handler, each run
-/// by the host stand-in on Data/CloudFamily/samples.txt (levels 标高 1 / 标高 2, grids 1 and 2 along Y crossed by grid
-/// A at y = 2000 mm, wall 1001 from (0,-3000) to (3000,-3000) mm with door 1002, and the families the samples look for).
+/// Issue 8: the CloudFamily sample commands, the login commands, the modeless dialog's request handler and the clash
+/// pane's command and request handler, each run by the host stand-in on Data/CloudFamily/samples.txt (levels 标高 1 /
+/// 标高 2, grids 1 and 2 along Y crossed by grid A at y = 2000 mm, wall 1001 from (0,-3000) to (3000,-3000) mm with
+/// door 1002, and the families the samples look for).
 /// </summary>
 [Collection("RevitHost")]
 public class CloudFamilyCommandTests
@@ -121,5 +122,22 @@ public class CloudFamilyCommandTests
         {
             Application.Idle -= close;
         }
+    }
+
+    [Fact]
+    public void ClashPaneCommandShowsItsPaneAndTheRaisedDeleteRequestRemovesTheElement()
+    {
+        // DockForm registers the pane with its WPF CollideMenu, which Mono cannot load: a plain provider stands in here.
+        var paneId = new DockablePaneId(new Guid("D557F95F-58B8-4AB1-B2EB-34659C39B0FB"));
+        new UIControlledApplication(host.ControlledApplication, new AddInId(Guid.NewGuid())).RegisterDockablePane(paneId, "碰撞检查", new HiddenPane());
+        new DockablePaneCollide.RequestHandler().Raise(1001, 2);
+        Assert.Equal(Result.Succeeded, host.Run(new DockablePaneCollide.cmdDockablePaneCollide()));
+        Assert.True(host.UIApplication.GetDockablePane(paneId).IsShown());
+        Assert.Null(doc.GetElement(new ElementId(1001)));
+    }
+
+    private class HiddenPane : IDockablePaneProvider
+    {
+        public void SetupDockablePane(DockablePaneProviderData data) => data.VisibleByDefault = false;
     }
 }

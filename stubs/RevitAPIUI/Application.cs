@@ -139,6 +139,7 @@ namespace Autodesk.Revit.UI
 
         public void ShowElements(ElementId elementId) => ShowElements(new List<ElementId> { elementId });
         public void ShowElements(Element element) => ShowElements(element.Id);
+        public void ShowElements(ElementSet elements) => ShowElements(elements.Cast<Element>().Select(e => e.Id).ToList());
         public void ShowElements(ICollection<ElementId> elementIds) => UIHost.Log("[ShowElements] " + string.Join(",", elementIds.Select(i => i.IntegerValue)));
         public void RefreshActiveView() { }
 

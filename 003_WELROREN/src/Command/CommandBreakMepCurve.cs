@@ -16,7 +16,7 @@ using UIFrameworkServices;
 
 namespace Command
 {
-    internal class CommandBreakMepCurve
+    public class CommandBreakMepCurve
     {
         private readonly UIApplication _uiApp;
         private readonly Document _doc;

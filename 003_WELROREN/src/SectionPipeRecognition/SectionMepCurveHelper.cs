@@ -41,7 +41,7 @@ namespace SectionPipeRecognition
             IList<XYZ> ptInts = new List<XYZ> { lineUser.StartPoint, lineUser.EndPoint };
             //重新构建一条和剖面偏移的线进行判断方位
             IList<XYZ> ptIntsIntended = new List<XYZ>();
-            CommonHelp.OffsetCurve(ptInts, -wid, ref ptIntsIntended, 0);
+            CommonHelp.OffsetCurve(ptInts, -wid, out ptIntsIntended, 0);
             LineExtend lineIntended = new LineExtend(ptIntsIntended[0], ptIntsIntended[1]);
             // The line is unbounded so that elements whose start lies beyond the section line's
             // ends still get a perpendicular projection instead of one clamped to an end.
@@ -144,7 +144,7 @@ namespace SectionPipeRecognition
                     if (connector.IsConnected == true)
                     {
                         //查询出对接状态下的管道连接件
-                        Connector connInElem = connector.GetConnectConnector();
+                        Connector connInElem = RevitToolsHelp.GetConnectConnector(connector);
                         //找到电气线管上连接件的拥有者管道
                         Element e = connInElem.Owner;
                         //容器用来放置图层管道构件拥有者管道的所有连接件
@@ -155,10 +155,10 @@ namespace SectionPipeRecognition
                         {
                             FamilyInstance fi = e as FamilyInstance;
                             //找到电力线管拥有者号管道的所有连接件，并存到容器列表中
-                            List<Connector> lstCon = fi.GetElementAllConnector();
+                            List<Connector> lstCon = RevitToolsHelp.GetElementAllConnector(fi);
                             foreach (Connector con in lstCon)
                             {
-                                Element elemM = con.GetConnected();
+                                Element elemM = RevitToolsHelp.GetConnected(con);
                                 if (null != elemM && !(elemM.Id.IntegerValue == elem.Id.IntegerValue))
                                 {
                                     lstNeiber.Add(elemM);
@@ -560,8 +560,8 @@ namespace SectionPipeRecognition
             // The section line is first shifted by −distance/2 to reach the section's reference
             // edge. It is then shifted by the recorded left offset, converted back from
             // millimetres to feet.
-            CommonHelp.OffsetCurve(pt, -distance / 2, ref ptInts, 0);
-            CommonHelp.OffsetCurve(ptInts, left / 304.8, ref ptInt, 0);
+            CommonHelp.OffsetCurve(pt, -distance / 2, out ptInts, 0);
+            CommonHelp.OffsetCurve(ptInts, left / 304.8, out ptInt, 0);
             //到平面的中点
             XYZ ptnnnn = CommonHelp.SetZValue(ptInt[0], lineElem.StartPoint.Z);
             XYZ ptnnnn1 = CommonHelp.SetZValue(ptInt[1], lineElem.StartPoint.Z);
@@ -607,7 +607,7 @@ namespace SectionPipeRecognition
             // only fittings. Connectors with no partner are skipped.
             foreach (Connector connector in electricConduit.GetConnectors())
             {
-                Connector connInElem = connector.GetConnectConnector();
+                Connector connInElem = RevitToolsHelp.GetConnectConnector(connector);
                 if (null == connInElem)
                     continue;
                 Element e = connInElem.Owner;
@@ -903,8 +903,8 @@ namespace SectionPipeRecognition
             IList<XYZ> ptIntB = new List<XYZ>();
             // The two copies are shifted to opposite sides by dis/2 each. Their opposite corners,
             // A's start and B's end, span a band dis wide.
-            CommonHelp.OffsetCurve(ptIntSta, dis / 2, ref ptIntA, (upLevel.Elevation - currentLevelValue) / 2);
-            CommonHelp.OffsetCurve(ptIntSta, -(dis / 2), ref ptIntB, (upLevel.Elevation - currentLevelValue) / 2);
+            CommonHelp.OffsetCurve(ptIntSta, dis / 2, out ptIntA, (upLevel.Elevation - currentLevelValue) / 2);
+            CommonHelp.OffsetCurve(ptIntSta, -(dis / 2), out ptIntB, (upLevel.Elevation - currentLevelValue) / 2);
 
             double[] dou = RevitToolsHelp.GetViewRange2(doc.ActiveView, true);
             Outline otL = RevitToolsHelp.CreatOutLine(dou, ptIntA[0], ptIntB[1]);

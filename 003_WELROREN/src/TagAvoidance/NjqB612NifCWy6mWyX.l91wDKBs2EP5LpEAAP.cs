@@ -16,6 +16,7 @@ namespace TagAvoidance
     using WELROREN.Command.LJLogic;
     using Autodesk.Revit.DB.Architecture;
     using VelbeNex.RevitTopologySuite;
+    using JalleNia.CloudFamily.RevitAPI2016;
 
     /// <summary>
     /// This class finds offsets for a pipe or duct label rectangle where it overlaps nothing in the
@@ -931,7 +932,7 @@ namespace TagAvoidance
                 CurveLoop target = null;
                 foreach (CurveLoop curveLoop in curveLoops)
                 {
-                    bool flag2 = CommonHelp.CreateConvexhullLoop(curveLoop, ref target);
+                    bool flag2 = CommonHelp.CreateConvexhullLoop(curveLoop, out target);
                     if (flag2 == true)
                     {
                         CurveLoops.Add(target);
@@ -1589,7 +1590,7 @@ namespace TagAvoidance
                     linePoints.Add(CommonHelp.SetZValue(elemLine.StartPoint, 0));
                     linePoints.Add(CommonHelp.SetZValue(elemLine.EndPoint, 0));
                     IList<XYZ> newPoints = new List<XYZ>();
-                    CommonHelp.OffsetCurve(linePoints, 0.32808398950131235, ref newPoints, 0);
+                    CommonHelp.OffsetCurve(linePoints, 0.32808398950131235, out newPoints, 0);
                     List<XYZ> pair = CommonHelp.GetFarestTwoPoints(newPoints.ToList());
                     topLeft = edges[0].GetProject(pair[0]);
                     bottomLeft = edges[1].GetProject(pair[0]);
@@ -1620,7 +1621,7 @@ namespace TagAvoidance
             List<RevitPolygonDataBean> oriLoops = null;
             List<RevitPolygonDataBean> outterLoops = null;
             RevitPolygonFinder finder = new RevitPolygonFinder();
-            finder.TryGetPolygon(curves, ref oriLoops, ref outterLoops, true, 3, false);
+            finder.TryGetPolygon(curves, out oriLoops, out outterLoops, true, 3, false);
             List<List<Curve>> results = new List<List<Curve>>();
             foreach (RevitPolygonDataBean loop in oriLoops)
             {

@@ -232,7 +232,7 @@ namespace WELROREN.ExtendedFilter
         /// <param name="a"></param>
         /// <param name="b"></param>
         /// <returns></returns>
-        internal static int Comparison(CategoryItemData a, CategoryItemData b)
+        internal static int CompareByName(CategoryItemData a, CategoryItemData b)
         {
             // Only the first character of each name is compared, after GetCharacterOrder maps it
             // to a bucket. "Columns" and "Ducts" both map to "D" and return 0, so List.Sort may

@@ -15,7 +15,6 @@ using JalleNia.CloudFamily.Utils;
 using JalleNia.CloudFamily.RevitAPI;
 using JalleNia.CloudFamily.RevitAPI2016;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
-using JalleNia.CloudFamily.Model.System;
 using Autodesk.Revit.DB.Mechanical;
 
 namespace WELROREN.HVAC

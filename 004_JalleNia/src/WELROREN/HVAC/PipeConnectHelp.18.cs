@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using JalleNia.CloudFamily.Utils;
+using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using MepCurveHelp = JalleNia.CloudFamily.Utils.MepCurveHelp;
 
 namespace WELROREN.HVAC

@@ -2,6 +2,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
 using JalleNia.CloudFamily.Utils;
+using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using MepCurveHelp = JalleNia.CloudFamily.Utils.MepCurveHelp;
 using System;
 using System.Collections.Generic;
@@ -643,7 +644,7 @@ namespace WELROREN.HVAC
             XYZ result = new XYZ();
 
 
-            ConnectHelp.ConnectHelper connectHelper = new ConnectHelp.ConnectHelper();
+            JalleNia.CloudFamily.Utils.ConnectHelp.ConnectHelper connectHelper = new JalleNia.CloudFamily.Utils.ConnectHelp.ConnectHelper();
             var pipeArray = connectHelper.GetPipeConnectorEnd(pipe);
 
             // 比较谁最近设置谁

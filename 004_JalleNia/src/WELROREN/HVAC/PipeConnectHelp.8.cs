@@ -90,7 +90,7 @@ namespace WELROREN.HVAC
                         ElementTransformUtils.MoveElement(doc, fitting.Id, vector);
                     }
                     //类型参数赋值
-                    if (RevitElementExtensions.GetParameter(fitting, RevitFamilyConstants.TEE_SIZE) == null)
+                    if (RevitVersionExtension.GetParameter(fitting, RevitFamilyConstants.TEE_SIZE) == null)
                     {
                         subTrans.RollBack();
                         subTrans = null;
@@ -101,7 +101,7 @@ namespace WELROREN.HVAC
                     {
                         if (!p.IsReadOnly)
                         {
-                            RevitElementExtensions.GetParameter(fitting, RevitFamilyConstants.TEE_SIZE).Set(p.AsDouble());
+                            RevitVersionExtension.GetParameter(fitting, RevitFamilyConstants.TEE_SIZE).Set(p.AsDouble());
                         }
                     }
                     else

@@ -6,6 +6,7 @@ using Autodesk.Revit.DB.Plumbing;
 using WELROREN.HVAC;
 using WELROREN.Revit;
 using JalleNia.CloudFamily.Utils;
+using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using MepCurveHelp = JalleNia.CloudFamily.Utils.MepCurveHelp;
 
 namespace WELROREN.HVAC

@@ -16,7 +16,7 @@ namespace WELROREN.HVAC
     [MethodImpl(MethodImplOptions.NoInlining)]
     public PipeConnectHelp()
     {
-      aPbKF9PjKPWyXb6WMhJ.hiJygsPkTKkCccYJ4A9.j53kAUMzO2buy();
+      RuntimeSupport.RuntimeInitializer.Initialize();
       // The step counter starts at 1, not 0.
       this.step = 1;
       // The pipe list starts empty rather than null, so callers can add to it without a null
@@ -25,7 +25,7 @@ namespace WELROREN.HVAC
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private DialogResult AskQuestion(string message)
+    private DialogResult ShowQuestion(string message)
     {
       // The result is always Yes, No or Cancel; closing the box or pressing Escape also gives
       // Cancel.

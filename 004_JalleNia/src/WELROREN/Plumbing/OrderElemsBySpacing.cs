@@ -3,6 +3,7 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using JalleNia.CloudFamily.Utils;
 using JalleNia.CloudFamily.Utils.FilterElement;
+using MepCurveHelp = JalleNia.CloudFamily.Utils.MepCurveHelp;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -246,7 +247,7 @@ namespace WELROREN.Plumbing
       {
         LocationCurve location = elem1.Location as LocationCurve;
         Line line = Line.CreateBound(new XYZ(location.Curve.GetEndPoint(0).X, location.Curve.GetEndPoint(0).Y, 0.0), new XYZ(location.Curve.GetEndPoint(1).X, location.Curve.GetEndPoint(1).Y, 0.0));
-        if (datumLine.IsParallel((Curve) line, 0.0001) && elem.Id != elem1.Id)
+        if (datumLine.IsParallel(line, 0.0001) && elem.Id != elem1.Id)
           elementList.Add(elem1);
       }
       return elementList;

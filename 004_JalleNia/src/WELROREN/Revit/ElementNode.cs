@@ -5,6 +5,7 @@ using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
 using JalleNia.CloudFamily.Utils;
+using JalleNia.CloudFamily.RevitAPI2016;
 
 namespace WELROREN.Revit;
 
@@ -380,4 +381,15 @@ public partial class ElementNode
     }
 
     public int ElementConnectorCount => m_iElementConnectorCount;
+
+    /// <summary>
+    /// The element's connectors: a MEP curve's own, a family instance's MEP model's; an element
+    /// with neither gives an empty set.
+    /// </summary>
+    public ConnectorSetIterator GetCSI()
+    {
+        var connectors = (m_vElement as MEPCurve)?.ConnectorManager?.Connectors ??
+                         (m_vElement as FamilyInstance)?.MEPModel?.ConnectorManager?.Connectors ?? new ConnectorSet();
+        return connectors.ForwardIterator();
+    }
 }

@@ -1,8 +1,6 @@
-using WELROREN.Jig;
 using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.UI;
 using WELROREN.DataModel;
-using WELROREN.PluginRevitAPI;
 
 namespace WELROREN.Utils
 {

@@ -9,7 +9,6 @@ using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.Attributes;
 using Application = Autodesk.Revit.ApplicationServices.Application;
 using twinsize = System.Drawing;
-using HVAC;
 using WELROREN.Command.LJLogic;
 using System.Windows.Forms;
 using WELROREN.Command.FormCmd;

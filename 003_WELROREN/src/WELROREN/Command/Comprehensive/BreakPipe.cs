@@ -3,7 +3,6 @@ namespace WELROREN.Command.Comprehensive
     using Autodesk.Revit.Attributes;
     using Autodesk.Revit.DB;
     using Autodesk.Revit.UI;
-    using PipeBreakLogic;
     using WELROREN.Units;
     using JalleNia.CloudFamily.Command;
     using JalleNia.CloudFamily.Utils;
@@ -54,7 +53,7 @@ namespace WELROREN.Command.Comprehensive
                 IntPtr mainWindowHandle = currentProcess.MainWindowHandle;
                 wndRevit = new WindowHandle(mainWindowHandle);
             }
-            new LogicBreakPipe(application).Excute(wndRevit);
+            new global::Command.CommandBreakMepCurve(application).OnCmd(wndRevit);
             return Autodesk.Revit.UI.Result.Succeeded;
         }
     }

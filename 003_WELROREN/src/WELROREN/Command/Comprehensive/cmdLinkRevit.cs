@@ -10,7 +10,7 @@ using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.Attributes;
 using Application = Autodesk.Revit.ApplicationServices.Application;
 using twinsize = System.Drawing;
-using WELROREN.Command.Operate;
+using WELROREN.Command.RevitLink;
 using JalleNia.Until;
 namespace WELROREN.Command.Comprehensive
 {
@@ -62,12 +62,12 @@ namespace WELROREN.Command.Comprehensive
                         Selection sel1 = uiDoc.Selection;
 
                         XYZ point = sel1.PickPoint("请选择放置位置");
-                        OpearCopyRevit operCopyRevit = new OpearCopyRevit(activeDoc, allFileName);
-                        // PositionPoint must be set before LinkRevits, which places the files at
+                        LinkRvtToRevit operCopyRevit = new LinkRvtToRevit(activeDoc, allFileName);
+                        // offset must be set before DoWork, which places the files at
                         // that point.
-                        operCopyRevit.PositionPoint = point;
+                        operCopyRevit.offset = point;
 
-                        operCopyRevit.LinkRevits();
+                        operCopyRevit.DoWork();
                     }
                     catch
                     {

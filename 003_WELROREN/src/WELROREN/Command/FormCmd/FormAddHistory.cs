@@ -1,5 +1,4 @@
 using Autodesk.Revit.DB;
-using WELROREN.Jig;
 using WELROREN.Utils;
 using System;
 using System.Drawing;

@@ -1,5 +1,3 @@
-using WELROREN.Command.AddNestFamily;
-using WELROREN.Command.DocumentProcessing;
 using WELROREN.DataModel;
 using WELROREN.Utils;
 using System;

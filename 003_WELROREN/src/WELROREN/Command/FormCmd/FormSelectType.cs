@@ -6,11 +6,8 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB.Mechanical;
-using WELROREN.Jig;
 using WELROREN.DataModel;
 using WELROREN.Utils;
-using WELROREN.Data;
-using WELROREN.DataManger;
 using System.Windows.Media;
 
 namespace WELROREN.Command.FormCmd

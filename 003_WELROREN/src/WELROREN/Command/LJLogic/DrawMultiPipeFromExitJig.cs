@@ -66,14 +66,14 @@ namespace WELROREN.Command.LJLogic
                             // gives the same result. Y ends up not positive, and for a pipe along
                             // X, X ends up not negative.
                             var dirc = second - first;
-                            if (dirc.Y.GreaterThan(0))
+                            if (CommonHelp.GreaterThan(dirc.Y, 0))
                             {
                                 dirc = first - second;
                             }
 
-                            if (dirc.Y.IsEqual(0))
+                            if (CommonHelp.IsEqual(dirc.Y, 0))
                             {
-                                if (dirc.X.LessThan(0))
+                                if (CommonHelp.LessThan(dirc.X, 0))
                                 {
                                     dirc = first - second;
                                 }

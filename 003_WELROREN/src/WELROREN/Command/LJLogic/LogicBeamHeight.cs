@@ -248,8 +248,8 @@ namespace WELROREN.Command.LJLogic
                 IList<XYZ> alinecurvList = new List<XYZ>();
                 IList<XYZ> blinecurvList = new List<XYZ>();
                 //得到上左上右
-                CommonHelp.OffsetCurve(curvList, width / 2, ref alinecurvList, 0);
-                CommonHelp.OffsetCurve(curvList, -width / 2, ref blinecurvList, 0);
+                CommonHelp.OffsetCurve(curvList, width / 2, out alinecurvList, 0);
+                CommonHelp.OffsetCurve(curvList, -width / 2, out blinecurvList, 0);
                 XYZ a_left_up = new XYZ(alinecurvList[0].X, alinecurvList[0].Y, 0);
                 XYZ a_right_up = new XYZ(alinecurvList[1].X, alinecurvList[1].Y, 0);
                 //得到下左下右

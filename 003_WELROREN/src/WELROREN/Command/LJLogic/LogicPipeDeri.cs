@@ -1107,8 +1107,8 @@ namespace WELROREN.Command.LJLogic
 
             PipeExtend<Pipe> rbpipeEx = new PipeExtend<Pipe>(pipe1);
 
-            var p1DNC = RevitElementExtensions.GetParameter(pipe1, BuiltInParameter.RBS_PIPING_SYSTEM_TYPE_PARAM);
-            var p2DNC = RevitElementExtensions.GetParameter(pipe2, BuiltInParameter.RBS_PIPING_SYSTEM_TYPE_PARAM);
+            var p1DNC = RevitVersionExtension.GetParameter(pipe1, BuiltInParameter.RBS_PIPING_SYSTEM_TYPE_PARAM);
+            var p2DNC = RevitVersionExtension.GetParameter(pipe2, BuiltInParameter.RBS_PIPING_SYSTEM_TYPE_PARAM);
 
             Element dic1 = pipe1.Document.GetElement(p1DNC.AsElementId());
             Element dic2 = pipe2.Document.GetElement(p1DNC.AsElementId());

@@ -130,19 +130,4 @@ namespace WELROREN.Command.LJLogic
             return rvs;
         }
     }
-
-    /// <summary>
-    /// 写字风格
-    /// </summary>
-    public class CommonFont
-    {
-        public string Font { get; set; }
-        public double FontHeight { get; set; }
-        public double FontGWRotia { get; set; }
-        public string Align { get; set; }
-        public double LeadRotia { get; set; }
-        public string Presice { get; set; }
-        public double LeadDistance { get; set; }
-        public double TubeDistance { get; set; }
-    }
 }

@@ -8,7 +8,7 @@ namespace WELROREN.Command.RevitLink {
     /// <summary>
     /// Links Revit project files into the document, one link type and one instance per path.
     /// </summary>
-    internal class LinkRvtToRevit {
+    public class LinkRvtToRevit {
         private Document doc;
 
         private List<string> filePaths;

@@ -1048,7 +1048,9 @@ namespace JalleNia.CloudFamily.Utils
                 catch { return null; }
 
             }
-            xmlDoc.Save(fileName);
+            // A missing file loads as a document without a root, which cannot be saved.
+            if (xmlDoc.DocumentElement != null)
+                xmlDoc.Save(fileName);
             return null;
         }
         public static void WriteUserInfo(string name, string pwd, int nType, int id, int isadmin, string descCode)

@@ -3614,6 +3614,27 @@ namespace JalleNia.CloudFamily.Utils
             return name;
         }
 
+        /// <summary>GetConnectorSharpName's name of a rectangular duct.</summary>
+        public static string RectDuctSymbol()
+        {
+            return "矩形";
+        }
+
+        /// <summary>GetConnectorSharpName's name of a round duct.</summary>
+        public static string RoundDuctSymbol()
+        {
+            return "圆形";
+        }
+
+        /// <summary>
+        /// The curves of a room's or space's outer boundary loop; empty when it is unplaced or unbounded.
+        /// </summary>
+        public static List<Curve> GetSpaceOrRoomBoundaryCurve(Element elem)
+        {
+            IList<IList<BoundarySegment>> loops = (elem as SpatialElement).GetBoundarySegments(new SpatialElementBoundaryOptions());
+            return loops.Count == 0 ? new List<Curve>() : loops[0].Select(seg => seg.GetCurve()).ToList();
+        }
+
         #region 查找元素未连接的连接器
 
         /// <summary>

@@ -498,8 +498,8 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             }
 
             DuctFittingSet fittingSet = new DuctFittingSet();
-            RectFitting rect = fittingSet.RectFitting;
-            RoundFitting round = fittingSet.RoundFitting;
+            Fitting rect = fittingSet.RectFitting;
+            Fitting round = fittingSet.RoundFitting;
             if (string.IsNullOrEmpty(rect.Elbow) || string.IsNullOrEmpty(rect.Tee) || string.IsNullOrEmpty(rect.Cross)
                 || string.IsNullOrEmpty(rect.TakeOff) || string.IsNullOrEmpty(rect.Transition) || string.IsNullOrEmpty(rect.TYDF)
                 || string.IsNullOrEmpty(round.Elbow) || string.IsNullOrEmpty(round.Tee) || string.IsNullOrEmpty(round.Cross)

@@ -1000,6 +1000,38 @@ namespace JalleNia.CloudFamily.Utils.MepCurveHelp
         }
 
         /// <summary>
+        /// The parameter whose value spaces pipes apart: the outer diameter. Callers take the mean
+        /// of two as the clearance between axes and four times it as the offset.
+        /// </summary>
+        public static readonly BuiltInParameter BestPracticesSistanceID = BuiltInParameter.RBS_PIPE_OUTER_DIAMETER;
+
+        public XYZ GetStartPoint()
+        {
+            return siderPointFirst.Origin;
+        }
+
+        /// <summary>
+        /// Cuts this run at point: the element keeps start..point, a copy takes point..end and what
+        /// was connected at the end. Returns both, the element first. Needs an open transaction.
+        /// </summary>
+        public List<T> Separate(XYZ point)
+        {
+            Document document = pipingMain.Document;
+            T newPiping = document.GetElement(ElementTransformUtils.CopyElement(document, pipingMain.Id, XYZ.Zero).First()) as T;
+            (newPiping.Location as LocationCurve).Curve = Line.CreateBound(point, siderPointLast.Origin);
+            (pipingMain.Location as LocationCurve).Curve = Line.CreateBound(siderPointFirst.Origin, point);
+            SetAppropriateConn(newPiping);
+            ReLocation(pipingMain);
+            isSeparate = true;
+            return new List<T> { pipingMain, newPiping };
+        }
+
+        public List<T> SeparateHoldSelf(XYZ point)
+        {
+            return Separate(point);
+        }
+
+        /// <summary>
         /// Moves this run's neighbour onto t. It finds t's connector at this run's first or last
         /// end origin, detaches the neighbour from this run and connects it to t. It stops after
         /// the first move, then recreates this run's takeoffs on t.
