@@ -73,6 +73,7 @@ namespace Autodesk.Revit.DB
 {
 
     public class ModelPath { internal string Path; }
+    public class FilePath : ModelPath { public FilePath(string path) { Path = path; } }
     public class OpenOptions { }
     public static class ModelPathUtils
     {

@@ -561,7 +561,13 @@ namespace Autodesk.Revit.DB
         public Document GetLinkDocument() => linked;
         public override Transform GetTransform() => transform;
         internal override IEnumerable<XYZ> GeometryPoints() => linked == null ? Enumerable.Empty<XYZ>() : linked.elements.Values.SelectMany(e => e.GeometryPoints()).Select(transform.OfPoint);
-        public static RevitLinkInstance Create(Document doc, ElementId revitLinkTypeId) => doc.AddElement(new RevitLinkInstance(doc) { typeId = revitLinkTypeId });
+        internal override bool ApplyTransform(Transform t) { var o = transform; transform = t.Multiply(transform); Changed("geometry", () => transform = o); return true; }
+        public static RevitLinkInstance Create(Document doc, ElementId revitLinkTypeId)
+        {
+            var l = new RevitLinkInstance(doc) { typeId = revitLinkTypeId, linked = (doc.GetElement(revitLinkTypeId) as RevitLinkType)?.linkedDoc };
+            l.location = new LocationPoint { owner = l };
+            return doc.AddElement(l);
+        }
         // host side: attaches a document as this link's content
         public static RevitLinkInstance HostAttach(Document doc, Document linkDoc, Transform transform)
         {

@@ -15,5 +15,6 @@ namespace WELROREN.Command.FormCmd
         public int nLevelLocation { get; set; }
         public int nYc { get; set; }
         public int nCurrentView { get; set; }
+        public int nSelectMode { get; set; }
     }
 }

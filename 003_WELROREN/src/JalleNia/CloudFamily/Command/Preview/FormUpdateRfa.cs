@@ -15,7 +15,6 @@ using Newtonsoft.Json;
 using JalleNia.CloudFamily.RevitAPI2016;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.Structure;
-using JalleNia.CloudFamily.Utils.Rvt;
 
 namespace JalleNia.CloudFamily.Command.Preview
 {
