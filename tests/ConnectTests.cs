@@ -7,7 +7,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
 using JalleNia.CloudFamily.Utils.ConnectHelp;
-using WELROREN.RiserAutoConnectUtils;
+using WELROREN.HVAC;
 using Xunit;
 
 // The connect jobs on the stand-in model: the pipes the user picks are joined by a fitting whose
@@ -26,13 +26,13 @@ public class ConnectTests
     private static List<MEPCurve> Pipes(Document doc) =>
         new FilteredElementCollector(doc).OfClass(typeof(Pipe)).Cast<MEPCurve>().OrderBy(p => p.Id.IntegerValue).ToList();
 
-    // Runs the riser connect job on the pipes, in file order, as the command does on the picked ones.
+    // Joins the pipes, in file order, as the auto-connect command does with the picked ones.
     private static FamilyInstance Connect(Document doc, PartType part)
     {
         using (var t = new Transaction(doc, "connect"))
         {
             t.Start();
-            Assert.True(new RiserAutoConnectUtil(Pipes(doc)).AutoConnectRiser());
+            Assert.True(new PipeConnectHelp().NewSomeConnect(Pipes(doc).Cast<Pipe>().ToList()));
             t.Commit();
         }
         FamilyInstance fitting = new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single();
@@ -49,33 +49,33 @@ public class ConnectTests
     }
 
     [Fact]
-    public void CollinearRisersOfTwoSizesAreJoinedByATransitionAtTheirNearEnds()
+    public void CollinearPipesOfTwoSizesAreJoinedByATransitionAtTheirNearEnds()
     {
-        Document doc = Model("pipe start=0,0,0 end=0,0,3000 diameter=100\npipe start=0,0,3300 end=0,0,6000 diameter=50\n");
+        Document doc = Model("pipe start=0,0,3000 end=2000,0,3000 diameter=100\npipe start=2300,0,3000 end=5000,0,3000 diameter=50\n");
         FamilyInstance transition = Connect(doc, PartType.Transition);
-        AssertJoined(transition, Mm(0, 0, 3000));
-        AssertJoined(transition, Mm(0, 0, 3300));
-        Assert.False(Pipes(doc)[0].ConnectorManager.Connectors.Cast<Connector>().Single(c => c.Origin.IsAlmostEqualTo(XYZ.Zero)).IsConnected);
+        Assert.Equal(1, AssertJoined(transition, Mm(2000, 0, 3000)));
+        Assert.Equal(1, AssertJoined(transition, Mm(2300, 0, 3000)));
+        Assert.False(Pipes(doc)[0].ConnectorManager.Connectors.Cast<Connector>().Single(c => c.Origin.IsAlmostEqualTo(Mm(0, 0, 3000))).IsConnected);
     }
 
     [Fact]
-    public void HorizontalPipeShortOfARiserIsExtendedToItAndJoinedByAnElbow()
+    public void PerpendicularPipesMeetingBeyondTheirEndsAreJoinedByAnElbow()
     {
-        Document doc = Model("pipe start=0,0,0 end=0,0,3000 diameter=100\npipe start=500,0,3000 end=3000,0,3000 diameter=100\n");
+        Document doc = Model("pipe start=0,0,3000 end=2000,0,3000 diameter=100\npipe start=2300,300,3000 end=2300,3000,3000 diameter=100\n");
         FamilyInstance elbow = Connect(doc, PartType.Elbow);
-        // The riser top and the drawn-out horizontal end both sit at the corner and meet the elbow.
-        Assert.Equal(2, AssertJoined(elbow, Mm(0, 0, 3000)));
+        Assert.Equal(1, AssertJoined(elbow, Mm(2000, 0, 3000)));
+        Assert.Equal(1, AssertJoined(elbow, Mm(2300, 300, 3000)));
     }
 
     [Fact]
-    public void BranchIsJoinedToTheMainByATeeWhereTheirAxesMeet()
+    public void BranchEndingShortOfTheMainIsJoinedByATeeWhereTheMainIsCut()
     {
-        Document doc = Model("pipe start=0,0,3000 end=2000,0,3000 diameter=100\n" +
-                             "pipe start=2500,0,3000 end=5000,0,3000 diameter=100\n" +
-                             "pipe start=2250,3000,3000 end=2250,500,3000 diameter=50\n");
+        Document doc = Model("pipe start=0,0,3000 end=5000,0,3000 diameter=100\npipe start=2300,300,3000 end=2300,3000,3000 diameter=50\n");
         FamilyInstance tee = Connect(doc, PartType.Tee);
-        // The two main pipes and the branch are drawn to the crossing point and meet the tee there.
-        Assert.Equal(3, AssertJoined(tee, Mm(2250, 0, 3000)));
+        // The main is cut in two at the crossing; both halves meet the tee there.
+        Assert.Equal(3, Pipes(doc).Count);
+        Assert.Equal(2, AssertJoined(tee, Mm(2300, 0, 3000)));
+        Assert.Equal(1, AssertJoined(tee, Mm(2300, 300, 3000)));
     }
 
     [Fact]

@@ -65,7 +65,7 @@ namespace RevitHost
                 }
                 catch (Exception ex)
                 {
-                    Out.WriteLine("[Application] " + a.FullClassName + (app == null ? " failed to load: " : " threw ") + Inner(ex));
+                    Out.WriteLine("[Application] " + a.FullClassName + (app == null ? " failed to load: " : " threw ") + Text(ex));
                     result = Result.Failed;
                 }
                 StartupResults[a.FullClassName] = result;
@@ -127,7 +127,7 @@ namespace RevitHost
             {
                 Result result;
                 try { result = app.OnShutdown(uiapp); }
-                catch (Exception ex) { Out.WriteLine("[Application] " + entry.FullClassName + " threw " + Inner(ex)); result = Result.Failed; }
+                catch (Exception ex) { Out.WriteLine("[Application] " + entry.FullClassName + " threw " + Text(ex)); result = Result.Failed; }
                 Out.WriteLine("[Application] " + entry.FullClassName + " OnShutdown: " + result);
             }
             started.Clear();
@@ -185,5 +185,6 @@ namespace RevitHost
         }
 
         static Exception Inner(Exception ex) => ex is TargetInvocationException t && t.InnerException != null ? Inner(t.InnerException) : ex;
+        static string Text(Exception ex) => Inner(ex).GetType().FullName + ": " + Inner(ex).Message;
     }
 }

@@ -15,6 +15,6 @@ namespace UIFrameworkServices
     public static class QuickAccessToolBarService
     {
         public static Action<bool, int> UndoRedoHandler { get; set; }
-        public static void performMultipleUndoRedoOperations(bool undo, int count) => UndoRedoHandler?.Invoke(undo, count);
+        public static void performMultipleUndoRedoOperations(bool isUndo, int count) => UndoRedoHandler?.Invoke(isUndo, count);
     }
 }

@@ -235,8 +235,8 @@ namespace Command
             IList<XYZ> pt2 = new List<XYZ>();
             // Offsets the break line by half the band width on each side. pt1[0] and pt2[1] then
             // form opposite corners of the search outline.
-            CommonHelp.OffsetCurve(pts, dist / 2, ref pt1, (lev.Elevation - elev) / 2);
-            CommonHelp.OffsetCurve(pts, -dist / 2, ref pt2, (lev.Elevation - elev) / 2);
+            CommonHelp.OffsetCurve(pts, dist / 2, out pt1, (lev.Elevation - elev) / 2);
+            CommonHelp.OffsetCurve(pts, -dist / 2, out pt2, (lev.Elevation - elev) / 2);
             var bdlist = RevitToolsHelp.GetViewRange2(_doc.ActiveView, true);
             var outline = RevitToolsHelp.CreatOutLine(bdlist, pt1[0], pt2[1]);
             var filter = new BoundingBoxIntersectsFilter(outline);

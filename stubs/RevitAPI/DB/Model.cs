@@ -230,7 +230,12 @@ namespace Autodesk.Revit.DB
     public class CurveElement : Element
     {
         internal CurveElement(Document doc) : base(doc) { location = new LocationCurve { owner = this }; }
-        public Curve GeometryCurve { get => ((LocationCurve)location).curve; set => ((LocationCurve)location).Curve = value; }
+        // the curve handed out carries a reference to this element (for dimensions), as Revit's does
+        public Curve GeometryCurve
+        {
+            get { var c = ((LocationCurve)location).curve.Clone(); c.Reference = new Reference(this); return c; }
+            set => ((LocationCurve)location).Curve = value;
+        }
         public SketchPlane SketchPlane { get; set; }
         public Element LineStyle
         {

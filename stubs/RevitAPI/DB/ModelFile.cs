@@ -26,6 +26,7 @@
 //   connector   owner=<id> at= dir=dx,dy,dz (diameter= | width= height=)   (adds a connector to an instance)
 //   connect     a=<id>:<connector index> b=<id>:<connector index>
 //   grid        name= start= end=
+//   room        name= [number=] at= [level=] boundary=x,y;x,y;...  (closed polygon at the level's elevation)
 //   textnotetype name= [size=]                    textnote view= at= text= [type=]
 //   detailcurve view= start= end=                 modelcurve start= end=
 //   param       element=<id> name= value=         (sets, or adds, a parameter by name, e.g. "Comments";
@@ -249,6 +250,14 @@ namespace Autodesk.Revit.DB
                     }
                     Connector ca = End(Get("a")), cb = End(Get("b"));
                     ca.refs.Add(cb); cb.refs.Add(ca);
+                    break;
+                case "room":
+                    var room = new Architecture.Room(doc) { levelId = LevelOf(), Number = Get("number", "") };
+                    ((LocationPoint)room.location).point = Pt(Get("at"));
+                    double z = (doc.GetElement(room.levelId) as Level)?.Elevation ?? 0;
+                    var corners = Get("boundary").Split(';').Select(xy => { var c = xy.Split(',').Select(Num).ToArray(); return new XYZ(c[0] / Mm, c[1] / Mm, z); }).ToList();
+                    room.boundary.Add(corners.Select((c, i) => new BoundarySegment { curve = Line.CreateBound(c, corners[(i + 1) % corners.Count]) }).ToList());
+                    Add(room);
                     break;
                 case "grid": Add(new Grid(doc) { curve = Line.CreateBound(Pt(Get("start")), Pt(Get("end"))) }); break;
                 case "textnotetype": Add(new TextNoteType(doc)).get_Parameter(BuiltInParameter.TEXT_SIZE).value = Num(Get("size", "2.5")) / Mm; break;

@@ -2,7 +2,8 @@
 // dynamic model updaters (UpdaterRegistry, IUpdater, UpdaterData). A transaction remembers where the
 // document's undo list stood at Start; RollBack replays the undo actions back to there. On Commit the
 // registered updaters whose triggers match the changes run once inside the transaction, then
-// Application.DocumentChanged fires. Simplified: no failures are ever posted, so preprocessors are not called.
+// Application.DocumentChanged fires. Simplified: no failures are ever posted, so preprocessors are not called;
+// the updater registry is kept per thread and emptied by each new Application (a new session).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -205,7 +206,9 @@ namespace Autodesk.Revit.DB
             internal IUpdater Updater; public Document Doc; public bool Enabled = true; public bool Optional;
             internal readonly List<KeyValuePair<ElementFilter, ChangeType>> Triggers = new List<KeyValuePair<ElementFilter, ChangeType>>();
         }
-        static readonly List<Registration> registrations = new List<Registration>();
+        // one registry per thread: a host session (and each test) registers and commits on its own thread
+        [ThreadStatic] static List<Registration> perThread;
+        static List<Registration> registrations => perThread ?? (perThread = new List<Registration>());
         internal static void Reset() => registrations.Clear();
         static Registration Find(UpdaterId id) => registrations.FirstOrDefault(r => r.Updater.GetUpdaterId().Equals(id));
 

@@ -55,6 +55,7 @@ namespace SolteRia.LineLayout
             this.column4.DataPropertyName = "PipeMaterial";
             this.column5.DataPropertyName = "PipeGuid";
             this.dgvEquipment.AutoGenerateColumns = false;
+            this.dgvEquipment.AllowUserToAddRows = false;
             this.dgvEquipment.Columns.AddRange(new DataGridViewColumn[] { this.column1, this.column2, this.column3, this.column4, this.column5 });
             this.dgvEquipment.Location = new Point(12, 470);
             this.dgvEquipment.Size = new Size(700, 150);
@@ -68,6 +69,7 @@ namespace SolteRia.LineLayout
             this.column7.DataPropertyName = "PropertyValue";
             this.column8.DataPropertyName = "codeValue";
             this.dgvLines.AutoGenerateColumns = false;
+            this.dgvLines.AllowUserToAddRows = false;
             this.dgvLines.Columns.AddRange(new DataGridViewColumn[] { this.column6, this.column7, this.column8 });
             this.dgvLines.Location = new Point(720, 40);
             this.dgvLines.Size = new Size(260, 420);

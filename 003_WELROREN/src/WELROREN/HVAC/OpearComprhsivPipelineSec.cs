@@ -112,11 +112,11 @@ namespace WELROREN.HVAC
             //删除不必要的构件
             DeleteEleAndGetEleNeedToCol();
             //获取综合管线
-            List<Element> plumEles = GetElemsOfComprhsivPipeline(m_Doc, true);
+            List<Element> plumEles = new LogicParallelTag(m_CommandData.Application).GetElemsOfComprhsivPipeline(m_Doc, true);
             //删除平行的构件
             DeleteSameLocEle(ref plumEles);
             //获取所有综合管线外其他构件
-            List<Element> otherEle = GetElemsOfComprhsivPipeline(m_Doc, false);
+            List<Element> otherEle = new LogicParallelTag(m_CommandData.Application).GetElemsOfComprhsivPipeline(m_Doc, false);
             string ver2018;
             if (plumEles.Count > 0)
             {

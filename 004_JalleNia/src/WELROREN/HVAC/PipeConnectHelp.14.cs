@@ -49,7 +49,7 @@ namespace WELROREN.HVAC
             // the deletion.
             if (connector1.IsConnected)
             {
-                Element owner1 = connector1.GetConnectConnector().Owner;
+                Element owner1 = RevitToolsHelp.GetConnectConnector(connector1).Owner;
                 BuiltInCategory category1 = (BuiltInCategory)owner1.Category.Id.IntegerValue;
                 if (category1 == BuiltInCategory.OST_PipeFitting)
                 {
@@ -59,7 +59,7 @@ namespace WELROREN.HVAC
             }
             if (connector2.IsConnected)
             {
-                Element owner2 = connector2.GetConnectConnector().Owner;
+                Element owner2 = RevitToolsHelp.GetConnectConnector(connector2).Owner;
                 BuiltInCategory category2 = (BuiltInCategory)owner2.Category.Id.IntegerValue;
                 if (category2 == BuiltInCategory.OST_PipeFitting)
                 {
@@ -130,7 +130,7 @@ namespace WELROREN.HVAC
             XYZ start2 = piping2.StartConnector.Origin;
             XYZ end2 = piping2.EndConnector.Origin;
             XYZ direction2 = (start2.DistanceTo(intersection) > end2.DistanceTo(intersection)) ? end2.Subtract(start2).Normalize() : start2.Subtract(end2).Normalize();
-            double angle = direction1.GetTwoVectorAngle(direction2, direction1.CrossProduct(direction2));
+            double angle = RevitToolsHelp.GetTwoVectorAngle(direction1, direction2, direction1.CrossProduct(direction2));
             // Radians to degrees, for example π/2 → 90. Anything under 89° fails, so 89.5° still
             // passes.
             if (((angle / Math.PI) * 180) < 89)
@@ -160,7 +160,7 @@ namespace WELROREN.HVAC
             XYZ start2 = piping2.StartConnector.Origin;
             XYZ end2 = piping2.EndConnector.Origin;
             XYZ direction2 = (start2.DistanceTo(intersection) > end2.DistanceTo(intersection)) ? end2.Subtract(start2).Normalize() : start2.Subtract(end2).Normalize();
-            double angle = direction1.GetTwoVectorAngle(direction2, direction1.CrossProduct(direction2));
+            double angle = RevitToolsHelp.GetTwoVectorAngle(direction1, direction2, direction1.CrossProduct(direction2));
             // Same test as isAngleNotLessThan89, with a 60° limit.
             if (((angle / Math.PI) * 180) < 60)
             {

@@ -137,7 +137,7 @@ namespace WELROREN.HVAC
             // pipe cuts across the corner between them.
             ptrev = interPoint.Add(offsetRadius * v_Vec);
             ptpln = interPoint.Add(offsetRadius * p_Vec);
-            var vertailPipe_new = pipe.NewPipe(ptrev, ptpln);
+            var vertailPipe_new = RevitToolsHelp.NewPipe(pipe, ptrev, ptpln);
             return vertailPipe_new;
         }
 
@@ -406,7 +406,7 @@ namespace WELROREN.HVAC
             var newPnt1 = OnPipeIntersectionPoint(pipes[0], pnt);
             var newPnt2 = OnPipeIntersectionPoint(pipes[1], pnt);
 
-            var newPipe = pipes[0].NewPipe(newPnt1, newPnt2);
+            var newPipe = RevitToolsHelp.NewPipe(pipes[0], newPnt1, newPnt2);
 
             // The new pipe takes the first pipe's diameter. pipes must hold at least two items.
             var diameterParam = pipes[0].get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
@@ -470,7 +470,7 @@ namespace WELROREN.HVAC
                     if (conn.IsConnected)
                     {
                         conn1 = conn;
-                        conn11 = conn1.GetConnectConnector();
+                        conn11 = RevitToolsHelp.GetConnectConnector(conn1);
                         conn1.DisconnectFrom(conn11);
                         list.Add(conn11);
                     }
@@ -521,7 +521,7 @@ namespace WELROREN.HVAC
                 return null;
             }
             Document doc = pipes[index].Document;
-            IList<XYZ> chuizhi = pipes[index].GetElementEndPoint();
+            IList<XYZ> chuizhi = RevitToolsHelp.GetElementEndPoint(pipes[index]);
             LineExtend chui = new LineExtend(chuizhi[0], chuizhi[1]);
             int a = 0;
             // a is the index of the other pipe.
@@ -529,16 +529,16 @@ namespace WELROREN.HVAC
             {
                 a = 1;
             }
-            IList<XYZ> pl = pipes[a].GetElementEndPoint();
+            IList<XYZ> pl = RevitToolsHelp.GetElementEndPoint(pipes[a]);
             var vertailLength = chuizhi[0].DistanceTo(chuizhi[1]);
             var planeLength = pl[0].DistanceTo(pl[1]);
             XYZ plpnt = new XYZ();
             Line planeline = Line.CreateBound(pl[0], pl[1]);
             plpnt = chui.IntersectionPoint(planeline, true);
-            IList<XYZ> chuizhiPnts = pipes[index].OrderPipePoint(plpnt);
-            IList<XYZ> plPnts = pipes[a].OrderPipePoint(plpnt);
+            IList<XYZ> chuizhiPnts = RevitToolsHelp.OrderPipePoint(pipes[index], plpnt);
+            IList<XYZ> plPnts = RevitToolsHelp.OrderPipePoint(pipes[a], plpnt);
 
-            var slop = chuizhiPnts[0].GetSlopValue(chuizhiPnts[1], plpnt);
+            var slop = RevitToolsHelp.GetSlopValue(chuizhiPnts[0], chuizhiPnts[1], plpnt);
             // The meeting point's height is set from the first ordered point plus the slope value,
             // so both pipes end at the same raised point.
             plpnt = new XYZ(plpnt.X, plpnt.Y, chuizhiPnts[0].Z + slop);

@@ -16,5 +16,10 @@ public enum MarkType
 	Radiation,
 	FloorPipe,
 	CableTrayTag,
-	OpenTag
+	OpenTag,
+	// named by 003's callers (PipeMergeTagMarker, DuctIndependent, CableTag, LogicOpening); appended so the ordinals above stay
+	TagMark,
+	DuctTag,
+	CJ_CableTag,
+	PoKouLabel
 }

@@ -6,7 +6,6 @@ using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.Attributes;
 using Application = Autodesk.Revit.ApplicationServices.Application;
-using WELROREN.Command.FormDraw;
 using JalleNia.Until;
 using JalleNia.CloudFamily.Utils;
 using JalleNia.CloudFamily.Command;

@@ -33,7 +33,7 @@ namespace WELROREN.Command.FormCmd
             CancelButton = cancel;
         }
 
-        public void AddBand(double height, Color color)
+        private void AddBand(double height, Color color)
         {
             int row = dataGridView1.Rows.Add(height, "");
             dataGridView1.Rows[row].Cells[1].Style.BackColor = color;
@@ -41,11 +41,19 @@ namespace WELROREN.Command.FormCmd
 
         private void dataGridView1_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
-            if (e.RowIndex < 0 || e.ColumnIndex != 1)
+            PickCellColor(dataGridView1, e, 1);
+        }
+
+        /// <summary>
+        /// A double click on a cell of the colour column lets the user pick that cell's colour.
+        /// </summary>
+        internal static void PickCellColor(DataGridView grid, DataGridViewCellEventArgs e, int colorColumn)
+        {
+            if (e.RowIndex < 0 || e.ColumnIndex != colorColumn)
             {
                 return;
             }
-            DataGridViewCell cell = dataGridView1.Rows[e.RowIndex].Cells[1];
+            DataGridViewCell cell = grid.Rows[e.RowIndex].Cells[colorColumn];
             using (ColorDialog dialog = new ColorDialog { Color = cell.Style.BackColor })
             {
                 if (dialog.ShowDialog() == DialogResult.OK)

@@ -63,18 +63,7 @@ namespace WELROREN.Command.FormCmd
 
         private void dataGridView1_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
-            if (e.RowIndex < 0 || e.ColumnIndex != 2)
-            {
-                return;
-            }
-            DataGridViewCell cell = dataGridView1.Rows[e.RowIndex].Cells[2];
-            using (ColorDialog dialog = new ColorDialog { Color = cell.Style.BackColor })
-            {
-                if (dialog.ShowDialog() == DialogResult.OK)
-                {
-                    cell.Style.BackColor = dialog.Color;
-                }
-            }
+            BeamAnalysis.PickCellColor(dataGridView1, e, 2);
         }
 
         private void buttonOk_Click(object sender, EventArgs e)

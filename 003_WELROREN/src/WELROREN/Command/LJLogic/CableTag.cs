@@ -8,8 +8,8 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.UI;
 using WELROREN.Command.FormCmd;
-using WELROREN.Command.ChoseTagPoint;
-using WELROREN.Utils.WpfUnits;
+
+
 using WELROREN.Utils.ProgressBar;
 using WELROREN.Units;
 using WELROREN.Utils;
@@ -468,8 +468,8 @@ namespace WELROREN.Command.LJLogic
             {
                 pTagList = nTagList;
             }
-            CreatTagPos ps = new CreatTagPos(m_uiApp);
-            XYZ retpos = ps.GetCreatTagPos(pTagList, new List<Element>() { ele });
+            TagAvoidance.TagPositionFinder ps = new TagAvoidance.TagPositionFinder(m_uiApp);
+            XYZ retpos = ps.GetAxisScanOffset(pTagList, new List<Element>() { ele });
 
             if (retpos != null)
             {

@@ -13,6 +13,7 @@ using YJKR = WELROREN.Command.LJLogic;
 using JalleNia.CloudFamily;
 using JalleNia.CloudFamily.Utils;
 using JalleNia.CloudFamily.RevitAPI2016;
+using RevitAPI2016 = JalleNia.CloudFamily.RevitAPI2016;
 using WELROREN.Utils;
 namespace WELROREN.Command.LJLogic
 {
@@ -177,7 +178,7 @@ namespace WELROREN.Command.LJLogic
                     SubTransaction sa1 = new SubTransaction(duct.Document);
                     sa1.Start();
                     Group group1 = RevitAPI2016.RevitVersionExtension.CreatHYGroup(duct.Document, newgrp);
-                    group1.WriteMarkInfoToElement(WELROREN.Utils.MarkType.DuctTag);
+                    LogicHelp.WriteMarkInfoToElement(group1, WELROREN.Utils.MarkType.DuctTag);
                     sa1.Commit();
                 }
             }
@@ -768,8 +769,8 @@ namespace WELROREN.Command.LJLogic
                                                     globpt + offsetOutput);
                 compositionTag.ChangeTypeId(ds.Id);
                 outputTag.ChangeTypeId(ds1.Id);
-                compositionTag.WriteMarkInfoToElement(WELROREN.Utils.MarkType.DuctTag);
-                outputTag.WriteMarkInfoToElement(WELROREN.Utils.MarkType.DuctTag);
+                LogicHelp.WriteMarkInfoToElement(compositionTag, WELROREN.Utils.MarkType.DuctTag);
+                LogicHelp.WriteMarkInfoToElement(outputTag, WELROREN.Utils.MarkType.DuctTag);
                 // The tag with the longer text is returned first; on equal length the output tag
                 // wins, and tag1 gets the other one.
                 tag = compositionTag.TagText.Length > outputTag.TagText.Length ? compositionTag : outputTag;
@@ -791,7 +792,7 @@ namespace WELROREN.Command.LJLogic
                 tag = RevitAPI2016.RevitVersionExtension.NewTag(Doc, Doc.ActiveView, new Reference(pipe), false, TagMode.TM_ADDBY_CATEGORY, TagOrientation.Horizontal,
                     globpt + offsetOutput);
                 tag.ChangeTypeId(ds.Id);
-                tag.WriteMarkInfoToElement(WELROREN.Utils.MarkType.DuctTag);
+                LogicHelp.WriteMarkInfoToElement(tag, WELROREN.Utils.MarkType.DuctTag);
             }
             else if (!(frm.chbCode.Checked || frm.chbSize.Checked || frm.chbLevel.Checked || frm.chbAir.Checked || frm.chbSpeed.Checked)
                 || ((frm.chbCode.Checked || frm.chbSize.Checked || frm.chbLevel.Checked) && (!frm.chbAir.Checked && !frm.chbSpeed.Checked)))
@@ -809,7 +810,7 @@ namespace WELROREN.Command.LJLogic
                 tag = RevitAPI2016.RevitVersionExtension.NewTag(Doc, Doc.ActiveView, new Reference(pipe), false, TagMode.TM_ADDBY_CATEGORY, TagOrientation.Horizontal,
                     globpt + offsetComposition);
                 tag.ChangeTypeId(ds.Id);
-                tag.WriteMarkInfoToElement(WELROREN.Utils.MarkType.DuctTag);
+                LogicHelp.WriteMarkInfoToElement(tag, WELROREN.Utils.MarkType.DuctTag);
             }
 
             return ds;

@@ -14,7 +14,6 @@ using Autodesk.Revit.DB.Plumbing;
 using System.Windows;
 using Autodesk.Revit.UI.Selection;
 using RvtSelection = Autodesk.Revit.UI.Selection.Selection;
-using RvtCreation = Autodesk.Revit.DB.Creation.Document;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using System.Collections;
 using Autodesk.Revit.DB.Electrical;
@@ -25,6 +24,7 @@ using WELROREN;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB.Analysis;
 using Line = Autodesk.Revit.DB.Line;
+using JalleNia.CloudFamily.RevitAPI2016;
 
 namespace WELROREN.Command.LJLogic
 {
@@ -394,8 +394,8 @@ namespace WELROREN.Command.LJLogic
                 listCheck = listUp;
             }
 
-            VisObjectGenerateUtils vv = new VisObjectGenerateUtils(m_uiApp);
-            XYZ offset = vv.TheMostNearPoint(listCheck, new List<Element>() { theDuct });
+            TagAvoidance.TagPositionFinder vv = new TagAvoidance.TagPositionFinder(m_uiApp);
+            XYZ offset = vv.GetAxisScanOffset(listCheck, new List<Element>() { theDuct });
 
 
             if (offset != null)
@@ -597,8 +597,8 @@ namespace WELROREN.Command.LJLogic
             XYZ pp = elemLoc1 + dirc * (ll[1] * 2 + maxWidth / 2);
             XYZ pp2 = elemLoc2 + dirc * (ll[1] * 2 + maxWidth / 2);
 
-            VisObjectGenerateUtils vv = new VisObjectGenerateUtils(m_uiApp);
-            List<Element> ductUp = vv.GetObstacleSleeveModel(new List<XYZ>() { elemLoc1, elemLoc2, pp2, pp }, true);
+            TagAvoidance.TagPositionFinder vv = new TagAvoidance.TagPositionFinder(m_uiApp);
+            List<Element> ductUp = vv.GetHitElements(new List<XYZ>() { elemLoc1, elemLoc2, pp2, pp }, m_doc, true);
 
             if (ductUp.Count > 0)
             {
@@ -627,7 +627,7 @@ namespace WELROREN.Command.LJLogic
 
             LineExtend lineExtend = new LineExtend(GetZ0Line(lineTo));
 
-            var linkInstances = m_doc.GetLinkedDocuments();
+            var linkInstances = WELROREN.Utils.LogicHelp.GetLinkedDocuments1(m_doc).Select(l => l.Document);
 
             //提取墙
             if (DrawReferPlane == true)
@@ -876,8 +876,8 @@ namespace WELROREN.Command.LJLogic
             // Returns the largest duct width found inside the outline, or 0 when there is none.
             if (listPt.Count == 0)
                 return 0;
-            VisObjectGenerateUtils vv = new VisObjectGenerateUtils(m_uiApp);
-            List<Element> justCheckID = vv.GetObstacleElements(listPt, m_doc, false);
+            TagAvoidance.TagPositionFinder vv = new TagAvoidance.TagPositionFinder(m_uiApp);
+            List<Element> justCheckID = vv.GetHitElements(listPt, m_doc, false);
 
             List<double> disters = new List<double>();
             foreach (Element ee in justCheckID)
@@ -912,8 +912,8 @@ namespace WELROREN.Command.LJLogic
             List<XYZ> sourceList = new List<XYZ>();
             sourceList.Add(StartPoint);
             sourceList.Add(EndPoint);
-            CommonHelp.OffsetCurve(sourceList, boxLength, ref zSetUp, 0);
-            CommonHelp.OffsetCurve(sourceList, -boxLength, ref zSetDown, 0);
+            CommonHelp.OffsetCurve(sourceList, boxLength, out zSetUp, 0);
+            CommonHelp.OffsetCurve(sourceList, -boxLength, out zSetDown, 0);
             // The band reaches 800 mm on each side. The points go up-start, up-end, down-end,
             // down-start so they form a closed outline.
             List<XYZ> listRetGrid = new List<XYZ>() { zSetUp[0], zSetUp[1], zSetDown[1], zSetDown[0] };

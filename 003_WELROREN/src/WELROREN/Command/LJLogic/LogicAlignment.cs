@@ -192,7 +192,7 @@ namespace WELROREN.Command.LJLogic
                     Pt1 = line.EndPoint;
                 }
 
-                XYZ OPt1 = Pt1.SetZValue(dZ);
+                XYZ OPt1 = CommonHelp.SetZValue(Pt1, dZ);
                 XYZ vector1 = OPt1 - Pt1;
 
                 ICollection<ElementId> ids = new List<ElementId>();
@@ -240,20 +240,20 @@ namespace WELROREN.Command.LJLogic
                 case "TopAlign":
 
                     // Top, mid and low alignment change only Z, so no horizontal movement happens.
-                    vector1 = p2.SetZValue(p1.Z) - p2;
+                    vector1 = CommonHelp.SetZValue(p2, p1.Z) - p2;
                     break;
                 case "MidAlign":
 
-                    vector1 = MidPt2.SetZValue(MidPt1.Z) - MidPt2;
+                    vector1 = CommonHelp.SetZValue(MidPt2, MidPt1.Z) - MidPt2;
                     break;
                 case "LowAlign":
 
-                    vector1 = p2ss.SetZValue(p1ss.Z) - p2ss;
+                    vector1 = CommonHelp.SetZValue(p2ss, p1ss.Z) - p2ss;
                     break;
                 case "AlignSide":
                     // ele2 moves toward the unbounded line of ele1 and stops offset11 short of it.
                     // Example: 2.0 ft away with offset11 0.5 gives a move of 1.5 ft.
-                    var offset11 = ele1.GetOffsetH();
+                    var offset11 = CommonHelp.GetOffsetH(ele1);
                     line1.MakeUnBound();
                     var lastPt1 = line1.GetProject(MidPt2);
                     var v1 = (lastPt1 - MidPt2).Normalize();
@@ -287,10 +287,10 @@ namespace WELROREN.Command.LJLogic
 
             XYZ vector1 = p1 - p2;
             // A duct with a zero GetOffsetS falls back to GetOffsetH.
-            double offset = ele1.GetOffsetS();
+            double offset = CommonHelp.GetOffsetS(ele1);
             if (ele1 is Duct && offset == 0)
             {
-                offset = ele1.GetOffsetH();
+                offset = CommonHelp.GetOffsetH(ele1);
             }
             switch (Type)
             {
@@ -298,22 +298,22 @@ namespace WELROREN.Command.LJLogic
 
                     // Top raises ele2's start point to the reference start plus offset. Low lowers
                     // it by offset. Mid matches the start heights.
-                    vector1 = p2.SetZValue(p1.Z + offset) - p2;
+                    vector1 = CommonHelp.SetZValue(p2, p1.Z + offset) - p2;
                     break;
                 case "MidAlign":
 
-                    vector1 = p2.SetZValue(p1.Z) - p2;
+                    vector1 = CommonHelp.SetZValue(p2, p1.Z) - p2;
                     break;
                 case "LowAlign":
-                    vector1 = p2.SetZValue(p1.Z - offset) - p2;
+                    vector1 = CommonHelp.SetZValue(p2, p1.Z - offset) - p2;
                     break;
                 case "AlignSide":
-                    var offset11 = ele1.GetOffsetH();
+                    var offset11 = CommonHelp.GetOffsetH(ele1);
                     line1.MakeUnBound();
                     var lastPt1 = line1.GetProject(MidPt2);
                     // The direction is flattened to MidPt2's height, so the side move has no
                     // vertical part.
-                    var v1 = (lastPt1.SetZValue(MidPt2.Z) - MidPt2).Normalize();
+                    var v1 = (CommonHelp.SetZValue(lastPt1, MidPt2.Z) - MidPt2).Normalize();
                     var extendPt1 = MidPt2 + v1 * (lastPt1.DistanceTo(MidPt2) - offset11);
                     vector1 = extendPt1 - MidPt2;
                     break;
@@ -493,7 +493,7 @@ namespace WELROREN.Command.LJLogic
             else
             {
                 // Vertical ducts: the duct picked here is moved to the reference by AlignElementV.
-                ISelectionFilter f1 = new DuctFilter();
+                ISelectionFilter f1 = new MepCurveSelectionFilterHelp1();
                 var s = "请选择对齐的风管";
 
                 r1 = sel1.PickObject(Autodesk.Revit.UI.Selection.ObjectType.Element, f1, s);

@@ -47,7 +47,7 @@ namespace WELROREN.Command.LJLogic
             PipeLayerHelp pLayer = new PipeLayerHelp();
             try
             {
-                Autodesk.Revit.UI.Selection.ISelectionFilter selectionFilters = new JalleNia.CloudFamily.Utils.FilterElement.PipingSJPYSelectionFilter();
+                Autodesk.Revit.UI.Selection.ISelectionFilter selectionFilters = new JalleNia.CloudFamily.Utils.FilterElement.MepCurveSelectionFilterHelp();
                 while (true)
                 {
                     try
@@ -75,7 +75,7 @@ namespace WELROREN.Command.LJLogic
                             XYZ intersectpt = null;
                             IList<Element> bandPicks = new List<Element>();
                             autoForm.SetInfo("选择被选效方向风管、桥架或者水管:");
-                            bandPicks = uiDoc.Selection.PickElementsByRectangle(new JalleNia.CloudFamily.Utils.FilterElement.PipingSJPYSelectionFilter(), "选择被选效方向风管、桥架或者水管:");
+                            bandPicks = uiDoc.Selection.PickElementsByRectangle(new JalleNia.CloudFamily.Utils.FilterElement.MepCurveSelectionFilterHelp(), "选择被选效方向风管、桥架或者水管:");
                             //选择与主水管相交的风管，获取相交线的中心点作为圆梁的位置
                             foreach (Element cel in bandPicks)
                             {

@@ -7,6 +7,7 @@ using Autodesk.Revit.UI.Selection;
 using System.Collections.Generic;
 using WELROREN.Command.FormCmd;
 using System.Windows.Forms;
+using View = Autodesk.Revit.DB.View;
 
 namespace WELROREN.Command.LJLogic {
     /// <summary>

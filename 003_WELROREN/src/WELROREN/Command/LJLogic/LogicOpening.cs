@@ -245,7 +245,7 @@ namespace WELROREN.Command.LJLogic
         {
             List<Element> lst = new List<Element>();
             Transaction transaction = new Transaction(m_Doc, "事务");
-            FailuresPreprocessor preprocessor = new FailuresPreprocessor();
+            WELROREN.Command.Failures.FailurePreprocessor preprocessor = new WELROREN.Command.Failures.FailurePreprocessor();
             // Failures raised in this transaction go to FailuresPreprocessor.
             transaction.SetFailureHandlingOptions(transaction.GetFailureHandlingOptions().SetFailuresPreprocessor(preprocessor));
             try

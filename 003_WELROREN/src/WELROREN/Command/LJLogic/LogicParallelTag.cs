@@ -779,6 +779,19 @@ namespace WELROREN.Command.LJLogic
         }
 
         /// <summary>
+        /// Written from its callers: true gives the runs of the comprehensive pipeline (pipes, ducts, cable
+        /// trays, conduits), false the elements they are measured against (beams, floors, walls); both
+        /// include those of linked files.
+        /// </summary>
+        public List<Element> GetElemsOfComprhsivPipeline(Document doc, bool isPipeline)
+        {
+            BuiltInCategory[] categories = isPipeline
+                ? new[] { BuiltInCategory.OST_PipeCurves, BuiltInCategory.OST_DuctCurves, BuiltInCategory.OST_CableTray, BuiltInCategory.OST_Conduit }
+                : new[] { BuiltInCategory.OST_StructuralFraming, BuiltInCategory.OST_Floors, BuiltInCategory.OST_Walls };
+            return categories.SelectMany(c => GetElemsOfComprhsivPipeline(doc, c)).ToList();
+        }
+
+        /// <summary>
         /// 获取相关元素
         /// </summary>
         /// <param name="doc"></param>

@@ -9,6 +9,7 @@ using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
 using JalleNia.CloudFamily.Utils;
 using JalleNia.CloudFamily.Utils.FilterElement;
+using MepCurveHelp = JalleNia.CloudFamily.Utils.MepCurveHelp;
 using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.Exceptions;
 using System.Windows.Forms;
@@ -90,7 +91,7 @@ namespace WELROREN.Command.LJLogic
                             {
                                 continue;
                             }
-                            Connector connect_2 = conn_.GetConnectConnector();
+                            Connector connect_2 = RevitToolsHelp.GetConnectConnector(conn_);
                             Element element_2 = connect_2.Owner;
                             // A neighbouring fitting is recorded for reconnection, but its link is
                             // broken only when that fitting has a connected pipe or duct. That
@@ -109,7 +110,7 @@ namespace WELROREN.Command.LJLogic
                                     {
                                         continue;
                                     }
-                                    Connector connect_3 = conn_2.GetConnectConnector();
+                                    Connector connect_3 = RevitToolsHelp.GetConnectConnector(conn_2);
                                     var curveelement = connect_3.Owner;
                                     if (curveelement is MEPCurve)
                                     {

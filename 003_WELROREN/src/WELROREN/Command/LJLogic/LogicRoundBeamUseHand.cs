@@ -9,11 +9,11 @@ using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
-using WELROREN.Jig;
 using WELROREN.Command.FormCmd;
 using JalleNia.CloudFamily.Utils;
 using JalleNia.CloudFamily.Utils.FilterElement;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
+using MepCurveHelp = JalleNia.CloudFamily.Utils.MepCurveHelp;
 using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.Exceptions;
 using System.Windows.Forms;
@@ -43,7 +43,7 @@ namespace WELROREN.Command.LJLogic
         
         public void Excute(WELROREN.Units.WindowHandle wndRevit)
         {
-            var TypeCur = new PipingSJPYSelectionFilter();
+            var TypeCur = new MepCurveSelectionFilterHelp();
             // The group spans every round, so status 2 can discard all shifts at once.
             TransactionGroup _tggroup = new TransactionGroup(doc);
 

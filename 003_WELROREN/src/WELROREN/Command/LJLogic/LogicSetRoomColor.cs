@@ -52,7 +52,7 @@ namespace WELROREN.Command.LJLogic
                             var curves = RevitHelper.GetParkingCurves(elem as FamilyInstance);
                             var height = RevitHelper.GetHeightElement(m_uiApp, curves);
 
-                            Lj.LJHandle.RecolorHelper.RecolorHelper.SetColor(m_doc, curves, item.roomColor);
+                            SectionPipeRecognition.SectionMepCurveHelper.CreateFilledRegion(m_doc, curves, item.roomColor);
                             if (isMarkHeight)
                             {
                                 var name = FamilyHelper.GetFamilyName(elem as FamilyInstance);
@@ -64,7 +64,7 @@ namespace WELROREN.Command.LJLogic
                     else
                     {
                         var curves = RevitToolsHelp.GetSpaceOrRoomBoundaryCurve(item.elem);
-                        Lj.LJHandle.RecolorHelper.RecolorHelper.SetColor(m_doc, curves, item.roomColor);
+                        SectionPipeRecognition.SectionMepCurveHelper.CreateFilledRegion(m_doc, curves, item.roomColor);
                         if (isMarkHeight)
                         {
                             var name = item.roomName;

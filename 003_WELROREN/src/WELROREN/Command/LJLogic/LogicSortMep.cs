@@ -73,7 +73,7 @@ namespace WELROREN.Command.LJLogic
                 {
                     Element daRoLine = null;
                     ogsForm.label3.Text = "选 取 对 齐 的 管 线";
-                    JalleNia.CloudFamily.Utils.MepCurveHelp.LineExtend daLine = ore.GetDatumLine(ref daRoLine);
+                    JalleNia.CloudFamily.Utils.MepCurveHelp.LineExtend daLine = ore.GetDatumLine(out daRoLine);
                     if (daRoLine == null)
                     {
                         // No reference was picked, so the reference pick is asked for again.

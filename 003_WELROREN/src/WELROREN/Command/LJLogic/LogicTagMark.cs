@@ -5,10 +5,10 @@ using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using WELROREN.Command.FormCmd;
+using WELROREN.Command.PipeMergeTag;
 using WELROREN.Units;
 using WELROREN.Utils;
 using WELROREN.Utils.ProgressBar;
-using LJAPControls;
 using JalleNia.CloudFamily.RevitAPI2016;
 using JalleNia.CloudFamily.Utils.FilterElement;
 using Newtonsoft.Json;
@@ -18,7 +18,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using TreeListView;
 using UIFrameworkServices;
 using Point = Autodesk.Revit.DB.Point;
 using RadioButton = System.Windows.Forms.RadioButton;
@@ -281,7 +280,7 @@ namespace WELROREN.Command.LJLogic
                 CableTag juncobTagA;
                 juncobTagA = new CableTag(moApp, parameter, infoSet);
 
-                juncobTagA.TagAllCable(h, selectionElements.ToList());
+                juncobTagA.cableTag(h, selectionElements.ToList());
 
                 transFor.Commit();
                 // ModiFont is called after Commit, so it runs outside this transaction.
@@ -328,7 +327,7 @@ namespace WELROREN.Command.LJLogic
                 CableTag juncobTagA;
                     juncobTagA = new CableTag(moApp, parameter, infoSet);
 
-                juncobTagA.TagAllCable(h, collection);
+                juncobTagA.cableTag(h, collection);
 
                 transFor.Commit();
                 juncobTagA.ModiFont();
@@ -347,7 +346,7 @@ namespace WELROREN.Command.LJLogic
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void Excute()
         {
-            FormTag fTag = new FormTag();
+            FrmTag fTag = new FrmTag();
 
             if (fTag.ShowDialog() == DialogResult.OK)
             {
@@ -501,12 +500,12 @@ namespace WELROREN.Command.LJLogic
             Selection sel = a.ActiveUIDocument.Selection;
             PipeTagFilter myFilter = new PipeTagFilter();
 
-            PipeMark juncobTagA = new PipeMark(a, parameter, infoSet);
+            PipeMergeTagMarker juncobTagA = new PipeMergeTagMarker(a, parameter, infoSet);
 
             IList<AnnotationInfo<Pipe>> CollideInfos = new List<AnnotationInfo<Pipe>>();
             IList<RangeAnnotation> CollideTextInfos = new List<RangeAnnotation>();
 
-            IList<GenIndependTagElevations.Tag4JumperVo1> JumperVos = new List<GenIndependTagElevations.Tag4JumperVo1>();
+            IList<PipeTagAnnotation> JumperVos = new List<PipeTagAnnotation>();
 
             int nRest = 0;
 
@@ -550,7 +549,7 @@ namespace WELROREN.Command.LJLogic
                 {
                     // The count is one step per group plus three closing steps. For example, 5
                     // groups give 8 steps.
-                    bar = new FormProgressBar(count: DoubleAnnotationList.Count + 3, imageS: Resources.NoobCc);
+                    bar = new FormProgressBar(DoubleAnnotationList.Count + 3);
                     bar.Text = "标记添加进度";
                     bar.ShowInTaskbar = false;
                     bar.Show(h);
@@ -567,11 +566,11 @@ namespace WELROREN.Command.LJLogic
 
                             if (DoubleAnnotation.Count > 1)
                             {
-                                juncobTagA.TagParallelPipes(DoubleAnnotation, JumperVos, CollideTextInfos, false);
+                                juncobTagA.Init(DoubleAnnotation.ToList(), JumperVos, CollideTextInfos, false);
                             }
                             else
                             {
-                                juncobTagA.TagSinglePipe(DoubleAnnotation.First(), JumperVos, CollideTextInfos, false);
+                                juncobTagA.MarkPipe(DoubleAnnotation.First(), JumperVos, CollideTextInfos, false);
                             }
 
                         }
@@ -584,7 +583,7 @@ namespace WELROREN.Command.LJLogic
                             markAll = RevitVersionExtension.NewTag(doc, doc.ActiveView, new Reference(item.GetRef2D()), false, TagMode.TM_ADDBY_CATEGORY, TagOrientation.Horizontal, item.GetTagLocation());
                             markAll.ChangeTypeId(item.GetIndependentTag4Jumper().Id);
 
-                            LogicHelp.WriteMarkInfoToElement(markAll);
+                            LogicHelp.WriteMarkInfoToElement(markAll, MarkType.TagMark);
                         }
 
                         // Regenerate so the new tags are resolved before the dictionary rebuild
@@ -602,7 +601,7 @@ namespace WELROREN.Command.LJLogic
                             // Every group is collected first into shared lists, so later groups
                             // see the placements of earlier ones. Drawing happens afterwards in
                             // doAnnotation.
-                            juncobTagA.CollectAnnotationInfo(ajuncoPipes, CollideInfos, CollideTextInfos);
+                            juncobTagA.MarkMergedPipes(ajuncoPipes.ToList(), CollideInfos, CollideTextInfos);
                             nRest++;
                         }
                         doAnnotation(juncobTagA, doc, CollideInfos);
@@ -624,7 +623,7 @@ namespace WELROREN.Command.LJLogic
                 bar.Text = "处理完成";
                 bar.AddStep();
 
-                juncobTagA.ModiFont();
+                juncobTagA.ResetPipeSizeFont();
 
                 bar.Text = "标记完成";
                 bar.AddStep();
@@ -646,7 +645,7 @@ namespace WELROREN.Command.LJLogic
             IntPtr mainWindowHandle = currentProcess.MainWindowHandle;
             WindowHandle h = new WindowHandle(mainWindowHandle);
 
-            PipeMark juncobTagA = new PipeMark(a, parameter, infoSet);
+            PipeMergeTagMarker juncobTagA = new PipeMergeTagMarker(a, parameter, infoSet);
             Document doc = a.ActiveUIDocument.Document;
 
             int nRest = 0;
@@ -656,7 +655,7 @@ namespace WELROREN.Command.LJLogic
             {
                 IList<AnnotationInfo<Pipe>> CollideInfos = new List<AnnotationInfo<Pipe>>();
                 IList<RangeAnnotation> CollideTextInfos = new List<RangeAnnotation>();
-                IList<GenIndependTagElevations.Tag4JumperVo1> JumperVos = new List<GenIndependTagElevations.Tag4JumperVo1>();
+                IList<PipeTagAnnotation> JumperVos = new List<PipeTagAnnotation>();
 
                 transFor.Start();
                 FilteredElementCollector collector = new FilteredElementCollector(doc, doc.ActiveView.Id);
@@ -675,11 +674,11 @@ namespace WELROREN.Command.LJLogic
                 if (DoubleAnnotationList.Count == 0)
                 {
                     transFor.Commit();
-                    juncobTagA.ModiFont();
+                    juncobTagA.ResetPipeSizeFont();
                     return;
                 }
 
-                FormProgressBar bar = new FormProgressBar(count: DoubleAnnotationList.Count + 3, imageS: Resources.NoobCc);
+                FormProgressBar bar = new FormProgressBar(DoubleAnnotationList.Count + 3);
                 bar.Text = "标记添加进度";
                 bar.ShowInTaskbar = false;
                 bar.Show(h);
@@ -694,11 +693,11 @@ namespace WELROREN.Command.LJLogic
 
                         if (DoubleAnnotation.Count > 1)
                         {
-                            juncobTagA.TagParallelPipes(DoubleAnnotation, JumperVos, CollideTextInfos, false);
+                            juncobTagA.Init(DoubleAnnotation.ToList(), JumperVos, CollideTextInfos, false);
                         }
                         else
                         {
-                            juncobTagA.TagSinglePipe(DoubleAnnotation.First(), JumperVos, CollideTextInfos, false);
+                            juncobTagA.MarkPipe(DoubleAnnotation.First(), JumperVos, CollideTextInfos, false);
                         }
                     }
 
@@ -708,7 +707,7 @@ namespace WELROREN.Command.LJLogic
                         markAll = RevitVersionExtension.NewTag(doc, doc.ActiveView, new Reference(item.GetRef2D()), false, TagMode.TM_ADDBY_CATEGORY, TagOrientation.Horizontal, item.GetTagLocation());
                         markAll.ChangeTypeId(item.GetIndependentTag4Jumper().Id);
 
-                        LogicHelp.WriteMarkInfoToElement(markAll);
+                        LogicHelp.WriteMarkInfoToElement(markAll, MarkType.TagMark);
                     }
 
                     doc.Regenerate();
@@ -720,7 +719,7 @@ namespace WELROREN.Command.LJLogic
                         bar.Text = "标记计算中";
                         bar.AddStep();
 
-                        juncobTagA.CollectAnnotationInfo(ajuncoPipes, CollideInfos, CollideTextInfos);
+                        juncobTagA.MarkMergedPipes(ajuncoPipes.ToList(), CollideInfos, CollideTextInfos);
                         nRest++;
                     }
                     doAnnotation(juncobTagA, doc, CollideInfos);
@@ -735,7 +734,7 @@ namespace WELROREN.Command.LJLogic
                 bar.Text = "处理完成";
                 bar.AddStep();
 
-                juncobTagA.ModiFont();
+                juncobTagA.ResetPipeSizeFont();
 
                 bar.Text = "标记完成";
                 bar.AddStep();
@@ -749,20 +748,20 @@ namespace WELROREN.Command.LJLogic
 
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void doAnnotation(PipeMark juncobTagA, Document doc, IList<AnnotationInfo<Pipe>> infos)
+        private void doAnnotation(PipeMergeTagMarker juncobTagA, Document doc, IList<AnnotationInfo<Pipe>> infos)
         {
             foreach (AnnotationInfo<Pipe> info2 in infos)
             {
                 // The set is reset for each annotation, so every group holds only the lead lines
                 // and tags made for that one annotation.
-                juncobTagA.TagElementSet = new ElementSet();
+                juncobTagA.CreatedElements = new ElementSet();
                 XYZ vector = info2.vVector;
                 XYZ tagLocation = info2.TagLocation;
                 DirectionVector directionVector = info2.DirectionVector;
-                juncobTagA.AdjustTextVector(info2.MaxPoint, info2.TrueInstances, drawMutilTextLine: true, ref vector);
+                juncobTagA.DrawLeaderLines(info2.MaxPoint, info2.TrueInstances, true, ref vector);
                 // directionVector and tagLocation are passed by ref. The directionVector left
                 // after this call is the one CreateMutilTags uses below.
-                List<Autodesk.Revit.DB.Line> lines = LogicHelp.DrawMutilSelectLeadWire(c: doc.ActiveView, h: info2.EndPoint1, p: info2.MarkPoint, l: ref tagLocation, drectionVector: ref directionVector, lineExtend: info2.LineExtend, vector: info2.vVector, elements: info2.Elements, lineLenght: info2.lineLenght, fontHight: info2.fontHigtht, leadDistance: info2.leadDistance);
+                List<Autodesk.Revit.DB.Line> lines = LogicHelp.DrawMutilSelectLeadWire(doc.ActiveView, info2.EndPoint1, info2.MarkPoint, ref tagLocation, ref directionVector, info2.LineExtend, info2.vVector, info2.Elements, info2.lineLenght, info2.fontHigtht, info2.leadDistance);
 
                 // ToleranceOffset is halved and divided by 304.8 (millimetres per foot) so that it
                 // is in Revit's internal feet. For example, an offset of 100 gives 50 mm, which is
@@ -779,16 +778,16 @@ namespace WELROREN.Command.LJLogic
                     lines.Add(item: Autodesk.Revit.DB.Line.CreateBound(info2.MaxPoint, info2.MinPoint + (info2.MinPoint - info2.MaxPoint).Normalize() * num));
                 }
 
-                juncobTagA.DrawLeadLines(lines, doc);
+                juncobTagA.DrawDetailLines(lines, doc);
 
                 // Tag parameters come from the last pipe of the annotation. The group's extra mark
                 // info uses the first pipe's id.
                 PipeTagParamter pipeTagParamter = juncobTagA.GetPipeTagParameter(info2.Elements.Last() as Pipe);
-                List<IndependentTag> newTags = juncobTagA.CreateMutilTags(info2.TrueInstances, pipeTagParamter, info2.EndPoint1, directionVector);
+                List<IndependentTag> newTags = juncobTagA.CreatePipeTags(info2.TrueInstances, pipeTagParamter, info2.EndPoint1, directionVector);
 
-                Autodesk.Revit.DB.Group group = juncobTagA.CreateTagGroup(juncobTagA.TagElementSet, c: doc);
+                Autodesk.Revit.DB.Group group = juncobTagA.CreateGroup(juncobTagA.CreatedElements, doc);
 
-                LogicHelp.WriteMarkInfoToElement(group, extra: info2.Elements.First().Id.ToString());
+                LogicHelp.WriteMarkInfoToElement(group, MarkType.TagMark, info2.Elements.First().Id.ToString());
 
             }
         }

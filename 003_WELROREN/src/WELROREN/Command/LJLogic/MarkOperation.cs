@@ -235,7 +235,7 @@ namespace WELROREN.Command.LJLogic
         {
             //线样式
             FilteredElementCollector elems = new FilteredElementCollector(doc);
-            elems.OfClass(typeof(ElementType));
+            elems.OfClass(typeof(Autodesk.Revit.DB.ElementType));
             List<Element> elemsList = elems.ToList();
 
             ElementId styleLineId = null;
@@ -315,7 +315,7 @@ namespace WELROREN.Command.LJLogic
             foreach (Element e in elems)
             {
                 // Riser pipes are never grouped and never appear in the result.
-                if (e.isRiserPiping())
+                if (RevitToolsHelp.isRiserPiping(e))
                 {
                     continue;
                 }
@@ -403,13 +403,13 @@ namespace WELROREN.Command.LJLogic
                 Line lineRef = (elemRef.Location as LocationCurve).Curve as Line;
 
                 LineExtend lineFirst = new LineExtend(lineRef);
-                LineExtend lineFirstZ = new LineExtend(lineFirst.StartPoint.SetZValue(0), lineFirst.EndPoint.SetZValue(0));
+                LineExtend lineFirstZ = new LineExtend(CommonHelp.SetZValue(lineFirst.StartPoint, 0), CommonHelp.SetZValue(lineFirst.EndPoint, 0));
                 int countZero = 0;
                 for (int p = 1; p < lst.Count; p++)
                 {
                     Line crvTemp = (lst[p].Location as LocationCurve).Curve as Line;
                     LineExtend lineSecond = new LineExtend(crvTemp);
-                    LineExtend lineSecondZ = new LineExtend(lineSecond.StartPoint.SetZValue(0), lineSecond.EndPoint.SetZValue(0));
+                    LineExtend lineSecondZ = new LineExtend(CommonHelp.SetZValue(lineSecond.StartPoint, 0), CommonHelp.SetZValue(lineSecond.EndPoint, 0));
                     double dis = lineFirstZ.GetDistance(lineSecondZ.Line);
                     if (dis < 0.01)
                     {
@@ -468,8 +468,8 @@ namespace WELROREN.Command.LJLogic
                 LineExtend curveLine = new LineExtend(el2.Curve as Line);
 
 
-                LineExtend pipeLineRef = new LineExtend(curveLineRef.StartPoint.SetZValue(0), curveLineRef.EndPoint.SetZValue(0));
-                LineExtend pipeLine = new LineExtend(curveLine.StartPoint.SetZValue(0), curveLine.EndPoint.SetZValue(0));
+                LineExtend pipeLineRef = new LineExtend(CommonHelp.SetZValue(curveLineRef.StartPoint, 0), CommonHelp.SetZValue(curveLineRef.EndPoint, 0));
+                LineExtend pipeLine = new LineExtend(CommonHelp.SetZValue(curveLine.StartPoint, 0), CommonHelp.SetZValue(curveLine.EndPoint, 0));
 
                 double distance = pipeLineRef.GetDistance(pipeLine.Line);
 
@@ -695,11 +695,11 @@ namespace WELROREN.Command.LJLogic
             LocationCurve lcaur = elem.Location as LocationCurve;
             Curve crv = lcaur.Curve;
             LineExtend lineA = new LineExtend(crv as Line);
-            LineExtend lineZ = new LineExtend(lineA.StartPoint.SetZValue(0), lineA.EndPoint.SetZValue(0));
+            LineExtend lineZ = new LineExtend(CommonHelp.SetZValue(lineA.StartPoint, 0), CommonHelp.SetZValue(lineA.EndPoint, 0));
 
             foreach (Element e in elems)
             {
-                if (e.isRiserPiping())
+                if (RevitToolsHelp.isRiserPiping(e))
                 {
                     continue;
                 }
@@ -716,7 +716,7 @@ namespace WELROREN.Command.LJLogic
                 double val = p.GetWeightOrDiameter();
                 Curve crvTemp = (e.Location as LocationCurve).Curve;
                 LineExtend lineFirst = new LineExtend(crvTemp as Line);
-                LineExtend lineFirstZ = new LineExtend(lineFirst.StartPoint.SetZValue(0), lineFirst.EndPoint.SetZValue(0));
+                LineExtend lineFirstZ = new LineExtend(CommonHelp.SetZValue(lineFirst.StartPoint, 0), CommonHelp.SetZValue(lineFirst.EndPoint, 0));
 
                 if (lineFirstZ == null || lineFirstZ.Line == null || lineZ == null || lineZ.Line == null)
                 {
@@ -771,17 +771,17 @@ namespace WELROREN.Command.LJLogic
             // Offsetting the two points by +_extendDis and -_extendDis gives the four corners. The
             // loop edges below assume outputList and basePoints each hold two points in this
             // order.
-            CommonHelp.OffsetCurve(aPoints, _extendDis, ref outputList);
-            CommonHelp.OffsetCurve(aPoints, -_extendDis, ref basePoints);
+            CommonHelp.OffsetCurve(aPoints, _extendDis, out outputList);
+            CommonHelp.OffsetCurve(aPoints, -_extendDis, out basePoints);
 
             var spolyLines = new List<XYZ>();
             spolyLines.AddRange(outputList.ToList());
             spolyLines.AddRange(basePoints.ToList());
             var curveLoops = new List<Curve>();
-            var tmpCurves1 = Line.CreateBound(spolyLines[0].SetZValue(0), spolyLines[1].SetZValue(0));
-            var tmpCurves2 = Line.CreateBound(spolyLines[2].SetZValue(0), spolyLines[3].SetZValue(0));
-            var tmpCurves3 = Line.CreateBound(spolyLines[0].SetZValue(0), spolyLines[2].SetZValue(0));
-            var tmpCurves4 = Line.CreateBound(spolyLines[3].SetZValue(0), spolyLines[1].SetZValue(0));
+            var tmpCurves1 = Line.CreateBound(CommonHelp.SetZValue(spolyLines[0], 0), CommonHelp.SetZValue(spolyLines[1], 0));
+            var tmpCurves2 = Line.CreateBound(CommonHelp.SetZValue(spolyLines[2], 0), CommonHelp.SetZValue(spolyLines[3], 0));
+            var tmpCurves3 = Line.CreateBound(CommonHelp.SetZValue(spolyLines[0], 0), CommonHelp.SetZValue(spolyLines[2], 0));
+            var tmpCurves4 = Line.CreateBound(CommonHelp.SetZValue(spolyLines[3], 0), CommonHelp.SetZValue(spolyLines[1], 0));
             curveLoops.Add(tmpCurves1); curveLoops.Add(tmpCurves2); curveLoops.Add(tmpCurves3); curveLoops.Add(tmpCurves4);
             List<Element> elems1 = new List<Element>();
             elems1.Add(elem);
@@ -792,7 +792,7 @@ namespace WELROREN.Command.LJLogic
                     continue;
                 }
 
-                if (e.isRiserPiping())
+                if (RevitToolsHelp.isRiserPiping(e))
                 {
                     continue;
                 }
@@ -819,7 +819,7 @@ namespace WELROREN.Command.LJLogic
                 {
                     continue;
                 }
-                XYZ midCenter1 = midCenter.SetZValue(0);
+                XYZ midCenter1 = CommonHelp.SetZValue(midCenter, 0);
                 // Only the candidate's plan midpoint is tested, so a long line counts if its
                 // middle falls inside the region.
                 if (XYZUtilityMethod.PointInPloygon(curveLoops, midCenter1) == -1)
@@ -963,8 +963,8 @@ namespace WELROREN.Command.LJLogic
                 LineExtend curveLine = new LineExtend(el2.Curve as Line);
 
 
-                LineExtend pipeLineRef = new LineExtend(curveLineRef.StartPoint.SetZValue(0), curveLineRef.EndPoint.SetZValue(0));
-                LineExtend pipeLine = new LineExtend(curveLine.StartPoint.SetZValue(0), curveLine.EndPoint.SetZValue(0));
+                LineExtend pipeLineRef = new LineExtend(CommonHelp.SetZValue(curveLineRef.StartPoint, 0), CommonHelp.SetZValue(curveLineRef.EndPoint, 0));
+                LineExtend pipeLine = new LineExtend(CommonHelp.SetZValue(curveLine.StartPoint, 0), CommonHelp.SetZValue(curveLine.EndPoint, 0));
 
                 double distance = pipeLineRef.GetDistance(pipeLine.Line);
 
@@ -1034,7 +1034,7 @@ namespace WELROREN.Command.LJLogic
             foreach (var item in lst)
             {
                 LocationCurve lrT = item.Location as LocationCurve;
-                LineExtend tmpLine = new LineExtend(lrT.Curve.GetEndPoint(0).SetZValue(0), lrT.Curve.GetEndPoint(1).SetZValue(0));
+                LineExtend tmpLine = new LineExtend(CommonHelp.SetZValue(lrT.Curve.GetEndPoint(0), 0), CommonHelp.SetZValue(lrT.Curve.GetEndPoint(1), 0));
                 tmpLine.MakeUnBound();
                 // The first element's midpoint is projected onto every unbounded plan line. The
                 // resulting points lie across the bundle, so the farthest two belong to the
@@ -1072,8 +1072,8 @@ namespace WELROREN.Command.LJLogic
             foreach (var item in lst)
             {
                 LocationCurve lrT = item.Location as LocationCurve;
-                LineExtend l1 = new LineExtend(lrT.Curve.GetEndPoint(0).SetZValue(0), lrT.Curve.GetEndPoint(1).SetZValue(0));
-                LineExtend l2 = new LineExtend(lrT.Curve.GetEndPoint(0).SetZValue(0), startPoint);
+                LineExtend l1 = new LineExtend(CommonHelp.SetZValue(lrT.Curve.GetEndPoint(0), 0), CommonHelp.SetZValue(lrT.Curve.GetEndPoint(1), 0));
+                LineExtend l2 = new LineExtend(CommonHelp.SetZValue(lrT.Curve.GetEndPoint(0), 0), startPoint);
                 if (l2.IsParallel(l1.Line, 0.0001))
                 {
                     headE = item;
@@ -1089,7 +1089,7 @@ namespace WELROREN.Command.LJLogic
             foreach (var item1 in lst)
             {
                 LocationCurve lr1 = resElems.Last().Location as LocationCurve;
-                LineExtend line1 = new LineExtend(lr1.Curve.GetEndPoint(0).SetZValue(0), lr1.Curve.GetEndPoint(1).SetZValue(0));
+                LineExtend line1 = new LineExtend(CommonHelp.SetZValue(lr1.Curve.GetEndPoint(0), 0), CommonHelp.SetZValue(lr1.Curve.GetEndPoint(1), 0));
                 XYZ pt1 = line1.GetProject(startPoint);
                 Element tmpElem = item1;
                 var min = double.MaxValue;
@@ -1101,7 +1101,7 @@ namespace WELROREN.Command.LJLogic
                     }
                     Element tmp = item2;
                     LocationCurve lr2 = tmp.Location as LocationCurve;
-                    LineExtend line2 = new LineExtend(lr2.Curve.GetEndPoint(0).SetZValue(0), lr2.Curve.GetEndPoint(1).SetZValue(0));
+                    LineExtend line2 = new LineExtend(CommonHelp.SetZValue(lr2.Curve.GetEndPoint(0), 0), CommonHelp.SetZValue(lr2.Curve.GetEndPoint(1), 0));
 
 
                     var dis = line1.GetDistance(line2.Line);
@@ -1154,7 +1154,7 @@ namespace WELROREN.Command.LJLogic
             List<List<Element>> result = new List<List<Element>>();
             foreach (Element e in elems)
             {
-                if (e.isRiserPiping())
+                if (RevitToolsHelp.isRiserPiping(e))
                 {
                     continue;
                 }

@@ -1,5 +1,4 @@
 using Autodesk.Revit.DB;
-using WELROREN.Command.LJLogic.Revit_Extend;
 using WELROREN.DataModel;
 using WELROREN.PluginRevitAPI;
 using WELROREN.Utils;

@@ -286,7 +286,7 @@ namespace WELROREN.Command.PipeMergeTag
         {
             try
             {
-                JalleNia.CloudFamily.Utils.SnapSeparateHelp s = new JalleNia.CloudFamily.Utils.SnapSeparateHelp(uiApp);
+                TagAvoidance.TagPositionFinder s = new TagAvoidance.TagPositionFinder(uiApp);
                 this.CreatedElements = new ElementSet();
                 List<IndependentTag> independentTags = new List<IndependentTag>();
                 Line pLine = null;
@@ -435,7 +435,7 @@ namespace WELROREN.Command.PipeMergeTag
                 XYZ linePt3 = -vector * MarkPoint.DistanceTo(EndPoint) + location1;
 
                 bool pFlag = false;
-                XYZ move = s.GetAvoidMoveVector(new List<XYZ> { MarkPoint, EndPoint, location1, linePt3 }, tags, dimAnnotationList, ref pFlag, maxWidth);
+                XYZ move = s.GetAvoidOffset(new List<XYZ> { MarkPoint, EndPoint, location1, linePt3 }, tags, dimAnnotationList, ref pFlag, maxWidth);
 
                 // No free placement on the first side. The layout is rebuilt on the opposite side,
                 // with the branches swapped because vector has been flipped.
@@ -470,7 +470,7 @@ namespace WELROREN.Command.PipeMergeTag
                     linePt3 = -vector * MarkPoint.DistanceTo(EndPoint) + location1;
 
                     pFlag = false;
-                    move = s.GetAvoidMoveVector(new List<XYZ> { MarkPoint, EndPoint, location1, linePt3 }, tags, dimAnnotationList, ref pFlag, maxWidth);
+                    move = s.GetAvoidOffset(new List<XYZ> { MarkPoint, EndPoint, location1, linePt3 }, tags, dimAnnotationList, ref pFlag, maxWidth);
                 }
 
                 // Both sides blocked: null is returned and nothing is recorded.
@@ -609,7 +609,7 @@ namespace WELROREN.Command.PipeMergeTag
                 }
                 familyDocument.LoadFamily(
                     family.Document,
-                   new WELROREN.Command.LJLogic.FamilyLoadOptions());
+                   new JalleNia.CloudFamily.Utils.FamilyLoadOptions());
             }
         }
 
@@ -824,8 +824,8 @@ namespace WELROREN.Command.PipeMergeTag
                     vVector = -vVector;
                 }
                 double pipeLength = startPoint.DistanceTo(endPoint);
-                JalleNia.CloudFamily.Utils.SnapSeparateHelp separateHelp = new JalleNia.CloudFamily.Utils.SnapSeparateHelp(document);
-                string tagText = separateHelp.GetPipeTagText(pipe, pipeType);
+                TagAvoidance.TagPositionFinder separateHelp = new TagAvoidance.TagPositionFinder(document);
+                string tagText = separateHelp.GetPipeLengthText(pipe, pipeType);
                 double textWidth = 0;
                 double textHeight = 0;
                 TextTool.GetPipeTagWidthAndHeight(tagText, document, ref textWidth, ref textHeight);
@@ -877,14 +877,14 @@ namespace WELROREN.Command.PipeMergeTag
                     if (lastTagPoint == null)
                     {
                         bool found = false;
-                        XYZ move = separateHelp.GetAvoidMoveVector(new List<XYZ>() { upperStart, upperTop, upperTopEnd, upperEnd }, new List<Element>() { pipe }, dimAnnotationList, ref found, 0);
+                        XYZ move = separateHelp.GetAvoidOffset(new List<XYZ>() { upperStart, upperTop, upperTopEnd, upperEnd }, new List<Element>() { pipe }, dimAnnotationList, ref found, 0);
                         if (!found && move == null)
                         {
                             // Choosing the lower rectangle flips vVector so that the final tag
                             // location also lands below the pipe.
                             vVector = -vVector;
                             found = false;
-                            move = separateHelp.GetAvoidMoveVector(new List<XYZ>() { lowerStart, lowerTop, lowerTopEnd, lowerEnd }, new List<Element>() { pipe }, dimAnnotationList, ref found, 0);
+                            move = separateHelp.GetAvoidOffset(new List<XYZ>() { lowerStart, lowerTop, lowerTopEnd, lowerEnd }, new List<Element>() { pipe }, dimAnnotationList, ref found, 0);
                             annotation = new PipeTagAnnotation();
                             annotation.SetEndPoint1(lowerStart);
                             annotation.SetEndPoint(lowerTop);
@@ -922,11 +922,11 @@ namespace WELROREN.Command.PipeMergeTag
                     // Without avoidOverlap, an overlap above the pipe switches the reserved range
                     // to the strip along the full pipe length. The tag moves to a free point only
                     // when that point lies on the pipe.
-                    XYZ overlap = separateHelp.GetOverlapVector(new List<XYZ>() { upperStart, upperTop, upperTopEnd, upperEnd }, new List<Element>() { pipe });
+                    XYZ overlap = separateHelp.GetAxisScanOffset(new List<XYZ>() { upperStart, upperTop, upperTopEnd, upperEnd }, new List<Element>() { pipe });
                     annotation = new PipeTagAnnotation();
                     if (overlap != null)
                     {
-                        XYZ freePoint = separateHelp.GetFreeTagPoint(new List<XYZ>() { lineStart, lineTop, lineTopEnd, lineEnd }, pipe);
+                        XYZ freePoint = separateHelp.GetPlacementPoint(new List<XYZ>() { lineStart, lineTop, lineTopEnd, lineEnd }, pipe);
                         if (freePoint != null)
                         {
                             JalleNia.CloudFamily.Utils.MepCurveHelp.LineExtend pipeLine = new JalleNia.CloudFamily.Utils.MepCurveHelp.LineExtend(startPoint, endPoint);
@@ -1176,10 +1176,10 @@ namespace WELROREN.Command.PipeMergeTag
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetPipeElevationParameter(Pipe pipe, XYZ point)
         {
-            double levelElevation = RevitElementExtensions.GetParameter(pipe.ReferenceLevel, BuiltInParameter.LEVEL_ELEV).AsDouble();
+            double levelElevation = RevitVersionExtension.GetParameter(pipe.ReferenceLevel, BuiltInParameter.LEVEL_ELEV).AsDouble();
             double elevation;
-            double startOffset = RevitElementExtensions.GetParameter(pipe, BuiltInParameter.RBS_START_OFFSET_PARAM).AsDouble();
-            double endOffset = RevitElementExtensions.GetParameter(pipe, BuiltInParameter.RBS_END_OFFSET_PARAM).AsDouble();
+            double startOffset = RevitVersionExtension.GetParameter(pipe, BuiltInParameter.RBS_START_OFFSET_PARAM).AsDouble();
+            double endOffset = RevitVersionExtension.GetParameter(pipe, BuiltInParameter.RBS_END_OFFSET_PARAM).AsDouble();
             var pipeExt = new JalleNia.CloudFamily.Utils.MepCurveHelp.PipeExtend<Pipe>(pipe);
             var pipeLine = new JalleNia.CloudFamily.Utils.MepCurveHelp.LineExtend(pipeExt.StartConnector.Origin, pipeExt.EndConnector.Origin);
             XYZ projectPoint = pipeLine.GetProject(point);
@@ -1236,7 +1236,7 @@ namespace WELROREN.Command.PipeMergeTag
         private double GetOuterDiameter(Pipe pipe)
         {
             double diameter = 0;
-            Parameter parameter = RevitElementExtensions.GetParameter(pipe, BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
+            Parameter parameter = RevitVersionExtension.GetParameter(pipe, BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
             // Internal feet are converted to millimetres.
             diameter = parameter.AsDouble() * 304.8;
             return diameter;
@@ -1246,7 +1246,7 @@ namespace WELROREN.Command.PipeMergeTag
         private double GetInnerDiameter(Pipe pipe)
         {
             double diameter = 0;
-            Parameter parameter = RevitElementExtensions.GetParameter(pipe, BuiltInParameter.RBS_PIPE_INNER_DIAM_PARAM);
+            Parameter parameter = RevitVersionExtension.GetParameter(pipe, BuiltInParameter.RBS_PIPE_INNER_DIAM_PARAM);
             diameter = parameter.AsDouble() * 304.8;
             return diameter;
         }

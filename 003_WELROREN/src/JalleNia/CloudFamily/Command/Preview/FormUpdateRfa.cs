@@ -170,6 +170,8 @@ namespace JalleNia.CloudFamily.Command.Preview
                         // If no symbol is found, the transaction is rolled back and the
                         // placeholder image is shown instead.
                         Transaction t = new Transaction(doc, "a");
+                        // A family the project already holds is used as it is and stays in the project.
+                        bool inProject = findFamilyByName(newName, doc) != null;
                         string an = "";
                         t.Start();
                         FamilySymbol tempSymbol = GetFamilySymbolByName(s, doc, ref an);
@@ -206,7 +208,7 @@ namespace JalleNia.CloudFamily.Command.Preview
                             // The instance goes first because a family cannot be removed while it
                             // still has a placed instance.
                             doc.Delete(temp.Id);
-                            doc.Delete(tempRdb.Family.Id);
+                            if (!inProject) doc.Delete(tempRdb.Family.Id);
                             t.Commit();
                         }
 

@@ -1,0 +1,22 @@
+// Start for LJLogic/LogicPipeDeri (with FormPipeDeriDraw and DrawPipeFromExistJig), which nothing in
+// the first commit runs (issue 9): a command like its neighbours, with a manifest entry.
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using WELROREN.Command.LJLogic;
+
+namespace WELROREN.Command.Comprehensive
+{
+    /// <summary>
+    /// 管道横向生成支线: draws branch pipes off picked parallel pipes.
+    /// </summary>
+    [Transaction(TransactionMode.Manual)]
+    public class cmdPipeDeri : IExternalCommand
+    {
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        {
+            new LogicPipeDeri(commandData.Application).Excute();
+            return Result.Succeeded;
+        }
+    }
+}
