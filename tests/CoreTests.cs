@@ -91,12 +91,9 @@ public class CoreTests
         string native = Path.Combine(Path.GetDirectoryName(typeof(SQLiteConnection).Assembly.Location), "libSQLite.Interop.dll.so");
         if (!File.Exists(native))
             File.Copy(Path.Combine(Product.InstallLocation, "libSQLite.Interop.dll.so"), native);
+        // The shipped database (Data/材料定额.db) is written; the test puts its copy back afterwards.
         string db = Path.Combine(Product.DataLocation, "材料定额.db");
-        using (var conn = new SQLiteConnection("Data Source=" + db))
-        {
-            conn.Open();
-            new SQLiteCommand("create table HistoryData(strType text, strValue text)", conn).ExecuteNonQuery();
-        }
+        File.Copy(db, db + ".bak", true);
         try
         {
             Assert.True(SqlLiteHelp.WriteHistoryData("pipe", new List<string> { "DN50" }));
@@ -106,7 +103,7 @@ public class CoreTests
         finally
         {
             SQLiteConnection.ClearAllPools();
-            File.Delete(db);
+            File.Copy(db + ".bak", db, true);
         }
     }
 }

@@ -116,7 +116,7 @@ namespace Autodesk.Revit.UI.Selection
             Element e = Doc.GetElement(pick.Id);
             if (e == null) { UIHost.Log("[pick] no element " + pick.Id.IntegerValue + ", skipped"); return null; }
             var r = new Reference(e);
-            if (objectType != ObjectType.Element) r.GlobalPoint = pick.Point;
+            if (pick.Point != null) r.GlobalPoint = pick.Point;
             bool allowed = filter == null || filter.AllowElement(e) && (objectType == ObjectType.Element || filter.AllowReference(r, pick.Point));
             if (!allowed) UIHost.Log("[pick] element " + pick.Id.IntegerValue + " refused by the filter, skipped");
             return allowed ? r : null;

@@ -62,6 +62,7 @@ namespace Autodesk.Revit.DB
             AddParam(BuiltInParameter.ALL_MODEL_MARK, "Mark", StorageType.String);
             AddParam(BuiltInParameter.ELEM_TYPE_PARAM, "Type", StorageType.ElementId, () => typeId, v => ChangeTypeId((ElementId)v));
             AddParam(BuiltInParameter.ELEM_FAMILY_AND_TYPE_PARAM, "Family and Type", StorageType.ElementId, () => typeId, v => ChangeTypeId((ElementId)v));
+            AddParam(BuiltInParameter.SYMBOL_ID_PARAM, "Type Id", StorageType.ElementId, () => typeId);
             AddParam(BuiltInParameter.FAMILY_LEVEL_PARAM, "Level", StorageType.ElementId, () => levelId, v => SetLevel((ElementId)v));
             AddParam(BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM, "Reference Level", StorageType.ElementId, () => levelId, v => SetLevel((ElementId)v));
             AddParam(BuiltInParameter.INSTANCE_ELEVATION_PARAM, "Elevation", StorageType.Double, () => Offset, v => Offset = (double)v);

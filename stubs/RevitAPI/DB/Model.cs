@@ -446,7 +446,20 @@ namespace Autodesk.Revit.DB
 
     public class DimensionType : ElementType
     {
-        internal DimensionType(Document doc) : base(doc) { category = doc.Settings.Categories.get_Item(BuiltInCategory.OST_Dimensions); familyName = "Linear Dimension Style"; }
+        internal DimensionType(Document doc) : base(doc)
+        {
+            category = doc.Settings.Categories.get_Item(BuiltInCategory.OST_Dimensions); familyName = "Linear Dimension Style";
+            foreach (var p in new[] { BuiltInParameter.DIM_DISPLAY_DIMENSION_LINE, BuiltInParameter.TEXT_BACKGROUND }) AddParam(p, p.ToString(), StorageType.Integer).value = 1;
+            foreach (var p in new[] { BuiltInParameter.DIM_LEADER_TYPE, BuiltInParameter.DIM_SNAP_IGNORE, BuiltInParameter.DIM_WITNESS_LINE_CONTROL, BuiltInParameter.DIM_STYLE_TICK_MARK_PEN, BuiltInParameter.DIM_EQ_UNEQ_WITH_USER_TEXT, BuiltInParameter.LINE_COLOR })
+                AddParam(p, p.ToString(), StorageType.Integer);
+            foreach (var p in new[] { BuiltInParameter.DIM_LEADER_OFFSET, BuiltInParameter.DIM_LINE_BRK_SIZE, BuiltInParameter.DIM_TICK_SIZE, BuiltInParameter.DIM_LINE_SNAP_DIST, BuiltInParameter.DIM_INTERSECTION_OFFSET, BuiltInParameter.DIM_STACK_LEADER_LENGTH_PARAM, BuiltInParameter.DIM_TICK_JUMP_LENGTH, BuiltInParameter.DIM_WITNESS_LINE_LENGTH })
+                AddParam(p, p.ToString(), StorageType.Double).value = 2.0 / 304.8;
+            AddParam(BuiltInParameter.TEXT_SIZE, "Text Size", StorageType.Double).value = 2.5 / 304.8;
+            AddParam(BuiltInParameter.TEXT_WIDTH_SCALE, "Width Factor", StorageType.Double).value = 1.0;
+            AddParam(BuiltInParameter.TEXT_FONT, "Text Font", StorageType.String).value = "Arial";
+            AddParam(BuiltInParameter.DIM_LINE_STYLE, "Dimension Line Style", StorageType.ElementId);
+            AddParam(BuiltInParameter.DIM_PREFIX_SUFFIX, "Prefix/Suffix", StorageType.String);
+        }
         public DimensionStyleType StyleType { get; internal set; } = DimensionStyleType.Linear;
     }
 

@@ -24,7 +24,8 @@ namespace JalleNia.CloudFamily.Utils
         /// <summary>The family library's folder under FamilyLocation.</summary>
         public static string FamilyName => "JalleNia";
         public static string UserDataLocation => Path.Combine(InstallLocation, "UserData");
-        public static string UserDbDir => Path.Combine(UserDataLocation, "Db");
+        /// <summary>The user database (SQLiteTool(int) opens it as its data source; it holds LocationInfo).</summary>
+        public static string UserDbDir => Path.Combine(DataLocation, "User.db");
 
         /// <summary>
         /// The names of the add-in manifests shipped in the install folder.

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using JalleNia.CloudFamily.RevitAPI2016;
 
 namespace JalleNia.CloudFamily.Utils.ConnectHelp
 {

@@ -5,6 +5,7 @@ using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using JalleNia.CloudFamily.RevitAPI2016;
 
 namespace JalleNia.CloudFamily.Utils.ConnectHelp
 {

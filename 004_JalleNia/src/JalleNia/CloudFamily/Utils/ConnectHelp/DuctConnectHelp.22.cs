@@ -13,6 +13,7 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB.IFC;
+using JalleNia.CloudFamily.RevitAPI2016;
 
 namespace JalleNia.CloudFamily.Utils.ConnectHelp
 {

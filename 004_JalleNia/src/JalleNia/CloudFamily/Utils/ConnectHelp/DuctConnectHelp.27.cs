@@ -12,6 +12,7 @@ using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using JalleNia.CloudFamily.RevitAPI2016;
 
 namespace JalleNia.CloudFamily.Utils.ConnectHelp
 {

@@ -4,6 +4,7 @@ using Autodesk.Revit.DB.Structure;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using System;
 using System.Collections.Generic;
+using JalleNia.CloudFamily.RevitAPI2016;
 
 namespace JalleNia.CloudFamily.Utils.ConnectHelp;
 

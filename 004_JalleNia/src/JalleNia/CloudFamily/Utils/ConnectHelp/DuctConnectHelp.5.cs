@@ -6,6 +6,7 @@ using JalleNia.CloudFamily.Utils.FamilyHelp;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using System;
 using System.Collections.Generic;
+using JalleNia.CloudFamily.RevitAPI2016;
 
 namespace JalleNia.CloudFamily.Utils.ConnectHelp
 {

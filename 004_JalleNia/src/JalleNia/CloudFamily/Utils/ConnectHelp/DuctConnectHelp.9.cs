@@ -8,6 +8,7 @@ using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Structure;
 using JalleNia.CloudFamily.Utils.FamilyHelp;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
+using JalleNia.CloudFamily.RevitAPI2016;
 
 namespace JalleNia.CloudFamily.Utils.ConnectHelp;
 
