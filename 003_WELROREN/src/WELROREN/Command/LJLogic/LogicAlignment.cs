@@ -449,7 +449,7 @@ namespace WELROREN.Command.LJLogic
                         Duct dr3 = null;
                         XYZ dp3 = null;
                         //判断选择的是否是水平风管并选择调整的风管
-                        Alignment.SelectDuctAlignDucts(uiDoc, master_duct, out dr3, out dp3);
+                        Alignment.SelectDuctAlignDucts(uiDoc, master_duct, ref dr3, ref dp3);
                         // The mode code 1, 2 or 3 (top, mid, low) passed to GetDuctOffset must
                         // match the code passed to AlignBranchDucts.
                         var offsetCenter = RevitToolsHelp.GetDuctOffset(master_duct, 1);
@@ -461,7 +461,7 @@ namespace WELROREN.Command.LJLogic
                         Duct dr1 = null;
                         XYZ dp1 = null;
                         //判断选择的是否是水平风管并选择调整的风管
-                        Alignment.SelectDuctAlignDucts(uiDoc, master_duct, out dr1, out dp1);
+                        Alignment.SelectDuctAlignDucts(uiDoc, master_duct, ref dr1, ref dp1);
                         var offset1 = RevitToolsHelp.GetDuctOffset(master_duct, 2);
 
                         //水平风管中线竖直对齐
@@ -471,7 +471,7 @@ namespace WELROREN.Command.LJLogic
                         Duct dr2 = null;
                         XYZ dp2 = null;
                         //判断选择的是否是水平风管并选择调整的风管
-                        Alignment.SelectDuctAlignDucts(uiDoc, master_duct, out dr2, out dp2);
+                        Alignment.SelectDuctAlignDucts(uiDoc, master_duct, ref dr2, ref dp2);
                         var offsetLow = RevitToolsHelp.GetDuctOffset(master_duct, 3);
 
                         //水平风管中线竖直对齐
@@ -483,7 +483,7 @@ namespace WELROREN.Command.LJLogic
                         XYZ newp = null;
 
                         //获取要调整的风管
-                        bool result = Alignment.SelectAlignSideDucts(uiDoc, out line, p, master_duct, out dr3, out dp3, out newp);
+                        bool result = Alignment.SelectAlignSideDucts(uiDoc, ref line, p, master_duct, ref dr3, ref dp3, ref newp);
 
                         Alignment.AlignBranchDuctsToLine(dr3, newp, line, ref bendIds);
                         break;
