@@ -43,7 +43,7 @@ public class ConnectTests
     // Each pipe end at the point is joined to one of the fitting's connectors; returns how many there are.
     private static int AssertJoined(FamilyInstance fitting, XYZ at)
     {
-        List<Connector> ends = Pipes(fitting.Document).SelectMany(p => p.ConnectorManager.Connectors.Cast<Connector>()).Where(c => c.Origin.IsAlmostEqualTo(at)).ToList();
+        List<Connector> ends = new FilteredElementCollector(fitting.Document).OfClass(typeof(MEPCurve)).Cast<MEPCurve>().SelectMany(p => p.ConnectorManager.Connectors.Cast<Connector>()).Where(c => c.Origin.IsAlmostEqualTo(at)).ToList();
         Assert.All(ends, end => Assert.Contains(fitting.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => c.IsConnectedTo(end)));
         return ends.Count;
     }
@@ -63,6 +63,22 @@ public class ConnectTests
     {
         Document doc = Model("pipe start=0,0,3000 end=2000,0,3000 diameter=100\npipe start=2300,300,3000 end=2300,3000,3000 diameter=100\n");
         FamilyInstance elbow = Connect(doc, PartType.Elbow);
+        Assert.Equal(1, AssertJoined(elbow, Mm(2000, 0, 3000)));
+        Assert.Equal(1, AssertJoined(elbow, Mm(2300, 300, 3000)));
+    }
+
+    [Fact]
+    public void PerpendicularDuctsMeetingBeyondTheirEndsAreJoinedByAnElbow()
+    {
+        Document doc = Model("duct start=0,0,3000 end=2000,0,3000 width=400 height=200\nduct start=2300,300,3000 end=2300,3000,3000 width=400 height=200\n");
+        using (var t = new Transaction(doc, "connect"))
+        {
+            t.Start();
+            Assert.True(new DuctConnectHelp().NewSomeConnect(new FilteredElementCollector(doc).OfClass(typeof(Duct)).Cast<Duct>().ToList()));
+            t.Commit();
+        }
+        FamilyInstance elbow = new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single();
+        Assert.Equal(PartType.Elbow, ((MechanicalFitting)elbow.MEPModel).PartType);
         Assert.Equal(1, AssertJoined(elbow, Mm(2000, 0, 3000)));
         Assert.Equal(1, AssertJoined(elbow, Mm(2300, 300, 3000)));
     }

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using JalleNia.CloudFamily.Utils.MepCurveHelp;
 
 namespace Model
 {
@@ -891,7 +892,7 @@ namespace Model
         /// <summary>Cuts the tray at point; returns this tray (start..point) and the new piece (point..end).</summary>
         public List<T> Separate(XYZ point)
         {
-            return JalleNia.CloudFamily.Utils.MepCurveHelp.MepCurveSeparate.Separate(cableTray, point);
+            return new PipeExtend<T>(cableTray).Separate(point);
         }
 
         /// <summary>

@@ -92,10 +92,17 @@ namespace Autodesk.Revit.DB
             v.Origin = new XYZ(0, 0, lvl?.Elevation ?? 0);
             return v;
         }
-        public PlanViewRange GetViewRange() => new PlanViewRange();
+        public PlanViewRange GetViewRange() => new PlanViewRange(levelId);
     }
 
-    public class PlanViewRange { public ElementId GetLevelId(PlanViewPlane p) => ElementId.InvalidElementId; public double GetOffset(PlanViewPlane p) => 0; }
+    // Revit's default view range: every plane on the plan's own level; top 2300 mm, cut 1200 mm, bottom and depth 0
+    public class PlanViewRange
+    {
+        readonly ElementId level;
+        internal PlanViewRange(ElementId level) { this.level = level; }
+        public ElementId GetLevelId(PlanViewPlane p) => level;
+        public double GetOffset(PlanViewPlane p) => p == PlanViewPlane.TopClipPlane ? 2300 / 304.8 : p == PlanViewPlane.CutPlane ? 1200 / 304.8 : 0;
+    }
     public enum PlanViewPlane { TopClipPlane = 0, CutPlane = 1, BottomClipPlane = 2, UnderlayBottom = 3, ViewDepthPlane = 4 }
 
     public class View3D : View

@@ -70,7 +70,7 @@ namespace WELROREN.HVAC
         /// <param name="conB"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool IsOppositeConnector(Connector conA, Connector conB)
+        internal static bool IsOppositeConnector(Connector conA, Connector conB)
         {
             bool result = true;
             if (conA == null || conB == null)

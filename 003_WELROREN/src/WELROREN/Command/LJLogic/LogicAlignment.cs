@@ -483,6 +483,7 @@ namespace WELROREN.Command.LJLogic
                         XYZ newp = null;
 
                         //获取要调整的风管
+                        dr3 = null; dp3 = null;
                         bool result = Alignment.SelectAlignSideDucts(uiDoc, ref line, p, master_duct, ref dr3, ref dp3, ref newp);
 
                         Alignment.AlignBranchDuctsToLine(dr3, newp, line, ref bendIds);

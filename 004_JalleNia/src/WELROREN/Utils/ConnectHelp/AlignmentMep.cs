@@ -81,22 +81,22 @@ namespace WELROREN.Utils.ConnectHelp
                 // The offset is widened to at least three times the duct's size in the direction
                 // of the move, keeping its sign. Height is used for "垂直" and width otherwise.
                 // Example: height 0.5 and distance -0.4 become -1.5.
-                if (Math.Abs(distance) < 3 * pipe.getDiameterOrHeight())
+                if (Math.Abs(distance) < 3 * RevitToolsHelp.getDiameterOrHeight(pipe))
                 {
                     if (distance < 0)
-                        distance = -3 * pipe.getDiameterOrHeight();
+                        distance = -3 * RevitToolsHelp.getDiameterOrHeight(pipe);
                     else
-                        distance = 3 * pipe.getDiameterOrHeight();
+                        distance = 3 * RevitToolsHelp.getDiameterOrHeight(pipe);
                 }
             }
             else
             {
-                if (Math.Abs(distance) < 3 * pipe.getDiameterOrWitdh())
+                if (Math.Abs(distance) < 3 * RevitToolsHelp.getDiameterOrWitdh(pipe))
                 {
                     if (distance < 0)
-                        distance = -3 * pipe.getDiameterOrWitdh();
+                        distance = -3 * RevitToolsHelp.getDiameterOrWitdh(pipe);
                     else
-                        distance = 3 * pipe.getDiameterOrWitdh();
+                        distance = 3 * RevitToolsHelp.getDiameterOrWitdh(pipe);
                 }
             }
 
@@ -278,22 +278,22 @@ namespace WELROREN.Utils.ConnectHelp
             {
                 if (model == "垂直")
                 {
-                    if (Math.Abs(distance) < 3 * pipe.getDiameterOrWitdh())
+                    if (Math.Abs(distance) < 3 * RevitToolsHelp.getDiameterOrWitdh(pipe))
                     {
                         if (distance < 0)
-                            distance = -3 * pipe.getDiameterOrWitdh();
+                            distance = -3 * RevitToolsHelp.getDiameterOrWitdh(pipe);
                         else
-                            distance = 3 * pipe.getDiameterOrWitdh();
+                            distance = 3 * RevitToolsHelp.getDiameterOrWitdh(pipe);
                     }
                 }
                 else
                 {
-                    if (Math.Abs(distance) < 3 * pipe.getDiameterOrWitdh())
+                    if (Math.Abs(distance) < 3 * RevitToolsHelp.getDiameterOrWitdh(pipe))
                     {
                         if (distance < 0)
-                            distance = -3 * pipe.getDiameterOrWitdh();
+                            distance = -3 * RevitToolsHelp.getDiameterOrWitdh(pipe);
                         else
-                            distance = 3 * pipe.getDiameterOrWitdh();
+                            distance = 3 * RevitToolsHelp.getDiameterOrWitdh(pipe);
                     }
                 }
             }

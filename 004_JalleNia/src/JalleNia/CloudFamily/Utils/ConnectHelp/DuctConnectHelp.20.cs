@@ -218,7 +218,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 isRotate = true;
             }
             doc.Regenerate();
-            var ducts = ElementFilterHelp.GetElementByCategory(doc, BuiltInCategory.OST_FlexDuctCurves);
+            var ducts = FamilyHelper.GetElementByCategory(doc, BuiltInCategory.OST_FlexDuctCurves);
             var flexType = RevitToolsHelp.GetContainNameElement(ducts, RevitToolsHelp.GetConnectorSharpName(conn)) as FlexDuctType;
             var points = new List<XYZ>();
             points.Add(conn.Origin);
@@ -390,7 +390,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 var diameter = coil.Radius;//弯头直径
                 // Each elbow parameter is set only when the family has it; a missing parameter is
                 // skipped without error.
-                if (RevitElementExtensions.GetParameter(target, "同心圆直径") != null)
+                if (target.GetParameter("同心圆直径") != null)
                 {
                     // The parameter takes a diameter, so the connector radius is doubled; for
                     // example, 0.25 gives 0.5.
@@ -402,18 +402,18 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 var diameter1 = coil.Width;//弯头直径
                 var diameter2 = coil.Height;//弯头直径
 
-                if (RevitElementExtensions.GetParameter(target, "风道宽度") != null)
+                if (target.GetParameter("风道宽度") != null)
                 {
                     RevitToolsHelp.GetParameter(target, "风道宽度").Set(diameter1);
                 }
-                if (RevitElementExtensions.GetParameter(target, "风管高度1") != null)
+                if (target.GetParameter("风管高度1") != null)
                 {
                     RevitToolsHelp.GetParameter(target, "风管高度1").Set(diameter2);
                 }
 
 
             }
-            if (RevitElementExtensions.GetParameter(target, "管道偏移") != null)
+            if (target.GetParameter("管道偏移") != null)
             {
                 RevitToolsHelp.GetParameter(target, "管道偏移").Set(z);
             }
@@ -576,7 +576,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 if (Math.Abs(oncepipe.StartConnector.Origin.Z - oncepipe.EndConnector.Origin.Z) < 0.01)
                 {
                     //宽边长度过长时，交换长度方向
-                    if (RevitElementExtensions.GetParameter(duct, BuiltInParameter.RBS_CURVE_WIDTH_PARAM).AsDouble() >= RevitElementExtensions.GetParameter(duct, BuiltInParameter.RBS_CURVE_HEIGHT_PARAM).AsDouble())
+                    if (duct.GetParameter(BuiltInParameter.RBS_CURVE_WIDTH_PARAM).AsDouble() >= duct.GetParameter(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM).AsDouble())
                     {
                         if (height < width)
                         {
@@ -606,10 +606,10 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                     var levelparam = conn.Owner.GetParameter(BuiltInParameter.FAMILY_LEVEL_PARAM);
                     levelid = levelparam.AsElementId();
                 }
-                if (RevitElementExtensions.GetParameter(oncepipe.Piping, BuiltInParameter.RBS_CURVE_HEIGHT_PARAM) != null && RevitElementExtensions.GetParameter(oncepipe.Piping, BuiltInParameter.RBS_CURVE_WIDTH_PARAM) != null)
+                if (oncepipe.Piping.GetParameter(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM) != null && oncepipe.Piping.GetParameter(BuiltInParameter.RBS_CURVE_WIDTH_PARAM) != null)
                 {
-                    var pHeight = RevitElementExtensions.GetParameter(oncepipe.Piping, BuiltInParameter.RBS_CURVE_HEIGHT_PARAM);
-                    var pWidth = RevitElementExtensions.GetParameter(oncepipe.Piping, BuiltInParameter.RBS_CURVE_WIDTH_PARAM);
+                    var pHeight = oncepipe.Piping.GetParameter(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM);
+                    var pWidth = oncepipe.Piping.GetParameter(BuiltInParameter.RBS_CURVE_WIDTH_PARAM);
 
                     if (isYAxis)
                     {
@@ -626,11 +626,11 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 {
                     // A duct without height and width parameters gets its diameter set from the
                     // width value instead.
-                    var dwidth = RevitElementExtensions.GetParameter(oncepipe.Piping, BuiltInParameter.RBS_CURVE_DIAMETER_PARAM);
+                    var dwidth = oncepipe.Piping.GetParameter(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM);
                     dwidth.Set(width);
                 }
 
-                var startLevelParam = RevitElementExtensions.GetParameter(oncepipe.Piping, BuiltInParameter.RBS_START_LEVEL_PARAM);
+                var startLevelParam = oncepipe.Piping.GetParameter(BuiltInParameter.RBS_START_LEVEL_PARAM);
                 startLevelParam.Set(levelid);
 
             }
@@ -650,20 +650,20 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 }
                 // A round connector sets the diameter to twice its radius. A duct without a
                 // diameter parameter gets that value as both height and width.
-                if (RevitElementExtensions.GetParameter(inDuct, BuiltInParameter.RBS_CURVE_DIAMETER_PARAM) != null)
+                if (inDuct.GetParameter(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM) != null)
                 {
-                    var pwidth = RevitElementExtensions.GetParameter(inDuct, BuiltInParameter.RBS_CURVE_DIAMETER_PARAM);
+                    var pwidth = inDuct.GetParameter(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM);
                     pwidth.Set(radius * 2);
                 }
                 else
                 {
-                    var pHeight = RevitElementExtensions.GetParameter(inDuct, BuiltInParameter.RBS_CURVE_HEIGHT_PARAM);
+                    var pHeight = inDuct.GetParameter(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM);
                     pHeight.Set(radius * 2);
-                    var pWidth = RevitElementExtensions.GetParameter(inDuct, BuiltInParameter.RBS_CURVE_WIDTH_PARAM);
+                    var pWidth = inDuct.GetParameter(BuiltInParameter.RBS_CURVE_WIDTH_PARAM);
                     pWidth.Set(radius * 2);
                 }
 
-                var startLevelParam = RevitElementExtensions.GetParameter(inDuct, BuiltInParameter.RBS_START_LEVEL_PARAM);
+                var startLevelParam = inDuct.GetParameter(BuiltInParameter.RBS_START_LEVEL_PARAM);
                 startLevelParam.Set(levelid);
 
             }

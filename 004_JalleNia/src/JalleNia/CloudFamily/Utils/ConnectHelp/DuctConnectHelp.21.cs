@@ -257,7 +257,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             // family is absent, the file under Product.FamilyLocation is loaded and its first
             // non-null symbol taken; a failed load returns null.
             bool isLoad = false;
-            List<Element> elementTakeoffFittings = ElementFilterHelp.GetElementByCategory(document, typeof(FamilySymbol), BuiltInCategory.OST_DuctFitting);
+            List<Element> elementTakeoffFittings = FamilyHelper.GetElementByCategory(document, typeof(FamilySymbol), BuiltInCategory.OST_DuctFitting);
             FamilySymbol fittingSymbol = null;
             foreach (Element item in elementTakeoffFittings)
             {
@@ -351,7 +351,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                     bool isFirst = false;
                     // Same lookup as GetTakeFittingTypeByName, for the family HY_JJ_主管分支连接 loaded
                     // from the takeoff fitting path.
-                    List<Element> elementTakeoffFittings = ElementFilterHelp.GetElementByCategory(doc, typeof(FamilySymbol), BuiltInCategory.OST_DuctFitting);
+                    List<Element> elementTakeoffFittings = FamilyHelper.GetElementByCategory(doc, typeof(FamilySymbol), BuiltInCategory.OST_DuctFitting);
                     FamilySymbol fittingTakeoffSymbol = null;
                     foreach (Element item in elementTakeoffFittings)
                     {

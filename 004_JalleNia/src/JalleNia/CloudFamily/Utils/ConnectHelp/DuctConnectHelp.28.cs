@@ -515,7 +515,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             {
                 Document doc = duct.Document;
                 FamilySymbol fSymbol = null;
-                List<Element> eles = ElementFilterHelp.GetElementByCategory(doc, typeof(FamilySymbol), BuiltInCategory.OST_DuctFitting);
+                List<Element> eles = FamilyHelper.GetElementByCategory(doc, typeof(FamilySymbol), BuiltInCategory.OST_DuctFitting);
                 // A fitting is swapped only when it matches neither the rectangular nor the round
                 // configured name.
                 if (!pipeExtend.CheckFirstTee(rect.Tee) && !pipeExtend.CheckFirstTee(round.Tee))

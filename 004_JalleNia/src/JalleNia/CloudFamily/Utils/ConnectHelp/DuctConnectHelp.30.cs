@@ -21,7 +21,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         {
             FamilySymbol fa = null;
             FamilySymbol liuyunguanTypeSymbol = null;
-            FilteredElementCollector collector = ElementFilterHelp.GetElementsOfType(doc,
+            FilteredElementCollector collector = RevitToolsHelp.GetElementsOfType(doc,
                  typeof(FamilySymbol), BuiltInCategory.OST_DuctAccessory);
             foreach (var item in collector)
             {
@@ -157,7 +157,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         private FamilySymbol DuctLiuYunGuanSymbol(string symbolName, Document doc)
         {
             FamilySymbol liuyunguanTypeSymbol = null;
-            FilteredElementCollector collector = ElementFilterHelp.GetElementsOfType(doc,
+            FilteredElementCollector collector = RevitToolsHelp.GetElementsOfType(doc,
                  typeof(FamilySymbol), BuiltInCategory.OST_DuctFitting);
             foreach (var item in collector)
             {
@@ -371,7 +371,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         /// </summary>
         private void HytoFlexDuctSetSizeX(Connector ductcon, FlexDuct HYFlexduct, bool reverse = false)
         {
-            List<Connector> conall = HYFlexduct.GetConnectorAll();
+            List<Connector> conall = RevitToolsHelp.GetConnectorAll(HYFlexduct);
             if (conall != null && conall.Count > 0)
             {
                 if (conall[0].Shape == ductcon.Shape)

@@ -192,7 +192,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 m_SubTransaction.Start();
                 if (!type.IsActive)
                     type.Activate();
-                Level level = doc.ActiveView.GenLevel.GetLevelClose(newXYZ, doc);
+                Level level = RevitToolsHelp.GetLevelClose(doc.ActiveView.GenLevel, newXYZ, doc);
                 FamilyInstance newFitting = doc.Create.NewFamilyInstance(newXYZ, type, level, StructuralType.NonStructural);
 
                 // Regenerated so the new fitting's parameters and connectors can be read.
@@ -445,7 +445,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                     return familyInstance;
                 }
                 //调节三通管接头Offset1和Offset3
-                double dia1 = d3.Piping.GetDuctWidthorDiameter() / 2, dia3 = d1.Piping.GetDuctWidthorDiameter() / 2;
+                double dia1 = RevitToolsHelp.GetDuctWidthorDiameter(d3.Piping) / 2, dia3 = RevitToolsHelp.GetDuctWidthorDiameter(d1.Piping) / 2;
                 SetDuctOffset(newFitting, dia1, 1);
                 SetDuctOffset(newFitting, dia1, 2);
                 SetDuctOffset(newFitting, dia3, 3);
@@ -589,7 +589,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 if (!type.IsActive)
                     type.Activate();
 
-                Level level = doc.ActiveView.GenLevel.GetLevelClose(newXYZ, doc);
+                Level level = RevitToolsHelp.GetLevelClose(doc.ActiveView.GenLevel, newXYZ, doc);
                 FamilyInstance newFitting = doc.Create.NewFamilyInstance(newXYZ, type, level, StructuralType.NonStructural);
                 doc.Regenerate();
                 var rst = SetDuctParFromHpp(newFitting, d1.Piping, 1, IsConnRiser);

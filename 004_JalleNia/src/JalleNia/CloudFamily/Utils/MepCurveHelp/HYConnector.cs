@@ -23,6 +23,7 @@ namespace JalleNia.CloudFamily.Utils.MepCurveHelp
         }
 
         public XYZ Origin => _origin;
+        public XYZ XYZ => _origin;
         public Connector Connector=>_connector;
         public XYZ Direction=>_direction;
 
