@@ -68,7 +68,14 @@ namespace Autodesk.Revit.DB
         internal static Solid Prism(IList<XYZ> basePoly, XYZ dir)
         {
             var s = new Solid();
-            var poly = basePoly.ToList();
+            var poly = new List<XYZ>();
+            foreach (var p in basePoly) if (poly.Count == 0 || (poly[poly.Count - 1].DistanceTo(p) > 1e-6 && poly[0].DistanceTo(p) > 1e-6)) poly.Add(p);
+            if (poly.Count < 3)
+            {
+                // a degenerate section (zero size) becomes a tiny square, so no face or edge has zero length
+                XYZ o = poly.Count > 0 ? poly[0] : XYZ.Zero, u = Plane.AnyPerpendicular(dir.Normalize()) * 1e-3, v = dir.Normalize().CrossProduct(u);
+                poly = new List<XYZ> { o, o + u, o + u + v, o + v };
+            }
             XYZ n = XYZ.Zero;
             for (int i = 0; i < poly.Count; i++) n += poly[i].CrossProduct(poly[(i + 1) % poly.Count]);
             if (n.DotProduct(dir) < 0) poly.Reverse();
@@ -158,6 +165,7 @@ namespace Autodesk.Revit.DB
     {
         readonly XYZ a, b; readonly Face face;
         internal Edge(XYZ a, XYZ b, Face face) { this.a = a; this.b = b; this.face = face; }
+        internal XYZ Vector => b - a;
         internal bool Same(Edge o) => a.IsAlmostEqualTo(o.a) && b.IsAlmostEqualTo(o.b) || a.IsAlmostEqualTo(o.b) && b.IsAlmostEqualTo(o.a);
         public Curve AsCurve() => Line.CreateBound(a, b);
         public double ApproximateLength => a.DistanceTo(b);
@@ -244,15 +252,15 @@ namespace Autodesk.Revit.DB
             var bb = e.get_BoundingBox(null);
             if (bb == null || e is Level || e is View || e is ElementType) return null;
             XYZ mn = bb.Min, mx = bb.Max;
-            if (mx.Z - mn.Z < 1e-6) mx = new XYZ(mx.X, mx.Y, mn.Z + 1e-3);
+            mx = new XYZ(Math.Max(mx.X, mn.X + 1e-3), Math.Max(mx.Y, mn.Y + 1e-3), Math.Max(mx.Z, mn.Z + 1e-3));
             return Solid.Prism(new List<XYZ> { mn, new XYZ(mx.X, mn.Y, mn.Z), new XYZ(mx.X, mx.Y, mn.Z), new XYZ(mn.X, mx.Y, mn.Z) }, new XYZ(0, 0, mx.Z - mn.Z));
         }
         internal static bool Intersects(Solid a, Solid b)
         {
             if (a == null || b == null) return false;
-            var axes = a.faces.Select(f => f.FaceNormal).Concat(b.faces.Select(f => f.FaceNormal)).ToList();
-            var ea = a.Edges.Items.Select(e => ((Line)e.AsCurve()).Direction).ToList();
-            var eb = b.Edges.Items.Select(e => ((Line)e.AsCurve()).Direction).ToList();
+            var axes = a.faces.Select(f => f.FaceNormal).Concat(b.faces.Select(f => f.FaceNormal)).Where(n => n.GetLength() > 1e-9).ToList();
+            var ea = a.Edges.Items.Select(e => e.Vector).Where(v => v.GetLength() > 1e-9).Select(v => v.Normalize()).ToList();
+            var eb = b.Edges.Items.Select(e => e.Vector).Where(v => v.GetLength() > 1e-9).Select(v => v.Normalize()).ToList();
             foreach (var x in ea) foreach (var y in eb) { var c = x.CrossProduct(y); if (c.GetLength() > 1e-9) axes.Add(c.Normalize()); }
             foreach (var ax in axes)
             {

@@ -218,7 +218,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 isRotate = true;
             }
             doc.Regenerate();
-            var ducts = FamilyHelper.GetElementByCategory(doc, BuiltInCategory.OST_FlexDuctCurves);
+            var ducts = FamilyHelper.GetElementByCategory(doc, typeof(ElementType), BuiltInCategory.OST_FlexDuctCurves);
             var flexType = RevitToolsHelp.GetContainNameElement(ducts, RevitToolsHelp.GetConnectorSharpName(conn)) as FlexDuctType;
             var points = new List<XYZ>();
             points.Add(conn.Origin);
@@ -275,8 +275,8 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                     FilteredElementCollector typeductcollector = typesDuctCollector.WherePasses(f1typefilter);
                     foreach (DuctType ductType in typeductcollector)
                     {
-                        String typeName = ductType.FamilyName + " : " + ductType.Name;
-                        if (typeName.Contains("Cylinder") && !typeName.Contains("风帽"))
+                        String ductTypeName = ductType.FamilyName + " : " + ductType.Name;
+                        if (ductTypeName.Contains("Cylinder") && !ductTypeName.Contains("风帽"))
                         {
                             typeid = ductType.Id;
                             break;

@@ -374,7 +374,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                     PipeExtend<Duct> ext1 = new PipeExtend<Duct>(duct_1);
                     PipeExtend<Duct> ext2 = new PipeExtend<Duct>(duct_2);
 
-                    var dd = pipeExtend.Separate(r1);
+                    IList<Duct> dd = pipeExtend.Separate(r1);
                     doc.Regenerate();
 
                     if (!pipeExtend.IsYAxis())
@@ -443,7 +443,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                             // this method.
                             if (di == 1 && si == 1)
                             {
-                                var d7 = pipeExtend.Separate(ip1[0]);
+                                IList<Duct> d7 = pipeExtend.Separate(ip1[0]);
                                 doc.Regenerate();
                                 if (d7 != null)
                                 {

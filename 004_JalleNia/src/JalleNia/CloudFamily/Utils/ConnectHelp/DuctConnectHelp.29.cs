@@ -173,7 +173,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         if (closeConnector != null && !closeConnector.IsConnected)
                         {
                             //生成FlexDuct进行连接
-                            List<Element> elementTypes = FamilyHelper.GetElementByCategory(document, BuiltInCategory.OST_FlexDuctCurves);
+                            List<Element> elementTypes = FamilyHelper.GetElementByCategory(document, typeof(ElementType), BuiltInCategory.OST_FlexDuctCurves);
                             FlexDuctType flexDuctType = RevitToolsHelp.GetContainNameElement(elementTypes, RevitToolsHelp.GetConnectorSharpName(connector2)) as FlexDuctType;
                             FlexDuct flexDuct = document.Create.NewFlexDuct(connector2, closeConnector, flexDuctType);
                             SetConnectorInfo(connector2, flexDuct, false);
@@ -201,7 +201,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         PipeExtend<Duct> pipeExtend2 = new PipeExtend<Duct>(newDuct);
                         Connector closeConnector2 = pipeExtend2.GetCloseConnector(xYZ, isDistance: false);
                         //生成FlexDuct进行连接
-                        List<Element> elementTypes = FamilyHelper.GetElementByCategory(document, BuiltInCategory.OST_FlexDuctCurves);
+                        List<Element> elementTypes = FamilyHelper.GetElementByCategory(document, typeof(ElementType), BuiltInCategory.OST_FlexDuctCurves);
                         FlexDuctType flexDuctType = RevitToolsHelp.GetContainNameElement(elementTypes, RevitToolsHelp.GetConnectorSharpName(connector2)) as FlexDuctType;
                         FlexDuct flexDuct = document.Create.NewFlexDuct(connector2, closeConnector2, flexDuctType);
                         SetConnectorInfo(connector2, flexDuct, false);
@@ -246,7 +246,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         if (closeConnector != null && !closeConnector.IsConnected)
                         {
                             //生成FlexDuct进行连接
-                            List<Element> elementTypes = FamilyHelper.GetElementByCategory(document, BuiltInCategory.OST_FlexDuctCurves);
+                            List<Element> elementTypes = FamilyHelper.GetElementByCategory(document, typeof(ElementType), BuiltInCategory.OST_FlexDuctCurves);
                             FlexDuctType flexDuctType = RevitToolsHelp.GetContainNameElement(elementTypes, RevitToolsHelp.GetConnectorSharpName(connector)) as FlexDuctType;
                             FlexDuct flexDuct = document.Create.NewFlexDuct(connector, closeConnector, flexDuctType);
                             SetConnectorInfo(connector, flexDuct, false);
@@ -267,7 +267,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         PipeExtend<Duct> pipeExtend2 = new PipeExtend<Duct>(newDuct);
                         Connector closeConnector2 = pipeExtend2.GetCloseConnector(xYZ, isDistance: false);
                         //生成FlexDuct进行连接
-                        List<Element> elementTypes = FamilyHelper.GetElementByCategory(document, BuiltInCategory.OST_FlexDuctCurves);
+                        List<Element> elementTypes = FamilyHelper.GetElementByCategory(document, typeof(ElementType), BuiltInCategory.OST_FlexDuctCurves);
                         FlexDuctType flexDuctType = RevitToolsHelp.GetContainNameElement(elementTypes, RevitToolsHelp.GetConnectorSharpName(connector)) as FlexDuctType;
                         FlexDuct flexDuct = document.Create.NewFlexDuct(connector, closeConnector2, flexDuctType);
                         SetConnectorInfo(connector, flexDuct, false);
@@ -408,7 +408,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                                 break;
                             }
 
-                            List<Element> elementTypes = FamilyHelper.GetElementByCategory(document, BuiltInCategory.OST_DuctFitting);
+                            List<Element> elementTypes = FamilyHelper.GetElementByCategory(document, typeof(ElementType), BuiltInCategory.OST_DuctFitting);
                             string transferName = null;
                             // Same shape gets a 90° elbow family chosen by Rect or Round. Any
                             // other same shape leaves transferName null. Different shapes get the

@@ -66,6 +66,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             familySymbol = new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).OfCategory(BuiltInCategory.OST_DuctFitting).Cast<FamilySymbol>().FirstOrDefault(s => s.FamilyName.Contains("弯头"));
             return familySymbol != null;
         }
+
         /// <summary>Two collinear ducts merge into one only when their sections are the same.</summary>
         private bool BeConnected(PipeExtend<Duct> duct, PipeExtend<Duct> other)
         {
@@ -82,12 +83,12 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         private void ResetParameter(FamilyInstance fitting, PipeExtend<Duct> main, PipeExtend<Duct> branch, int index)
         {
             Parameter diameter = branch.Piping.GetParameter(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM);
-            Parameter size = fitting.GetParameter("分支管直径" + index);
-            if (diameter != null && size != null && !size.IsReadOnly)
+            if (diameter != null)
             {
-                size.Set(diameter.AsDouble());
+                SetWritable(fitting.GetParameter("分支管直径" + index), diameter.AsDouble());
             }
         }
+
         /// <summary>The pieces of a cut duct, the one nearest the point first.</summary>
         private IList<Duct> GetPipeInOrder(IList<Duct> pieces, XYZ point)
         {
@@ -162,15 +163,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         {
             XYZ axis = fittingEnd.CoordinateSystem.BasisZ;
             newDuct = RevitToolsHelp.NewDuct(duct, fittingEnd.Origin, fittingEnd.Origin + axis * 0.1);
-            if (fittingEnd.Shape == ConnectorProfileType.Round)
-            {
-                newDuct.GetParameter(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM)?.Set(fittingEnd.Radius * 2);
-            }
-            else
-            {
-                newDuct.GetParameter(BuiltInParameter.RBS_CURVE_WIDTH_PARAM)?.Set(fittingEnd.Width);
-                newDuct.GetParameter(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM)?.Set(fittingEnd.Height);
-            }
+            NewDuctSize(fittingEnd, newDuct, false);
             duct.Document.Regenerate();
             return new PipeExtend<Duct>(newDuct).GetCloseConnector(fittingEnd.Origin, true);
         }
@@ -190,12 +183,9 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         /// <summary>The tee's offset parameter Offset{index}.</summary>
         private void SetDuctOffset(FamilyInstance fitting, double offset, int index)
         {
-            Parameter parameter = fitting.GetParameter("Offset" + index);
-            if (parameter != null && !parameter.IsReadOnly)
-            {
-                parameter.Set(offset);
-            }
+            SetWritable(fitting.GetParameter("Offset" + index), offset);
         }
+
         private int FamilyChangeHelp(FamilyInstance fitting, Duct duct, int index, bool isRiser, bool isRectPT)
         {
             return SetDuctParFromHpp(fitting, duct, index, isRiser, isRectPT);
@@ -237,6 +227,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         {
             fitting.Document.Regenerate();
         }
+
         // The vertical-to-horizontal tee (NewTeeFittingT's twin) names the same steps otherwise.
         private IList<Duct> UpdateDuctListSP(IList<Duct> pieces, XYZ point) => GetPipeInOrder(pieces, point);
 
@@ -253,6 +244,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         private bool IsAppDistance(Connector end, Connector other) => CheckDuctEquals(end, other);
 
         private void SetOutSetPosByRissterFitting(FamilyInstance fitting, double offset, int index) => SetDuctOffset(fitting, offset, index);
+
         // The cross (NewCrossFitting with a family name) names the same steps otherwise.
         private int SetPipSize(FamilyInstance fitting, Duct duct, int index, bool isRiser, bool isRectPT) => SetDuctParFromHpp(fitting, duct, index, isRiser, isRectPT);
 
@@ -290,11 +282,299 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         /// <summary>The cross's 管道偏移 (offset between the crossing pieces).</summary>
         private void SetParameVal(FamilyInstance fitting, double offset)
         {
-            Parameter parameter = fitting.GetParameter("管道偏移");
+            SetWritable(fitting.GetParameter("管道偏移"), offset);
+        }
+
+        /// <summary>Gives the duct the connector's section (width and height swapped with swap).</summary>
+        private void NewDuctSize(Connector conn, MEPCurve duct, bool swap)
+        {
+            if (conn.Shape == ConnectorProfileType.Round)
+            {
+                SetWritable(duct.GetParameter(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM), conn.Radius * 2);
+                return;
+            }
+            SetWritable(duct.GetParameter(BuiltInParameter.RBS_CURVE_WIDTH_PARAM), swap ? conn.Height : conn.Width);
+            SetWritable(duct.GetParameter(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM), swap ? conn.Width : conn.Height);
+        }
+
+        private static void SetWritable(Parameter parameter, double value)
+        {
             if (parameter != null && !parameter.IsReadOnly)
             {
-                parameter.Set(offset);
+                parameter.Set(value);
             }
         }
+
+        // Air terminals: the branch duct runs along the terminal's axis to the main duct.
+        private void QuotePipingSize(Connector conn, Duct duct, bool swap) => NewDuctSize(conn, duct, swap);
+
+        private void ConnectTo(Connector conn, Duct duct, bool swap) => NewDuctSize(conn, duct, swap);
+
+        /// <summary>Sizes the branch duct like the given connector (the main duct's end when the main is the smaller).</summary>
+        private void ConnectDuctToConnector(Duct duct, Connector conn) => NewDuctSize(conn, duct, false);
+
+        /// <summary>A second point on the terminal's axis, one foot out from its connector.</summary>
+        private XYZ GetAirTerminalEdgePoint(Connector conn) => conn.Origin + conn.CoordinateSystem.BasisZ;
+
+        private XYZ TerminalDepthHeight(Connector conn) => GetAirTerminalEdgePoint(conn);
+
+        /// <summary>Where two unbound lines meet, or null when they pass each other.</summary>
+        private XYZ GetIntersectBy2Line(Curve line, Curve other)
+        {
+            XYZ onOther = FootOn(line, other);
+            return onOther != null && FootOn(other, line).IsAlmostEqualTo(onOther) ? onOther : null;
+        }
+
+        /// <summary>The point on the second line that the first passes over in plan, within tolerance; else null.</summary>
+        private XYZ GetHorIntersectPtBy2Line(Curve line, Curve other, double tolerance)
+        {
+            XYZ onOther = FootOn(line, other);
+            XYZ onLine = FootOn(other, line);
+            return onOther != null && new XYZ(onOther.X - onLine.X, onOther.Y - onLine.Y, 0).GetLength() < tolerance ? onOther : null;
+        }
+
+        /// <summary>
+        /// For a terminal axis passing the main duct: the foot on the main duct and the corner on the
+        /// terminal axis. type is 1 when the foot lies on the duct itself, 2 beyond its ends, 0 (no
+        /// points) when the axis runs along the duct.
+        /// </summary>
+        private IList<XYZ> GetPipeProjectAndIntersectPoint(XYZ axisStart, XYZ axisEnd, PipeExtend<Duct> main, ref int type)
+        {
+            Line axis = Line.CreateBound(axisStart, axisEnd);
+            Line run = Line.CreateBound(main.StartConnector.Origin, main.EndConnector.Origin);
+            XYZ foot = FootOn(axis, run);
+            if (foot == null)
+            {
+                type = 0;
+                return null;
+            }
+            type = main.IsPointOnPipingCurve(foot) ? 1 : 2;
+            return new List<XYZ> { foot, FootOn(run, axis) };
+        }
+
+        /// <summary>The point of the second line nearest the first (both unbound); null for parallel lines.</summary>
+        private static XYZ FootOn(Curve line, Curve other)
+        {
+            XYZ a = line.GetEndPoint(0), b = line.GetEndPoint(1), c = other.GetEndPoint(0), d = other.GetEndPoint(1);
+            return (b - a).CrossProduct(d - c).GetLength() < 1e-9 ? null : RevitToolsHelp.GetDLineP(a, b, c, d);
+        }
+
+        /// <summary>Turns the duct about its axis so its section's width runs as the terminal's does.</summary>
+        private void IndicateMechanicalRotation(Connector conn, Duct duct)
+        {
+            Connector end = new PipeExtend<Duct>(duct).GetCloseConnector(conn.Origin, false);
+            XYZ axis = end.CoordinateSystem.BasisZ;
+            XYZ want = conn.CoordinateSystem.BasisX - axis * conn.CoordinateSystem.BasisX.DotProduct(axis);
+            if (want.GetLength() < 1e-9)
+            {
+                return;
+            }
+            double angle = end.CoordinateSystem.BasisX.AngleOnPlaneTo(want.Normalize(), axis);
+            if (angle > 1e-6)
+            {
+                ElementTransformUtils.RotateElement(duct.Document, duct.Id, Line.CreateUnbound(end.Origin, axis), angle);
+            }
+        }
+
+        /// <summary>The two ends' sections run the same way (width along width); always for round ends.</summary>
+        private bool IsConnectorDirectionMatch(Connector conn, Connector other)
+        {
+            return conn.Shape == ConnectorProfileType.Round || Math.Abs(conn.CoordinateSystem.BasisX.DotProduct(other.CoordinateSystem.BasisX)) > 1 - 1e-6;
+        }
+
+        private bool IsEqualConnectorDirection(Connector conn, Connector other) => IsConnectorDirectionMatch(conn, other);
+
+        /// <summary>
+        /// The two pieces from a terminal to a main duct it does not meet: ductUp runs from the
+        /// corner (points[1]) to the terminal and is joined to it, ductDown from the foot on the main
+        /// duct (points[0]) to the corner; both take the terminal's section.
+        /// </summary>
+        private void FittingDirectConnection(ref Duct ductUp, ref Duct ductDown, PipeExtend<Duct> main, Connector conn, IList<XYZ> points, int swap, int alignType)
+        {
+            ductUp = RevitToolsHelp.NewDuct(main.Piping, points[1], conn.Origin);
+            ductDown = RevitToolsHelp.NewDuct(main.Piping, points[0], points[1]);
+            QuotePipingSize(conn, ductUp, swap != 0);
+            QuotePipingSize(conn, ductDown, swap != 0);
+            main.Piping.Document.Regenerate();
+            ConnectToNewMEPCurve(conn, ductUp);
+        }
+
+        /// <summary>An elbow between the two ducts' ends at the point.</summary>
+        private FamilyInstance AddFittingBetweenDucts(PipeExtend<Duct> duct, PipeExtend<Duct> other, XYZ point, Document doc)
+        {
+            return doc.Create.NewElbowFitting(duct.GetCloseConnector(point, false), other.GetCloseConnector(point, false));
+        }
+
+        /// <summary>The branch takes the main duct's type, so the elbows that follow come from the same routing preferences.</summary>
+        private void SetElbow(Duct main, Duct branch, int alignType)
+        {
+            branch.ChangeTypeId(main.GetTypeId());
+        }
+
+        // Obfuscated names the fan-coil pieces (.20) call, the same steps as above.
+        private XYZ b4vU5xKGrQ(Connector conn) => GetAirTerminalEdgePoint(conn);
+
+        private XYZ MdiUQNp78j(Curve line, Curve other, double tolerance) => GetHorIntersectPtBy2Line(line, other, tolerance);
+
+        private void PZWUwIv0Cx(Connector conn, Duct duct, bool swap) => QuotePipingSize(conn, duct, swap);
+
+        private void gnRUK1x2uJ(Connector conn, Duct duct) => IndicateMechanicalRotation(conn, duct);
+
+        /// <summary>The flex duct takes the connector's section, turned with the duct before it.</summary>
+        private void eZtXvNXouP(Connector conn, FlexDuct flexDuct, bool isRotate) => NewDuctSize(conn, flexDuct, isRotate);
+
+        // The slanted cross (.11) names the cross steps otherwise.
+        private int ConnectPipePointSupport(FamilyInstance fitting, Duct duct, int index, bool isRiser, bool isRectPT) => SetDuctParFromHpp(fitting, duct, index, isRiser, isRectPT);
+
+        private int RotateFitting(FamilyInstance fitting, double angle, int way, int direction) => SetCrossFittingAngleParameter(fitting, angle, way, direction);
+
+        private List<Connector> NewSTransition(ref FamilyInstance fitting, Connector main, Connector outEnd, Connector branch, Connector otherBranch) => CrossRotate(ref fitting, main, outEnd, branch, otherBranch);
+
+        private double HDC(Duct piece, Duct otherPiece) => GetRouteMark(piece, otherPiece);
+
+        private void Spet_Duct(FamilyInstance fitting, double offset) => SetParameVal(fitting, offset);
+
+        private void SetPara(FamilyInstance fitting, double offset, int index) => SetDuctOffset(fitting, offset, index);
+
+        // The round-branch tee (.7) names the tee steps otherwise.
+        private int CheckFittingConnector(FamilyInstance fitting, Duct duct, int index, bool isRiser, bool isRectPT) => SetDuctParFromHpp(fitting, duct, index, isRiser, isRectPT);
+
+        private List<Connector> Rotateafamilyinstance(Connector main, Connector outEnd, Connector branchEnd, ref FamilyInstance fitting) => AdjustConnLocation(main, outEnd, branchEnd, ref fitting);
+
+        private bool CanConnectDirectly(Connector end, Connector other) => CheckDuctEquals(end, other);
+
+        private Connector GetClosingConnector(Duct duct, Connector fittingEnd, ref Duct newDuct) => GetTransition(duct, fittingEnd, ref newDuct);
+
+        private Connector SearchConnectorLocation(FamilyInstance fitting, Connector near) => GetFreeConnector(fitting, near);
+
+        private double GetLocationValue(Duct piece, Duct otherPiece) => GetRouteMark(piece, otherPiece);
+
+        private void SetLocationValue(FamilyInstance fitting, double offset) => SetParameVal(fitting, offset);
+
+        private void SetConnectorRadius(FamilyInstance fitting, double offset, int index) => SetDuctOffset(fitting, offset, index);
+
+        // Side and end terminals (.21, .22) name the terminal steps otherwise.
+        private XYZ GetConnectorEndPoint(Connector conn) => GetAirTerminalEdgePoint(conn);
+
+        private XYZ GetOppositeConnectorPoint(Connector conn) => GetAirTerminalEdgePoint(conn);
+
+        private XYZ GetUnboundIntersection(Curve line, Curve other) => GetIntersectBy2Line(line, other);
+
+        private XYZ GetPipeInteremnt(Curve line, Curve other) => GetIntersectBy2Line(line, other);
+
+        private IList<XYZ> GetTwoPointFlange(XYZ axisStart, XYZ axisEnd, PipeExtend<Duct> main, ref int type) => GetPipeProjectAndIntersectPoint(axisStart, axisEnd, main, ref type);
+
+        private bool IsSameConnector(Connector conn, Connector other) => IsConnectorDirectionMatch(conn, other);
+
+        private void AlignDuctWithConnector(Connector conn, Duct duct) => IndicateMechanicalRotation(conn, duct);
+
+        private void ConnSideTerminalDuct(Connector conn, Duct duct, bool isNozzle) => QuotePipingSize(conn, duct, false);
+
+        /// <summary>The point distance (feet) out along the connector's axis.</summary>
+        private XYZ GetOffsetPoint(Connector conn, double distance) => conn.Origin + conn.CoordinateSystem.BasisZ * distance;
+
+        private XYZ GetXYZForward(Connector conn, double distance) => GetOffsetPoint(conn, distance);
+
+        /// <summary>The duct's end nearest the connector is joined to it.</summary>
+        private void ConnectToNewMEPCurve(Connector conn, Duct duct)
+        {
+            new PipeExtend<Duct>(duct).GetCloseConnector(conn.Origin, false).ConnectTo(conn);
+        }
+
+        /// <summary>The duct end and the terminal face each other with the same section, so the terminal can be moved onto it.</summary>
+        private bool CheckConnectorAlignment(Connector ductEnd, Connector terminal) => IsTrue(ductEnd, terminal) && CheckDuctEquals(ductEnd, terminal);
+
+        /// <summary>A duct fitting family symbol whose family or type name holds the text.</summary>
+        private FamilySymbol GetFittingSymbol(Document doc, string name)
+        {
+            return new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).OfCategory(BuiltInCategory.OST_DuctFitting).Cast<FamilySymbol>().FirstOrDefault(s => s.FamilyName.Contains(name) || s.Name.Contains(name));
+        }
+
+        /// <summary>
+        /// A duct from the point to the terminal, with the terminal's section turned as the terminal
+        /// is, joined to it.
+        /// </summary>
+        private Duct ConnDuctTerminalTakeOff(Document doc, XYZ point, Connector conn, PipeExtend<Duct> main)
+        {
+            Duct duct = RevitToolsHelp.NewDuct(main.Piping, point, conn.Origin);
+            QuotePipingSize(conn, duct, false);
+            doc.Regenerate();
+            IndicateMechanicalRotation(conn, duct);
+            ConnectToNewMEPCurve(conn, duct);
+            return duct;
+        }
+
+        private Duct ConnDuctTerminalElbow(Document doc, XYZ corner, Connector conn, PipeExtend<Duct> main) => ConnDuctTerminalTakeOff(doc, corner, conn, main);
+        // Two terminals on one main duct (.25) name the terminal steps otherwise.
+        private XYZ GetLinesIntersectPoint(Curve line, Curve other) => GetIntersectBy2Line(line, other);
+
+        private IList<XYZ> GetTestRTemps(XYZ axisStart, XYZ axisEnd, PipeExtend<Duct> main, ref int type) => GetPipeProjectAndIntersectPoint(axisStart, axisEnd, main, ref type);
+
+        private void SetDuctSizeByConnector(Connector conn, Duct duct, bool swap) => NewDuctSize(conn, duct, swap);
+
+        private void SetBranchDuctSize(Duct main, Connector conn, Duct duct, bool swap) => NewDuctSize(conn, duct, swap);
+
+        private void ConnectDuctToConnector(Connector conn, Duct duct) => ConnectToNewMEPCurve(conn, duct);
+
+        private FamilyInstance ConnectWithElbow(PipeExtend<Duct> duct, PipeExtend<Duct> other, XYZ point, Document doc) => AddFittingBetweenDucts(duct, other, point, doc);
+
+        /// <summary>A cross where the two halves of the main duct meet, joining them and both branches.</summary>
+        private FamilyInstance ConnectDuct_3_Ends(PipeExtend<Duct> half, PipeExtend<Duct> otherHalf, PipeExtend<Duct> branch, PipeExtend<Duct> otherBranch, string shapeName)
+        {
+            XYZ point = half.GetCloseConnector(otherHalf.GetCloseConnector(half.StartConnector.Origin).Origin).Origin;
+            return half.Piping.Document.Create.NewCrossFitting(half.GetCloseConnector(point), otherHalf.GetCloseConnector(point), branch.GetCloseConnector(point), otherBranch.GetCloseConnector(point));
+        }
+
+        /// <summary>
+        /// Raises or lowers the branch against the main duct as ConnectDuctsByFitting reads alignType:
+        /// 0 tops flush, 1 centres level, 2 bottoms flush.
+        /// </summary>
+        private void AlignBranchDuct(Duct main, Duct branch, int alignType)
+        {
+            double rise = (SectionHeight(main) - SectionHeight(branch)) / 2;
+            double z = alignType == 0 ? rise : alignType == 2 ? -rise : 0;
+            XYZ mainZ = ((LocationCurve)main.Location).Curve.GetEndPoint(0), branchZ = ((LocationCurve)branch.Location).Curve.GetEndPoint(0);
+            XYZ move = new XYZ(0, 0, mainZ.Z + z - branchZ.Z);
+            if (!move.IsZeroLength())
+            {
+                ElementTransformUtils.MoveElement(branch.Document, branch.Id, move);
+            }
+        }
+
+        /// <summary>A round duct's diameter, else its height.</summary>
+        private static double SectionHeight(Duct duct) => (duct.GetParameter(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM) ?? duct.GetParameter(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM)).AsDouble();
+        // Terminals taken one after another along a main duct (.24) name the terminal steps otherwise.
+        private XYZ GetValidConnectorDirectionePoint(Connector conn) => GetAirTerminalEdgePoint(conn);
+
+        private XYZ GetVerticalPoint(Curve line, Curve other) => GetIntersectBy2Line(line, other);
+
+        private IList<XYZ> GetConnectPointByEnds(XYZ axisStart, XYZ axisEnd, PipeExtend<Duct> main, ref int type) => GetPipeProjectAndIntersectPoint(axisStart, axisEnd, main, ref type);
+
+        private void SetByPassLock(Connector conn, Duct duct, bool swap) => QuotePipingSize(conn, duct, swap);
+
+        private bool IsParllect(Connector conn, Connector other) => IsConnectorDirectionMatch(conn, other);
+
+        private Duct NewBranchByTerminalDirection(Document doc, XYZ point, Connector conn, PipeExtend<Duct> main) => ConnDuctTerminalTakeOff(doc, point, conn, main);
+
+        private Duct NewBranchDuctByTerminalDirection(Document doc, XYZ point, Connector conn, PipeExtend<Duct> main) => ConnDuctTerminalTakeOff(doc, point, conn, main);
+
+        private FamilyInstance toTurnTee(PipeExtend<Duct> duct, PipeExtend<Duct> other, XYZ corner, Document doc) => AddFittingBetweenDucts(duct, other, corner, doc);
+
+        private void CreaConnectDist(ref Duct ductUp, ref Duct ductDown, PipeExtend<Duct> main, Connector conn, IList<XYZ> points, int terminalConnType, int alignType) => FittingDirectConnection(ref ductUp, ref ductDown, main, conn, points, 0, alignType);
+
+        /// <summary>The point lies on the second piece's side of the cut.</summary>
+        private bool IsPointAtBranchTheOtherSide(Duct piece, Duct otherPiece, XYZ point)
+        {
+            return ((LocationCurve)otherPiece.Location).Curve.Distance(point) < ((LocationCurve)piece.Location).Curve.Distance(point);
+        }
+
+        /// <summary>Of the main duct's two pieces, the one running on towards endPoint, where the next terminal is taken from.</summary>
+        private Duct JoinPipe(PipeExtend<Duct> piece, PipeExtend<Duct> otherPiece, ref XYZ endPoint)
+        {
+            XYZ end = endPoint;
+            return new[] { piece, otherPiece }.OrderBy(p => ((LocationCurve)p.Piping.Location).Curve.Distance(end)).First().Piping;
+        }
+
+        private Duct JoinPipe(PipeExtend<Duct> main, ref XYZ endPoint) => main.Piping;
     }
 }
