@@ -522,10 +522,10 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 // radius, or its width and height.
                 StteingSameValue(item, connector);
             }
-            Parameter parameter = (Element)transferInstance.GetParameter("参照长度");
+            Parameter parameter = transferInstance.GetParameter("参照长度");
             if (parameter != null && !parameter.IsReadOnly)
             {
-                parameter = (Element)transferInstance.GetParameter("参照长度");
+                parameter = transferInstance.GetParameter("参照长度");
                 // dFlexLength is read as millimetres here, while Revit parameters take internal
                 // feet.
                 parameter.Set(NumbericTools.mmToFeet(dFlexLength));
@@ -599,7 +599,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         {
             // Returns false only for a writable Double parameter. A missing, read-only or
             // non-double parameter gives true.
-            Parameter parameter = (Element)familyInstance.GetParameter(paramname);
+            Parameter parameter = familyInstance.GetParameter(paramname);
             if (parameter != null && !parameter.IsReadOnly && parameter.StorageType == StorageType.Double)
             {
                 return false;

@@ -228,7 +228,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             fitting.Document.Regenerate();
         }
 
-        // The vertical-to-horizontal tee (NewTeeFittingT's twin) names the same steps otherwise.
+        // The vertical-to-horizontal tee (.6) names the steps of NewTeeFittingT (.5) otherwise.
         private IList<Duct> UpdateDuctListSP(IList<Duct> pieces, XYZ point) => GetPipeInOrder(pieces, point);
 
         private int CheckFamilyConnLocation(FamilyInstance fitting, Duct duct, int index, bool isRiser, bool isRectPT) => SetDuctParFromHpp(fitting, duct, index, isRiser, isRectPT);
@@ -245,7 +245,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
 
         private void SetOutSetPosByRissterFitting(FamilyInstance fitting, double offset, int index) => SetDuctOffset(fitting, offset, index);
 
-        // The cross (NewCrossFitting with a family name) names the same steps otherwise.
+        // The cross placed by family name (.10) names the tee's steps otherwise.
         private int SetPipSize(FamilyInstance fitting, Duct duct, int index, bool isRiser, bool isRectPT) => SetDuctParFromHpp(fitting, duct, index, isRiser, isRectPT);
 
         private bool CCIsConn(Connector end, Connector other) => CheckDuctEquals(end, other);
@@ -576,5 +576,98 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         }
 
         private Duct JoinPipe(PipeExtend<Duct> main, ref XYZ endPoint) => main.Piping;
+        // Equipment joined to ducts (.29): family names in their plainest form, and the steps above under other names.
+        private const string DefaultSquareTo90ElbowName = "矩形风管-弯头 - 常规";
+        private const string DefaultCircleTo90ElbowName = "圆风管-弯头 - 常规";
+        private const string DefaultTransferName = "Transfer";
+        private const string DefaultTransferOffsetName = "TransferOffset";
+        private const string DefaultTransferOffsetName1 = "TransferOffset1";
+        private const string DefaultTransferPackageName = "Transfer";
+
+        private bool SeachConnect(IList<PipeExtend<Duct>> pairs, Document doc) => ConnectMep(pairs, doc);
+
+        private void SetConnectorInfo(Connector conn, FlexDuct flexDuct, bool swap) => NewDuctSize(conn, flexDuct, swap);
+
+        private XYZ GetTransferConnectorPoint(Connector conn) => GetAirTerminalEdgePoint(conn);
+
+        private XYZ GetPoint(Connector conn, double distance) => GetOffsetPoint(conn, distance);
+
+        private bool IsOstDuctAndTransferType(Connector conn, Connector other) => CheckDuctEquals(conn, other);
+
+        /// <summary>The equipment's 参照长度 (reference length) takes the flexible duct's length, where the family has one.</summary>
+        private void ChangeFamilyInstanceParameter(FamilyInstance equipment, FlexDuct flexDuct)
+        {
+            SetWritable(equipment.GetParameter("参照长度"), flexDuct.GetParameter(BuiltInParameter.CURVE_ELEM_LENGTH)?.AsDouble() ?? 0);
+        }
+
+        private FamilySymbol GetFamilySymbol(string name, Document doc)
+        {
+            string message = string.Empty;
+            return new ConnectDuctManage().GetFamilySymbol(name, doc, ref message);
+        }
+
+        /// <summary>The symbol of that name in the family of the package name, else any symbol of that name.</summary>
+        private FamilySymbol GetFamilySymbolByDocument(string name, string packageName, Document doc)
+        {
+            List<FamilySymbol> symbols = new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>().Where(s => s.Name == name).ToList();
+            return symbols.FirstOrDefault(s => s.FamilyName == packageName) ?? symbols.FirstOrDefault();
+        }
+        // Two terminals on a main duct with the project's cross and tee families (.28) name the steps otherwise.
+        private XYZ GetCurveProject(Curve axis, Curve main) => GetIntersectBy2Line(axis, main);
+
+        private IList<XYZ> GetCurveSplitPnt(XYZ axisStart, XYZ axisEnd, PipeExtend<Duct> main, ref int type) => GetPipeProjectAndIntersectPoint(axisStart, axisEnd, main, ref type);
+
+        private Duct NewDuctAirTerminal(Document doc, XYZ point, Connector conn, PipeExtend<Duct> main) => ConnDuctTerminalTakeOff(doc, point, conn, main);
+
+        private void ConnectCollention(Connector conn, Duct duct, bool swap) => QuotePipingSize(conn, duct, swap);
+
+        private List<Connector> GetConnectorsByCrossLine(List<Connector> connectors, XYZ direction) => KnowAdjecentAndOppsing(connectors, direction);
+
+        /// <summary>The picked point lies on the first piece's side of the cut.</summary>
+        private bool GetPipeTransform(Duct piece, Duct otherPiece, XYZ point) => IsPointAtBranchTheOtherSide(otherPiece, piece, point);
+
+        private Duct MovePiping(PipeExtend<Duct> piece, PipeExtend<Duct> otherPiece, ref XYZ endPoint) => JoinPipe(piece, otherPiece, ref endPoint);
+
+        private Duct KRollPoint(PipeExtend<Duct> main, ref XYZ endPoint) => JoinPipe(main, ref endPoint);
+        // Two terminals joined through a shared run (.26) name the terminal steps otherwise.
+        private XYZ GetTerminalCPointInView(Connector conn) => GetAirTerminalEdgePoint(conn);
+
+        private XYZ GetCurveIntersection(Curve line, Curve other) => GetIntersectBy2Line(line, other);
+
+        private IList<XYZ> GetParallelPointsOnCurve(XYZ axisStart, XYZ axisEnd, PipeExtend<Duct> main, ref int type) => GetPipeProjectAndIntersectPoint(axisStart, axisEnd, main, ref type);
+
+        private void ConnSetOffsLen(Connector conn, Duct duct, bool swap) => QuotePipingSize(conn, duct, swap);
+
+        private void SetConnDuctLen(Duct main, Connector conn, Duct duct, bool swap) => NewDuctSize(conn, duct, swap);
+
+        private void ConnectDuct(Connector conn, Duct duct) => ConnectToNewMEPCurve(conn, duct);
+
+        private Duct CreateTerminalDuct(Document doc, XYZ point, Connector conn, PipeExtend<Duct> main) => ConnDuctTerminalTakeOff(doc, point, conn, main);
+
+        private Duct GetAtOrthDuct(Document doc, XYZ point, Connector conn, PipeExtend<Duct> main) => ConnDuctTerminalTakeOff(doc, point, conn, main);
+
+        private List<Connector> GetConnsFittingCross(List<Connector> connectors, XYZ direction) => KnowAdjecentAndOppsing(connectors, direction);
+
+        private Duct SetDuctBySecDuct(PipeExtend<Duct> piece, PipeExtend<Duct> otherPiece, ref XYZ endPoint) => JoinPipe(piece, otherPiece, ref endPoint);
+
+        private Duct SetDuctBySecDuct(PipeExtend<Duct> main, ref XYZ endPoint) => JoinPipe(main, ref endPoint);
+
+        private bool IsDirection(Connector conn, Connector other) => IsConnectorDirectionMatch(conn, other);
+
+        private FamilyInstance CreateElbowFitting(PipeExtend<Duct> duct, PipeExtend<Duct> other, XYZ corner, Document doc) => AddFittingBetweenDucts(duct, other, corner, doc);
+
+        private bool IsInTheFirst(Duct piece, Duct otherPiece, XYZ point) => GetPipeTransform(piece, otherPiece, point);
+
+        private void SetLocOffset(Duct main, Duct piece, int alignType) => AlignBranchDuct(main, piece, alignType);
+
+        /// <summary>
+        /// The pieces leaving the main duct (bevel pieces) are turned about their axes so their
+        /// sections run as the main duct's end does; the terminal pieces are turned by the caller.
+        /// </summary>
+        private void ProcessFittingOrtate(PipeExtend<Duct> main, PipeExtend<Duct> terminalPiece, PipeExtend<Duct> otherTerminalPiece, PipeExtend<Duct> bevelPiece, PipeExtend<Duct> otherBevelPiece, int alignType)
+        {
+            IndicateMechanicalRotation(main.GetCloseConnector(bevelPiece.StartConnector.Origin), bevelPiece.Piping);
+            IndicateMechanicalRotation(main.GetCloseConnector(otherBevelPiece.StartConnector.Origin), otherBevelPiece.Piping);
+        }
     }
 }
