@@ -30,6 +30,12 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         public const string Fitting_Tee = "Fitting_Tee";
     }
 
+    // The tee parameter DuctConnectHelp.8 sets by the largest duct size (族接管类型).
+    public static class DuctFittingParameterNames
+    {
+        public const string DuctType = "接管类型";
+    }
+
     public static class SystemCategoryNames
     {
         public static string AirTerminalsRound => RevitToolsHelp.RoundDuctSymbol();
