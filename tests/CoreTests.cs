@@ -87,10 +87,6 @@ public class CoreTests
     [Fact]
     public void HistoryIsWrittenToTheDatabaseAndReadBackInOrder()
     {
-        // The runner loads assemblies from a shadow copy, where Mono looks for the native part shipped beside them.
-        string native = Path.Combine(Path.GetDirectoryName(typeof(SQLiteConnection).Assembly.Location), "libSQLite.Interop.dll.so");
-        if (!File.Exists(native))
-            File.Copy(Path.Combine(Product.InstallLocation, "libSQLite.Interop.dll.so"), native);
         // The shipped database (Data/材料定额.db) is written; the test puts its copy back afterwards.
         string db = Path.Combine(Product.DataLocation, "材料定额.db");
         File.Copy(db, db + ".bak", true);
