@@ -80,8 +80,8 @@ public class CoreTests
     [Fact]
     public void UrlsJoinTheBaseAndThePathsOfTheShippedSettings()
     {
-        Assert.Equal("127.0.0.1:8080/api/users/login", UrlManage.GetLoginUrl());
-        Assert.Equal("127.0.0.1:8080/api/verifies/getVerifiesChecked", UrlManage.GetVerifyUrl(2));
+        Assert.Equal("http://127.0.0.1:8080/api/users/login", UrlManage.GetLoginUrl());
+        Assert.Equal("http://127.0.0.1:8080/api/verifies/getVerifiesChecked", UrlManage.GetVerifyUrl(2));
     }
 
     [Fact]

@@ -38,7 +38,7 @@ namespace JalleNia.CloudFamily.ExternalApplication
                 userId = card.Attributes["Name"].Value;
                 break;
             }
-            string url = string.Format("http://{0}", Until.UrlManage.GetBaseUrl());
+            string url = Until.UrlManage.GetBaseUrl().TrimEnd('/');
             string filed = string.Format("/front/user/userLogout/{0}", userId);
             string urla = url + filed;
             string txtHtml = CommonHelp.getHtml(urla);
