@@ -33,7 +33,7 @@ public class LineLayoutTests
     private XYZ Start(int id) => ((doc.GetElement(new ElementId(id)).Location as LocationCurve).Curve).GetEndPoint(0);
 
     /// <summary> Runs the command while a WinForms idle handler acts on the first open form of type T. </summary>
-    private Result RunWithForm<T>(IExternalCommand command, Action<T> act, params string[] picks) where T : Form
+    private Result RunWithForm<T>(Func<Result> run, Action<T> act) where T : Form
     {
         EventHandler idle = (s, e) =>
         {
@@ -43,7 +43,7 @@ public class LineLayoutTests
         Application.Idle += idle;
         try
         {
-            return host.Run(command, picks);
+            return run();
         }
         finally
         {
@@ -59,9 +59,8 @@ public class LineLayoutTests
         // A line along the curves, then two points setting the band's width (3000 mm), then a last
         // start; the jig's rectangle preview (drawn between walls while the mouse moves) never runs
         // here, so the cancelled pick after it ends the list at six entries.
-        Result result = RunWithForm<FrmProjectLineLayout>(new cmdSectionModify(),
-            f => f.Controls.OfType<Button>().First(b => b.Text == "确定").PerformClick(),
-            "0,0,0", "9000,0,0", "0,0,0", "0,3000,0", "0,6000,0");
+        Result result = RunWithForm<FrmProjectLineLayout>(() => host.Run(new cmdSectionModify(), "0,0,0", "9000,0,0", "0,0,0", "0,3000,0", "0,6000,0"),
+            f => f.Controls.OfType<Button>().First(b => b.Text == "确定").PerformClick());
         Assert.True(result == Result.Succeeded, log.ToString());
         // The form lays the four sections out side by side on one support; apply moves each
         // sideways to its laid-out place and never raises one (3001 stays at 2500 mm).
@@ -79,18 +78,17 @@ public class LineLayoutTests
     [Fact]
     public void IntersectingSurfaceSketchesAPipeThroughTheOpening()
     {
-        FormIntersectingSurface shown = null;
+        // cmdIntersectingSurface refuses at its licence check (CommandTests); behind it, the form it opens for an
+        // opening as wide as two picks 1500 mm apart and as high as the storey (3000 mm).
+        var shown = new FormIntersectingSurface(doc, 3000, 1500);
         // Adds one pipe with the form's default size and place, then confirms.
-        Result result = RunWithForm<FormIntersectingSurface>(new cmdIntersectingSurface(), f =>
+        Result result = RunWithForm<FormIntersectingSurface>(() => shown.ShowDialog() == DialogResult.OK ? Result.Succeeded : Result.Cancelled, f =>
         {
-            shown = f;
             Click(f, "button6");
             Click(f, "nodeButton");
-        }, "0,0,0", "1500,0,0");
+        });
         Assert.True(result == Result.Succeeded, log.ToString());
         Assert.Equal(20, shown.lstPipes.Single().nPipeDimmer);
-        // The opening is as wide as the picks and as high as the storey.
-        Assert.Equal(new[] { 1500, 3000 }, new[] { shown.InersectSurFace.nWidth, shown.InersectSurFace.nHeight });
     }
 
     /// <summary>

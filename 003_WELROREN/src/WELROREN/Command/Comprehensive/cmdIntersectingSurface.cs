@@ -1,5 +1,5 @@
 // Start for FormIntersectingSurface, which nothing in the first commit opens (issue 9): a command like
-// its neighbours, with a manifest entry.
+// its neighbours (behind the same licence check), with a manifest entry.
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -17,6 +17,11 @@ namespace WELROREN.Command.Comprehensive
     {
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
+            if (!JalleNia.CloudFamily.Command.CheckingUser.CheckUser())
+            {
+                System.Windows.Forms.MessageBox.Show("没有使用权限");
+                return Result.Failed;
+            }
             UIDocument uiDoc = commandData.Application.ActiveUIDocument;
             Document doc = uiDoc.Document;
             XYZ first = uiDoc.Selection.PickPoint("选择洞口起点");

@@ -1,5 +1,5 @@
 // Start for LJLogic/LinkDWGToRevit, which nothing in the first commit runs (issue 9): a command like
-// its neighbour cmdLinkRevit, with a manifest entry.
+// its neighbour cmdLinkRevit (behind the same licence check), with a manifest entry.
 using System.Windows.Forms;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
@@ -16,6 +16,11 @@ namespace WELROREN.Command.Comprehensive
     {
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
+            if (!JalleNia.CloudFamily.Command.CheckingUser.CheckUser())
+            {
+                MessageBox.Show("没有使用权限");
+                return Result.Failed;
+            }
             Document doc = commandData.Application.ActiveUIDocument.Document;
             OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.Filter = "CAD file(*.dwg)|*.dwg";

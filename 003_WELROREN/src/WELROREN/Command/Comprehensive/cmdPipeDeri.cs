@@ -1,5 +1,5 @@
 // Start for LJLogic/LogicPipeDeri (with FormPipeDeriDraw and DrawPipeFromExistJig), which nothing in
-// the first commit runs (issue 9): a command like its neighbours, with a manifest entry.
+// the first commit runs (issue 9): a command like its neighbours (behind the same licence check), with a manifest entry.
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -15,6 +15,11 @@ namespace WELROREN.Command.Comprehensive
     {
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
+            if (!JalleNia.CloudFamily.Command.CheckingUser.CheckUser())
+            {
+                System.Windows.Forms.MessageBox.Show("没有使用权限");
+                return Result.Failed;
+            }
             new LogicPipeDeri(commandData.Application).Excute();
             return Result.Succeeded;
         }

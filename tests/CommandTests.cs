@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using JalleNia.CloudFamily.Command;
+using WELROREN.Command.Comprehensive;
+using WELROREN.Command.LJLogic;
+using WELROREN.Command.RevitLink;
+using Xunit;
+
+/// <summary>
+/// Issue 7: the Comprehensive commands refuse at their licence check, and the logic behind each check is run on
+/// Data/Commands/pipes.txt (Level 1 with its plan view, pipes 1001 and 1002 along X, 1000 mm apart, at 1000 mm;
+/// valve 1010 on a riser at (8000,0) between pipes 1003 and 1004; pipes 1006 along X and 1005 along Y meeting at (6500,12000); chair 1020 at (0,5000), table 1021 at (3000,5000); room 1040 from (0,-4500) to (4000,-1500)).
+/// </summary>
+[Collection("RevitHost")]
+public class CommandTests
+{
+    private const double Mm = 304.8;
+    private readonly RevitHost.Host host = new RevitHost.Host(TextWriter.Null);
+    private readonly Document doc;
+
+    public CommandTests() => doc = host.OpenModel(Data("pipes.txt"));
+
+    private static string Data(string name, [CallerFilePath] string file = "") => Path.Combine(Path.GetDirectoryName(file), "Data", "Commands", name);
+
+    // Closes each message box the refused commands show.
+    private static T WithDialogsClosed<T>(Func<T> run)
+    {
+        EventHandler close = (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Close(); };
+        Application.Idle += close;
+        try { return run(); }
+        finally { Application.Idle -= close; }
+    }
+
+    [Fact]
+    public void CommandsRefuseWithoutAStoredLogin()
+    {
+        Assert.False(CheckingUser.CheckUser());
+        IExternalCommand[] commands =
+        {
+            new cmdLinkRevit(), new cmdLocalThreeD(), new cmdCreateVerMepCurve(), new cmdRemote(), new BeamHeightAnalysis(), new cmdMeasureTools(),
+            new BreakPipe(), new OrderMEPBySpacing(), new cmdParallelTag(), new cmdUpdateFamily(), new HeightAnalysis(), new cmdFamilyManager(),
+            new cmdCollide(), new cmdHistoryLocation(), new cmdAddsHistoryLocation(), new cmdCreateOpening(), new cmdQuickSign(),
+            new cmdFamilyReplace(), new cmdFamilyUpdate(), new PipeAlignmentEx(), new cmdAutoConnect(), new cmdAutoRoundBeam(),
+            new cmdOffMepCurve(), new CmdExtendedFilter(), new cmdMark(), new cmdIntersectingSurface(), new cmdPipeDeri(), new cmdLinkDWG()
+        };
+        foreach (IExternalCommand command in commands)
+        {
+            Assert.Equal(Result.Failed, WithDialogsClosed(() => host.Run(command)));
+            Assert.Empty(doc.HostChanges.Added);
+        }
+    }
+
+    [Fact]
+    public void LinkRvtToRevitLinksTheFileAtTheOffset()
+    {
+        var link = new LinkRvtToRevit(doc, new List<string> { Data("pipes.txt") }) { offset = new XYZ(1000 / Mm, 0, 0) };
+        Assert.True(link.DoWork());
+        RevitLinkInstance instance = new FilteredElementCollector(doc).OfClass(typeof(RevitLinkInstance)).Cast<RevitLinkInstance>().Single();
+        Assert.Equal(new FilteredElementCollector(doc).OfClass(typeof(Autodesk.Revit.DB.Plumbing.Pipe)).Count(),
+            new FilteredElementCollector(instance.GetLinkDocument()).OfClass(typeof(Autodesk.Revit.DB.Plumbing.Pipe)).Count());
+        Assert.True(instance.GetTransform().Origin.IsAlmostEqualTo(new XYZ(1000 / Mm, 0, 0)));
+    }
+
+    [Fact]
+    public void LogicCreateVerMepCurveDrawsARiserAtThePick()
+    {
+        RevitAPIUI.UIHost.Enqueue("1000,2000,0");
+        new LogicCreateVerMepCurve(new ExternalCommandData(host.UIApplication)).Excute(null);
+        // The window opens on a round duct riser; the empty pick queue then ends the session, which keeps it.
+        Curve riser = ((LocationCurve)doc.HostChanges.Added.OfType<Autodesk.Revit.DB.Mechanical.Duct>().Single().Location).Curve;
+        Assert.True(riser.GetEndPoint(0).IsAlmostEqualTo(new XYZ(1000 / Mm, 2000 / Mm, 0)));
+        Assert.True(riser.GetEndPoint(1).IsAlmostEqualTo(new XYZ(1000 / Mm, 2000 / Mm, 3000 / Mm)));
+    }
+
+    // The forms read their last settings from the shipped Data/材料定额.db; the runner's shadow copy needs SQLite's
+    // native part beside it.
+    private static void WithSqlite(Action run)
+    {
+        string native = Path.Combine(Path.GetDirectoryName(typeof(System.Data.SQLite.SQLiteConnection).Assembly.Location), "libSQLite.Interop.dll.so");
+        if (!File.Exists(native))
+            File.Copy(Path.Combine(JalleNia.CloudFamily.Utils.Product.InstallLocation, "libSQLite.Interop.dll.so"), native);
+        run();
+    }
+
+    [Fact]
+    public void LogicRotatingAccessoriesTurnsTheValveAboutItsPipe()
+    {
+        RevitAPIUI.UIHost.Enqueue("1010");
+        WithSqlite(() => new LogicRotatingAccessories(new ExternalCommandData(host.UIApplication)).Excute(null));
+        var valve = (FamilyInstance)doc.GetElement(new ElementId(1010));
+        // The window opens on 90 degrees: the valve turns about riser 1003 and is joined to both pipes again.
+        Assert.True(valve.GetTransform().BasisY.IsAlmostEqualTo(-XYZ.BasisX));
+        Assert.All(valve.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.True(c.IsConnected));
+    }
+
+    [Fact]
+    public void CommandBreakMepCurveCutsTheGapOutOfThePipe()
+    {
+        // OnCmd's break-with-gap pick ends in Trim; OnCmd itself shows WPF message boxes, which Mono cannot load.
+        var pipe = (MEPCurve)doc.GetElement(new ElementId(1001));
+        using (var t = new Transaction(doc, "break"))
+        {
+            t.Start();
+            Assert.True(new global::Command.CommandBreakMepCurve(host.UIApplication).Trim(pipe, new XYZ(2900 / Mm, 0, 0), new XYZ(3100 / Mm, 0, 0), false));
+            t.Commit();
+        }
+        Assert.False(pipe.IsValidObject);
+        List<Curve> pieces = doc.HostChanges.Added.OfType<Autodesk.Revit.DB.Plumbing.Pipe>().Select(p => ((LocationCurve)p.Location).Curve).ToList();
+        Assert.Equal(2, pieces.Count);
+        Assert.True(pieces[0].GetEndPoint(1).IsAlmostEqualTo(new XYZ(2900 / Mm, 0, 1000 / Mm)));
+        Assert.True(pieces[1].GetEndPoint(0).IsAlmostEqualTo(new XYZ(3100 / Mm, 0, 1000 / Mm)));
+    }
+
+    [Fact]
+    public void LogicFamilyReplacePutsTheSourceTypeInTheTargetsPlace()
+    {
+        var chair = (FamilyInstance)doc.GetElement(new ElementId(1020));
+        var table = (FamilyInstance)doc.GetElement(new ElementId(1021));
+        using (var t = new Transaction(doc, "replace"))
+        {
+            t.Start();
+            new LogicFamilyReplace(host.UIApplication).FamilyInstanceReplaces(doc, table, chair, true);
+            t.Commit();
+        }
+        Assert.False(table.IsValidObject);
+        FamilyInstance placed = doc.HostChanges.Added.OfType<FamilyInstance>().Single();
+        Assert.Equal(chair.Symbol.Id, placed.Symbol.Id);
+        Assert.True(((LocationPoint)placed.Location).Point.IsAlmostEqualTo(new XYZ(3000 / Mm, 5000 / Mm, 0)));
+    }
+
+    [Fact]
+    public void LogicSetRoomColorFillsTheRoomWithItsColour()
+    {
+        var info = new WELROREN.Command.FormCmd.RoomInfo { elem = doc.GetElement(new ElementId(1040)), roomName = "Office", roomColor = new Color(0, 255, 0) };
+        // The labels question is answered by closing it: no labels.
+        WithDialogsClosed(() => { new LogicSetRoomColor(host.UIApplication, new List<WELROREN.Command.FormCmd.RoomInfo> { info }).Excute(); return 0; });
+        FilledRegion region = doc.HostChanges.Added.OfType<FilledRegion>().Single();
+        Assert.Equal(4, region.GetBoundaries().Single().Count());
+        Assert.Empty(doc.HostChanges.Added.OfType<TextNote>());
+    }
+
+    [Fact]
+    public void LogicBeamHeightColoursTheBeamByItsBand()
+    {
+        FamilyInstance beam;
+        using (var t = new Transaction(doc, "beam"))
+        {
+            t.Start();
+            FamilySymbol type = new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>().Single(s => s.Name == "300x600");
+            beam = doc.Create.NewFamilyInstance(Line.CreateBound(new XYZ(0, 3000 / Mm, 3000 / Mm), new XYZ(6000 / Mm, 3000 / Mm, 3000 / Mm)), type, doc.ActiveView.GenLevel, Autodesk.Revit.DB.Structure.StructuralType.Beam);
+            t.Commit();
+        }
+        new LogicBeamHeight(host.UIApplication).Excute(new Dictionary<double, string> { { 1e6, "RGB 255 0 0" } }, new List<Element> { beam });
+        OverrideGraphicSettings ogs = doc.ActiveView.GetElementOverrides(beam.Id);
+        // The band above every height is red.
+        Color colour = ogs.SurfaceBackgroundPatternColor;
+        Assert.Equal(new byte[] { 255, 0, 0 }, new[] { colour.Red, colour.Green, colour.Blue });
+    }
+
+    [Fact]
+    public void LogicParallelTagDimensionsThePipesAcrossThePickedLine()
+    {
+        RevitAPIUI.UIHost.Enqueue("2000,-500,0", "2000,1500,0", "2500,500,0");
+        WithDialogsClosed(() => { new LogicParallelTag(host.UIApplication).Excute(); return 0; });
+        // Picks: across pipes 1001 and 1002, then where the dimension goes; it measures their 1000 mm spacing.
+        Assert.Equal(1000, doc.HostChanges.Added.OfType<Dimension>().Single().Value.Value * Mm, 3);
+    }
+
+    [Fact]
+    public void LogicSortMepRespacesThePipesFromTheDatum()
+    {
+        RevitAPIUI.UIHost.Enqueue("1001@3000,0,1000", "-100,500,0:6100,1500,0");
+        WithSqlite(() => new LogicSortMep(host.UIApplication).Excute(new ExternalCommandData(host.UIApplication), null));
+        // The window opens on centre spacing of 100 mm: pipe 1002 comes up to 100 mm from datum pipe 1001.
+        Curve moved = ((LocationCurve)doc.GetElement(new ElementId(1002)).Location).Curve;
+        Assert.Equal(100, moved.GetEndPoint(0).Y * Mm, 3);
+    }
+
+    [Fact]
+    public void LogicAutoConnectMepCurveJoinsTheTwoPipesWithAnElbow()
+    {
+        // The first pass takes the current selection: pipes 1006 and 1005.
+        host.UIApplication.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { new ElementId(1006), new ElementId(1005) });
+        WithSqlite(() => new LogicAutoConnectMepCurve(host.UIApplication.ActiveUIDocument).Excute(null));
+        FamilyInstance elbow = doc.HostChanges.Added.OfType<FamilyInstance>().Single();
+        Assert.All(elbow.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.True(c.IsConnected));
+    }
+
+    [Fact]
+    public void FormCollideInfoListsThePipesClashingWithTheWall()
+    {
+        // cmdCollide's clash list, in the 3D view it switches to, for the labels FormCollide returns: runs under
+        // "风管末端" (pipes) against "管道附件" (walls).
+        JalleNia.CloudFamily.Utils.RevitHelper.SwitchTo3DView(host.UIApplication.ActiveUIDocument);
+        var form = new WELROREN.Command.FormCmd.FormCollideInfo(new ExternalCommandData(host.UIApplication), new List<string> { "风管末端" }, new List<string> { "管道附件" });
+        form.Show();
+        Application.DoEvents();
+        var tree = (TreeView)form.Controls.Find("anCoLL", true).Single();
+        TreeNode pipes = tree.Nodes[0].Nodes.Cast<TreeNode>().Single();
+        form.Close();
+        // Pipes 1001 and 1002 pass through wall 1030; the riser pipes only touch the valve, which is no wall.
+        Assert.Equal(new[] { "1001", "1002" }, pipes.Nodes.Cast<TreeNode>().Where(n => n.Nodes.Count == 1 && n.Nodes[0].Text.EndsWith("Id：1030")).Select(n => n.Text.Substring(n.Text.LastIndexOf('：') + 1)));
+    }
+}
