@@ -6,12 +6,12 @@ namespace RuntimeSupport;
 /// NoInlining on each member below keeps it a separate call instead of being folded into its
 /// caller.
 /// </summary>
-internal class RuntimeInitializer
+public class RuntimeInitializer
 {
     private static bool initialized;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static void Initialize()
+    public static void Initialize()
     {
     }
 

@@ -20,7 +20,7 @@ namespace WELROREN.Command.Failures {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public FailurePreprocessor() {
-            mhff3biZSN43afBKlJ.ILWAbAT1P266KTBLrY.cv0dKmyzj3Nj4();
+            RuntimeSupport.RuntimeInitializer.Initialize();
             DescriptionText = string.Empty;
             SeverityText = string.Empty;
         }

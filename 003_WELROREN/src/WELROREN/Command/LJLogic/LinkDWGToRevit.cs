@@ -19,7 +19,7 @@ namespace WELROREN.Command.LJLogic {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public LinkDWGToRevit(Document doc, string strNeedFile) {
-            mhff3biZSN43afBKlJ.ILWAbAT1P266KTBLrY.cv0dKmyzj3Nj4();
+            RuntimeSupport.RuntimeInitializer.Initialize();
             this.strNeedFile = String.Empty;
             dLevelThickness = 0.0;
             refPos = new XYZ();

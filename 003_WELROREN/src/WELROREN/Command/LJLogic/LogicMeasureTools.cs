@@ -22,7 +22,7 @@ namespace WELROREN.Command.LJLogic {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public LogicMeasureTools(UIApplication m_uiApp) {
-            mhff3biZSN43afBKlJ.ILWAbAT1P266KTBLrY.cv0dKmyzj3Nj4();
+            RuntimeSupport.RuntimeInitializer.Initialize();
               
             uiapp = m_uiApp;
             doc = uiapp.ActiveUIDocument.Document;

@@ -23,7 +23,7 @@ namespace WELROREN.Command.RevitLink {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public LinkRvtToRevit(Document document, List<string> paths) {
-            mhff3biZSN43afBKlJ.ILWAbAT1P266KTBLrY.cv0dKmyzj3Nj4();
+            RuntimeSupport.RuntimeInitializer.Initialize();
             filePaths = new List<string>();
             levelElevation = 0.0;
             offset = new XYZ();
