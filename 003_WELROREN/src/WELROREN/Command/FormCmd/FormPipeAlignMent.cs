@@ -109,20 +109,23 @@ namespace WELROREN.Command.FormCmd
 
         public string GetSelectInfoType()
         {
-            // Auto mode reads the position buttons; manual mode uses the main combo text. If no
-            // position button is checked, "居中" is returned.
+            // Auto mode reads the position buttons; manual mode uses the main combo. If no
+            // position button is checked, 居中 is returned. The names are the ones LogicAlignment
+            // switches on: 居底 LowAlign, 居中 MidAlign, 居中偏移 (the sideways move) AlignSide,
+            // 居顶 TopAlign, in comboBox1's item order.
+            string[] types = { "LowAlign", "MidAlign", "AlignSide", "TopAlign" };
             if (rbtnbitch.Checked)
             {
-                if (rbtnn.Checked) return "居底";
-                if (rbtns.Checked) return "居中偏移";
-                if (rbtne.Checked) return "居中";
-                if (rbtnw.Checked) return "居顶";
+                if (rbtnn.Checked) return types[0];
+                if (rbtns.Checked) return types[2];
+                if (rbtne.Checked) return types[1];
+                if (rbtnw.Checked) return types[3];
             }
             else
             {
-                return comboBox1.Text;
+                return types[comboBox1.SelectedIndex];
             }
-            return "居中";
+            return types[1];
         }
 
         #region Win32

@@ -350,7 +350,7 @@ namespace WELROREN.Command.LJLogic
                     r1 = sel1.PickObject(Autodesk.Revit.UI.Selection.ObjectType.Element, f1, "连续选择对齐的管道");
                     Pipe p2 = doc.GetElement(r1) as Pipe;
                     AlignmentMep align = new AlignmentMep();
-                    if (!align.PipeAlignments(master_pipe, p2, frm1.GetSelectInfoType()))
+                    if (!align.PipeAlignments(master_pipe, p2, PipeStyle(frm1.GetSelectInfoType())))
                     {
                         MessageBox.Show("文件中无坡度参数，请添加", "添加坡度参数", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     }
@@ -403,11 +403,20 @@ namespace WELROREN.Command.LJLogic
                 r1 = sel1.PickObject(Autodesk.Revit.UI.Selection.ObjectType.Element, f1, "连续选择对齐的管道");
                 Pipe p2 = doc.GetElement(r1) as Pipe;
                 AlignmentMep align = new AlignmentMep();
-                if (!align.PipeAlignments(master_pipe, p2, frm1.GetSelectInfoType()))
+                if (!align.PipeAlignments(master_pipe, p2, PipeStyle(frm1.GetSelectInfoType())))
                 {
                     MessageBox.Show("文件中无坡度参数，请添加", "添加坡度参数", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
+        }
+
+        /// <summary>
+        /// AlignmentMep.PipeAlignments names the modes 顶部对齐, 中心对齐 and 底部对齐; any other
+        /// mode is passed on unchanged.
+        /// </summary>
+        private static string PipeStyle(string type)
+        {
+            return type == "TopAlign" ? "顶部对齐" : type == "MidAlign" ? "中心对齐" : type == "LowAlign" ? "底部对齐" : type;
         }
 
         /// <summary>
