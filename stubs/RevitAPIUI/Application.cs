@@ -1,6 +1,7 @@
 // Stands in for Autodesk.Revit.UI's application side (RevitAPIUI.dll): UIApplication, UIControlledApplication, UIDocument,
 // UIView, ExternalCommandData and the add-in interfaces. Simplified: one window; the active document is UIHost.ActiveDocument;
-// a view's zoom is two stored corners and its window a fixed 1280x800 rectangle.
+// a view's zoom is two stored corners and its window a fixed 1280x800 rectangle; a view opens showing 64 x 40 m about the
+// origin, so one pixel is 50 mm and a picked point on that grid is hovered without rounding.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -166,7 +167,7 @@ namespace Autodesk.Revit.UI
     public class UIView
     {
         const double Aspect = 1280.0 / 800.0;
-        XYZ min = new XYZ(-80, -50, 0), max = new XYZ(80, 50, 0);
+        XYZ min = new XYZ(-32000 / 304.8, -20000 / 304.8, 0), max = new XYZ(32000 / 304.8, 20000 / 304.8, 0);
         public UIView(ElementId viewId) { ViewId = viewId; }
         public ElementId ViewId { get; }
         public IList<XYZ> GetZoomCorners() => new List<XYZ> { min, max };

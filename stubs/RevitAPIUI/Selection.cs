@@ -2,9 +2,13 @@
 // its --pick arguments; an empty queue (or an answer of the wrong kind) is the user pressing Esc, which throws
 // Autodesk.Revit.Exceptions.OperationCanceledException. A queued element the filter refuses is skipped, as Revit
 // would not let it be picked. A rectangle takes the elements whose bounding box in the active view lies inside it
-// in plan (X and Y).
+// in plan (X and Y). A picked point is first hovered: the cursor moves to it over the active view's window (the
+// view's zoom region fills its window rectangle), so a form laid over the view (a jig's overlay) gets the mouse
+// move and repaints before the click, as under Revit.
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using Forms = System.Windows.Forms;
 using Autodesk.Revit.DB;
 using RevitAPIUI;
 
@@ -68,7 +72,31 @@ namespace Autodesk.Revit.UI.Selection
         public XYZ PickPoint() => PickPoint(ObjectSnapTypes.None, null);
         public XYZ PickPoint(string statusPrompt) => PickPoint(ObjectSnapTypes.None, statusPrompt);
         public XYZ PickPoint(ObjectSnapTypes snapSettings) => PickPoint(snapSettings, null);
-        public XYZ PickPoint(ObjectSnapTypes snapSettings, string statusPrompt) => Next(statusPrompt, p => p.IsPoint).Point;
+        public XYZ PickPoint(ObjectSnapTypes snapSettings, string statusPrompt)
+        {
+            XYZ point = Next(statusPrompt, p => p.IsPoint).Point;
+            Hover(point);
+            return point;
+        }
+
+        void Hover(XYZ point)
+        {
+            View view = Doc.ActiveView;
+            UIView ui = uidoc.GetOpenUIViews().FirstOrDefault();
+            if (ui == null) return;
+            Rectangle r = ui.GetWindowRectangle();
+            IList<XYZ> zoom = ui.GetZoomCorners();
+            double scale = (r.Right - r.Left) / (zoom[1] - zoom[0]).DotProduct(view.RightDirection);
+            XYZ d = point - zoom[0];
+            var screen = new System.Drawing.Point(r.Left + (int)System.Math.Round(d.DotProduct(view.RightDirection) * scale), r.Bottom - (int)System.Math.Round(d.DotProduct(view.UpDirection) * scale));
+            Forms.Form form = Forms.Application.OpenForms.Cast<Forms.Form>().LastOrDefault(f => f.Visible && f.Bounds.Contains(screen));
+            if (form == null) return;
+            Forms.Cursor.Position = screen;
+            Forms.Application.DoEvents();
+            System.Drawing.Point client = form.PointToClient(screen);
+            typeof(Forms.Control).GetMethod("OnMouseMove", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new Forms.MouseEventArgs(Forms.MouseButtons.None, 0, client.X, client.Y, 0) });
+            Forms.Application.DoEvents();
+        }
 
         public IList<Element> PickElementsByRectangle() => PickElementsByRectangle(null, null);
         public IList<Element> PickElementsByRectangle(string statusPrompt) => PickElementsByRectangle(null, statusPrompt);

@@ -33,7 +33,7 @@ namespace Autodesk.Revit.Creation
                 if (r.GlobalPoint == null)
                 {
                     var e = doc.GetElement(r);
-                    r.GlobalPoint = (e?.Location as LocationPoint)?.Point ?? (e?.Location as LocationCurve)?.Curve.Evaluate(0.5, true) ?? (e as Grid)?.Curve.Evaluate(0.5, true) ?? line.Origin;
+                    r.GlobalPoint = (r.GeometryObject as PlanarFace)?.Origin ?? (e?.Location as LocationPoint)?.Point ?? (e?.Location as LocationCurve)?.Curve.Evaluate(0.5, true) ?? (e as Grid)?.Curve.Evaluate(0.5, true) ?? line.Origin;
                 }
             return doc.AddElement(d);
         }

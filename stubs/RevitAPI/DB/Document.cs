@@ -26,6 +26,7 @@ namespace Autodesk.Revit.DB
             FamilyCreate = new Creation.FamilyItemFactory(this);
             app?.documents.Add(this);
             HostChanges = new HostChangeLog(this);
+            Settings.Categories.doc = this;
         }
 
         public Application Application { get; }

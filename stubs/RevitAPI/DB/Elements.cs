@@ -108,7 +108,7 @@ namespace Autodesk.Revit.DB
             if (Location is LocationPoint lp) yield return lp.Point;
             else if (Location is LocationCurve lc) foreach (var p in lc.Curve.Tessellate()) yield return p;
         }
-        public virtual GeometryElement get_Geometry(Options options) => Solids.GeometryOf(this);
+        public virtual GeometryElement get_Geometry(Options options) => Solids.GeometryOf(this, options?.ComputeReferences == true);
         public ICollection<ElementId> GetMaterialIds(bool returnPaintMaterials) => new List<ElementId>();
 
         public Entity GetEntity(Schema schema) => entities.TryGetValue(schema.GUID, out var e) ? new Entity(e) : new Entity();
@@ -315,6 +315,7 @@ namespace Autodesk.Revit.DB
     public class Categories : CategoryNameMap
     {
         readonly Dictionary<int, Category> byId = new Dictionary<int, Category>();
+        internal Document doc;
         internal Category Of(int id)
         {
             if (byId.TryGetValue(id, out var c)) return c;
@@ -364,6 +365,8 @@ namespace Autodesk.Revit.DB
             var c = new Category(new ElementId(-3000000 - byId.Count), name, parent.CategoryType) { Parent = parent };
             parent.SubCategories.map[name] = c;
             byId[c.Id.IntegerValue] = c;
+            // it comes with its graphics style (under Lines: a new line style)
+            doc.AddElement(new GraphicsStyle(doc) { name = name, GraphicsStyleCategory = c });
             return c;
         }
     }

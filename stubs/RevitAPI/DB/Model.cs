@@ -200,7 +200,8 @@ namespace Autodesk.Revit.DB
     {
         internal Floor(Document doc) : base(doc) { category = doc.Settings.Categories.get_Item(BuiltInCategory.OST_Floors); }
         internal CurveArray profile = new CurveArray();
-        internal override IEnumerable<XYZ> GeometryPoints() => profile.Items.SelectMany(c => new[] { c.GetEndPoint(0), c.GetEndPoint(1) });
+        internal double thickness;
+        internal override IEnumerable<XYZ> GeometryPoints() => profile.Items.SelectMany(c => new[] { c.GetEndPoint(0), c.GetEndPoint(1), c.GetEndPoint(0) - new XYZ(0, 0, thickness) });
     }
     public class CeilingAndFloor : HostObject { internal CeilingAndFloor(Document doc) : base(doc) { } }
 
@@ -246,7 +247,7 @@ namespace Autodesk.Revit.DB
         public SketchPlane SketchPlane { get; set; }
         public Element LineStyle
         {
-            get => Document.GetElement(lineStyleId);
+            get => Document.GetElement(lineStyleId) ?? Document.elements.Values.OfType<GraphicsStyle>().FirstOrDefault(g => g.Name == "Lines");
             set { var o = lineStyleId; lineStyleId = value.Id; Changed("param", () => lineStyleId = o); }
         }
         internal ElementId lineStyleId = ElementId.InvalidElementId;

@@ -10,9 +10,11 @@
 // "Supply Air"/"Return Air"/"Exhaust Air", text note type "3.5mm", dimension type "Linear", pipe/duct/
 // cable tray fittings (elbow, tee, cross, transition, takeoff) set on the curve types. If the file has
 // no level, "Level 1" at 0 with plan view "Level 1" is added. The first plan view is the active view.
+// Every plan view comes with a sketch plane at its level's elevation (added after the file's elements).
 //
 //   level       name= elevation=
 //   viewplan    name= level=                      view3d name=
+//   viewsection name= origin= right=dx,dy,dz up=dx,dy,dz [scale=]   (looks along -(right x up), as Revit's views)
 //   walltype    name= width=                      wall start= end= level= type= height=
 //   pipetype / ducttype / cabletraytype / conduittype  name= [shape=round|rect (ducts)]
 //   pipingsystem / ductsystem  name= class=<MEPSystemClassification> [abbr=]
@@ -26,6 +28,7 @@
 //   connector   owner=<id> at= dir=dx,dy,dz (diameter= | width= height=)   (adds a connector to an instance)
 //   connect     a=<id>:<connector index> b=<id>:<connector index>
 //   grid        name= start= end=
+//   floor       min= max= [level=]                (a box: its sketch at max's height, as thick as max - min)
 //   room        name= [number=] at= [level=] boundary=x,y;x,y;...  (closed polygon at the level's elevation)
 //   textnotetype name= [size=]                    textnote view= at= text= [type=]
 //   detailcurve view= start= end=                 modelcurve start= end=
@@ -59,6 +62,7 @@ namespace Autodesk.Revit.DB
             var lvl = doc.AddElement(new Level(doc) { name = "Level 1" });
             var plan = doc.AddElement(new ViewPlan(doc) { name = "Level 1", levelId = lvl.Id, typeId = doc.elements.Values.OfType<ViewFamilyType>().First().Id });
             doc.AddElement(new View3D(doc) { name = "{3D}" });
+            plan.SketchPlane = SketchPlane.Create(doc, lvl.Id);
             doc.ActiveView = plan;
             doc.loading = false;
             doc.HostChanges.Reset();
@@ -147,6 +151,7 @@ namespace Autodesk.Revit.DB
                 var lvl = doc.AddElement(new Level(doc) { name = "Level 1" });
                 doc.AddElement(new ViewPlan(doc) { name = "Level 1", levelId = lvl.Id });
             }
+            foreach (var v in doc.elements.Values.OfType<ViewPlan>().ToList()) v.SketchPlane = SketchPlane.Create(doc, v.levelId);
             doc.ActiveView = doc.elements.Values.OfType<ViewPlan>().FirstOrDefault() ?? doc.elements.Values.OfType<View>().FirstOrDefault();
             doc.loading = false;
             doc.HostChanges.Reset();
@@ -171,6 +176,11 @@ namespace Autodesk.Revit.DB
                 case "level": Add(new Level(doc) { elevation = Num(Get("elevation", "0")) / Mm }); break;
                 case "viewplan": Add(new ViewPlan(doc) { levelId = LevelOf(), typeId = doc.elements.Values.OfType<ViewFamilyType>().First().Id }); break;
                 case "view3d": Add(new View3D(doc)); break;
+                case "viewsection":
+                    var vs = Add(new ViewSection(doc) { Origin = Pt(Get("origin")), RightDirection = Vec(Get("right")), UpDirection = Vec(Get("up")), scale = int.Parse(Get("scale", "100"), Inv) });
+                    vs.ViewDirection = vs.RightDirection.CrossProduct(vs.UpDirection);
+                    vs.CropBox.Transform = new Transform(Transform.CreateTranslation(vs.Origin)) { BasisX = vs.RightDirection, BasisY = vs.UpDirection, BasisZ = vs.ViewDirection };
+                    break;
                 case "walltype": Add(new WallType(doc) { width = Num(Get("width", "200")) / Mm }); break;
                 case "wall":
                     var w = new Wall(doc) { levelId = LevelOf(), typeId = Type<WallType>("Generic - 200mm").Id, height = Num(Get("height", "3000")) / Mm };
@@ -260,6 +270,13 @@ namespace Autodesk.Revit.DB
                     Add(room);
                     break;
                 case "grid": Add(new Grid(doc) { curve = Line.CreateBound(Pt(Get("start")), Pt(Get("end"))) }); break;
+                case "floor":
+                    XYZ lo = Pt(Get("min")), hi = Pt(Get("max"));
+                    var fl = new Floor(doc) { levelId = LevelOf(), thickness = hi.Z - lo.Z };
+                    var fc = new[] { new XYZ(lo.X, lo.Y, hi.Z), new XYZ(hi.X, lo.Y, hi.Z), hi, new XYZ(lo.X, hi.Y, hi.Z) };
+                    for (int i = 0; i < 4; i++) fl.profile.Append(Line.CreateBound(fc[i], fc[(i + 1) % 4]));
+                    Add(fl);
+                    break;
                 case "textnotetype": Add(new TextNoteType(doc)).get_Parameter(BuiltInParameter.TEXT_SIZE).value = Num(Get("size", "2.5")) / Mm; break;
                 case "textnote":
                     var view = Named<View>(doc, Get("view")) ?? throw new FormatException("no view " + Get("view"));
@@ -306,7 +323,7 @@ namespace Autodesk.Revit.DB
             var defaults = NewEmpty(null, "defaults").elements.Values.Where(e => e is ElementType || e is Family).Select(e => e.GetType().Name + ":" + e.Name).ToList();
             bool IsDefault(Element e) => defaults.Contains(e.GetType().Name + ":" + e.Name);
             string N(ElementId id) => Q(doc.GetElement(id)?.Name);
-            foreach (var e in doc.elements.Values)
+            foreach (var e in doc.elements.Values.OrderBy(x => x is Level ? 0 : x is View ? 1 : x is Family ? 2 : x is ElementType ? 3 : 4))   // what a line refers to comes first
             {
                 string id = " id=" + e.Id.IntegerValue;
                 switch (e)
@@ -314,6 +331,8 @@ namespace Autodesk.Revit.DB
                     case Level l: sb.AppendLine($"level{id} name={Q(l.Name)} elevation={F(l.Elevation)}"); break;
                     case ViewPlan v: sb.AppendLine($"viewplan{id} name={Q(v.Name)} level={N(v.levelId)}"); break;
                     case View3D v3: sb.AppendLine($"view3d{id} name={Q(v3.Name)}"); break;
+                    case ViewSection vs: sb.AppendLine($"viewsection{id} name={Q(vs.Name)} origin={P(vs.Origin)} right={vs.RightDirection.X.ToString(Inv)},{vs.RightDirection.Y.ToString(Inv)},{vs.RightDirection.Z.ToString(Inv)} up={vs.UpDirection.X.ToString(Inv)},{vs.UpDirection.Y.ToString(Inv)},{vs.UpDirection.Z.ToString(Inv)} scale={vs.Scale}"); break;
+                    case Floor fl: var fb = fl.get_BoundingBox(null); sb.AppendLine($"floor{id} min={P(fb.Min)} max={P(fb.Max)} level={N(fl.levelId)}"); break;
                     case ElementType t when IsDefault(t): break;
                     case Family f when IsDefault(f): break;
                     case WallType wt: sb.AppendLine($"walltype{id} name={Q(wt.Name)} width={F(wt.width)}"); break;

@@ -220,10 +220,13 @@ namespace Autodesk.Revit.DB
 
     internal static class Solids
     {
-        internal static GeometryElement GeometryOf(Element e)
+        // with references (Options.ComputeReferences), each face carries a surface reference to the element, as in Revit
+        internal static GeometryElement GeometryOf(Element e, bool references = false)
         {
             var g = new GeometryElement();
             var s = SolidOf(e);
+            if (s != null && references)
+                foreach (var f in s.faces) f.Reference = new Reference(e) { GeometryObject = f, ElementReferenceType = ElementReferenceType.REFERENCE_TYPE_SURFACE };
             if (s != null) g.items.Add(s);
             if (e is CurveElement ce) g.items.Add(ce.GeometryCurve);
             return g;

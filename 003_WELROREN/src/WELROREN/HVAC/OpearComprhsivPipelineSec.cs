@@ -112,11 +112,11 @@ namespace WELROREN.HVAC
             //删除不必要的构件
             DeleteEleAndGetEleNeedToCol();
             //获取综合管线
-            List<Element> plumEles = new LogicParallelTag(m_CommandData.Application).GetElemsOfComprhsivPipeline(m_Doc, true);
+            List<Element> plumEles = GetElemsOfComprhsivPipeline(m_Doc, true);
             //删除平行的构件
             DeleteSameLocEle(ref plumEles);
             //获取所有综合管线外其他构件
-            List<Element> otherEle = new LogicParallelTag(m_CommandData.Application).GetElemsOfComprhsivPipeline(m_Doc, false);
+            List<Element> otherEle = GetElemsOfComprhsivPipeline(m_Doc, false);
             string ver2018;
             if (plumEles.Count > 0)
             {
@@ -1406,6 +1406,15 @@ namespace WELROREN.HVAC
             // longer ones, so the leaders do not cross.
             lowerDistances = lowerTemp.OrderBy(e => e.Value).ToDictionary(s => s.Key, s => s.Value);
             upperDistances = upperTemp.OrderByDescending(e => e.Value).ToDictionary(s => s.Key, s => s.Value);
+        }
+
+        /// <summary>
+        /// Written from its callers and the helpers below: true gives the runs in the active view that
+        /// cross the section (along its view direction), false the walls, floors, ceilings and levels.
+        /// </summary>
+        private List<Element> GetElemsOfComprhsivPipeline(Document doc, bool isPipeline)
+        {
+            return isPipeline ? GetElemsAlongViewDirection(doc, GetMepCurveElems(doc, false)) : GetStructureElems(doc, false);
         }
 
         /// <summary>

@@ -546,7 +546,7 @@ namespace WELROREN.ExtendElementSet
             if ((phId_top != null) && (doc.GetElement(phId_base) != null) && (doc.GetElement(phId_top) is Level))
             {
                 Level levelTop = doc.GetElement(phId_top) as Level;
-                baseHeight = levelTop.Elevation + viewRange.GetOffset(PlanViewPlane.CutPlane);
+                baseHeight = levelTop.Elevation + viewRange.GetOffset(PlanViewPlane.CutPlane) - (doc.GetElement(phId_base) as Level).Elevation;
             }
 
 

@@ -166,7 +166,7 @@ namespace WELROREN.Utils
         /// </summary>
         public static void UpdateAllData(List<AddTypePara> lstpara)
         {
-            SQLiteTool sql=new SQLiteTool(1);
+            SQLiteTool sql=new SQLiteTool();
             string str0 = @"Delete from AddTypeParameter ";
             sql.ExecuteCommand(str0);
             foreach (var para in lstpara)

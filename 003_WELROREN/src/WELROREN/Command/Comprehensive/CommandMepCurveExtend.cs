@@ -61,6 +61,7 @@ namespace WELROREN.Command.Comprehensive
                         }
                         tran.Commit();
                     }
+                    else tran.RollBack();
                 }
                 catch (Exception e)
                 {

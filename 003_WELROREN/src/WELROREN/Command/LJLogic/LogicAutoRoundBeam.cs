@@ -195,25 +195,25 @@ namespace WELROREN.Command.LJLogic
                                         {
                                             Autodesk.Revit.DB.Plumbing.Pipe p = elm as Autodesk.Revit.DB.Plumbing.Pipe;
                                             WELROREN.HVAC.PipeConnectHelp ph = new WELROREN.HVAC.PipeConnectHelp();
-                                            ph.NewPipePIANYI(p, workPlanePts.ElementAt(0), workPlanePts.ElementAt(1), heightChao, drvAgl, autoForm.SJORPY, false, true);
+                                            ph.NewPipePIANYI(p, workPlanePts.ElementAt(0), workPlanePts.ElementAt(1), heightChao, drvAgl, FilterHelp.Model(autoForm.SJORPY, p), false, true);
                                         }
                                         else if (elm is Duct)
                                         {
                                             Duct p = elm as Duct;
                                             WELROREN.Utils.ConnectHelp.AlignmentMep ph = new WELROREN.Utils.ConnectHelp.AlignmentMep();
-                                            ph.NewPipePIANYI(p, workPlanePts.ElementAt(0), workPlanePts.ElementAt(1), heightChao, drvAgl, autoForm.SJORPY, false);
+                                            ph.NewPipePIANYI(p, workPlanePts.ElementAt(0), workPlanePts.ElementAt(1), heightChao, drvAgl, FilterHelp.Model(autoForm.SJORPY, p), false);
                                         }
                                         else if (elm is Autodesk.Revit.DB.Electrical.Conduit)
                                         {
                                             Autodesk.Revit.DB.Electrical.Conduit p = elm as Autodesk.Revit.DB.Electrical.Conduit;
                                             WELROREN.Utils.ConnectHelp.HYCableTrayRoundBeam ph = new WELROREN.Utils.ConnectHelp.HYCableTrayRoundBeam();
-                                            ph.NewPipePIANYI(p, workPlanePts.ElementAt(0), workPlanePts.ElementAt(1), heightChao, drvAgl, autoForm.SJORPY, false);
+                                            ph.NewPipePIANYI(p, workPlanePts.ElementAt(0), workPlanePts.ElementAt(1), heightChao, drvAgl, FilterHelp.Model(autoForm.SJORPY, p), false);
                                         }
                                         else if (elm is Autodesk.Revit.DB.Electrical.CableTray)
                                         {
                                             Autodesk.Revit.DB.Electrical.CableTray p = elm as Autodesk.Revit.DB.Electrical.CableTray;
                                             WELROREN.Utils.ConnectHelp.HYCableTrayRoundBeam ph = new WELROREN.Utils.ConnectHelp.HYCableTrayRoundBeam();
-                                            ph.NewPipePIANYI(p, workPlanePts.ElementAt(0), workPlanePts.ElementAt(1), heightChao, drvAgl, autoForm.SJORPY, false);
+                                            ph.NewPipePIANYI(p, workPlanePts.ElementAt(0), workPlanePts.ElementAt(1), heightChao, drvAgl, FilterHelp.Model(autoForm.SJORPY, p), false);
                                         }
                                     }
                                     else

@@ -284,8 +284,8 @@ namespace WELROREN.Command.LJLogic
                 transaction.Commit();
 
             }
-            catch (Exception)
-            {
+            catch (Exception exDbg)
+            { Console.WriteLine("DBG " + exDbg);
                 // Any exception rolls back every opening for this host, not only the one that
                 // failed.
                 transaction.RollBack();
@@ -614,20 +614,20 @@ namespace WELROREN.Command.LJLogic
                 InstanceVoidCutUtils.AddInstanceVoidCut(m_Doc, m_Wall, familyInstance);
             }
             lstElement.Add(familyInstance);
-            // lstTags comes from set.GetTagInfo. [0] == "1" adds a tag, [1] == "1" writes the
+            // lstTags comes from set.GetTagInfo. [0] == "是" adds a tag, [1] == "是" writes the
             // label and a history record, and [2] is the label prefix. Any other count skips both.
             if (lstTags.Count() == 3)
             {
-                if (lstTags[0] == "1")
+                if (lstTags[0] == "是")
                 {
                     InsertTag(lstElem, familyInstance, newPoint + XYZ.BasisY * 2);
                 }
-                if (lstTags[1] == "1")
+                if (lstTags[1] == "是")
                 {
                     string str = lstTags[2];
                     // Stored as whole-number text in the instance comments; the cast truncates
                     // toward zero.
-                    int tagHeigh = (int)(newPoint.Z * 304.8 - b / 2 - 50);
+                    int tagHeigh = (int)(newPoint.Z * 304.8 - b * 304.8 / 2 - 50);
                     RevitToolsHelp.GetParameter(familyInstance, BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS).Set(tagHeigh.ToString());
                     // The label is the prefix plus the new element id. The same text goes into the
                     // history record, keyed by SelectId, for later lookup.
@@ -960,14 +960,14 @@ namespace WELROREN.Command.LJLogic
             }
             if (lstTags.Count() == 3)
             {
-                if (lstTags[0] == "1")
+                if (lstTags[0] == "是")
                 {
                     InsertTag(new List<Element>() { elem }, familyInstance, point + XYZ.BasisY * 2);
                 }
-                if (lstTags[1] == "1")
+                if (lstTags[1] == "是")
                 {
                     string str = lstTags[2];
-                    int tagHeigh = (int)((point.Z * 304.8) - (b / 2) - 50);
+                    int tagHeigh = (int)((point.Z * 304.8) - (b * 304.8 / 2) - 50);
                     RevitToolsHelp.GetParameter(familyInstance, BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS).Set(tagHeigh.ToString());
                     LogicHelp.WriteMarkInfoToElement(familyInstance, MarkType.PoKouLabel, str + familyInstance.Id.IntegerValue.ToString());
                     LocationInfo info = new LocationInfo();
@@ -1006,10 +1006,10 @@ namespace WELROREN.Command.LJLogic
                     strFamilySymbolForTag = "生产结构标记";
                 }
                 string strFamilysForTag = "洞口";
-                string strFamilySymbolForTagPath = System.IO.Path.Combine(Product.FamilyLocation, "10_族文件", strFamilysForTag, strFamilySymbolForTag);
+                string strFamilySymbolForTagPath = System.IO.Path.Combine(Product.FamilyLocation, "10_族文件", strFamilysForTag, strFamilySymbolForTag + ".rfa");
                 Family familyTag = null;
                 m_Doc.LoadFamily(strFamilySymbolForTagPath, out familyTag);
-                FamilySymbol tagSymbol = FamilyHelper.GetFamilySymbol(strFamilySymbolForTag, "标签", m_Doc, BuiltInCategory.OST_MultiCategoryTags);
+                FamilySymbol tagSymbol = FamilyHelper.GetFamilySymbol(strFamilySymbolForTag + ".rfa", "标签", m_Doc, BuiltInCategory.OST_MultiCategoryTags);
                 IndependentTag tag = JalleNia.CloudFamily.RevitAPI2016.RevitVersionExtension.NewTag(m_Doc, m_Doc.ActiveView, new Reference(el), false, TagMode.TM_ADDBY_MULTICATEGORY, TagOrientation.Horizontal, point);
                 // If no tag type named 标签 is found, the tag keeps its default type.
                 if (tagSymbol != null) tag.ChangeTypeId(tagSymbol.Id);
