@@ -19,6 +19,7 @@ namespace Autodesk.Revit.Creation
 
         public DetailCurve NewDetailCurve(View view, Curve curve)
         {
+            if (curve == null) throw new Autodesk.Revit.Exceptions.ArgumentNullException("geometryCurve");
             DetailCurve d = curve is Line ? new DetailLine(doc) : curve is Arc ? (DetailCurve)new DetailArc(doc) : new DetailCurve(doc);
             ((LocationCurve)d.Location).curve = curve;
             d.OwnerViewId = view.Id;

@@ -1,7 +1,8 @@
 // Stands in for Revit's FilteredElementCollector and element filters. The collector walks the stand-in
 // document's elements and applies each filter for real (class, category, instance/type, owner view or
 // visibility in a view by level, bounding box, logical and/or, parameter rules). Simplified: "visible in
-// view" means not owned by another view and, for plan views, within the view's level band.
+// view" means not owned by another view and, for plan views, within the view's level band; for 3D views
+// with a section box, meeting the box.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -91,6 +92,12 @@ namespace Autodesk.Revit.DB
             if (bb == null) return false;
             if (view is ViewPlan plan && plan.GenLevel != null)
                 return bb.Max.Z >= plan.GenLevel.Elevation - 1e-6 && bb.Min.Z <= plan.TopOfRange + 1e-6;
+            if (view is View3D v3 && v3.sectionBox is BoundingBoxXYZ box)
+            {
+                var pts = (from x in new[] { bb.Min.X, bb.Max.X } from y in new[] { bb.Min.Y, bb.Max.Y } from z in new[] { bb.Min.Z, bb.Max.Z } select box.Transform.Inverse.OfPoint(new XYZ(x, y, z))).ToList();
+                return pts.Max(p => p.X) >= box.Min.X - 1e-6 && pts.Min(p => p.X) <= box.Max.X + 1e-6 && pts.Max(p => p.Y) >= box.Min.Y - 1e-6 && pts.Min(p => p.Y) <= box.Max.Y + 1e-6
+                    && pts.Max(p => p.Z) >= box.Min.Z - 1e-6 && pts.Min(p => p.Z) <= box.Max.Z + 1e-6;
+            }
             return true;
         }
     }

@@ -13,6 +13,7 @@ namespace Autodesk.Revit.DB
     {
         internal Family(Document doc) : base(doc) { }
         internal Category familyCategory;
+        internal readonly List<string> instanceParams = new List<string>();   // length parameters every instance carries (model file: family params=)
         internal Category FamilyCategory { get => familyCategory; set { var o = familyCategory; familyCategory = value; Changed("category", () => familyCategory = o); } }
         public override Category Category => null;
         public PartType PartType => Document.elements.Values.OfType<FamilySymbol>().FirstOrDefault(s => s.Family == this)?.partType ?? PartType.Undefined;
@@ -137,7 +138,7 @@ namespace Autodesk.Revit.DB
         // creates an instance of a symbol; MEP categories get connectors from the symbol's template
         internal static FamilyInstance Place(Document doc, FamilySymbol symbol, XYZ point, Level level, Element host, StructuralType st)
         {
-            var fi = new FamilyInstance(doc) { typeId = symbol.Id, levelId = level?.Id ?? ElementId.InvalidElementId, hostId = host?.Id ?? ElementId.InvalidElementId, StructuralType = st };
+            var fi = new FamilyInstance(doc) { typeId = symbol.Id, levelId = level?.Id ?? ElementId.InvalidElementId, hostId = host?.Id ?? ElementId.InvalidElementId, StructuralType = st }.WithFamilyParams();
             ((LocationPoint)fi.location).point = point;
             if (symbol.connectorTemplate.Count > 0 || IsMep(symbol.Category))
             {
@@ -148,6 +149,11 @@ namespace Autodesk.Revit.DB
                     fi.mepModel.ConnectorManager.list.Add(new Connector(fi, i++, c.Domain, c.shape) { localOrigin = c.localOrigin, localDir = c.localDir, radius = c.radius, width = c.width, height = c.height, ConnectorType = c.ConnectorType });
             }
             return doc.AddElement(fi);
+        }
+        internal FamilyInstance WithFamilyParams()
+        {
+            foreach (string n in Symbol?.Family?.instanceParams ?? new List<string>()) Param(n, StorageType.Double, 0.0);
+            return this;
         }
         internal static bool IsMep(Category c)
         {

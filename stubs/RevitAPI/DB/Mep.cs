@@ -192,7 +192,15 @@ namespace Autodesk.Revit.DB
         internal double DiameterValue => ProfileShape == ConnectorProfileType.Round ? diameter : 0;
         internal double WidthValue => ProfileShape == ConnectorProfileType.Round ? 0 : width;
         internal double HeightValue => ProfileShape == ConnectorProfileType.Round ? 0 : height;
-        internal XYZ Perpendicular => XYZ.BasisX;
+        // the width direction of a vertical run (its connectors' BasisX): X at first, it turns with the run, as Revit's does
+        internal XYZ Perpendicular { get; private set; } = XYZ.BasisX;
+        internal override bool ApplyTransform(Transform t)
+        {
+            XYZ o = Perpendicular, x = LineCurve is Line l && Math.Abs(l.Direction.Z) <= 0.99 ? XYZ.BasisZ.CrossProduct(l.Direction).Normalize() : o;
+            Perpendicular = t.OfVector(x).Normalize();
+            Changed("geometry", () => Perpendicular = o);
+            return base.ApplyTransform(t);
+        }
         internal override double HalfSize => Math.Max(diameter, Math.Max(width, height)) / 2;
         internal void SetDiameter(double d) { var o = diameter; diameter = d; Changed("geometry", () => diameter = o); }
         internal void SetWidth(double d) { var o = width; width = d; Changed("geometry", () => width = o); }

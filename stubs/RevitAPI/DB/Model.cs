@@ -108,7 +108,10 @@ namespace Autodesk.Revit.DB
     public class View3D : View
     {
         internal View3D(Document doc) : base(doc) { viewType = ViewType.ThreeD; ViewDirection = new XYZ(-1, 1, -1).Normalize(); }
-        public void SetSectionBox(BoundingBoxXYZ b) => CropBox = b;
+        internal BoundingBoxXYZ sectionBox;
+        public void SetSectionBox(BoundingBoxXYZ b) { var o = sectionBox; sectionBox = b; Changed("param", () => sectionBox = o); }
+        public BoundingBoxXYZ GetSectionBox() => sectionBox;
+        public bool IsSectionBoxActive => sectionBox != null;
         public static View3D CreateIsometric(Document doc, ElementId viewFamilyTypeId) => doc.AddElement(new View3D(doc) { typeId = viewFamilyTypeId, name = "{3D}" });
     }
 
@@ -283,8 +286,12 @@ namespace Autodesk.Revit.DB
         public TextElementType Symbol => Document.GetElement(typeId) as TextElementType;
         public static double GetMinimumAllowedWidth(Document doc, ElementId typeId) => 0.00260416666666667;
         public static double GetMaximumAllowedWidth(Document doc, ElementId typeId) => 49.9;
-        internal override IEnumerable<XYZ> GeometryPoints() { yield return coord; yield return coord + BaseDirection * width - UpDirection * LineHeight * Math.Max(1, text.Split('\n').Length); }
-        internal double LineHeight => ((Document.GetElement(typeId) as TextElementType)?.get_Parameter(BuiltInParameter.TEXT_SIZE)?.AsDouble() ?? 2.5 / 304.8) * 1.6 * (Document.GetElement(OwnerViewId) as View)?.Scale ?? 100;
+        // Width is on paper, as in Revit (model length = Width x view scale); LineHeight is in the model
+        internal override IEnumerable<XYZ> GeometryPoints() { yield return coord; yield return coord + BaseDirection * width * ViewScale - UpDirection * LineHeight * Math.Max(1, text.Split('\n').Length); }
+        internal int ViewScale => (Document.GetElement(OwnerViewId) as View)?.Scale ?? 100;
+        internal double LineHeight => ((Document.GetElement(typeId) as TextElementType)?.get_Parameter(BuiltInParameter.TEXT_SIZE)?.AsDouble() ?? 2.5 / 304.8) * 1.6 * ViewScale;
+        // the paper width of the longest line: 0.8 x text size per character
+        internal void FitWidth() => width = Math.Max(GetMinimumAllowedWidth(Document, typeId), text.Split('\n').Max(s => s.Length) * LineHeight / 1.6 / ViewScale * 0.8);
         internal override bool ApplyTransform(Transform t)
         {
             var o = coord; coord = t.OfPoint(coord); var b = BaseDirection; BaseDirection = t.OfVector(BaseDirection); var u = UpDirection; UpDirection = t.OfVector(UpDirection);
@@ -326,7 +333,7 @@ namespace Autodesk.Revit.DB
         public static TextNote Create(Document doc, ElementId viewId, XYZ position, string text, TextNoteOptions options)
         {
             var t = Make(doc, viewId, position, text, options);
-            t.width = Math.Max(0.01, text.Split('\n').Max(s => s.Length) * t.LineHeight / 1.6 * 0.8);
+            t.FitWidth();
             return t;
         }
         public static TextNote Create(Document doc, ElementId viewId, XYZ position, double width, string text, TextNoteOptions options)
@@ -364,11 +371,12 @@ namespace Autodesk.Revit.DB
 
     public class IndependentTag : Element
     {
-        internal IndependentTag(Document doc) : base(doc) { }
+        internal IndependentTag(Document doc) : base(doc) { AddParam(BuiltInParameter.LEADER_LINE, "Leader Line", StorageType.Integer, () => hasLeader ? 1 : 0, v => HasLeader = (int)v != 0); }
         internal ElementId taggedId = ElementId.InvalidElementId;
         internal XYZ head = XYZ.Zero;
         public XYZ TagHeadPosition { get => head; set { var o = head; head = value; Changed("geometry", () => head = o); } }
-        internal bool HasLeader { get; set; }
+        internal bool hasLeader;
+        internal bool HasLeader { get => hasLeader; set { var o = hasLeader; hasLeader = value; Changed("param", () => hasLeader = o); } }
         public TagOrientation TagOrientation { get; set; } = TagOrientation.Horizontal;
         public string TagText => (Document.GetElement(taggedId))?.Name ?? "";
         public ElementId TaggedLocalElementId => taggedId;
@@ -382,7 +390,7 @@ namespace Autodesk.Revit.DB
             var tagged = doc.GetElement(referenceToTag);
             var cat = tagged?.Category == null ? BuiltInCategory.OST_MultiCategoryTags : TagCategory((BuiltInCategory)tagged.Category.Id.IntegerValue);
             if (tagMode == TagMode.TM_ADDBY_MULTICATEGORY) cat = BuiltInCategory.OST_MultiCategoryTags;
-            var t = new IndependentTag(doc) { OwnerViewId = ownerViewId, taggedId = tagged?.Id ?? ElementId.InvalidElementId, head = point, HasLeader = addLeader, TagOrientation = tagOrientation, IsMulticategoryTag = tagMode == TagMode.TM_ADDBY_MULTICATEGORY };
+            var t = new IndependentTag(doc) { OwnerViewId = ownerViewId, taggedId = tagged?.Id ?? ElementId.InvalidElementId, head = point, hasLeader = addLeader, TagOrientation = tagOrientation, IsMulticategoryTag = tagMode == TagMode.TM_ADDBY_MULTICATEGORY };
             t.category = doc.Settings.Categories.get_Item(cat);
             t.typeId = doc.elements.Values.OfType<FamilySymbol>().FirstOrDefault(s => s.Category?.Id.IntegerValue == (int)cat)?.Id ?? ElementId.InvalidElementId;
             return doc.AddElement(t);

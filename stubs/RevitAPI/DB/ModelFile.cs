@@ -18,7 +18,7 @@
 //   walltype    name= width=                      wall start= end= level= type= height=
 //   pipetype / ducttype / cabletraytype / conduittype  name= [shape=round|rect (ducts)]
 //   pipingsystem / ductsystem  name= class=<MEPSystemClassification> [abbr=]
-//   family      name= category=<OST_...> [part=<PartType>]
+//   family      name= category=<OST_...> [part=<PartType>] [params=a,b,...]  (instance length parameters, 0 at first)
 //   symbol      name= family= [category=]         (category defaults to the family's)
 //   pipe        start= end= diameter= [type=] [system=] [level=]
 //   duct        start= end= (width= height= | diameter=) [type=] [system=] [level=]
@@ -203,7 +203,7 @@ namespace Autodesk.Revit.DB
                     Add(st);
                     break;
                 case "family":
-                    Add(new Family(doc) { familyCategory = doc.Settings.Categories.get_Item((BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), Get("category", "OST_GenericModel"))) });
+                    Add(new Family(doc) { familyCategory = doc.Settings.Categories.get_Item((BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), Get("category", "OST_GenericModel"))) }).instanceParams.AddRange(Get("params", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
                     break;
                 case "symbol":
                     var fam = Named<Family>(doc, Get("family")) ?? throw new FormatException("no family " + Get("family"));
@@ -232,7 +232,7 @@ namespace Autodesk.Revit.DB
                 case "instance":
                     var parts = Get("symbol").Split(':');
                     var s = doc.elements.Values.OfType<FamilySymbol>().FirstOrDefault(x => x.FamilyName == parts[0] && (parts.Length < 2 || x.Name == parts[1])) ?? throw new FormatException("no symbol " + Get("symbol"));
-                    var fi = new FamilyInstance(doc) { typeId = s.Id, levelId = LevelOf() };
+                    var fi = new FamilyInstance(doc) { typeId = s.Id, levelId = LevelOf() }.WithFamilyParams();
                     ((LocationPoint)fi.location).point = Pt(Get("at", "0,0,0"));
                     ((LocationPoint)fi.location).rotation = Num(Get("rotation", "0")) * Math.PI / 180;
                     if (FamilyInstance.IsMep(s.Category)) fi.mepModel = s.partType != PartType.Undefined ? new MechanicalFitting(fi) { PartType = s.partType } : new MEPModel(fi);
@@ -280,7 +280,7 @@ namespace Autodesk.Revit.DB
                 case "textnotetype": Add(new TextNoteType(doc)).get_Parameter(BuiltInParameter.TEXT_SIZE).value = Num(Get("size", "2.5")) / Mm; break;
                 case "textnote":
                     var view = Named<View>(doc, Get("view")) ?? throw new FormatException("no view " + Get("view"));
-                    Add(new TextNote(doc) { OwnerViewId = view.Id, coord = Pt(Get("at")), text = Get("text").Replace("\\n", "\n"), typeId = Type<TextNoteType>("3.5mm").Id });
+                    Add(new TextNote(doc) { OwnerViewId = view.Id, coord = Pt(Get("at")), text = Get("text").Replace("\\n", "\n"), typeId = Type<TextNoteType>("3.5mm").Id }).FitWidth();
                     break;
                 case "detailcurve":
                     var dv = Named<View>(doc, Get("view")) ?? throw new FormatException("no view " + Get("view"));
@@ -342,7 +342,7 @@ namespace Autodesk.Revit.DB
                     case ConduitType _: sb.AppendLine($"conduittype{id} name={Q(e.Name)}"); break;
                     case MEPSystemType st: sb.AppendLine($"{(st is PipingSystemType ? "pipingsystem" : "ductsystem")}{id} name={Q(st.Name)} class={st.SystemClassification} abbr={Q(st.abbreviation)}"); break;
                     case TextNoteType tt: sb.AppendLine($"textnotetype{id} name={Q(tt.Name)} size={F(tt.get_Parameter(BuiltInParameter.TEXT_SIZE).AsDouble())}"); break;
-                    case Family f: sb.AppendLine($"family{id} name={Q(f.Name)} category={(BuiltInCategory)(f.familyCategory?.Id.IntegerValue ?? (int)BuiltInCategory.OST_GenericModel)}"); break;
+                    case Family f: sb.AppendLine($"family{id} name={Q(f.Name)} category={(BuiltInCategory)(f.familyCategory?.Id.IntegerValue ?? (int)BuiltInCategory.OST_GenericModel)}" + (f.instanceParams.Count > 0 ? " params=" + Q(string.Join(",", f.instanceParams)) : "")); break;
                     case FamilySymbol fs when fs.Family != null: sb.AppendLine($"symbol{id} name={Q(fs.Name)} family={Q(fs.Family.Name)}" + (fs.partType != PartType.Undefined ? " part=" + fs.partType : "")); break;
                     case Wall w: sb.AppendLine($"wall{id} start={P(w.LocationLine().GetEndPoint(0))} end={P(w.LocationLine().GetEndPoint(1))} level={N(w.levelId)} type={N(w.typeId)} height={F(w.height)}"); break;
                     case MEPCurve c when c is Pipe || c is Duct || c is CableTray || c is Conduit:

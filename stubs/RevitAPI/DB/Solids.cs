@@ -235,7 +235,7 @@ namespace Autodesk.Revit.DB
         {
             if (e is MEPCurve mc && mc.LineCurve is Line line)
             {
-                XYZ d = line.Direction, x = Math.Abs(d.Z) > 0.99 ? XYZ.BasisX : XYZ.BasisZ.CrossProduct(d).Normalize(), y = d.CrossProduct(x);
+                XYZ d = line.Direction, x = Math.Abs(d.Z) > 0.99 ? mc.Perpendicular : XYZ.BasisZ.CrossProduct(d).Normalize(), y = d.CrossProduct(x);
                 var poly = new List<XYZ>();
                 XYZ o = line.GetEndPoint(0);
                 if (mc.ProfileShape == ConnectorProfileType.Round)

@@ -46,6 +46,7 @@ namespace Lj.ExtendElementSet
             try
             {
                 StartPoint = ptStart;
+                ResetPoint = EResetPoint.eByAxis;
                 EndPoint = UiDoc.Selection.PickPoint(strPrompt);
                 
                 // The distance is measured after snapping, so it matches the previewed move.

@@ -737,7 +737,7 @@ namespace WELROREN.Command.LJLogic
                 LineExtend lineExtendZero = CommonHelp.SetZeroLine(curve as Line);
                 LineExtend lineExtendZero1 = CommonHelp.SetZeroLine(wallCurve as Line);
                 XYZ insB = lineExtendZero.IntersectionPoint(lineExtendZero1.Line);
-                XYZ insP = lineExtendZero.GetProject(insB);
+                insertPoint = lineBeam.GetProject(insB);
             }
             return insertPoint;
         }

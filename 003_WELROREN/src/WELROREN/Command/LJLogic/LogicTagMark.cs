@@ -628,8 +628,8 @@ namespace WELROREN.Command.LJLogic
                 bar.Text = "标记完成";
                 bar.AddStep();
             }
-            catch (Exception exDbg)
-            { Console.WriteLine("DBG " + exDbg);
+            catch
+            {
                 transFor.RollBack();
             }
         }
