@@ -1,7 +1,8 @@
 // Stands in for Revit's Autodesk.Revit.ApplicationServices (Application, ControlledApplication) and the
 // document events of Autodesk.Revit.DB.Events. OpenDocumentFile reads the stand-in's model file
-// (ModelFile.cs); NewProjectDocument makes an empty project with the default types. Simplified: there is
-// one application per host, version "2020", no shared parameter file unless one is set.
+// (ModelFile.cs), or an .rfa as a family document (Loading.cs); NewProjectDocument makes an empty project
+// with the default types. Simplified: there is one application per host, version "2020", no shared
+// parameter file unless one is set.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,7 +30,7 @@ namespace Autodesk.Revit.ApplicationServices
         public Document OpenDocumentFile(string path)
         {
             if (!System.IO.File.Exists(path)) throw new Exceptions.FileNotFoundException("The file does not exist: " + path);
-            var doc = ModelFile.Load(this, path);
+            var doc = System.IO.Path.GetExtension(path).Equals(".rfa", StringComparison.OrdinalIgnoreCase) ? Document.OpenFamilyFile(this, path) : ModelFile.Load(this, path);
             return doc;
         }
         public Document OpenDocumentFile(ModelPath path, OpenOptions options) => OpenDocumentFile(path.Path);

@@ -319,6 +319,7 @@ namespace Autodesk.Revit.DB
         // walls, MEP curves, instances with their connectors, notes, named parameters, connections)
         public static void Save(Document doc, string path)
         {
+            if (doc.IsFamilyDocument) { doc.SaveFamilyFile(path); return; }
             var sb = new StringBuilder("# stand-in model file (see ModelFile.cs)\n");
             var defaults = NewEmpty(null, "defaults").elements.Values.Where(e => e is ElementType || e is Family).Select(e => e.GetType().Name + ":" + e.Name).ToList();
             bool IsDefault(Element e) => defaults.Contains(e.GetType().Name + ":" + e.Name);

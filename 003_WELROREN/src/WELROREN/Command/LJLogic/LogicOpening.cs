@@ -284,8 +284,8 @@ namespace WELROREN.Command.LJLogic
                 transaction.Commit();
 
             }
-            catch (Exception exDbg)
-            { Console.WriteLine("DBG " + exDbg);
+            catch (Exception)
+            {
                 // Any exception rolls back every opening for this host, not only the one that
                 // failed.
                 transaction.RollBack();
