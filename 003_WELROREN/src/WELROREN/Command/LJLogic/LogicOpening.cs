@@ -724,6 +724,7 @@ namespace WELROREN.Command.LJLogic
                 Curve curved = (m_Wall.Location as LocationCurve).Curve;
                 LineExtend lineExtend2 = CommonHelp.SetZeroLine(curved as Line);
                 insertPoint = lineExtend.IntersectionPoint(lineExtend2.Line);
+                insertPoint = CommonHelp.SetZValue(insertPoint, curve.GetEndPoint(0).Z);
             }
             if (m_Wall is Floor)
             {

@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Plumbing;
+using JalleNia.CloudFamily.Utils;
+using WELROREN.Command.FormCmd;
+using WELROREN.Command.LJLogic;
+using WELROREN.DataModel;
+using WELROREN.Utils;
+using Xunit;
+
+/// <summary>
+/// Issue 7: cmdCreateOpening and cmdQuickSign refuse at their licence check (CommandTests); the logic behind them
+/// runs here on Data/Openings: wall.txt (wall 1030 along Y at x = 3000, crossed by DN100 pipe 1001 at 1000 mm and
+/// the 400x300 duct 1002 at 2000 mm; sleeve families 圆形套管:圆形 and 矩形套管:矩形, opening tags 生产结构标记:标签
+/// and 贯管标记:标签, beam type 梁:300x600), pair.txt (DN100 pipes 1001 and 1002 300 mm apart through wall 1030) and
+/// pipes.txt (DN100 pipes 1001 and 1002 300 mm apart along X, DN50 pipe 1003 alone; the pipe tag 标记 - 管道_系统缩写+直径).
+/// </summary>
+[Collection("RevitHost")]
+public class OpeningTests
+{
+    private const double Mm = 304.8;
+    private readonly RevitHost.Host host = new RevitHost.Host(TextWriter.Null);
+
+    private static string Data(string name, [CallerFilePath] string file = "") => Path.Combine(Path.GetDirectoryName(file), "Data", "Openings", name);
+
+    // The opening types are saved as the settings dialog saves them (the shipped table is empty), and the window
+    // opens on its last settings (nine entries: 留洞编号, 洞口标识 and 管线移位 come back ticked). The databases
+    // written (材料定额.db, and User.db for the labels' history) are put back afterwards.
+    private void Sleeve(params string[] picks)
+    {
+        string[] dbs = { Path.Combine(Product.DataLocation, "材料定额.db"), Product.UserDbDir };
+        foreach (string db in dbs) File.Copy(db, db + ".bak", true);
+        try
+        {
+            SqlLiteHelp.UpdateAllData(new List<AddTypePara>
+            {
+                new AddTypePara { Opens = "墙体开洞", Lines = "圆形", Familys = "圆形套管", FamilyTypes = "圆形" },
+                new AddTypePara { Opens = "墙体开洞", Lines = "矩形", Familys = "矩形套管", FamilyTypes = "矩形" },
+                new AddTypePara { Opens = "梁开洞", Lines = "圆形", Familys = "圆形套管", FamilyTypes = "圆形" },
+            });
+            SqlLiteHelp.WriteHistoryData("批量开洞", Enumerable.Repeat("是", 9).ToList());
+            RevitAPIUI.UIHost.Enqueue(picks);
+            new LogicOpening(host.UIApplication).Excute(null);
+        }
+        finally
+        {
+            SQLiteConnection.ClearAllPools();
+            foreach (string db in dbs) File.Copy(db + ".bak", db, true);
+        }
+    }
+
+    private static FamilyInstance SleeveOf(Document doc, string family) =>
+        doc.HostChanges.Added.OfType<FamilyInstance>().Single(i => i.Symbol.FamilyName == family);
+
+    [Fact]
+    public void LogicOpeningSleevesAndTagsEachCrossingOfThePickedWall()
+    {
+        Document doc = host.OpenModel(Data("wall.txt"));
+        Sleeve("1030");
+        // DN100 pipe: round sleeve rounded up a 100 mm step, filling the 200 mm wall likewise; labelled with its bottom
+        // less 50 mm (1000 - 100 - 50).
+        FamilyInstance round = SleeveOf(doc, "圆形套管");
+        Assert.True(((LocationPoint)round.Location).Point.IsAlmostEqualTo(new XYZ(3000 / Mm, 0, 1000 / Mm)));
+        Assert.Equal(200, round.LookupParameter("直径").AsDouble() * Mm, 3);
+        Assert.Equal(300, round.LookupParameter("填充宽度").AsDouble() * Mm, 3);
+        Assert.Equal("850", round.get_Parameter(BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS).AsString());
+        // 400x300 duct: rectangular sleeve 500 x 400.
+        FamilyInstance rect = SleeveOf(doc, "矩形套管");
+        Assert.Equal(500, rect.LookupParameter("高度度").AsDouble() * Mm, 3);
+        Assert.Equal(400, rect.LookupParameter("宽度").AsDouble() * Mm, 3);
+        // The plan view takes tags: each sleeve gets the pipe-crossing tag type 贯管标记:标签.
+        List<IndependentTag> tags = doc.HostChanges.Added.OfType<IndependentTag>().ToList();
+        Assert.Equal(new[] { round.Id, rect.Id }, tags.Select(t => t.TaggedLocalElementId));
+        Assert.All(tags, t => Assert.Equal("贯管标记", ((FamilySymbol)doc.GetElement(t.GetTypeId())).FamilyName));
+    }
+
+    [Fact]
+    public void LogicOpeningSleevesAPipeWhereItCrossesThePickedBeamAndTagsNothingIn3D()
+    {
+        Document doc = host.OpenModel(Data("wall.txt"));
+        FamilySymbol type = new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>().Single(s => s.Name == "300x600");
+        Element beam;
+        using (var t = new Transaction(doc, "beam"))
+        {
+            t.Start();
+            beam = doc.Create.NewFamilyInstance(Line.CreateBound(new XYZ(1500 / Mm, -1000 / Mm, 1100 / Mm), new XYZ(1500 / Mm, 1000 / Mm, 1100 / Mm)), type, doc.ActiveView.GenLevel, Autodesk.Revit.DB.Structure.StructuralType.Beam);
+            t.Commit();
+        }
+        host.UIApplication.ActiveUIDocument.ActiveView = new FilteredElementCollector(doc).OfClass(typeof(View3D)).Cast<View3D>().First();
+        Sleeve(beam.Id.IntegerValue.ToString());
+        // The sleeve sits where pipe 1001 crosses the beam's line, at the pipe's height.
+        Assert.True(((LocationPoint)SleeveOf(doc, "圆形套管").Location).Point.IsAlmostEqualTo(new XYZ(1500 / Mm, 0, 1000 / Mm)));
+        Assert.Empty(doc.HostChanges.Added.OfType<IndependentTag>());
+    }
+
+    [Fact]
+    public void QuickSignTagsParallelPipesOnOneLeaderAndALonePipeOnItsOwn()
+    {
+        Document doc = host.OpenModel(Data("pipes.txt"));
+        // In 逆索引 mode LogicTagMark.TagPipeMutil groups the picked pipes, lays out each group's tag
+        // (PipeMergeTagMarker.MarkMergedPipes) and draws it (doAnnotation). Its progress bar is owned by the
+        // process's main window, which Mono reports as 0 (Form.Show throws there), so the test runs those steps.
+        var logic = new LogicTagMark(host.UIApplication);
+        // The window's settings in that mode, and its default label settings for pipes (size only, font 3).
+        var info = new InfoSet { info2 = new PipeInfoSet { isSize = 1 }, nFontSize = 3 };
+        Type markerType = typeof(LogicTagMark).Assembly.GetType("WELROREN.Command.PipeMergeTag.PipeMergeTagMarker");
+        object marker = Activator.CreateInstance(markerType, host.UIApplication, new FrmPipeTagStruct { strSignTxt = "", nSignPreStyle = 2, nFontSize = 3 }, info);
+        var infos = new List<AnnotationInfo<Pipe>>();
+        List<Element> pipes = new FilteredElementCollector(doc).OfClass(typeof(Pipe)).ToList();
+        using (var t = new Transaction(doc, "tag"))
+        {
+            t.Start();
+            List<List<Element>> groups = new MarkOperation().GetParallel(doc, pipes);
+            Assert.Equal(new[] { 2, 1 }, groups.Select(g => g.Count));
+            foreach (List<Element> group in groups)
+                markerType.GetMethod("MarkMergedPipes").Invoke(marker, new object[] { group, infos, new List<RangeAnnotation>() });
+            typeof(LogicTagMark).GetMethod("doAnnotation", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(logic, new object[] { marker, doc, infos });
+            t.Commit();
+        }
+        // One pipe tag per pipe, of the merged-tag type; each group's leader lines and tags are grouped.
+        List<IndependentTag> tags = doc.HostChanges.Added.OfType<IndependentTag>().ToList();
+        Assert.Equal(new[] { 1001, 1002, 1003 }, tags.Select(t => t.TaggedLocalElementId.IntegerValue).OrderBy(i => i));
+        Assert.All(tags, t => Assert.Equal("标记 - 管道 _ 系统缩写 + 直径", doc.GetElement(t.GetTypeId()).Name));
+        Assert.Equal(2, doc.HostChanges.Added.OfType<Group>().Count());
+    }
+
+    [Fact]
+    public void MergedOpeningThroughAWallSitsAtThePipesHeight()
+    {
+        Document doc = host.OpenModel(Data("pair.txt"));
+        var logic = new LogicOpening(host.UIApplication);
+        // Merging (isHbHole) is set in the settings dialog FormOpenSet, opened modally from the window; the test hands
+        // the logic that setting as Excute does on each pass (m_set = the window's m_info).
+        typeof(LogicOpening).GetField("m_set", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(logic, new OpneSetInfo { isHbHole = true, nHbHoleDis = 250, lstPara = new List<AddTypePara>() });
+        logic.init(host.UIApplication, new List<Element> { doc.GetElement(new ElementId(1001)), doc.GetElement(new ElementId(1002)) }, doc.GetElement(new ElementId(1030)));
+        logic.ExcuteOpening(false);
+        // The pipes' 200 mm gap joins them: one rectangular opening spanning both along the wall, one pipe high.
+        FamilyInstance merged = SleeveOf(doc, "矩形套管");
+        Assert.Equal(400, merged.LookupParameter("高度度").AsDouble() * Mm, 3);
+        Assert.Equal(100, merged.LookupParameter("宽度").AsDouble() * Mm, 3);
+        Assert.Equal(1000, ((LocationPoint)merged.Location).Point.Z * Mm, 3);
+    }
+}
