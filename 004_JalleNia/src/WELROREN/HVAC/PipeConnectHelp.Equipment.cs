@@ -13,7 +13,7 @@ namespace WELROREN.HVAC
         /// <summary>Of the two halves of a split pipe, the one on the side of the source point.</summary>
         private Pipe ConnectTwoPipes(List<Pipe> halves, XYZ sourcePoint)
         {
-            return halves.OrderBy(p => ((LocationCurve)p.Location).Curve.Distance(sourcePoint)).First();
+            return JudgeSortRightLine(halves, sourcePoint).First();
         }
 
         /// <summary>Perpendicular runs are joined as on level pipes; the rise ratio does not change the route.</summary>

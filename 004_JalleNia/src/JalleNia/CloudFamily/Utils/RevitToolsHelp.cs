@@ -4164,7 +4164,7 @@ namespace JalleNia.CloudFamily.Utils
         // Written from its callers (PipeExtend): millimetres to feet, Revit's internal length unit.
         public static double MillimeterToFeetSharp(double millimeter)
         {
-            return millimeter / 304.8;
+            return CommonHelp.MMToFeet(millimeter);
         }
     }
 }

@@ -63,7 +63,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         /// <summary>An elbow already loaded in the document, if any.</summary>
         private bool TryLoadElbowSymbol(Document doc, out FamilySymbol familySymbol)
         {
-            familySymbol = new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).OfCategory(BuiltInCategory.OST_DuctFitting).Cast<FamilySymbol>().FirstOrDefault(s => s.FamilyName.Contains("弯头"));
+            familySymbol = RevitToolsHelp.GetContainNameElement(FamilyHelper.GetElementByCategory(doc, typeof(FamilySymbol), BuiltInCategory.OST_DuctFitting), "弯头") as FamilySymbol;
             return familySymbol != null;
         }
 
@@ -314,7 +314,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         private void ConnectDuctToConnector(Duct duct, Connector conn) => NewDuctSize(conn, duct, false);
 
         /// <summary>A second point on the terminal's axis, one foot out from its connector.</summary>
-        private XYZ GetAirTerminalEdgePoint(Connector conn) => conn.Origin + conn.CoordinateSystem.BasisZ;
+        private XYZ GetAirTerminalEdgePoint(Connector conn) => GetDuctTerminal2PipeCenterF(conn, 1);
 
         private XYZ TerminalDepthHeight(Connector conn) => GetAirTerminalEdgePoint(conn);
 
@@ -471,7 +471,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         private void ConnSideTerminalDuct(Connector conn, Duct duct, bool isNozzle) => QuotePipingSize(conn, duct, false);
 
         /// <summary>The point distance (feet) out along the connector's axis.</summary>
-        private XYZ GetOffsetPoint(Connector conn, double distance) => conn.Origin + conn.CoordinateSystem.BasisZ * distance;
+        private XYZ GetOffsetPoint(Connector conn, double distance) => GetDuctTerminal2PipeCenterF(conn, distance);
 
         private XYZ GetXYZForward(Connector conn, double distance) => GetOffsetPoint(conn, distance);
 
