@@ -3,7 +3,6 @@ using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
-using JalleNia.CloudFamily.RevitAPI2016;
 using Autodesk.Revit.DB.Mechanical;
 
 namespace JalleNia.CloudFamily.Utils.ConnectHelp
@@ -236,12 +235,12 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         list3.Add(RevitToolsHelp.GetElementCurve(list2[0], 0) + RevitToolsHelp.GetElementCurve(list2[0], 1) / 2);
                         list3.Add(RevitToolsHelp.GetElementCurve(list2[1], 0) + RevitToolsHelp.GetElementCurve(list2[1], 1) / 2);
                         list3.Add(RevitToolsHelp.GetElementCurve(list2[2], 0) + RevitToolsHelp.GetElementCurve(list2[2], 1) / 2);
-                        if (connectorSharpName == ConnectorSharp.Round.ToString())
+                        if (connectorSharpName == RevitToolsHelp.RoundDuctSymbol())
                         {
                             ConnectDuctManage connectDuctManage = new ConnectDuctManage();
                             connectDuctsByFitting.IsConnecteddByRoundAngleTee(list2, list3, text, ref connMSG, alignType);
                         }
-                        else if (connectorSharpName == ConnectorSharp.Rect.ToString())
+                        else if (connectorSharpName == RevitToolsHelp.RectDuctSymbol())
                         {
                             text = "风管不在同一轴线上";
 
@@ -308,13 +307,13 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         list3.Add(RevitToolsHelp.GetElementCurve(list2[0], 0) + RevitToolsHelp.GetElementCurve(list2[0], 1) / 2);
                         list3.Add(RevitToolsHelp.GetElementCurve(list2[1], 0) + RevitToolsHelp.GetElementCurve(list2[1], 1) / 2);
                         list3.Add(RevitToolsHelp.GetElementCurve(list2[2], 0) + RevitToolsHelp.GetElementCurve(list2[2], 1) / 2);
-                        if (connectorSharpName == ConnectorSharp.Round.ToString())
+                        if (connectorSharpName == RevitToolsHelp.RoundDuctSymbol())
                         {
                             ConnectDuctManage connectDuctManage = new ConnectDuctManage();
                             text = "风管不在同一轴线上";
                             connectDuctsByFitting.IsConnecteddByRoundAngleTee(list2, list3, text, ref connMSG, alignType);
                         }
-                        else if (connectorSharpName == ConnectorSharp.Rect.ToString())
+                        else if (connectorSharpName == RevitToolsHelp.RectDuctSymbol())
                         {
                             text = "风管不在同一轴线上";
 
