@@ -10,6 +10,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
+using JalleNia.CloudFamily.Utils;
 using UIApplication = Autodesk.Revit.UI.UIApplication;
 using Form = System.Windows.Forms.Form;
 
@@ -119,7 +120,7 @@ namespace WELROREN.Command.FormCmd
 
         private object[] Names(Type elementClass)
         {
-            return new FilteredElementCollector(doc).OfClass(elementClass).ToElements().Select(e => (object)e.Name).Distinct().ToArray();
+            return RevitToolsHelp.GetElementNameByClass(elementClass, doc).Distinct().ToArray<object>();
         }
 
         /// <summary>

@@ -6,7 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using JalleNia.CloudFamily.Utils;
@@ -38,9 +37,8 @@ namespace WELROREN.Command.FormCmd
             dataGridView1.CellDoubleClick += dataGridView1_CellDoubleClick;
             foreach (Element room in rooms)
             {
-                List<Curve> curves = (room as SpatialElement).GetBoundarySegments(new SpatialElementBoundaryOptions())
-                    .FirstOrDefault()?.Select(s => s.GetCurve()).ToList();
-                double height = curves == null || curves.Count == 0 ? 0 : RevitHelper.GetHeightElement(uiapp, curves);
+                List<Curve> curves = RevitToolsHelp.GetSpaceOrRoomBoundaryCurve(room);
+                double height = curves.Count == 0 ? 0 : RevitHelper.GetHeightElement(uiapp, curves);
                 AddRow(new RoomInfo { elem = room, roomName = room.Name, roomNum = (room as SpatialElement).Number, Height = height, RoomCount = 1 });
             }
             if (parking.Count > 0)

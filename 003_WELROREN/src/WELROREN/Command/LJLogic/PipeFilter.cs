@@ -1,23 +1,10 @@
 // Written from its caller (LogicPipeDeri picks "a pipe" with it); the first commit names it but has it nowhere.
-using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Plumbing;
-using Autodesk.Revit.UI.Selection;
-
 namespace JalleNia.CloudFamily.Utils.FilterElement
 {
     /// <summary>
-    /// Lets only pipes be picked, as whole elements.
+    /// Lets only pipes be picked, as whole elements: 004's pipe filter under the name LogicPipeDeri uses.
     /// </summary>
-    public class PipeFilter : ISelectionFilter
+    public class PipeFilter : MepCurveSelectionFilterHelp2
     {
-        public bool AllowElement(Element elem)
-        {
-            return elem is Pipe;
-        }
-
-        public bool AllowReference(Reference reference, XYZ position)
-        {
-            return false;
-        }
     }
 }

@@ -3,6 +3,7 @@
 // between the two centre lines at the point where they pass closest in plan.
 using System;
 using Autodesk.Revit.DB;
+using JalleNia.CloudFamily.Utils;
 
 namespace WELROREN.Command.LJLogic
 {
@@ -30,11 +31,9 @@ namespace WELROREN.Command.LJLogic
             Line crossLine = (crossElement.Location as LocationCurve).Curve as Line;
             if (mainLine == null || crossLine == null)
                 return false;
-            Line mainFlat = Flatten(mainLine), crossFlat = Flatten(crossLine);
-            IntersectionResultArray results;
-            if (mainFlat.Intersect(crossFlat, out results) != SetComparisonResult.Overlap || results == null || results.Size == 0)
+            XYZ crossing = CommonHelp.SetZeroLine(mainLine).IntersectionPoint(CommonHelp.SetZeroLine(crossLine).Line);
+            if (crossing == null)
                 return false;
-            XYZ crossing = results.get_Item(0).XYZPoint;
             interval = Math.Abs(HeightAt(mainLine, crossing) - HeightAt(crossLine, crossing));
             return interval > 1e-9;
         }
@@ -46,12 +45,6 @@ namespace WELROREN.Command.LJLogic
             XYZ run = new XYZ(p1.X - p0.X, p1.Y - p0.Y, 0);
             double f = new XYZ(planPoint.X - p0.X, planPoint.Y - p0.Y, 0).DotProduct(run) / run.DotProduct(run);
             return p0.Z + f * (p1.Z - p0.Z);
-        }
-
-        private static Line Flatten(Line line)
-        {
-            XYZ p0 = line.GetEndPoint(0), p1 = line.GetEndPoint(1);
-            return Line.CreateBound(new XYZ(p0.X, p0.Y, 0), new XYZ(p1.X, p1.Y, 0));
         }
     }
 }

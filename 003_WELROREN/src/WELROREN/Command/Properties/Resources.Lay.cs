@@ -12,7 +12,7 @@ namespace WELROREN.Command.Properties
         /// </summary>
         internal static Image ConfirmImage()
         {
-            return new Bitmap(16, 16);
+            return Blank();
         }
     }
 }
