@@ -10,7 +10,6 @@ namespace Autodesk.Windows
     {
         public static RibbonControl Ribbon { get; } = new RibbonControl();
         public static event EventHandler<Autodesk.Internal.Windows.RibbonItemExecutedEventArgs> ItemExecuted;
-        public static void RaiseItemExecuted(RibbonItem item) => ItemExecuted?.Invoke(null, new Autodesk.Internal.Windows.RibbonItemExecutedEventArgs(item));
     }
 
     public class RibbonControl

@@ -30,7 +30,6 @@ namespace Autodesk.Revit.UI
     {
         public ExternalCommandData(UIApplication application) { Application = application; }
         public UIApplication Application { get; }
-        public IDictionary<string, string> JournalData { get; set; } = new Dictionary<string, string>();
         public View View => Application.ActiveUIDocument?.ActiveView;
     }
 
@@ -106,7 +105,7 @@ namespace Autodesk.Revit.UI
             UIHost.Panes[id.Guid] = new DockablePane(id, title, data);
         }
 
-        static Autodesk.Windows.RibbonTab FindTab(string name) => Autodesk.Windows.ComponentManager.Ribbon.Tabs.FirstOrDefault(t => t.Id == name);
+        static Autodesk.Windows.RibbonTab FindTab(string name) => Autodesk.Windows.ComponentManager.Ribbon.FindTab(name);
         static Autodesk.Windows.RibbonTab AddTab(string name)
         {
             var tab = new Autodesk.Windows.RibbonTab { Id = name, Name = name, Title = name };
@@ -128,7 +127,6 @@ namespace Autodesk.Revit.UI
         public Selection.Selection Selection { get; }
         public UIApplication Application => new UIApplication(Document.Application);
         public View ActiveView { get => Document.ActiveView; set => Document.ActiveView = value; }
-        public View ActiveGraphicalView => Document.ActiveView;
 
         public IList<UIView> GetOpenUIViews()
         {
@@ -142,7 +140,6 @@ namespace Autodesk.Revit.UI
         public void ShowElements(Element element) => ShowElements(element.Id);
         public void ShowElements(ElementSet elements) => ShowElements(elements.Cast<Element>().Select(e => e.Id).ToList());
         public void ShowElements(ICollection<ElementId> elementIds) => UIHost.Log("[ShowElements] " + string.Join(",", elementIds.Select(i => i.IntegerValue)));
-        public void RefreshActiveView() { }
 
         // Places one instance at each point at the head of the pick queue; no point there is Esc at once.
         public void PromptForFamilyInstancePlacement(FamilySymbol familySymbol)

@@ -11,5 +11,4 @@ namespace Autodesk.Revit.UI.Events
     }
 
     public class ComboBoxDropDownClosedEventArgs : EventArgs { }
-    public class ComboBoxDropDownOpenedEventArgs : EventArgs { }
 }

@@ -52,7 +52,6 @@ namespace Autodesk.Revit.UI
     public class DockablePaneState
     {
         public DockPosition DockPosition { get; set; } = DockPosition.Tabbed;
-        public DockablePaneId TabBehind { get; set; }
     }
 
     public interface IDockablePaneProvider
@@ -75,9 +74,7 @@ namespace Autodesk.Revit.UI
         internal DockablePane(DockablePaneId id, string title, DockablePaneProviderData data) { Id = id; this.title = title; shown = data.VisibleByDefault; }
         bool shown;
         public DockablePaneId Id { get; }
-        public string GetTitle() => title;
         public bool IsShown() => shown;
         public void Show() { shown = true; UIHost.Log("[DockablePane] show " + title); }
-        public void Hide() { shown = false; UIHost.Log("[DockablePane] hide " + title); }
     }
 }

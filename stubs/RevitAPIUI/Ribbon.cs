@@ -20,8 +20,6 @@ namespace Autodesk.Revit.UI
         public string Text { get; set; }
         public string ToolTip { get; set; }
         public string LongDescription { get; set; }
-        object toolTipImage;
-        public ImageSource ToolTipImage { get => (ImageSource)toolTipImage; set => toolTipImage = value; }
     }
 
     public abstract class ButtonData : RibbonItemData
@@ -83,8 +81,6 @@ namespace Autodesk.Revit.UI
             return item;
         }
 
-        public IList<RibbonItem> AddStackedItems(RibbonItemData item1, RibbonItemData item2) => new List<RibbonItem> { AddItem(item1), AddItem(item2) };
-        public IList<RibbonItem> AddStackedItems(RibbonItemData item1, RibbonItemData item2, RibbonItemData item3) => new List<RibbonItem> { AddItem(item1), AddItem(item2), AddItem(item3) };
         public void AddSeparator() => native.Source.Items.Add(new W.RibbonSeparator());
         public IList<RibbonItem> GetItems() => items.ToList();
     }
@@ -152,7 +148,7 @@ namespace Autodesk.Revit.UI
         internal PulldownButton(PulldownButtonData data, W.RibbonListButton native = null) : base(data, native ?? new W.RibbonListButton()) { }
         public override RibbonItemType ItemType => RibbonItemType.PulldownButton;
 
-        public virtual PushButton AddPushButton(PushButtonData buttonData)
+        public PushButton AddPushButton(PushButtonData buttonData)
         {
             var b = new PushButton(buttonData);
             buttons.Add(b);
@@ -167,14 +163,6 @@ namespace Autodesk.Revit.UI
     {
         internal SplitButton(SplitButtonData data) : base(data, new W.RibbonSplitButton()) { }
         public override RibbonItemType ItemType => RibbonItemType.SplitButton;
-        public bool IsSynchronizedWithCurrentItem { get; set; } = true;
-        public PushButton CurrentButton { get; set; }
-        public override PushButton AddPushButton(PushButtonData buttonData)
-        {
-            PushButton b = base.AddPushButton(buttonData);
-            if (CurrentButton == null) CurrentButton = b;
-            return b;
-        }
     }
 
     public class ComboBoxMember
@@ -193,7 +181,6 @@ namespace Autodesk.Revit.UI
         public override RibbonItemType ItemType => RibbonItemType.ComboBox;
         public event EventHandler<ComboBoxCurrentChangedEventArgs> CurrentChanged;
         public event EventHandler<ComboBoxDropDownClosedEventArgs> DropDownClosed;
-        public event EventHandler<ComboBoxDropDownOpenedEventArgs> DropDownOpened;
 
         public ComboBoxMember AddItem(ComboBoxMemberData memberData)
         {
@@ -203,7 +190,6 @@ namespace Autodesk.Revit.UI
             if (current == null) current = m;
             return m;
         }
-        public IList<ComboBoxMember> AddItems(IList<ComboBoxMemberData> memberDatas) => memberDatas.Select(AddItem).ToList();
         public IList<ComboBoxMember> GetItems() => members.ToList();
 
         public ComboBoxMember Current
@@ -217,9 +203,5 @@ namespace Autodesk.Revit.UI
                 if (old != value) CurrentChanged?.Invoke(this, new ComboBoxCurrentChangedEventArgs(old, value));
             }
         }
-
-        // What the user's opening and closing of the drop-down does.
-        public void OpenDropDown() => DropDownOpened?.Invoke(this, new ComboBoxDropDownOpenedEventArgs());
-        public void CloseDropDown() => DropDownClosed?.Invoke(this, new ComboBoxDropDownClosedEventArgs());
     }
 }

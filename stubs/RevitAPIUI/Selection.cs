@@ -16,9 +16,6 @@ namespace Autodesk.Revit.UI.Selection
 {
     public enum ObjectType { Nothing = 0, Element = 1, PointOnElement = 2, Edge = 3, Face = 4, LinkedElement = 5, Subelement = 6 }
 
-    [System.Flags]
-    public enum ObjectSnapTypes { None = 0, Endpoints = 1, Midpoints = 2, Nearest = 4, WorkPlaneGrid = 8, Intersections = 16, Centers = 32, Perpendicular = 64, Tangents = 128, Quadrants = 256, Points = 512, CentersOfInternalArcs = 1024 }
-
     public enum PickBoxStyle { Crossing = 0, Enclosing = 1, Directional = 2 }
 
     public interface ISelectionFilter
@@ -69,10 +66,8 @@ namespace Autodesk.Revit.UI.Selection
                 .GroupBy(r => r.ElementId.IntegerValue).Select(g => g.First()).ToList();
         }
 
-        public XYZ PickPoint() => PickPoint(ObjectSnapTypes.None, null);
-        public XYZ PickPoint(string statusPrompt) => PickPoint(ObjectSnapTypes.None, statusPrompt);
-        public XYZ PickPoint(ObjectSnapTypes snapSettings) => PickPoint(snapSettings, null);
-        public XYZ PickPoint(ObjectSnapTypes snapSettings, string statusPrompt)
+        public XYZ PickPoint() => PickPoint(null);
+        public XYZ PickPoint(string statusPrompt)
         {
             XYZ point = Next(statusPrompt, p => p.IsPoint).Point;
             Hover(point);
@@ -104,20 +99,22 @@ namespace Autodesk.Revit.UI.Selection
         public IList<Element> PickElementsByRectangle(ISelectionFilter selectionFilter, string statusPrompt)
         {
             // A rectangle, two points in a row, or a run of elements (as if they were what the rectangle caught).
-            PickInput first = Next(statusPrompt, p => p.IsElement || p.IsRectangle || p.IsPoint && UIHost.Picks.Count > 1 && UIHost.Picks.ElementAt(1).IsPoint);
+            PickInput first = Next(statusPrompt, p => p.IsElement || IsCorners(p));
             if (first.IsElement)
                 return Run(first, statusPrompt).Select(p => Doc.GetElement(p.Id)).Where(e => e != null && (selectionFilter == null || selectionFilter.AllowElement(e))).Distinct().ToList();
-            XYZ corner2 = first.IsRectangle ? first.Point2 : Next(statusPrompt, p => p.IsPoint).Point;
-            return InBox(first.Point, corner2, selectionFilter);
+            return InBox(first.Point, SecondCorner(first, statusPrompt), selectionFilter);
         }
 
         public PickedBox PickBox(PickBoxStyle style) => PickBox(style, null);
         public PickedBox PickBox(PickBoxStyle style, string statusPrompt)
         {
-            PickInput first = Next(statusPrompt, p => p.IsRectangle || p.IsPoint && UIHost.Picks.Count > 1 && UIHost.Picks.ElementAt(1).IsPoint);
-            XYZ corner2 = first.IsRectangle ? first.Point2 : Next(statusPrompt, p => p.IsPoint).Point;
-            return new PickedBox(first.Point, corner2);
+            PickInput first = Next(statusPrompt, IsCorners);
+            return new PickedBox(first.Point, SecondCorner(first, statusPrompt));
         }
+
+        // A box is a queued rectangle, or two points in a row (the head of the queue and the pick after it).
+        static bool IsCorners(PickInput head) => head.IsRectangle || head.IsPoint && UIHost.Picks.Count > 1 && UIHost.Picks.ElementAt(1).IsPoint;
+        static XYZ SecondCorner(PickInput first, string prompt) => first.IsRectangle ? first.Point2 : Next(prompt, p => p.IsPoint).Point;
 
         // The first answer and the elements queued right after it (the picks before "Finish").
         static IEnumerable<PickInput> Run(PickInput first, string prompt)
