@@ -2,7 +2,7 @@
 // document events of Autodesk.Revit.DB.Events. OpenDocumentFile reads the stand-in's model file
 // (ModelFile.cs), or an .rfa as a family document (Loading.cs); NewProjectDocument makes an empty project
 // with the default types. Simplified: there is one application per host, version "2020", no shared
-// parameter file unless one is set.
+// parameter file.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,9 +20,7 @@ namespace Autodesk.Revit.ApplicationServices
         public Application() { UpdaterRegistry.Reset(); }
         public string VersionNumber => "2020";
         public string VersionName => "Autodesk Revit 2020";
-        internal string VersionBuild => "20190327_2315(x64)";
         public ProductType Product => ProductType.Revit;
-        internal string SharedParametersFilename { get; set; } = "";
         public Color BackgroundColor { get; set; } = new Color(255, 255, 255);
         public Creation.Application Create { get; } = new Creation.Application();
         public void Dispose() { }
@@ -62,8 +60,6 @@ namespace Autodesk.Revit.ApplicationServices
         internal Application Application { get; }
         public string VersionNumber => Application.VersionNumber;
         public string VersionName => Application.VersionName;
-        internal string VersionBuild => Application.VersionBuild;
-        internal string SharedParametersFilename { get => Application.SharedParametersFilename; set => Application.SharedParametersFilename = value; }
         public Creation.Application Create => Application.Create;
         public event EventHandler<DocumentChangedEventArgs> DocumentChanged { add => Application.DocumentChanged += value; remove => Application.DocumentChanged -= value; }
         public event EventHandler<DocumentSavingAsEventArgs> DocumentSavingAs { add => Application.DocumentSavingAs += value; remove => Application.DocumentSavingAs -= value; }

@@ -1,5 +1,5 @@
 // Stands in for Revit's creation factories (Autodesk.Revit.Creation): Document (NewFamilyInstance, fittings,
-// detail curves, dimensions, groups...), FamilyItemFactory and Application (geometry helpers).
+// detail curves, dimensions, groups...) and Application (geometry helpers).
 // Simplified: a fitting's connectors sit on the connectors it joins (the joined curves are not trimmed);
 // a fitting's symbol is the routing preference of the first joined curve's type when one is set.
 using System;
@@ -149,24 +149,21 @@ namespace Autodesk.Revit.Creation
             var d = DB.Mechanical.FlexDuct.Create(doc, ElementId.InvalidElementId, ductType.Id, ElementId.InvalidElementId, points);
             return d;
         }
-        public FlexDuct NewFlexDuct(Connector connector1, Connector connector2, DB.Mechanical.FlexDuctType ductType)
-        {
-            var d = NewFlexDuct(new List<XYZ> { connector1.Origin, connector2.Origin }, ductType);
-            d.ConnectorManager.Lookup(0).ConnectTo(connector1);
-            d.ConnectorManager.Lookup(1).ConnectTo(connector2);
-            return d;
-        }
+        public FlexDuct NewFlexDuct(Connector connector1, Connector connector2, DB.Mechanical.FlexDuctType ductType) =>
+            Join(NewFlexDuct(new List<XYZ> { connector1.Origin, connector2.Origin }, ductType), connector1, connector2);
         public FlexPipe NewFlexPipe(IList<XYZ> points, DB.Plumbing.FlexPipeType pipeType)
         {
             var p = new DB.Plumbing.FlexPipe(doc) { Points = points.ToList() };
             return MEPCurve.Setup(p, pipeType.Id, ElementId.InvalidElementId, points.First(), points.Last());
         }
-        public FlexPipe NewFlexPipe(Connector connector1, Connector connector2, DB.Plumbing.FlexPipeType pipeType)
+        public FlexPipe NewFlexPipe(Connector connector1, Connector connector2, DB.Plumbing.FlexPipeType pipeType) =>
+            Join(NewFlexPipe(new List<XYZ> { connector1.Origin, connector2.Origin }, pipeType), connector1, connector2);
+        // a flex curve drawn between two connectors is joined to both
+        static T Join<T>(T curve, Connector connector1, Connector connector2) where T : MEPCurve
         {
-            var p = NewFlexPipe(new List<XYZ> { connector1.Origin, connector2.Origin }, pipeType);
-            p.ConnectorManager.Lookup(0).ConnectTo(connector1);
-            p.ConnectorManager.Lookup(1).ConnectTo(connector2);
-            return p;
+            curve.ConnectorManager.Lookup(0).ConnectTo(connector1);
+            curve.ConnectorManager.Lookup(1).ConnectTo(connector2);
+            return curve;
         }
         public Options NewGeometryOptions() => new Options();
     }
@@ -177,11 +174,6 @@ namespace Autodesk.Revit.Creation
         internal XYZ Location; internal FamilySymbol Symbol; internal Level Level; internal StructuralType StructuralType;
     }
 
-    public class FamilyItemFactory : ItemFactoryBase
-    {
-        internal FamilyItemFactory(DB.Document doc) : base(doc) { }
-    }
-
     public class Application
     {
         public Options NewGeometryOptions() => new Options();
@@ -190,14 +182,6 @@ namespace Autodesk.Revit.Creation
 
 namespace Autodesk.Revit.DB
 {
-    public class DetailCurveArray : System.Collections.IEnumerable
-    {
-        internal readonly List<DetailCurve> Items = new List<DetailCurve>();
-        public int Size => Items.Count;
-        public DetailCurve get_Item(int i) => Items[i];
-        public System.Collections.IEnumerator GetEnumerator() => Items.GetEnumerator();
-    }
-
     public class Opening : Element
     {
         internal Opening(Document doc) : base(doc) { }

@@ -94,7 +94,8 @@ namespace Autodesk.Revit.DB
                 return bb.Max.Z >= plan.GenLevel.Elevation - 1e-6 && bb.Min.Z <= plan.TopOfRange + 1e-6;
             if (view is View3D v3 && v3.sectionBox is BoundingBoxXYZ box)
             {
-                var pts = (from x in new[] { bb.Min.X, bb.Max.X } from y in new[] { bb.Min.Y, bb.Max.Y } from z in new[] { bb.Min.Z, bb.Max.Z } select box.Transform.Inverse.OfPoint(new XYZ(x, y, z))).ToList();
+                var inv = box.Transform.Inverse;
+                var pts = (from x in new[] { bb.Min.X, bb.Max.X } from y in new[] { bb.Min.Y, bb.Max.Y } from z in new[] { bb.Min.Z, bb.Max.Z } select inv.OfPoint(new XYZ(x, y, z))).ToList();
                 return pts.Max(p => p.X) >= box.Min.X - 1e-6 && pts.Min(p => p.X) <= box.Max.X + 1e-6 && pts.Max(p => p.Y) >= box.Min.Y - 1e-6 && pts.Min(p => p.Y) <= box.Max.Y + 1e-6
                     && pts.Max(p => p.Z) >= box.Min.Z - 1e-6 && pts.Min(p => p.Z) <= box.Max.Z + 1e-6;
             }

@@ -23,7 +23,6 @@ namespace Autodesk.Revit.DB
         {
             Application = app; Title = title; IsFamilyDocument = isFamily;
             Create = new Creation.Document(this);
-            FamilyCreate = new Creation.FamilyItemFactory(this);
             app?.documents.Add(this);
             HostChanges = new HostChangeLog(this);
             Settings.Categories.doc = this;
@@ -31,7 +30,6 @@ namespace Autodesk.Revit.DB
 
         public Application Application { get; }
         public Creation.Document Create { get; }
-        internal Creation.FamilyItemFactory FamilyCreate { get; }
         public Settings Settings { get; } = new Settings();
         internal Guid Guid { get; } = Guid.NewGuid();
         public string Title { get; internal set; }

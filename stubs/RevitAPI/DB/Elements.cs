@@ -55,6 +55,7 @@ namespace Autodesk.Revit.DB
         public virtual Category Category => category;
         public virtual Location Location => location;
         public virtual ElementId LevelId => levelId;
+        internal double LevelElevation => (Document.GetElement(levelId) as Level)?.Elevation ?? 0;
         public ElementId OwnerViewId { get; internal set; } = ElementId.InvalidElementId;
         public bool ViewSpecific => OwnerViewId != ElementId.InvalidElementId;
         internal ElementId GroupId { get; set; } = ElementId.InvalidElementId;
@@ -172,18 +173,6 @@ namespace Autodesk.Revit.DB
     public class ParameterSetIterator : CurveArrayIterator
     {
         internal ParameterSetIterator(IList items) : base(items) { }
-    }
-
-    public class ParameterMap : IEnumerable
-    {
-        readonly Dictionary<string, Parameter> map = new Dictionary<string, Parameter>();
-        public int Size => map.Count;
-        public bool IsEmpty => map.Count == 0;
-        public bool Contains(string key) => map.ContainsKey(key);
-        public void Insert(string key, Parameter p) { if (!map.ContainsKey(key)) map[key] = p; }
-        public Parameter get_Item(string key) => map[key];
-        [System.Runtime.CompilerServices.IndexerName("Indexed")] public Parameter this[string key] => map[key];
-        public IEnumerator GetEnumerator() => map.Values.GetEnumerator();
     }
 
     public class Parameter : APIObject

@@ -41,7 +41,6 @@ namespace Autodesk.Revit.DB
         public bool IsActive => active;
         public void Activate() { if (active) return; active = true; Changed("active", () => active = false); }
         internal override bool DeletedWith(Element owner) => owner.Id == familyId;
-        public override ElementType Duplicate(string name) { var s = (FamilySymbol)base.Duplicate(name); return s; }
     }
 
     public class Instance : Element
@@ -73,7 +72,6 @@ namespace Autodesk.Revit.DB
             AddParam(BuiltInParameter.FAMILY_TOP_LEVEL_OFFSET_PARAM, "Top Offset", StorageType.Double);
             AddParam(BuiltInParameter.RBS_SYSTEM_NAME_PARAM, "System Name", StorageType.String, () => MEPModel?.ConnectorManager.list.Select(c => c.MEPSystem?.Name).FirstOrDefault(n => n != null) ?? "");
         }
-        double LevelElevation => (Document.GetElement(levelId) as Level)?.Elevation ?? 0;
         double Offset
         {
             get => ((LocationPoint)location).point.Z - LevelElevation;
@@ -106,17 +104,14 @@ namespace Autodesk.Revit.DB
         internal override double HalfSize => Math.Max(0.5, MEPModel?.ConnectorManager.list.Select(c => Math.Max(c.radius, Math.Max(c.width, c.height) / 2)).DefaultIfEmpty(0).Max() ?? 0);
         internal override IEnumerable<XYZ> GeometryPoints() => base.GeometryPoints().Concat(MEPModel?.ConnectorManager.list.Select(c => c.Origin) ?? Enumerable.Empty<XYZ>());
         internal override bool DeletedWith(Element owner) => base.DeletedWith(owner) || hostId == owner.Id;
-        internal override void BeforeDelete()
-        {
-            if (mepModel != null) foreach (var c in mepModel.ConnectorManager.list) foreach (var r in c.refs.ToList()) c.DisconnectFrom(r);
-        }
+        internal override void BeforeDelete() => mepModel?.ConnectorManager.DisconnectAll();
         internal override void AfterClone(Element source)
         {
             var src = ((FamilyInstance)source).mepModel;
             if (src == null) return;
             mepModel = src is MechanicalFitting mf ? new MechanicalFitting(this) { PartType = mf.PartType } : new MEPModel(this);
             foreach (var c in src.ConnectorManager.list)
-                mepModel.ConnectorManager.list.Add(new Connector(this, c.Id, c.Domain, c.shape) { localOrigin = c.localOrigin, localDir = c.localDir, radius = c.radius, width = c.width, height = c.height, ConnectorType = c.ConnectorType });
+                mepModel.ConnectorManager.list.Add(c.CopyFor(this, c.Id));
         }
         internal override bool ApplyTransform(Transform t)
         {
@@ -146,7 +141,7 @@ namespace Autodesk.Revit.DB
                     ? new MechanicalFitting(fi) { PartType = symbol.partType } : new MEPModel(fi);
                 int i = 1;
                 foreach (var c in symbol.connectorTemplate)
-                    fi.mepModel.ConnectorManager.list.Add(new Connector(fi, i++, c.Domain, c.shape) { localOrigin = c.localOrigin, localDir = c.localDir, radius = c.radius, width = c.width, height = c.height, ConnectorType = c.ConnectorType });
+                    fi.mepModel.ConnectorManager.list.Add(c.CopyFor(fi, i++));
             }
             return doc.AddElement(fi);
         }

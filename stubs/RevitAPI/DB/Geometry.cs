@@ -168,7 +168,6 @@ namespace Autodesk.Revit.DB
             uv = new UV(d.DotProduct(XVec), d.DotProduct(YVec));
             distance = Math.Abs(d.DotProduct(Normal));
         }
-        internal XYZ ProjectPoint(XYZ p) => p - Normal * (p - Origin).DotProduct(Normal);
     }
 
     public class Surface : APIObject { }
@@ -265,7 +264,6 @@ namespace Autodesk.Revit.DB
             return new IntersectionResult { XYZPoint = q, Parameter = t, Distance = best };
         }
         public double Distance(XYZ point) => Project(point).Distance;
-        internal bool IsInside(double raw, out int end) { end = -1; return IsInside(raw); }
         public void MakeBound(double start, double end) { p0 = start; p1 = end; IsBound = true; }
         public void MakeUnbound() { if (this is Arc) { p0 = 0; p1 = 2 * Math.PI; } IsBound = false; }
         public Curve Clone() => Copy();
@@ -315,7 +313,6 @@ namespace Autodesk.Revit.DB
                 XYZ n = d1.CrossProduct(d2);
                 if (n.GetLength() < 1e-9)
                 {
-                    if (b.Distance(a.Origin) > 1e-6 && a.Distance(b.Origin) > 1e-6 && (a.IsBound || b.IsBound ? ColinearDistance(a, b) > 1e-6 : true)) return SetComparisonResult.Disjoint;
                     if (ColinearDistance(a, b) > 1e-6) return SetComparisonResult.Disjoint;
                     if (!a.IsBound || !b.IsBound) return SetComparisonResult.Equal;
                     double s0 = a.ProjectRaw(b.GetEndPoint(0)), s1 = a.ProjectRaw(b.GetEndPoint(1));
@@ -420,8 +417,6 @@ namespace Autodesk.Revit.DB
         }
         public XYZ Center => center;
         public double Radius => radius;
-        internal XYZ XDirection => xDir;
-        internal XYZ YDirection => yDir;
         public XYZ Normal => xDir.CrossProduct(yDir).Normalize();
         public static Arc Create(XYZ center, double radius, double startAngle, double endAngle, XYZ xAxis, XYZ yAxis) => new Arc(center, radius, startAngle, endAngle, xAxis, yAxis);
         public static Arc Create(Plane plane, double radius, double startAngle, double endAngle) => new Arc(plane.Origin, radius, startAngle, endAngle, plane.XVec, plane.YVec);

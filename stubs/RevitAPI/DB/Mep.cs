@@ -30,7 +30,13 @@ namespace Autodesk.Revit.DB
         public Element Owner => owner;
         public Domain Domain { get; }
         public ConnectorType ConnectorType { get; internal set; } = ConnectorType.End;
-        public ConnectorManager ConnectorManager => (owner as MEPCurve)?.ConnectorManager ?? (owner as FamilyInstance)?.MEPModel?.ConnectorManager;
+        public ConnectorManager ConnectorManager => ManagerOf(owner);
+        // the connectors of a curve or of a family instance (null for other elements)
+        internal static ConnectorManager ManagerOf(Element e) => (e as MEPCurve)?.ConnectorManager ?? (e as FamilyInstance)?.MEPModel?.ConnectorManager;
+        // the domain of a connector on a family of this category (model file, family file)
+        internal static Domain DomainOf(BuiltInCategory cat) => cat.ToString().Contains("Duct") ? Domain.DomainHvac : cat.ToString().Contains("CableTray") || cat.ToString().Contains("Conduit") ? Domain.DomainCableTrayConduit : Domain.DomainPiping;
+        // a copy of this connector (template or source) on another element
+        internal Connector CopyFor(Element newOwner, int id) => new Connector(newOwner, id, Domain, shape) { localOrigin = localOrigin, localDir = localDir, radius = radius, width = width, height = height, ConnectorType = ConnectorType };
         public string Description { get; internal set; } = "";
         public FlowDirectionType Direction { get; internal set; } = FlowDirectionType.Bidirectional;
         public double Angle { get; set; }
@@ -147,6 +153,7 @@ namespace Autodesk.Revit.DB
         public ConnectorSet Connectors { get { var s = new ConnectorSet(); foreach (var c in list) s.Insert(c); return s; } }
         public ConnectorSet UnusedConnectors { get { var s = new ConnectorSet(); foreach (var c in list.Where(c => !c.IsConnected)) s.Insert(c); return s; } }
         public Connector Lookup(int index) => list.FirstOrDefault(c => c.Id == index);
+        internal void DisconnectAll() { foreach (var c in list) foreach (var r in c.refs.ToList()) c.DisconnectFrom(r); }
     }
 
     public class MEPModel : APIObject
@@ -184,7 +191,6 @@ namespace Autodesk.Revit.DB
             AddParam(BuiltInParameter.RBS_SYSTEM_NAME_PARAM, "System Name", StorageType.String, () => MEPSystem?.Name ?? "");
         }
         XYZ Lift(XYZ p, double offset) => new XYZ(p.X, p.Y, LevelElevation + offset);
-        double LevelElevation => (Document.GetElement(levelId) as Level)?.Elevation ?? 0;
         public ConnectorManager ConnectorManager { get; }
         internal Curve LineCurve => ((LocationCurve)location).curve;
         internal void SetLine(XYZ a, XYZ b) => ((LocationCurve)location).Curve = Line.CreateBound(a, b);
@@ -217,10 +223,7 @@ namespace Autodesk.Revit.DB
         }
         public MEPSystem MEPSystem => systemTypeId == ElementId.InvalidElementId ? null : MEPSystem.For(Document, systemTypeId, this);
         internal void SetSystemType(ElementId id) { var o = systemTypeId; systemTypeId = id; Changed("param:" + (int)BuiltInParameter.RBS_PIPING_SYSTEM_TYPE_PARAM, () => systemTypeId = o); }
-        internal override void BeforeDelete()
-        {
-            foreach (var c in ConnectorManager.list) foreach (var r in c.refs.ToList()) c.DisconnectFrom(r);
-        }
+        internal override void BeforeDelete() => ConnectorManager.DisconnectAll();
         internal override bool DeletedWith(Element owner) => base.DeletedWith(owner) || owner is Level && levelId == owner.Id;
         internal static T Setup<T>(T c, ElementId typeId, ElementId levelId, XYZ a, XYZ b) where T : MEPCurve
         {
@@ -230,7 +233,6 @@ namespace Autodesk.Revit.DB
             if (c.Document.GetElement(typeId) is MEPCurveType t) c.name = t.Name;
             return c;
         }
-        internal static XYZ Next(Connector c, XYZ fallback) => c.Origin;
     }
 
     public abstract class MEPCurveType : ElementType
@@ -243,11 +245,13 @@ namespace Autodesk.Revit.DB
                 AddParam(p, p.ToString(), StorageType.ElementId);
         }
         public RoutingPreferenceManager RoutingPreferenceManager { get; }
-        public FamilySymbol Elbow { get => Document.GetElement(get_Parameter(BuiltInParameter.RBS_CURVETYPE_DEFAULT_ELBOW_PARAM).AsElementId()) as FamilySymbol; set => get_Parameter(BuiltInParameter.RBS_CURVETYPE_DEFAULT_ELBOW_PARAM).Set(value?.Id ?? ElementId.InvalidElementId); }
-        public FamilySymbol Tee { get => Document.GetElement(get_Parameter(BuiltInParameter.RBS_CURVETYPE_DEFAULT_TEE_PARAM).AsElementId()) as FamilySymbol; set => get_Parameter(BuiltInParameter.RBS_CURVETYPE_DEFAULT_TEE_PARAM).Set(value?.Id ?? ElementId.InvalidElementId); }
-        public FamilySymbol Cross { get => Document.GetElement(get_Parameter(BuiltInParameter.RBS_CURVETYPE_DEFAULT_CROSS_PARAM).AsElementId()) as FamilySymbol; set => get_Parameter(BuiltInParameter.RBS_CURVETYPE_DEFAULT_CROSS_PARAM).Set(value?.Id ?? ElementId.InvalidElementId); }
-        public FamilySymbol Transition { get => Document.GetElement(get_Parameter(BuiltInParameter.RBS_CURVETYPE_DEFAULT_TRANSITION_PARAM).AsElementId()) as FamilySymbol; set => get_Parameter(BuiltInParameter.RBS_CURVETYPE_DEFAULT_TRANSITION_PARAM).Set(value?.Id ?? ElementId.InvalidElementId); }
-        internal FamilySymbol Takeoff { get => Document.GetElement(get_Parameter(BuiltInParameter.RBS_CURVETYPE_DEFAULT_TAKEOFF_PARAM).AsElementId()) as FamilySymbol; set => get_Parameter(BuiltInParameter.RBS_CURVETYPE_DEFAULT_TAKEOFF_PARAM).Set(value?.Id ?? ElementId.InvalidElementId); }
+        // the default fittings are the type's RBS_CURVETYPE_DEFAULT_* parameters
+        FamilySymbol Fitting(BuiltInParameter p) => Document.GetElement(get_Parameter(p).AsElementId()) as FamilySymbol;
+        void SetFitting(BuiltInParameter p, FamilySymbol s) => get_Parameter(p).Set(s?.Id ?? ElementId.InvalidElementId);
+        public FamilySymbol Elbow { get => Fitting(BuiltInParameter.RBS_CURVETYPE_DEFAULT_ELBOW_PARAM); set => SetFitting(BuiltInParameter.RBS_CURVETYPE_DEFAULT_ELBOW_PARAM, value); }
+        public FamilySymbol Tee { get => Fitting(BuiltInParameter.RBS_CURVETYPE_DEFAULT_TEE_PARAM); set => SetFitting(BuiltInParameter.RBS_CURVETYPE_DEFAULT_TEE_PARAM, value); }
+        public FamilySymbol Cross { get => Fitting(BuiltInParameter.RBS_CURVETYPE_DEFAULT_CROSS_PARAM); set => SetFitting(BuiltInParameter.RBS_CURVETYPE_DEFAULT_CROSS_PARAM, value); }
+        public FamilySymbol Transition { get => Fitting(BuiltInParameter.RBS_CURVETYPE_DEFAULT_TRANSITION_PARAM); set => SetFitting(BuiltInParameter.RBS_CURVETYPE_DEFAULT_TRANSITION_PARAM, value); }
         public ConnectorProfileType Shape { get; internal set; } = ConnectorProfileType.Round;
         internal override void CopyStateFrom(ElementType src)
         {
@@ -320,6 +324,8 @@ namespace Autodesk.Revit.DB
             return sys;
         }
         public bool IsValid => true;
+        // the system type's classification, as the number PipeSystemType/DuctSystemType share with it
+        internal int Classification => (int)((Document.GetElement(systemTypeId) as MEPSystemType)?.SystemClassification ?? 0);
         public ElementSet Elements
         {
             get
@@ -392,18 +398,14 @@ namespace Autodesk.Revit.DB.Plumbing
     public class PipingSystemType : MEPSystemType
     {
         internal PipingSystemType(Document doc) : base(doc, BuiltInCategory.OST_PipingSystem) { familyName = "Piping System"; }
-        public static PipingSystemType Create(Document doc, MEPSystemClassification classification, string name)
-        {
-            var t = doc.AddElement(new PipingSystemType(doc) { name = name });
-            t.SystemClassification = classification;
-            return t;
-        }
+        public static PipingSystemType Create(Document doc, MEPSystemClassification classification, string name) =>
+            doc.AddElement(new PipingSystemType(doc) { name = name, SystemClassification = classification });
     }
 
     public class PipingSystem : MEPSystem
     {
         internal PipingSystem(Document doc) : base(doc) { }
-        public PipeSystemType SystemType => (PipeSystemType)(int)((Document.GetElement(systemTypeId) as MEPSystemType)?.SystemClassification ?? 0);
+        public PipeSystemType SystemType => (PipeSystemType)Classification;
     }
 
     public class PipeSegment : Segment
@@ -506,18 +508,14 @@ namespace Autodesk.Revit.DB.Mechanical
     public class MechanicalSystemType : MEPSystemType
     {
         internal MechanicalSystemType(Document doc) : base(doc, BuiltInCategory.OST_DuctSystem) { familyName = "Duct System"; }
-        public static MechanicalSystemType Create(Document doc, MEPSystemClassification classification, string name)
-        {
-            var t = doc.AddElement(new MechanicalSystemType(doc) { name = name });
-            t.SystemClassification = classification;
-            return t;
-        }
+        public static MechanicalSystemType Create(Document doc, MEPSystemClassification classification, string name) =>
+            doc.AddElement(new MechanicalSystemType(doc) { name = name, SystemClassification = classification });
     }
 
     public class MechanicalSystem : MEPSystem
     {
         internal MechanicalSystem(Document doc) : base(doc) { }
-        public DuctSystemType SystemType => (DuctSystemType)(int)((Document.GetElement(systemTypeId) as MEPSystemType)?.SystemClassification ?? 0);
+        public DuctSystemType SystemType => (DuctSystemType)Classification;
     }
 }
 

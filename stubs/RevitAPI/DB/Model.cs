@@ -1,7 +1,7 @@
 // Stands in for Revit's building and annotation elements (Autodesk.Revit.DB): levels, views, walls, floors,
 // grids, text notes, detail/model curves, sketch planes, tags, dimensions, groups, filled regions, links,
 // plus ElementTransformUtils. Simplified: annotation sizes are estimated from text length, views have no
-// crop regions or graphics, a link's document is whatever the host attached.
+// crop regions or graphics, a link's document is the model file its link type loaded.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -361,14 +361,6 @@ namespace Autodesk.Revit.DB
         public double Rotation { get; set; }
     }
 
-    public class FormattedText
-    {
-        string text;
-        public FormattedText() : this("") { }
-        public FormattedText(string text) { this.text = text; }
-        public string GetPlainText() => text;
-    }
-
     public class IndependentTag : Element
     {
         internal IndependentTag(Document doc) : base(doc) { AddParam(BuiltInParameter.LEADER_LINE, "Leader Line", StorageType.Integer, () => hasLeader ? 1 : 0, v => HasLeader = (int)v != 0); }
@@ -601,15 +593,6 @@ namespace Autodesk.Revit.DB
             var l = new RevitLinkInstance(doc) { typeId = revitLinkTypeId, linked = (doc.GetElement(revitLinkTypeId) as RevitLinkType)?.linkedDoc };
             l.location = new LocationPoint { owner = l };
             return doc.AddElement(l);
-        }
-        // host side: attaches a document as this link's content
-        public static RevitLinkInstance HostAttach(Document doc, Document linkDoc, Transform transform)
-        {
-            bool was = doc.loading; doc.loading = true;
-            var l = doc.AddElement(new RevitLinkInstance(doc) { linked = linkDoc, transform = transform ?? Transform.Identity, name = linkDoc.Title + ".rvt" });
-            doc.loading = was;
-            linkDoc.IsLinked = true;
-            return l;
         }
     }
 

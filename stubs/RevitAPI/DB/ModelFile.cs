@@ -125,7 +125,7 @@ namespace Autodesk.Revit.DB
                 d[a.Groups[1].Value.ToLowerInvariant()] = a.Groups[3].Success ? a.Groups[3].Value : a.Groups[2].Value;
             return d;
         }
-        static double Num(string s) => double.Parse(s, Inv);
+        internal static double Num(string s) => double.Parse(s, Inv);
         static XYZ Pt(string s) { var c = s.Split(',').Select(Num).ToArray(); return new XYZ(c[0] / Mm, c[1] / Mm, c.Length > 2 ? c[2] / Mm : 0); }
         static XYZ Vec(string s) { var c = s.Split(',').Select(Num).ToArray(); return new XYZ(c[0], c[1], c.Length > 2 ? c[2] : 0).Normalize(); }
 
@@ -242,7 +242,7 @@ namespace Autodesk.Revit.DB
                     var owner = doc.GetElement(new ElementId(int.Parse(Get("owner"), Inv))) as FamilyInstance ?? throw new FormatException("connector owner must be an instance");
                     if (owner.mepModel == null) owner.mepModel = new MEPModel(owner);
                     var cat = (BuiltInCategory)(owner.Category?.Id.IntegerValue ?? 0);
-                    var domain = cat.ToString().Contains("Duct") || cat == BuiltInCategory.OST_MechanicalEquipment && a.ContainsKey("width") ? Domain.DomainHvac : cat.ToString().Contains("CableTray") || cat.ToString().Contains("Conduit") ? Domain.DomainCableTrayConduit : Domain.DomainPiping;
+                    var domain = cat == BuiltInCategory.OST_MechanicalEquipment && a.ContainsKey("width") ? Domain.DomainHvac : Connector.DomainOf(cat);
                     var inv = owner.GetTransform().Inverse;
                     var list = owner.mepModel.ConnectorManager.list;
                     list.Add(new Connector(owner, list.Count + 1, domain, a.ContainsKey("width") ? ConnectorProfileType.Rectangular : ConnectorProfileType.Round)
@@ -255,7 +255,7 @@ namespace Autodesk.Revit.DB
                     {
                         var p = v.Split(':');
                         var e = doc.GetElement(new ElementId(int.Parse(p[0], Inv)));
-                        var cm = (e as MEPCurve)?.ConnectorManager ?? (e as FamilyInstance)?.MEPModel?.ConnectorManager ?? throw new FormatException("no connectors on " + p[0]);
+                        var cm = Connector.ManagerOf(e) ?? throw new FormatException("no connectors on " + p[0]);
                         return cm.Lookup(int.Parse(p[1], Inv)) ?? throw new FormatException("no connector " + v);
                     }
                     Connector ca = End(Get("a")), cb = End(Get("b"));
@@ -264,7 +264,7 @@ namespace Autodesk.Revit.DB
                 case "room":
                     var room = new Architecture.Room(doc) { levelId = LevelOf(), Number = Get("number", "") };
                     ((LocationPoint)room.location).point = Pt(Get("at"));
-                    double z = (doc.GetElement(room.levelId) as Level)?.Elevation ?? 0;
+                    double z = room.LevelElevation;
                     var corners = Get("boundary").Split(';').Select(xy => { var c = xy.Split(',').Select(Num).ToArray(); return new XYZ(c[0] / Mm, c[1] / Mm, z); }).ToList();
                     room.boundary.Add(corners.Select((c, i) => new BoundarySegment { curve = Line.CreateBound(c, corners[(i + 1) % corners.Count]) }).ToList());
                     Add(room);
@@ -313,6 +313,7 @@ namespace Autodesk.Revit.DB
 
         static string F(double feet) => Math.Round(feet * Mm, 3).ToString(Inv);
         static string P(XYZ p) => $"{F(p.X)},{F(p.Y)},{F(p.Z)}";
+        static string V(XYZ v) => $"{v.X.ToString(Inv)},{v.Y.ToString(Inv)},{v.Z.ToString(Inv)}";
         static string Q(string s) => "\"" + (s ?? "").Replace("\"", "'").Replace("\n", "\\n") + "\"";
 
         // writes the elements the loader understands (levels, views, types and families that are not defaults,
@@ -332,7 +333,7 @@ namespace Autodesk.Revit.DB
                     case Level l: sb.AppendLine($"level{id} name={Q(l.Name)} elevation={F(l.Elevation)}"); break;
                     case ViewPlan v: sb.AppendLine($"viewplan{id} name={Q(v.Name)} level={N(v.levelId)}"); break;
                     case View3D v3: sb.AppendLine($"view3d{id} name={Q(v3.Name)}"); break;
-                    case ViewSection vs: sb.AppendLine($"viewsection{id} name={Q(vs.Name)} origin={P(vs.Origin)} right={vs.RightDirection.X.ToString(Inv)},{vs.RightDirection.Y.ToString(Inv)},{vs.RightDirection.Z.ToString(Inv)} up={vs.UpDirection.X.ToString(Inv)},{vs.UpDirection.Y.ToString(Inv)},{vs.UpDirection.Z.ToString(Inv)} scale={vs.Scale}"); break;
+                    case ViewSection vs: sb.AppendLine($"viewsection{id} name={Q(vs.Name)} origin={P(vs.Origin)} right={V(vs.RightDirection)} up={V(vs.UpDirection)} scale={vs.Scale}"); break;
                     case Floor fl: var fb = fl.get_BoundingBox(null); sb.AppendLine($"floor{id} min={P(fb.Min)} max={P(fb.Max)} level={N(fl.levelId)}"); break;
                     case ElementType t when IsDefault(t): break;
                     case Family f when IsDefault(f): break;
@@ -355,7 +356,7 @@ namespace Autodesk.Revit.DB
                     case FamilyInstance fi when fi.Symbol != null && fi.location is LocationPoint lp:
                         sb.AppendLine($"instance{id} symbol={Q(fi.Symbol.FamilyName + ":" + fi.Symbol.Name)} at={P(lp.point)} rotation={Math.Round(lp.rotation * 180 / Math.PI, 6).ToString(Inv)} level={N(fi.levelId)}");
                         foreach (var c in fi.MEPModel?.ConnectorManager.list ?? new List<Connector>())
-                            sb.AppendLine($"connector owner={e.Id} at={P(c.Origin)} dir={c.Dir.X.ToString(Inv)},{c.Dir.Y.ToString(Inv)},{c.Dir.Z.ToString(Inv)} " + (c.Shape == ConnectorProfileType.Round ? $"diameter={F(c.radius * 2)}" : $"width={F(c.width)} height={F(c.height)}"));
+                            sb.AppendLine($"connector owner={e.Id} at={P(c.Origin)} dir={V(c.Dir)} " + (c.Shape == ConnectorProfileType.Round ? $"diameter={F(c.radius * 2)}" : $"width={F(c.width)} height={F(c.height)}"));
                         break;
                     case Grid g: sb.AppendLine($"grid{id} name={Q(g.Name)} start={P(g.Curve.GetEndPoint(0))} end={P(g.Curve.GetEndPoint(1))}"); break;
                     case TextNote t: sb.AppendLine($"textnote{id} view={N(t.OwnerViewId)} at={P(t.Coord)} text={Q(t.Text)} type={N(t.GetTypeId())}"); break;
@@ -367,7 +368,7 @@ namespace Autodesk.Revit.DB
                 foreach (var p in e.parms.Where(p => p.getter == null && p.value != null && !(p.value is string s0 && s0 == "") && !(p.value is ElementId i0 && i0 == ElementId.InvalidElementId) && !(p.value is double d0 && d0 == 0) && !(p.value is int n0 && n0 == 0)))
                     sb.AppendLine($"param element={e.Id} name={Q(p.Definition.Name)} value={(p.value is double d ? F(d) : p.value is ElementId i ? i.IntegerValue.ToString() : Q(Convert.ToString(p.value, Inv)))}");
             foreach (var e in doc.elements.Values)
-                foreach (var c in ((e as MEPCurve)?.ConnectorManager ?? (e as FamilyInstance)?.MEPModel?.ConnectorManager)?.list ?? new List<Connector>())
+                foreach (var c in Connector.ManagerOf(e)?.list ?? new List<Connector>())
                     foreach (var r in c.refs.Where(r => doc.GetElement(r.Owner.Id) == r.Owner && !(c.owner is MEPCurve && c.end < 0) && !(r.owner is MEPCurve && r.end < 0) && (c.Owner.Id.IntegerValue, c.Id).CompareTo((r.Owner.Id.IntegerValue, r.Id)) < 0))
                         sb.AppendLine($"connect a={c.Owner.Id}:{c.Id} b={r.Owner.Id}:{r.Id}");
             File.WriteAllText(path, sb.ToString());

@@ -262,8 +262,8 @@ namespace Autodesk.Revit.DB
         {
             if (a == null || b == null) return false;
             var axes = a.faces.Select(f => f.FaceNormal).Concat(b.faces.Select(f => f.FaceNormal)).Where(n => n.GetLength() > 1e-9).ToList();
-            var ea = a.Edges.Items.Select(e => e.Vector).Where(v => v.GetLength() > 1e-9).Select(v => v.Normalize()).ToList();
-            var eb = b.Edges.Items.Select(e => e.Vector).Where(v => v.GetLength() > 1e-9).Select(v => v.Normalize()).ToList();
+            List<XYZ> EdgeDirs(Solid s) => s.Edges.Items.Select(e => e.Vector).Where(v => v.GetLength() > 1e-9).Select(v => v.Normalize()).ToList();
+            List<XYZ> ea = EdgeDirs(a), eb = EdgeDirs(b);
             foreach (var x in ea) foreach (var y in eb) { var c = x.CrossProduct(y); if (c.GetLength() > 1e-9) axes.Add(c.Normalize()); }
             foreach (var ax in axes)
             {

@@ -88,11 +88,11 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public bool IsValid() => Schema != null;
         public bool IsValidObject => true;
         Field Check(string name) => Schema?.GetField(name) ?? throw new Exceptions.ArgumentException($"The field '{name}' is not in the schema.");
-        public T Get<T>(string fieldName) => values.TryGetValue(Check(fieldName).FieldName, out var v) ? (T)Copy(v) : Default<T>(Check(fieldName));
+        public T Get<T>(string fieldName) { Check(fieldName); return values.TryGetValue(fieldName, out var v) ? (T)Copy(v) : Default<T>(); }
         public T Get<T>(string fieldName, DisplayUnitType unit) => Get<T>(fieldName);
         public T Get<T>(Field field) => Get<T>(field.FieldName);
         public T Get<T>(Field field, DisplayUnitType unit) => Get<T>(field.FieldName);
-        static T Default<T>(Field f)
+        static T Default<T>()
         {
             if (typeof(T) == typeof(string)) return (T)(object)"";
             if (typeof(T) == typeof(ElementId)) return (T)(object)ElementId.InvalidElementId;

@@ -220,8 +220,6 @@ namespace Autodesk.Revit.DB
             if (Find(updater.GetUpdaterId()) != null) throw new Exceptions.ArgumentException("The updater is already registered.");
             registrations.Add(new Registration { Updater = updater, Doc = doc, Optional = isOptional });
         }
-        internal static void UnregisterUpdater(UpdaterId id) => registrations.Remove(Find(id) ?? throw new Exceptions.ArgumentException("The updater is not registered."));
-        internal static void UnregisterUpdater(UpdaterId id, Document doc) => UnregisterUpdater(id);
         public static void AddTrigger(UpdaterId id, ElementFilter filter, ChangeType change) =>
             (Find(id) ?? throw new Exceptions.ArgumentException("The updater is not registered.")).Triggers.Add(new KeyValuePair<ElementFilter, ChangeType>(filter, change));
         public static void AddTrigger(UpdaterId id, Document doc, ElementFilter filter, ChangeType change) => AddTrigger(id, filter, change);
