@@ -1,13 +1,11 @@
-using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
-using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using QQMessageBoxs;
 using WELROREN.Command.LJLogic;
 using WELROREN.Utils;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// Issue 7: PipeAlignmentEx refuses without a login; the logic behind its check, LogicAlignment, is run on
@@ -19,20 +17,15 @@ public class AlignTests
     private const double Mm = 304.8;
     private readonly RevitHost.Host host = new RevitHost.Host(TextWriter.Null);
 
-    private static string Data(string name, [CallerFilePath] string file = "") => Path.Combine(Path.GetDirectoryName(file), "Data", "Align", name);
-
     [Fact]
     public void LogicAlignmentBringsTheSecondPipeToTheFirstPipesTop()
     {
-        Document doc = host.OpenModel(Data("pipes.txt"));
+        Document doc = host.OpenModel(Data("Align", "pipes.txt"));
         // The window opens on the settings it was last closed with: group, auto mode, 居顶, no offsets.
         SqlLiteHelp.WriteHistoryData("管线调整工具", new[] { "是", "是", "居顶", "0", "0", "0" }.ToList());
         RevitAPIUI.UIHost.Enqueue("1001", "1002");
         // The done notice is closed; the empty pick queue then ends the session.
-        EventHandler close = (s, e) => { foreach (Form f in Application.OpenForms.OfType<QQMessageBox>().ToList()) f.Close(); };
-        Application.Idle += close;
-        try { new LogicAlignment(host.UIApplication.ActiveUIDocument).Excute(null); }
-        finally { Application.Idle -= close; }
+        using (OnOpenForms<QQMessageBox>(f => f.Close())) new LogicAlignment(host.UIApplication.ActiveUIDocument).Excute(null);
         // Outside diameters 220 and 110 mm: both tops at 3110 mm puts pipe 1002's axis at 3055 mm.
         Curve moved = ((LocationCurve)doc.GetElement(new ElementId(1002)).Location).Curve;
         Assert.Equal(3055, moved.GetEndPoint(0).Z * Mm, 3);

@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
-using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using JalleNia.CloudFamily.Command;
 using RevitAPIUI;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// Issue 8: the CloudFamily sample commands, the login commands, the modeless dialog's request handler and the clash
@@ -23,62 +22,54 @@ public class CloudFamilyCommandTests
     private readonly RevitHost.Host host = new RevitHost.Host(TextWriter.Null);
     private readonly Document doc;
 
-    public CloudFamilyCommandTests() => doc = host.OpenModel(Path.Combine(SourceDir(), "Data", "CloudFamily", "samples.txt"));
-
-    private static string SourceDir([CallerFilePath] string file = "") => Path.GetDirectoryName(file);
-
-    private IList<Element> Added(IExternalCommand command, params string[] picks)
-    {
-        Assert.Equal(Result.Succeeded, host.Run(command, picks));
-        return doc.HostChanges.Added;
-    }
+    public CloudFamilyCommandTests() => doc = host.OpenModel(Data("CloudFamily", "samples.txt"));
 
     private static XYZ Start(Element e) => ((LocationCurve)e.Location).Curve.GetEndPoint(0);
 
     [Fact]
     public void CreateSamplesLeaveViewGridsBeamColumnsAndSheet()
     {
-        Assert.IsType<ViewPlan>(Added(new CmdCreateView()).Single());
-        Assert.Equal(new[] { 0.0, 10, 20, 30, 40 }, Added(new CmdGridDemo()).Cast<Grid>().Select(g => g.Curve.GetEndPoint(0).Y));
-        Assert.Equal(BuiltInCategory.OST_StructuralFraming, (BuiltInCategory)Added(new CreateBeamDemo()).Single().Category.Id.IntegerValue);
+        Assert.IsType<ViewPlan>(Added(host, new CmdCreateView()).Single());
+        Assert.Equal(new[] { 0.0, 10, 20, 30, 40 }, Added(host, new CmdGridDemo()).Cast<Grid>().Select(g => g.Curve.GetEndPoint(0).Y));
+        Assert.Equal(BuiltInCategory.OST_StructuralFraming, (BuiltInCategory)Added(host, new CreateBeamDemo()).Single().Category.Id.IntegerValue);
         // One column on each crossing of grids 1 and 2 with grid A and the four CmdGridDemo grids that reach them,
         // its base 100 mm above 标高 1.
-        List<XYZ> columns = Added(new CreateColumnByGridDemo()).Select(e => ((LocationPoint)e.Location).Point).ToList();
+        List<XYZ> columns = Added(host, new CreateColumnByGridDemo()).Select(e => ((LocationPoint)e.Location).Point).ToList();
         Assert.Equal(10, columns.Count);
         Assert.Contains(columns, p => p.IsAlmostEqualTo(new XYZ(6000 / Mm, 2000 / Mm, 100 / Mm)));
-        Assert.Equal(2, Added(new CreateViewSheetDemo()).Count(e => e is ViewSheet || e is Viewport));
+        Assert.Equal(2, Added(host, new CreateViewSheetDemo()).Count(e => e is ViewSheet || e is Viewport));
     }
 
     [Fact]
     public void WallSamplesLeaveDoorWindowFaceWallAndTypeCopy()
     {
-        FamilyInstance door = Added(new CreateDoorOnWallDemo()).OfType<FamilyInstance>().Single();
+        FamilyInstance door = Added(host, new CreateDoorOnWallDemo()).OfType<FamilyInstance>().Single();
         Assert.IsType<Wall>(door.Host);
         // The window family's file (D:\Families\Create\窗.rfa) is not here, so the family loaded in the model is used.
-        FamilyInstance window = Added(new CretaeWindowDemo()).OfType<FamilyInstance>().Single();
+        FamilyInstance window = Added(host, new CretaeWindowDemo()).OfType<FamilyInstance>().Single();
         Assert.Equal("1800 x 1600 mm", window.Symbol.Name);
-        Assert.Single(Added(new CreateFaceWallDemo()).OfType<FaceWall>());
-        Assert.Equal("Generic - 200mm_copy_by_demo", Added(new CreateWallDemo()).OfType<Wall>().Single().WallType.Name);
+        Assert.Single(Added(host, new CreateFaceWallDemo()).OfType<FaceWall>());
+        Assert.Equal("Generic - 200mm_copy_by_demo", Added(host, new CreateWallDemo()).OfType<Wall>().Single().WallType.Name);
     }
 
     [Fact]
     public void ElementSamplesCopyMoveRotateMirrorAndDeleteThePickedWall()
     {
-        Assert.True(Start(Added(new ElementCopyDemo(), "1001").Single()).IsAlmostEqualTo(new XYZ(10, 10 - 3000 / Mm, 0)));
-        Added(new ElementMoveDemo(), "1001");
-        Added(new ElementRotateDemo(), "1001");
+        Assert.True(Start(Added(host, new ElementCopyDemo(), "1001").Single()).IsAlmostEqualTo(new XYZ(10, 10 - 3000 / Mm, 0)));
+        Added(host, new ElementMoveDemo(), "1001");
+        Added(host, new ElementRotateDemo(), "1001");
         // (10, 10 - 9.84) turned 45° about the origin.
         XYZ moved = new XYZ(10, 10 - 3000 / Mm, 0), turned = new XYZ((moved.X - moved.Y) / System.Math.Sqrt(2), (moved.X + moved.Y) / System.Math.Sqrt(2), 0);
         Assert.True(Start(doc.GetElement(new ElementId(1001))).IsAlmostEqualTo(turned));
-        Assert.True(Start(Added(new ElementMirrorDemo(), "1001").Single()).IsAlmostEqualTo(new XYZ(-40 - turned.X, turned.Y, 0)));
-        Added(new ElementDeleteDemo(), "1001");
+        Assert.True(Start(Added(host, new ElementMirrorDemo(), "1001").Single()).IsAlmostEqualTo(new XYZ(-40 - turned.X, turned.Y, 0)));
+        Added(host, new ElementDeleteDemo(), "1001");
         Assert.Null(doc.GetElement(new ElementId(1001)));
     }
 
     [Fact]
     public void DimensionGridDemoDimensionsTheBoxedGridsAndRefusesOne()
     {
-        Dimension dimension = Added(new DimensionGridDemo(), "-2000,-1000,0:7000,11000,0").OfType<Dimension>().Single();
+        Dimension dimension = Added(host, new DimensionGridDemo(), "-2000,-1000,0:7000,11000,0").OfType<Dimension>().Single();
         Assert.Equal("6000", dimension.ValueString);
         Assert.Equal(Result.Cancelled, host.Run(new DimensionGridDemo(), "-500,-1000,0:500,11000,0"));
         Assert.Contains(UIHost.TaskDialogs, t => t.Contains("请选择至少两条轴网"));
@@ -87,7 +78,7 @@ public class CloudFamilyCommandTests
     [Fact]
     public void EditFamilyParamDemoRemovesTheFirstFamilyParameterAndPlacesTheType()
     {
-        FamilyInstance placed = Added(new EditFamilyParamDemo(), "1002", "500,500,0").OfType<FamilyInstance>().Single();
+        FamilyInstance placed = Added(host, new EditFamilyParamDemo(), "1002", "500,500,0").OfType<FamilyInstance>().Single();
         Assert.Null(placed.Symbol.LookupParameter("Fire Rating"));
     }
 
@@ -96,7 +87,7 @@ public class CloudFamilyCommandTests
     {
         ExternalEvent.Create(new JalleNia.CloudFamily.Command.ModelessDialog.RequestHandler()).Raise();
         // The host runs raised events after a command, as Revit does when it idles; OpenEK does nothing itself.
-        Wall wall = Added(new WELROREN.Command.Login.OpenEK()).OfType<Wall>().Single();
+        Wall wall = Added(host, new WELROREN.Command.Login.OpenEK()).OfType<Wall>().Single();
         Assert.Equal(10, ((LocationCurve)wall.Location).Curve.Length, 6);
     }
 
@@ -112,16 +103,7 @@ public class CloudFamilyCommandTests
     [Fact]
     public void OpenAboutShowsTheAboutBoxUntilItIsClosed()
     {
-        EventHandler close = (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Close(); };
-        Application.Idle += close;
-        try
-        {
-            Assert.Equal(Result.Succeeded, host.Run(new WELROREN.Command.Login.OpenAbout()));
-        }
-        finally
-        {
-            Application.Idle -= close;
-        }
+        using (DialogsClosed()) Assert.Equal(Result.Succeeded, host.Run(new WELROREN.Command.Login.OpenAbout()));
     }
 
     [Fact]

@@ -1,10 +1,10 @@
-using System.IO;
 using System.Linq;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using JalleNia.CloudFamily.RevitAPI2016;
 using Xunit;
+using static TestSupport;
 
 public class CloudFamilyTests
 {
@@ -34,9 +34,7 @@ public class CloudFamilyTests
     [Fact]
     public void NearestAndFarestConnectorsAreOppositeEnds()
     {
-        string model = Path.GetTempFileName();
-        File.WriteAllText(model, "pipe start=0,0,3000 end=3000,0,3000 diameter=100\n");
-        Document doc = new Application().OpenDocumentFile(model);
+        Document doc = ModelFrom("pipe start=0,0,3000 end=3000,0,3000 diameter=100\n");
         Element pipe = new FilteredElementCollector(doc).OfClass(typeof(Pipe)).First();
         XYZ nearEnd = new XYZ(2900 / 304.8, 0.1, 3000 / 304.8);
 

@@ -1,8 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -11,6 +9,7 @@ using WELROREN.Command.Comprehensive;
 using WELROREN.Command.LJLogic;
 using WELROREN.Command.RevitLink;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// Issue 7: the Comprehensive commands refuse at their licence check, and the logic behind each check is run on
@@ -24,18 +23,7 @@ public class CommandTests
     private readonly RevitHost.Host host = new RevitHost.Host(TextWriter.Null);
     private readonly Document doc;
 
-    public CommandTests() => doc = host.OpenModel(Data("pipes.txt"));
-
-    private static string Data(string name, [CallerFilePath] string file = "") => Path.Combine(Path.GetDirectoryName(file), "Data", "Commands", name);
-
-    // Closes each message box the refused commands show.
-    private static T WithDialogsClosed<T>(Func<T> run)
-    {
-        EventHandler close = (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Close(); };
-        Application.Idle += close;
-        try { return run(); }
-        finally { Application.Idle -= close; }
-    }
+    public CommandTests() => doc = host.OpenModel(Data("Commands", "pipes.txt"));
 
     [Fact]
     public void CommandsRefuseWithoutAStoredLogin()
@@ -51,7 +39,8 @@ public class CommandTests
         };
         foreach (IExternalCommand command in commands)
         {
-            Assert.Equal(Result.Failed, WithDialogsClosed(() => host.Run(command)));
+            // Each message box the refused commands show is closed.
+            using (DialogsClosed()) Assert.Equal(Result.Failed, host.Run(command));
             Assert.Empty(doc.HostChanges.Added);
         }
     }
@@ -59,7 +48,7 @@ public class CommandTests
     [Fact]
     public void LinkRvtToRevitLinksTheFileAtTheOffset()
     {
-        var link = new LinkRvtToRevit(doc, new List<string> { Data("pipes.txt") }) { offset = new XYZ(1000 / Mm, 0, 0) };
+        var link = new LinkRvtToRevit(doc, new List<string> { Data("Commands", "pipes.txt") }) { offset = new XYZ(1000 / Mm, 0, 0) };
         Assert.True(link.DoWork());
         RevitLinkInstance instance = new FilteredElementCollector(doc).OfClass(typeof(RevitLinkInstance)).Cast<RevitLinkInstance>().Single();
         Assert.Equal(new FilteredElementCollector(doc).OfClass(typeof(Autodesk.Revit.DB.Plumbing.Pipe)).Count(),
@@ -78,21 +67,11 @@ public class CommandTests
         Assert.True(riser.GetEndPoint(1).IsAlmostEqualTo(new XYZ(1000 / Mm, 2000 / Mm, 3000 / Mm)));
     }
 
-    // The forms read their last settings from the shipped Data/材料定额.db; the runner's shadow copy needs SQLite's
-    // native part beside it.
-    private static void WithSqlite(Action run)
-    {
-        string native = Path.Combine(Path.GetDirectoryName(typeof(System.Data.SQLite.SQLiteConnection).Assembly.Location), "libSQLite.Interop.dll.so");
-        if (!File.Exists(native))
-            File.Copy(Path.Combine(JalleNia.CloudFamily.Utils.Product.InstallLocation, "libSQLite.Interop.dll.so"), native);
-        run();
-    }
-
     [Fact]
     public void LogicRotatingAccessoriesTurnsTheValveAboutItsPipe()
     {
         RevitAPIUI.UIHost.Enqueue("1010");
-        WithSqlite(() => new LogicRotatingAccessories(new ExternalCommandData(host.UIApplication)).Excute(null));
+        new LogicRotatingAccessories(new ExternalCommandData(host.UIApplication)).Excute(null);
         var valve = (FamilyInstance)doc.GetElement(new ElementId(1010));
         // The window opens on 90 degrees: the valve turns about riser 1003 and is joined to both pipes again.
         Assert.True(valve.GetTransform().BasisY.IsAlmostEqualTo(-XYZ.BasisX));
@@ -139,7 +118,7 @@ public class CommandTests
     {
         var info = new WELROREN.Command.FormCmd.RoomInfo { elem = doc.GetElement(new ElementId(1040)), roomName = "Office", roomColor = new Color(0, 255, 0) };
         // The labels question is answered by closing it: no labels.
-        WithDialogsClosed(() => { new LogicSetRoomColor(host.UIApplication, new List<WELROREN.Command.FormCmd.RoomInfo> { info }).Excute(); return 0; });
+        using (DialogsClosed()) new LogicSetRoomColor(host.UIApplication, new List<WELROREN.Command.FormCmd.RoomInfo> { info }).Excute();
         FilledRegion region = doc.HostChanges.Added.OfType<FilledRegion>().Single();
         Assert.Equal(4, region.GetBoundaries().Single().Count());
         Assert.Empty(doc.HostChanges.Added.OfType<TextNote>());
@@ -167,7 +146,7 @@ public class CommandTests
     public void LogicParallelTagDimensionsThePipesAcrossThePickedLine()
     {
         RevitAPIUI.UIHost.Enqueue("2000,-500,0", "2000,1500,0", "2500,500,0");
-        WithDialogsClosed(() => { new LogicParallelTag(host.UIApplication).Excute(); return 0; });
+        using (DialogsClosed()) new LogicParallelTag(host.UIApplication).Excute();
         // Picks: across pipes 1001 and 1002, then where the dimension goes; it measures their 1000 mm spacing.
         Assert.Equal(1000, doc.HostChanges.Added.OfType<Dimension>().Single().Value.Value * Mm, 3);
     }
@@ -176,7 +155,7 @@ public class CommandTests
     public void LogicSortMepRespacesThePipesFromTheDatum()
     {
         RevitAPIUI.UIHost.Enqueue("1001@3000,0,1000", "-100,500,0:6100,1500,0");
-        WithSqlite(() => new LogicSortMep(host.UIApplication).Excute(new ExternalCommandData(host.UIApplication), null));
+        new LogicSortMep(host.UIApplication).Excute(new ExternalCommandData(host.UIApplication), null);
         // The window opens on centre spacing of 100 mm: pipe 1002 comes up to 100 mm from datum pipe 1001.
         Curve moved = ((LocationCurve)doc.GetElement(new ElementId(1002)).Location).Curve;
         Assert.Equal(100, moved.GetEndPoint(0).Y * Mm, 3);
@@ -187,7 +166,7 @@ public class CommandTests
     {
         // The first pass takes the current selection: pipes 1006 and 1005.
         host.UIApplication.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { new ElementId(1006), new ElementId(1005) });
-        WithSqlite(() => new LogicAutoConnectMepCurve(host.UIApplication.ActiveUIDocument).Excute(null));
+        new LogicAutoConnectMepCurve(host.UIApplication.ActiveUIDocument).Excute(null);
         FamilyInstance elbow = doc.HostChanges.Added.OfType<FamilyInstance>().Single();
         Assert.All(elbow.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.True(c.IsConnected));
     }

@@ -1,38 +1,29 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
 using JalleNia.CloudFamily.Utils.ConnectHelp;
 using WELROREN.HVAC;
 using Xunit;
+using static TestSupport;
 
 // The connect jobs on the stand-in model: the pipes the user picks are joined by a fitting whose
 // connectors meet the pipe ends.
 public class ConnectTests
 {
-    private static Document Model(string text)
-    {
-        string path = Path.GetTempFileName();
-        File.WriteAllText(path, text);
-        return new Application().OpenDocumentFile(path);
-    }
-
-    private static XYZ Mm(double x, double y, double z) => new XYZ(x / 304.8, y / 304.8, z / 304.8);
-
     private static List<MEPCurve> Pipes(Document doc) =>
         new FilteredElementCollector(doc).OfClass(typeof(Pipe)).Cast<MEPCurve>().OrderBy(p => p.Id.IntegerValue).ToList();
 
-    // Joins the pipes, in file order, as the auto-connect command does with the picked ones.
+    // Joins the pipes (the ducts, if there are any), in file order, as the auto-connect command does with the picked ones.
     private static FamilyInstance Connect(Document doc, PartType part)
     {
+        List<Duct> ducts = new FilteredElementCollector(doc).OfClass(typeof(Duct)).Cast<Duct>().ToList();
         using (var t = new Transaction(doc, "connect"))
         {
             t.Start();
-            Assert.True(new PipeConnectHelp().NewSomeConnect(Pipes(doc).Cast<Pipe>().ToList()));
+            Assert.True(ducts.Count > 0 ? new DuctConnectHelp().NewSomeConnect(ducts) : new PipeConnectHelp().NewSomeConnect(Pipes(doc).Cast<Pipe>().ToList()));
             t.Commit();
         }
         FamilyInstance fitting = new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single();
@@ -51,17 +42,17 @@ public class ConnectTests
     [Fact]
     public void CollinearPipesOfTwoSizesAreJoinedByATransitionAtTheirNearEnds()
     {
-        Document doc = Model("pipe start=0,0,3000 end=2000,0,3000 diameter=100\npipe start=2300,0,3000 end=5000,0,3000 diameter=50\n");
+        Document doc = ModelFrom("pipe start=0,0,3000 end=2000,0,3000 diameter=100\npipe start=2300,0,3000 end=5000,0,3000 diameter=50\n");
         FamilyInstance transition = Connect(doc, PartType.Transition);
         Assert.Equal(1, AssertJoined(transition, Mm(2000, 0, 3000)));
         Assert.Equal(1, AssertJoined(transition, Mm(2300, 0, 3000)));
-        Assert.False(Pipes(doc)[0].ConnectorManager.Connectors.Cast<Connector>().Single(c => c.Origin.IsAlmostEqualTo(Mm(0, 0, 3000))).IsConnected);
+        Assert.False(At(Pipes(doc)[0], Mm(0, 0, 3000)).IsConnected);
     }
 
     [Fact]
     public void PerpendicularPipesMeetingBeyondTheirEndsAreJoinedByAnElbow()
     {
-        Document doc = Model("pipe start=0,0,3000 end=2000,0,3000 diameter=100\npipe start=2300,300,3000 end=2300,3000,3000 diameter=100\n");
+        Document doc = ModelFrom("pipe start=0,0,3000 end=2000,0,3000 diameter=100\npipe start=2300,300,3000 end=2300,3000,3000 diameter=100\n");
         FamilyInstance elbow = Connect(doc, PartType.Elbow);
         Assert.Equal(1, AssertJoined(elbow, Mm(2000, 0, 3000)));
         Assert.Equal(1, AssertJoined(elbow, Mm(2300, 300, 3000)));
@@ -70,15 +61,8 @@ public class ConnectTests
     [Fact]
     public void PerpendicularDuctsMeetingBeyondTheirEndsAreJoinedByAnElbow()
     {
-        Document doc = Model("duct start=0,0,3000 end=2000,0,3000 width=400 height=200\nduct start=2300,300,3000 end=2300,3000,3000 width=400 height=200\n");
-        using (var t = new Transaction(doc, "connect"))
-        {
-            t.Start();
-            Assert.True(new DuctConnectHelp().NewSomeConnect(new FilteredElementCollector(doc).OfClass(typeof(Duct)).Cast<Duct>().ToList()));
-            t.Commit();
-        }
-        FamilyInstance elbow = new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single();
-        Assert.Equal(PartType.Elbow, ((MechanicalFitting)elbow.MEPModel).PartType);
+        Document doc = ModelFrom("duct start=0,0,3000 end=2000,0,3000 width=400 height=200\nduct start=2300,300,3000 end=2300,3000,3000 width=400 height=200\n");
+        FamilyInstance elbow = Connect(doc, PartType.Elbow);
         Assert.Equal(1, AssertJoined(elbow, Mm(2000, 0, 3000)));
         Assert.Equal(1, AssertJoined(elbow, Mm(2300, 300, 3000)));
     }
@@ -86,7 +70,7 @@ public class ConnectTests
     [Fact]
     public void BranchEndingShortOfTheMainIsJoinedByATeeWhereTheMainIsCut()
     {
-        Document doc = Model("pipe start=0,0,3000 end=5000,0,3000 diameter=100\npipe start=2300,300,3000 end=2300,3000,3000 diameter=50\n");
+        Document doc = ModelFrom("pipe start=0,0,3000 end=5000,0,3000 diameter=100\npipe start=2300,300,3000 end=2300,3000,3000 diameter=50\n");
         FamilyInstance tee = Connect(doc, PartType.Tee);
         // The main is cut in two at the crossing; both halves meet the tee there.
         Assert.Equal(3, Pipes(doc).Count);
@@ -97,7 +81,7 @@ public class ConnectTests
     [Fact]
     public void SecondDuctIsSlidAlongTheReferenceLineUntilItsEndsLineUpWithTheFirst()
     {
-        Document doc = Model("duct start=0,0,3000 end=0,3000,3000 width=400 height=200\nduct start=1000,500,3000 end=1000,3500,3000 width=400 height=200\n");
+        Document doc = ModelFrom("duct start=0,0,3000 end=0,3000,3000 width=400 height=200\nduct start=1000,500,3000 end=1000,3500,3000 width=400 height=200\n");
         List<Element> ducts = new FilteredElementCollector(doc).OfClass(typeof(Duct)).OrderBy(d => d.Id.IntegerValue).ToList();
         using (var t = new Transaction(doc, "align"))
         {

@@ -1,10 +1,7 @@
 // The library core (004): cutting a pipe, line geometry, the stored login, the server URLs and the
 // SQLite history, on the stand-in model and this output folder's install layout.
 using System.Collections.Generic;
-using System.Data.SQLite;
 using System.IO;
-using System.Linq;
-using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using JalleNia.CloudFamily.Utils;
@@ -12,21 +9,15 @@ using JalleNia.CloudFamily.Utils.MepCurveHelp;
 using JalleNia.Until;
 using WELROREN.Utils;
 using Xunit;
+using static TestSupport;
 
 public class CoreTests
 {
-    private static XYZ Mm(double x, double y, double z) => new XYZ(x / 304.8, y / 304.8, z / 304.8);
-
-    private static Connector At(MEPCurve curve, XYZ point) =>
-        curve.ConnectorManager.Connectors.Cast<Connector>().Single(c => c.Origin.IsAlmostEqualTo(point));
-
     [Fact]
     public void SeparateCutsThePipeAndTheFarNeighbourMovesToTheNewPiece()
     {
-        string path = Path.GetTempFileName();
-        File.WriteAllText(path, "pipe id=1 start=0,0,0 end=3000,0,0 diameter=100\n" +
-                                "pipe id=2 start=3000,0,0 end=3000,2000,0 diameter=100\nconnect a=1:1 b=2:0\n");
-        Document doc = new Application().OpenDocumentFile(path);
+        Document doc = ModelFrom("pipe id=1 start=0,0,0 end=3000,0,0 diameter=100\n" +
+                                 "pipe id=2 start=3000,0,0 end=3000,2000,0 diameter=100\nconnect a=1:1 b=2:0\n");
         Pipe pipe = (Pipe)doc.GetElement(new ElementId(1));
         Pipe neighbour = (Pipe)doc.GetElement(new ElementId(2));
         List<Pipe> pieces;
@@ -88,18 +79,11 @@ public class CoreTests
     public void HistoryIsWrittenToTheDatabaseAndReadBackInOrder()
     {
         // The shipped database (Data/材料定额.db) is written; the test puts its copy back afterwards.
-        string db = Path.Combine(Product.DataLocation, "材料定额.db");
-        File.Copy(db, db + ".bak", true);
-        try
+        using (DatabasesKept(MaterialDb))
         {
             Assert.True(SqlLiteHelp.WriteHistoryData("pipe", new List<string> { "DN50" }));
             Assert.True(SqlLiteHelp.WriteHistoryData("pipe", new List<string> { "DN100", "O'Neil" }));
             Assert.Equal(new[] { "DN100", "O'Neil" }, SqlLiteHelp.GetHistory("pipe"));
-        }
-        finally
-        {
-            SQLiteConnection.ClearAllPools();
-            File.Copy(db + ".bak", db, true);
         }
     }
 }

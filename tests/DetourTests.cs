@@ -2,13 +2,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using WELROREN.Command.FormCmd;
 using WELROREN.Command.LJLogic;
 using WELROREN.Utils;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// Issue 7: cmdAutoRoundBeam and cmdOffMepCurve refuse without a login; the logic behind their checks is run on
@@ -22,12 +22,10 @@ public class DetourTests
     private const double Mm = 304.8;
     private readonly RevitHost.Host host = new RevitHost.Host(TextWriter.Null);
 
-    private static string Data(string name, [CallerFilePath] string file = "") => Path.Combine(Path.GetDirectoryName(file), "Data", "Detour", name);
-
     private Document Open(string angle, string direction, string width)
     {
         SqlLiteHelp.WriteHistoryData("FormRoundBeamUseHand", new[] { "1", angle, "90", direction, "500", width, "0" }.ToList());
-        return host.OpenModel(Data("beam.txt"));
+        return host.OpenModel(Data("Detour", "beam.txt"));
     }
 
     // Each curve element's ends in mm, rounded.

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using ExtendedFilter.ExtendedFilter;
 using WELROREN.ExtendedFilter;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// Issue 7 (forms and their folders): the extended filter on Data/Forms/filter.txt (pipes 4001/4002 of type
@@ -21,9 +21,7 @@ public class FormTests
     private readonly RevitHost.Host host = new RevitHost.Host(TextWriter.Null);
     private readonly Document doc;
 
-    public FormTests() => doc = host.OpenModel(Path.Combine(SourceDir(), "Data", "Forms", "filter.txt"));
-
-    private static string SourceDir([CallerFilePath] string file = "") => Path.GetDirectoryName(file);
+    public FormTests() => doc = host.OpenModel(Data("Forms", "filter.txt"));
 
     private List<Element> Elements(params int[] ids) => ids.Select(i => doc.GetElement(new ElementId(i))).ToList();
 
@@ -33,24 +31,14 @@ public class FormTests
         // Every node starts ticked; clearing the duct category leaves the three pipes, which the zoom-and-OK
         // button selects.
         string ducts = doc.GetElement(new ElementId(4004)).Category.Name;
-        EventHandler idle = (s, e) =>
+        using (OnOpenForms<ExtendedFilterForm>(form =>
         {
-            ExtendedFilterForm form = Application.OpenForms.OfType<ExtendedFilterForm>().FirstOrDefault();
-            if (form == null || !form.IsHandleCreated) return;
             TreeListView tree = (TreeListView)form.Controls.Find("treeListView1", true).Single();
             tree.Items.Cast<TreeListViewItem>().Single(i => i.Text == ducts).Checked = false;
             ((Button)form.Controls.Find("btnZoomAndOK", true).Single()).PerformClick();
             form.Close();
-        };
-        Application.Idle += idle;
-        try
-        {
+        }))
             new FilterManager(new ExternalCommandData(host.UIApplication)).ExtendedFilter(Elements(4001, 4002, 4003, 4004));
-        }
-        finally
-        {
-            Application.Idle -= idle;
-        }
         Assert.Equal(new[] { 4001, 4002, 4003 }, host.UIApplication.ActiveUIDocument.Selection.GetElementIds().Select(i => i.IntegerValue).OrderBy(i => i));
     }
 

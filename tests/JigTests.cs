@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
-using RevitAPIUI;
 using TelviNex;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// The jig commands of 005_TelviNex, each run through its Execute on the host stand-in with the
@@ -21,24 +19,13 @@ public class JigTests
 
     public JigTests()
     {
-        doc = host.OpenModel(Path.Combine(SourceDir(), "Data", "Jig", "plan.txt"));
-    }
-
-    private static string SourceDir([CallerFilePath] string file = "") => Path.GetDirectoryName(file);
-
-    private List<Element> Run(IExternalCommand command, params string[] picks)
-    {
-        var before = new FilteredElementCollector(doc).ToElementIds().Select(id => id.IntegerValue).ToList();
-        UIHost.Enqueue(picks);
-        string message = string.Empty;
-        Assert.Equal(Result.Succeeded, command.Execute(new ExternalCommandData(host.UIApplication), ref message, new ElementSet()));
-        return new FilteredElementCollector(doc).ToElements().Where(e => !before.Contains(e.Id.IntegerValue)).ToList();
+        doc = host.OpenModel(Data("Jig", "plan.txt"));
     }
 
     /// <summary> A point pick at (x, y) feet; the host reads picks in millimetres. </summary>
     private static string P(double x, double y) => System.FormattableString.Invariant($"{x * 304.8},{y * 304.8},0");
 
-    private static List<Curve> Curves(List<Element> made) => made.OfType<CurveElement>().Select(c => c.GeometryCurve).ToList();
+    private static List<Curve> Curves(IList<Element> made) => made.OfType<CurveElement>().Select(c => c.GeometryCurve).ToList();
 
     private static void AssertLine(Curve curve, XYZ start, XYZ end)
     {
@@ -49,7 +36,7 @@ public class JigTests
     public void JigLineChainsSegmentsAndSnapsEndsToTheAxes()
     {
         // (10,1) lies 5.7° off the X axis, inside the 22.5° axis snap of the end pick.
-        List<Curve> curves = Curves(Run(new JigLine(), P(0, 0), P(10, 1), P(10, 10)));
+        List<Curve> curves = Curves(Added(host, new JigLine(), P(0, 0), P(10, 1), P(10, 10)));
         Assert.Equal(2, curves.Count);
         AssertLine(curves[0], XYZ.Zero, new XYZ(10, 0, 0));
         AssertLine(curves[1], new XYZ(10, 0, 0), new XYZ(10, 10, 0));
@@ -58,7 +45,7 @@ public class JigTests
     [Fact]
     public void JigArcRunsCounterClockwiseFromStartAtItsRadius()
     {
-        Arc arc = Assert.IsType<Arc>(Curves(Run(new JigArc(), P(0, 0), P(5, 0), P(0, 8))).Single());
+        Arc arc = Assert.IsType<Arc>(Curves(Added(host, new JigArc(), P(0, 0), P(5, 0), P(0, 8))).Single());
         Assert.Equal(5, arc.Radius, 6);
         AssertLine(arc, new XYZ(5, 0, 0), new XYZ(0, 5, 0));
     }
@@ -66,13 +53,13 @@ public class JigTests
     [Fact]
     public void JigArcCancelledAfterTheCentreMakesNothing()
     {
-        Assert.Empty(Curves(Run(new JigArc(), P(0, 0))));
+        Assert.Empty(Curves(Added(host, new JigArc(), P(0, 0))));
     }
 
     [Fact]
     public void JigCircleMakesTheCircleThroughThePickedPoint()
     {
-        Arc arc = Assert.IsType<Arc>(Curves(Run(new JigCircle(), P(1, 1), P(4, 5))).Single());
+        Arc arc = Assert.IsType<Arc>(Curves(Added(host, new JigCircle(), P(1, 1), P(4, 5))).Single());
         Assert.True(arc.Center.IsAlmostEqualTo(new XYZ(1, 1, 0)));
         Assert.Equal(5, arc.Radius, 6);
     }
@@ -80,7 +67,7 @@ public class JigTests
     [Fact]
     public void JigRectangleMakesFourEdgesAlongThePickedDirection()
     {
-        List<Curve> curves = Curves(Run(new JigRectangle(), P(0, 0), P(10, 0), P(10, 5)));
+        List<Curve> curves = Curves(Added(host, new JigRectangle(), P(0, 0), P(10, 0), P(10, 5)));
         Assert.Equal(4, curves.Count);
         AssertLine(curves[1], new XYZ(10, 0, 0), new XYZ(10, 5, 0));
         AssertLine(curves[3], new XYZ(0, 5, 0), XYZ.Zero);
@@ -89,7 +76,7 @@ public class JigTests
     [Fact]
     public void Jig3PtArcPassesThroughThePointOnTheArc()
     {
-        Arc arc = Assert.IsType<Arc>(Curves(Run(new Jig3PtArc(), P(0, 0), P(10, 0), P(5, 5))).Single());
+        Arc arc = Assert.IsType<Arc>(Curves(Added(host, new Jig3PtArc(), P(0, 0), P(10, 0), P(5, 5))).Single());
         Assert.True(arc.Center.IsAlmostEqualTo(new XYZ(5, 0, 0)));
         Assert.Equal(5, arc.Radius, 6);
     }
@@ -97,20 +84,20 @@ public class JigTests
     [Fact]
     public void PickPointDrawsTheLineBetweenThePicks()
     {
-        AssertLine(Curves(Run(new PickPoint(), P(1, 1), P(4, 5))).Single(), new XYZ(1, 1, 0), new XYZ(4, 5, 0));
+        AssertLine(Curves(Added(host, new PickPoint(), P(1, 1), P(4, 5))).Single(), new XYZ(1, 1, 0), new XYZ(4, 5, 0));
     }
 
     [Fact]
     public void JigCurvesCopiesPickedCurvesByTheDragVector()
     {
-        List<Curve> curves = Curves(Run(new JigCurves(), "1001", P(0, 0), P(5, 5)));
+        List<Curve> curves = Curves(Added(host, new JigCurves(), "1001", P(0, 0), P(5, 5)));
         AssertLine(curves.Single(), new XYZ(5, 5, 0), new XYZ(7, 5, 0));
     }
 
     [Fact]
     public void JigTextsCopiesPickedNotesByTheDragVector()
     {
-        TextNote copy = Run(new JigTexts(), "1002", P(0, 0), P(3, 0)).OfType<TextNote>().Single();
+        TextNote copy = Added(host, new JigTexts(), "1002", P(0, 0), P(3, 0)).OfType<TextNote>().Single();
         Assert.Equal("A1", copy.Text);
         Assert.True(copy.Coord.IsAlmostEqualTo(new XYZ(4, 1, 0)));
     }

@@ -1,7 +1,5 @@
 // Jobs of 003's ______.cs behind their licence checks: the family library form (cmdFamilyManager) and
 // the location history rows (cmdHistoryLocation, cmdAddsHistoryLocation) in the shipped user database.
-using System;
-using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -9,6 +7,7 @@ using JalleNia.CloudFamily.Utils;
 using WELROREN.Command.FormCmd;
 using WELROREN.Utils;
 using Xunit;
+using static TestSupport;
 
 [Collection("RevitHost")]
 public class JobTests
@@ -22,24 +21,22 @@ public class JobTests
         Directory.CreateDirectory(Product.FamilyLocation);
         File.WriteAllText(file, "");
         var root = new TreeNode("族库");
-        EventHandler idle = (s, e) =>
-        {
-            FormFamilyManager f = Application.OpenForms.OfType<FormFamilyManager>().FirstOrDefault();
-            if (f == null || !f.IsHandleCreated || f.Disposing) return;
-            f.treeView1.SelectedNode = root.Nodes.Cast<TreeNode>().Single(n => n.Text == "x");
-            f.Controls.OfType<Button>().First(b => b.Text == "确定").PerformClick();
-        };
-        Application.Idle += idle;
         try
         {
-            var form = new FormFamilyManager(root, null, null, 2020, "", null);
-            Assert.Equal(DialogResult.OK, form.ShowDialog());
-            Assert.Equal(file, form.FamilyFilePath);
-            Assert.Equal("x", form.FamilyName);
+            using (OnOpenForms<FormFamilyManager>(f =>
+            {
+                f.treeView1.SelectedNode = root.Nodes.Cast<TreeNode>().Single(n => n.Text == "x");
+                f.Controls.OfType<Button>().First(b => b.Text == "确定").PerformClick();
+            }))
+            {
+                var form = new FormFamilyManager(root, null, null, 2020, "", null);
+                Assert.Equal(DialogResult.OK, form.ShowDialog());
+                Assert.Equal(file, form.FamilyFilePath);
+                Assert.Equal("x", form.FamilyName);
+            }
         }
         finally
         {
-            Application.Idle -= idle;
             File.Delete(file);
             if (made) Directory.Delete(Product.FamilyLocation);
         }
@@ -49,9 +46,7 @@ public class JobTests
     public void LocationHistoryRowIsWrittenAndReadBackForItsProject()
     {
         // The shipped user database (Data/User.db) is written; the test puts its copy back afterwards.
-        string db = Product.UserDbDir;
-        File.Copy(db, db + ".bak", true);
-        try
+        using (DatabasesKept(Product.UserDbDir))
         {
             var help = new SqlLiteHelp();
             var row = new LocationInfo { ProjectName = "JobTests 项目", LevelName = "1F", SelectId = 424242, Describe = "O'Neil", Locationname = "A栋" };
@@ -59,12 +54,6 @@ public class JobTests
             LocationInfo back = help.GetLocationInfo("JobTests").Single();
             Assert.Equal(new object[] { "JobTests 项目", "1F", 424242, "O'Neil", "A栋" },
                 new object[] { back.ProjectName, back.LevelName, back.SelectId, back.Describe, back.Locationname });
-        }
-        finally
-        {
-            SQLiteConnection.ClearAllPools();
-            File.Copy(db + ".bak", db, true);
-            File.Delete(db + ".bak");
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -11,6 +10,7 @@ using WELROREN.Command.Comprehensive;
 using WELROREN.Command.FormCmd;
 using WELROREN.Command.LJLogic;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// Issue 9's jobs on the host stand-in, in Data/LineLayout/section.txt (pipes 3001/3002, duct 3003 and
@@ -25,31 +25,10 @@ public class LineLayoutTests
 
     public LineLayoutTests()
     {
-        doc = host.OpenModel(Path.Combine(SourceDir(), "Data", "LineLayout", "section.txt"));
+        doc = host.OpenModel(Data("LineLayout", "section.txt"));
     }
-
-    private static string SourceDir([CallerFilePath] string file = "") => Path.GetDirectoryName(file);
 
     private XYZ Start(int id) => ((doc.GetElement(new ElementId(id)).Location as LocationCurve).Curve).GetEndPoint(0);
-
-    /// <summary> Runs the command while a WinForms idle handler acts on the first open form of type T. </summary>
-    private Result RunWithForm<T>(Func<Result> run, Action<T> act) where T : Form
-    {
-        EventHandler idle = (s, e) =>
-        {
-            T form = Application.OpenForms.OfType<T>().FirstOrDefault();
-            if (form != null && form.IsHandleCreated && !form.Disposing) act(form);
-        };
-        Application.Idle += idle;
-        try
-        {
-            return run();
-        }
-        finally
-        {
-            Application.Idle -= idle;
-        }
-    }
 
     private static void Click(Form form, string name) => ((Button)form.Controls.Find(name, true).Single()).PerformClick();
 
@@ -59,8 +38,9 @@ public class LineLayoutTests
         // A line along the curves, then two points setting the band's width (3000 mm), then a last
         // start; the jig's rectangle preview (drawn between walls while the mouse moves) never runs
         // here, so the cancelled pick after it ends the list at six entries.
-        Result result = RunWithForm<FrmProjectLineLayout>(() => host.Run(new cmdSectionModify(), "0,0,0", "9000,0,0", "0,0,0", "0,3000,0", "0,6000,0"),
-            f => f.Controls.OfType<Button>().First(b => b.Text == "确定").PerformClick());
+        Result result;
+        using (OnOpenForms<FrmProjectLineLayout>(f => f.Controls.OfType<Button>().First(b => b.Text == "确定").PerformClick()))
+            result = host.Run(new cmdSectionModify(), "0,0,0", "9000,0,0", "0,0,0", "0,3000,0", "0,6000,0");
         Assert.True(result == Result.Succeeded, log.ToString());
         // The form lays the four sections out side by side on one support; apply moves each
         // sideways to its laid-out place and never raises one (3001 stays at 2500 mm).
@@ -82,12 +62,14 @@ public class LineLayoutTests
         // opening as wide as two picks 1500 mm apart and as high as the storey (3000 mm).
         var shown = new FormIntersectingSurface(doc, 3000, 1500);
         // Adds one pipe with the form's default size and place, then confirms.
-        Result result = RunWithForm<FormIntersectingSurface>(() => shown.ShowDialog() == DialogResult.OK ? Result.Succeeded : Result.Cancelled, f =>
+        DialogResult result;
+        using (OnOpenForms<FormIntersectingSurface>(f =>
         {
             Click(f, "button6");
             Click(f, "nodeButton");
-        });
-        Assert.True(result == Result.Succeeded, log.ToString());
+        }))
+            result = shown.ShowDialog();
+        Assert.True(result == DialogResult.OK, log.ToString());
         Assert.Equal(20, shown.lstPipes.Single().nPipeDimmer);
     }
 

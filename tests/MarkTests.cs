@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -14,6 +12,7 @@ using WELROREN.Command.FormCmd;
 using WELROREN.HVAC;
 using WELROREN.Utils;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// Issue 7: the work behind the licence checks of cmdMark, cmdHistoryLocation/cmdAddsHistoryLocation and
@@ -27,9 +26,7 @@ public class MarkTests
     private readonly RevitHost.Host host = new RevitHost.Host(TextWriter.Null);
     private readonly Document doc;
 
-    public MarkTests() => doc = host.OpenModel(Data("MarkSection.txt"));
-
-    private static string Data(string name, [CallerFilePath] string file = "") => Path.Combine(Path.GetDirectoryName(file), "Data", "Mark", name);
+    public MarkTests() => doc = host.OpenModel(Data("Mark", "MarkSection.txt"));
 
     private static Control Find(Form form, string name) => form.Controls.Find(name, true).Single();
 
@@ -103,9 +100,7 @@ public class MarkTests
     public void HistoryFormsStoreThePickedElementsAndListThem()
     {
         // The shipped user database is written; the test puts its copy back afterwards.
-        string db = Product.UserDbDir;
-        File.Copy(db, db + ".bak", true);
-        try
+        using (DatabasesKept(Product.UserDbDir))
         {
             // cmdAddsHistoryLocation's pass: the confirm button, a pick, a row.
             using var add = new FormAddHistory(doc);
@@ -128,12 +123,6 @@ public class MarkTests
             Assert.Equal(new[] { "1001 A栋 Level 1", "1003  Level 1" },
                 new SqlLiteHelp().GetLocationInfo("MarkSection").Select(r => $"{r.SelectId} {r.Locationname} {r.LevelName}"));
         }
-        finally
-        {
-            SQLiteConnection.ClearAllPools();
-            File.Copy(db + ".bak", db, true);
-            File.Delete(db + ".bak");
-        }
     }
 
     [Fact]
@@ -144,7 +133,7 @@ public class MarkTests
         string folder = Path.Combine(dir, host.UIApplication.Application.VersionName);
         Directory.CreateDirectory(folder);
         string rfa = Path.Combine(dir, "风口.rfa");
-        File.Copy(Data("风口.rfa"), rfa, true);
+        File.Copy(Data("Mark", "风口.rfa"), rfa, true);
         // The program writes folder\name (a Windows path; MONO_IOMAP maps it here, and these names match either way).
         string copy = folder + @"\风口.rfa", bak = folder + @"\风口.bak";
         File.WriteAllText(bak, "");

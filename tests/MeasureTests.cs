@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using JalleNia.CloudFamily.Utils;
 using TelviNex;
 using WELROREN.Command.Comprehensive;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// Issue 7: cmdMeasureTools, cmdLocalThreeD and CommandMepCurveExtend on Data/Measure/pipes.txt (plans "Level 1" at 0,
@@ -21,9 +21,7 @@ public class MeasureTests
     private readonly RevitHost.Host host = new RevitHost.Host(TextWriter.Null);
     private readonly Document doc;
 
-    public MeasureTests() => doc = host.OpenModel(Path.Combine(Path.GetDirectoryName(Source()), "Data", "Measure", "pipes.txt"));
-
-    private static string Source([CallerFilePath] string file = "") => file;
+    public MeasureTests() => doc = host.OpenModel(Data("Measure", "pipes.txt"));
 
     // The end point of pipe id, in millimetres.
     private XYZ End(int id) => ((LocationCurve)doc.GetElement(new ElementId(id)).Location).Curve.GetEndPoint(1) * 304.8;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using JalleNia.CloudFamily.Utils;
@@ -13,6 +11,7 @@ using WELROREN.Command.LJLogic;
 using WELROREN.DataModel;
 using WELROREN.Utils;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// Issue 7: cmdCreateOpening and cmdQuickSign refuse at their licence check (CommandTests); the logic behind them
@@ -27,16 +26,12 @@ public class OpeningTests
     private const double Mm = 304.8;
     private readonly RevitHost.Host host = new RevitHost.Host(TextWriter.Null);
 
-    private static string Data(string name, [CallerFilePath] string file = "") => Path.Combine(Path.GetDirectoryName(file), "Data", "Openings", name);
-
     // The opening types are saved as the settings dialog saves them (the shipped table is empty), and the window
     // opens on its last settings (nine entries: 留洞编号, 洞口标识 and 管线移位 come back ticked). The databases
     // written (材料定额.db, and User.db for the labels' history) are put back afterwards.
     private void Sleeve(params string[] picks)
     {
-        string[] dbs = { Path.Combine(Product.DataLocation, "材料定额.db"), Product.UserDbDir };
-        foreach (string db in dbs) File.Copy(db, db + ".bak", true);
-        try
+        using (DatabasesKept(MaterialDb, Product.UserDbDir))
         {
             SqlLiteHelp.UpdateAllData(new List<AddTypePara>
             {
@@ -48,11 +43,6 @@ public class OpeningTests
             RevitAPIUI.UIHost.Enqueue(picks);
             new LogicOpening(host.UIApplication).Excute(null);
         }
-        finally
-        {
-            SQLiteConnection.ClearAllPools();
-            foreach (string db in dbs) File.Copy(db + ".bak", db, true);
-        }
     }
 
     private static FamilyInstance SleeveOf(Document doc, string family) =>
@@ -61,7 +51,7 @@ public class OpeningTests
     [Fact]
     public void LogicOpeningSleevesAndTagsEachCrossingOfThePickedWall()
     {
-        Document doc = host.OpenModel(Data("wall.txt"));
+        Document doc = host.OpenModel(Data("Openings", "wall.txt"));
         Sleeve("1030");
         // DN100 pipe: round sleeve rounded up a 100 mm step, filling the 200 mm wall likewise; labelled with its bottom
         // less 50 mm (1000 - 100 - 50).
@@ -83,7 +73,7 @@ public class OpeningTests
     [Fact]
     public void LogicOpeningSleevesAPipeWhereItCrossesThePickedBeamAndTagsNothingIn3D()
     {
-        Document doc = host.OpenModel(Data("wall.txt"));
+        Document doc = host.OpenModel(Data("Openings", "wall.txt"));
         FamilySymbol type = new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>().Single(s => s.Name == "300x600");
         Element beam;
         using (var t = new Transaction(doc, "beam"))
@@ -102,7 +92,7 @@ public class OpeningTests
     [Fact]
     public void QuickSignTagsParallelPipesOnOneLeaderAndALonePipeOnItsOwn()
     {
-        Document doc = host.OpenModel(Data("pipes.txt"));
+        Document doc = host.OpenModel(Data("Openings", "pipes.txt"));
         // In 逆索引 mode LogicTagMark.TagPipeMutil groups the picked pipes, lays out each group's tag
         // (PipeMergeTagMarker.MarkMergedPipes) and draws it (doAnnotation). Its progress bar is owned by the
         // process's main window, which Mono reports as 0 (Form.Show throws there), so the test runs those steps.
@@ -133,7 +123,7 @@ public class OpeningTests
     [Fact]
     public void MergedOpeningThroughAWallSitsAtThePipesHeight()
     {
-        Document doc = host.OpenModel(Data("pair.txt"));
+        Document doc = host.OpenModel(Data("Openings", "pair.txt"));
         var logic = new LogicOpening(host.UIApplication);
         // Merging (isHbHole) is set in the settings dialog FormOpenSet, opened modally from the window; the test hands
         // the logic that setting as Excute does on each pass (m_set = the window's m_info).

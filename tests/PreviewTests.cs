@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using JalleNia.CloudFamily.Command.Preview;
 using Xunit;
+using static TestSupport;
 using ComboBox = System.Windows.Forms.ComboBox;
 
 /// <summary>
@@ -24,11 +24,9 @@ public class PreviewTests
 
     public PreviewTests()
     {
-        doc = host.OpenModel(Path.Combine(SourceDir(), "Data", "Preview", "model.txt"));
+        doc = host.OpenModel(Data("Preview", "model.txt"));
         Directory.CreateDirectory(dir);
     }
-
-    private static string SourceDir([CallerFilePath] string file = "") => Path.GetDirectoryName(file);
 
     /// <summary>
     /// Shows the form and clicks its button; a file dialog is first sent to the files' folder (Mono's dialog opens in
@@ -75,7 +73,7 @@ public class PreviewTests
     private string Copy(string name)
     {
         string path = Path.Combine(dir, name);
-        File.Copy(Path.Combine(SourceDir(), "Data", "Preview", name), path, true);
+        File.Copy(Data("Preview", name), path, true);
         File.Delete(Path.ChangeExtension(path, ".jpg"));
         return path;
     }
