@@ -29,7 +29,7 @@ public class OpeningTests
     // The opening types are saved as the settings dialog saves them (the shipped table is empty), and the window
     // opens on its last settings (nine entries: 留洞编号, 洞口标识 and 管线移位 come back ticked). The databases
     // written (材料定额.db, and User.db for the labels' history) are put back afterwards.
-    private void Sleeve(params string[] picks)
+    internal static void Sleeve(RevitHost.Host host, params string[] picks)
     {
         using (DatabasesKept(MaterialDb, Product.UserDbDir))
         {
@@ -52,7 +52,7 @@ public class OpeningTests
     public void LogicOpeningSleevesAndTagsEachCrossingOfThePickedWall()
     {
         Document doc = host.OpenModel(Data("Openings", "wall.txt"));
-        Sleeve("1030");
+        Sleeve(host, "1030");
         // DN100 pipe: round sleeve rounded up a 100 mm step, filling the 200 mm wall likewise; labelled with its bottom
         // less 50 mm (1000 - 100 - 50).
         FamilyInstance round = SleeveOf(doc, "圆形套管");
@@ -83,7 +83,7 @@ public class OpeningTests
             t.Commit();
         }
         host.UIApplication.ActiveUIDocument.ActiveView = new FilteredElementCollector(doc).OfClass(typeof(View3D)).Cast<View3D>().First();
-        Sleeve(beam.Id.IntegerValue.ToString());
+        Sleeve(host, beam.Id.IntegerValue.ToString());
         // The sleeve sits where pipe 1001 crosses the beam's line, at the pipe's height.
         Assert.True(((LocationPoint)SleeveOf(doc, "圆形套管").Location).Point.IsAlmostEqualTo(new XYZ(1500 / Mm, 0, 1000 / Mm)));
         Assert.Empty(doc.HostChanges.Added.OfType<IndependentTag>());

@@ -2,12 +2,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.RevitAddIns;
 using JalleNia.CloudFamily.ExternalApplication;
-using JalleNia.CloudFamily.Utils;
 using RevitHost;
 using Xunit;
+using static TestSupport;
 
 [Collection("RevitHost")]
 public class StartTests
@@ -43,33 +44,25 @@ public class StartTests
     public void OpeningMovesWithItsPipe()
     {
         Host host = StartHost();
-        Document doc = host.OpenModel(Path.Combine(Install, "examples", "Start.model"));
-        Element pipe = doc.GetElement(new ElementId(100));
-        Element opening = doc.GetElement(new ElementId(200));
-        Line line = (Line)((LocationCurve)pipe.Location).Curve;
-        var holeGuid = new Guid("05F4DF3D-255D-4CE2-9C6D-3F142A37FA93");
-        using (var t = new Transaction(doc, "link the opening"))
-        {
-            t.Start();
-            RevitHelper.WriteExtData(pipe, new Dictionary<string, string>
+        Document doc = host.OpenModel(Data("Openings", "shift.txt"));
+        // cmdCreateOpening's logic (behind its licence check) sleeves both pipes where they cross wall 1030, 管线移位 ticked.
+        OpeningTests.Sleeve(host, "1030");
+        List<FamilyInstance> sleeves = doc.HostChanges.Added.OfType<FamilyInstance>().ToList();
+        XYZ At(FamilyInstance sleeve) => ((LocationPoint)sleeve.Location).Point;
+        FamilyInstance moved = sleeves.Single(s => At(s).IsAlmostEqualTo(Mm(3000, 0, 1000)));
+        FamilyInstance kept = sleeves.Single(s => At(s).IsAlmostEqualTo(Mm(3000, 1500, 1000)));
+
+        // Pipe 1001 shifted sideways twice: the second shift counts from where the first left it.
+        foreach (double y in new[] { 500.0, 1000.0 })
+            using (var t = new Transaction(doc, "shift the pipe"))
             {
-                { "ptStart", CommonHelp.XYZToString(line.GetEndPoint(0)) },
-                { "ptEnd", CommonHelp.XYZToString(line.GetEndPoint(1)) },
-                { "strElems", "200;" }
-            }, holeGuid);
-            t.Commit();
-        }
-        XYZ before = ((LocationPoint)opening.Location).Point;
+                t.Start();
+                ElementTransformUtils.MoveElement(doc, new ElementId(1001), Mm(0, 500, 0));
+                t.Commit();
+                Assert.True(At(moved).IsAlmostEqualTo(Mm(3000, y, 1000)));
+            }
 
-        using (var t = new Transaction(doc, "move the pipe"))
-        {
-            t.Start();
-            ElementTransformUtils.MoveElement(doc, pipe.Id, new XYZ(0, 2, 0));
-            t.Commit();
-        }
-
-        Assert.True(((LocationPoint)opening.Location).Point.IsAlmostEqualTo(before + new XYZ(0, 2, 0)));
-        Assert.Equal(CommonHelp.XYZToString(line.GetEndPoint(0) + new XYZ(0, 2, 0)), RevitHelper.GetExtData(pipe, holeGuid)["ptStart"]);
+        Assert.True(At(kept).IsAlmostEqualTo(Mm(3000, 1500, 1000)));
         host.Shutdown();
     }
 }

@@ -30,7 +30,7 @@ namespace WELROREN.LJLogic
             Document doc = data.GetDocument();
             // Schema that holds the curve's last known endpoints and the ids of its opening
             // elements.
-            Guid schemaGuid = new Guid("05F4DF3D-255D-4CE2-9C6D-3F142A37FA93");
+            Guid schemaGuid = new Guid("4797053c-6806-4f10-ba63-6ed575043a2d");
             ICollection<ElementId> ids = data.GetModifiedElementIds();
             foreach (ElementId id in ids)
             {
@@ -55,9 +55,9 @@ namespace WELROREN.LJLogic
                 Curve line = (element.Location as LocationCurve).Curve;
                 LineExtend pipe = new LineExtend(line.GetEndPoint(0), line.GetEndPoint(1));
 
-                string ptStartStr=extData["ptStart"];
-                string ptEndStr=extData["ptEnd"];
-                string strElems = extData["strElems"];
+                string ptStartStr=extData["StarPoint"];
+                string ptEndStr=extData["EndPoint"];
+                string strElems = extData["Intersection"];
                 XYZ ptStart = CommonHelp.StringToXYZ(ptStartStr);
                 XYZ ptEnd = CommonHelp.StringToXYZ(ptEndStr);
                 // The opening is taken to sit at the midpoint of the stored endpoints. For
@@ -82,9 +82,9 @@ namespace WELROREN.LJLogic
                 IDictionary<string, string> extDataNew = new Dictionary<string, string>();
                 string ptStartNewStr = CommonHelp.XYZToString(line.GetEndPoint(0));
                 string ptEndNewStr = CommonHelp.XYZToString(line.GetEndPoint(1));
-                extDataNew.Add("ptStart", ptStartNewStr);
-                extDataNew.Add("ptEnd", ptEndNewStr);
-                extDataNew.Add("strElems", strElems);
+                extDataNew.Add("StarPoint", ptStartNewStr);
+                extDataNew.Add("EndPoint", ptEndNewStr);
+                extDataNew.Add("Intersection", strElems);
                 RevitHelper.WriteExtData(element, extDataNew, schemaGuid);
 
             }
