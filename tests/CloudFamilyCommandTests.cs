@@ -83,11 +83,16 @@ public class CloudFamilyCommandTests
     }
 
     [Fact]
-    public void RaisedRequestHandlerDrawsTheTenFootWall()
+    public void ModelessDialogButtonRaisesTheRequestThatDrawsTheTenFootWall()
     {
-        ExternalEvent.Create(new JalleNia.CloudFamily.Command.ModelessDialog.RequestHandler()).Raise();
-        // The host runs raised events after a command, as Revit does when it idles; OpenEK does nothing itself.
-        Wall wall = Added(host, new WELROREN.Command.Login.OpenEK()).OfType<Wall>().Single();
+        Assert.Empty(Added(host, new JalleNia.CloudFamily.Command.ModelessDialog.ModelessDialogDemo()));
+        using (var form = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Single(f => f.Text == "无模式对话框"))
+        {
+            form.Controls.OfType<System.Windows.Forms.Button>().Single().PerformClick();
+            // The host runs the raised event when it idles, as Revit does.
+            Assert.Equal(1, UIHost.RunRaisedEvents(host.UIApplication));
+        }
+        Wall wall = doc.HostChanges.Added.OfType<Wall>().Single();
         Assert.Equal(10, ((LocationCurve)wall.Location).Curve.Length, 6);
     }
 
