@@ -2,9 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using RenvoRa;
+using RenvoRa.Section;
+using RenvoRa.Section.AIPathSection;
 using SolteRia.LineLayout;
 using WELROREN.Command.Comprehensive;
 using WELROREN.Command.FormCmd;
@@ -56,22 +60,50 @@ public class LineLayoutTests
     }
 
     [Fact]
-    public void IntersectingSurfaceSketchesAPipeThroughTheOpening()
+    public void IntersectingSurfaceDrawsTheAddedRunsAndKeepsTheDraggedPipesPlace()
     {
         // cmdIntersectingSurface refuses at its licence check (CommandTests); behind it, the form it opens for an
-        // opening as wide as two picks 1500 mm apart and as high as the storey (3000 mm).
+        // opening as wide as two picks 1500 mm apart and as high as the storey (3000 mm), drawn at 490/3000 px per mm.
         var shown = new FormIntersectingSurface(doc, 3000, 1500);
-        // Adds one pipe with the form's default size and place, then confirms.
+        var panel = (DesignPanel)shown.Controls.Find("m_rectDesignPanel", true).Single();
+        BaseSection.RefreshLevel();
+        // Two pipes (200 mm at 100/100 mm from the opening's left/top, 100 mm at 800/500), a duct and a tray with the
+        // form's defaults; the first pipe, centred at (980, 230) mm from the drawing's origin, is dragged 49 px (300 mm) to the
+        // right (with no bands on the panel a drag moves sideways only); then OK.
         DialogResult result;
         using (OnOpenForms<FormIntersectingSurface>(f =>
         {
-            Click(f, "button6");
+            Pipe(f, "200", "100", "100");
+            Pipe(f, "100", "800", "500");
+            Click(f, "button5");
+            Click(f, "button1");
+            Mouse(panel, "OnMouseDown", 160, 38);
+            Mouse(panel, "OnMouseMove", 209, 60);
+            Mouse(panel, "OnMouseUp", 209, 60);
             Click(f, "nodeButton");
         }))
             result = shown.ShowDialog();
         Assert.True(result == DialogResult.OK, log.ToString());
-        Assert.Equal(20, shown.lstPipes.Single().nPipeDimmer);
+        Assert.Equal(2, panel._DrawInfoOperator.AllSections.OfType<PipeSection>().Count());
+        Assert.Equal(2, panel._DrawInfoOperator.AllSections.OfType<RecDuctSection>().Count());
+        Assert.Single(panel._DrawInfoOperator.AllSections.OfType<CableTraySection>());
+        // OK writes each section's centre, measured from the drawing's origin, back into the form's lists.
+        Assert.Equal((1280, 230), (shown.lstPipes[0].nPipeLeft, shown.lstPipes[0].nPipeTop));
+        Assert.Equal((1630, 580), (shown.lstPipes[1].nPipeLeft, shown.lstPipes[1].nPipeTop));
+        Assert.Equal((850, 250), (shown.lstDucts[0].nDuctLeft, shown.lstDucts[0].nDuctTop));
+        Assert.Equal((850, 60), (shown.lstCables[0].nCableTrayLeft, shown.lstCables[0].nCableTrayTop));
     }
+
+    private static void Pipe(Form form, string diameter, string left, string top)
+    {
+        form.Controls.Find("textBox1", true).Single().Text = diameter;
+        form.Controls.Find("Lx_Coordinate", true).Single().Text = left;
+        form.Controls.Find("Lx_Coordinate_text", true).Single().Text = top;
+        Click(form, "button6");
+    }
+
+    private static void Mouse(Control panel, string handler, int x, int y) =>
+        typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
 
     /// <summary>
     /// LogicPipeDeri.Excute cannot run under Mono (it names WPF's MessageBox, so the method does not

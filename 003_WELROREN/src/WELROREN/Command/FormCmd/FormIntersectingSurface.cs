@@ -317,6 +317,10 @@ namespace WELROREN.Command.FormCmd
 					lstCableTray.Add(item3);
 				}
 			}
+			// Each list writes its sections' positions back into lstDucts, lstPipes and lstCables.
+			SaveEquipemnt(list);
+			SaveEquipemnt(lstPipe);
+			SaveEquipemnt(lstCableTray);
 			// Setting DialogResult closes a modal dialog with OK for the caller. Close also covers
 			// a form shown without ShowDialog.
 			base.DialogResult = DialogResult.OK;
@@ -518,7 +522,9 @@ namespace WELROREN.Command.FormCmd
 			// edge. Example: top 20, diameter 20, edge 20 gives 50.
 			int num = formPipe.nPipeTop + formPipe.nPipeDimmer / 2 + m_H_TtagPos;
 			int num2 = formPipe.nPipeLeft + formPipe.nPipeDimmer / 2 + m_W_TtagPos;
-			PipeSection item = null;
+			PipeSection item = new PipeSection(new PointF(num2, num), formPipe.nPipeDimmer, formPipe.nPipeDimmer, 0.0, scaleFactor, Color.Black);
+			// SaveEquipemnt finds the form's pipe by diameter and system name.
+			item.SystemName = formPipe.strPipeSystemType;
 			// The top tag runs from the pipe's upper edge up by nPipeTop to the opening's edge,
 			// and is labelled with that offset. With the numbers above it spans 40 to 20.
 			TagSection pPipe_Top_TagSection = new TagSection(new PointF(num2, num - formPipe.nPipeDimmer / 2), new PointF(num2, num - formPipe.nPipeDimmer / 2 - formPipe.nPipeTop), scaleFactor, formPipe.nPipeTop.ToString(), 10, m_rectColor);
@@ -570,6 +576,7 @@ namespace WELROREN.Command.FormCmd
 			// CableTraySection is positioned by its centre, so the tags below start at centre
 			// minus half size.
 			CableTraySection item = new CableTraySection(new PointF(num2, num), formCableTray.nCableTrayWidth, formCableTray.nCableTrayHeight, scaleFactor, Color.Black);
+			item.SystemName = formCableTray.strCableTraySystemType;
 			TagSection pCaleTray_Top_TagSection = new TagSection(new PointF(num2, num - formCableTray.nCableTrayHeight / 2), new PointF(num2, num - formCableTray.nCableTrayHeight / 2 - formCableTray.nCableTrayTop), scaleFactor, formCableTray.nCableTrayTop.ToString(), 10, m_rectColor);
 			TagSection pCaleTray_Left_TagSection = new TagSection(new PointF(num2 - formCableTray.nCableTrayWidth / 2, num), new PointF(num2 - formCableTray.nCableTrayWidth / 2 - formCableTray.nCableTrayLeft, num), scaleFactor, formCableTray.nCableTrayLeft.ToString(), 10, m_rectColor);
 			m_rectDesignPanel._DrawInfoOperator.Add(pCaleTray_Top_TagSection);
@@ -630,6 +637,7 @@ namespace WELROREN.Command.FormCmd
 				else
 				{
 					RecDuctSection item2 = new RecDuctSection(new PointF(num2, num), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, 0.0, scaleFactor, Color.Brown);
+					item2.SystemName = formDuct.strDuctSystemType;
 					m_rectDesignPanel._DrawInfoOperator.Add(item2);
 					formDuct.LstSection.Add(item2);
 				}
