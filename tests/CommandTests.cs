@@ -174,10 +174,10 @@ public class CommandTests
     [Fact]
     public void FormCollideInfoListsThePipesClashingWithTheWall()
     {
-        // cmdCollide's clash list, in the 3D view it switches to, for the labels FormCollide returns: runs under
-        // "风管末端" (pipes) against "管道附件" (walls).
+        // cmdCollide's clash list, in the 3D view it switches to, for the labels FormCollide offers (its constructor
+        // holds the licence check): pipes ticked in list A ("给排水管道"), walls in list B ("墙").
         JalleNia.CloudFamily.Utils.RevitHelper.SwitchTo3DView(host.UIApplication.ActiveUIDocument);
-        var form = new WELROREN.Command.FormCmd.FormCollideInfo(new ExternalCommandData(host.UIApplication), new List<string> { "风管末端" }, new List<string> { "管道附件" });
+        var form = new WELROREN.Command.FormCmd.FormCollideInfo(new ExternalCommandData(host.UIApplication), new List<string> { "给排水管道" }, new List<string> { "墙" });
         form.Show();
         Application.DoEvents();
         var tree = (TreeView)form.Controls.Find("anCoLL", true).Single();

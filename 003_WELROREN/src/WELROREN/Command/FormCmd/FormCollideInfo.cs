@@ -64,63 +64,63 @@ namespace WELROREN.Command.FormCmd
             // methods together. If lstOut2 is empty, this always returns false.
             foreach (var cate in lstOut2)
             {
-                if (cate.Equals("管道附件"))
+                if (cate.Equals("墙"))
                 {
                     if (a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_Walls)
                     {
                         return true;
                     }
                 }
-                if (cate.Equals("喷头"))
+                if (cate.Equals("楼板"))
                 {
                     if (a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_StructuralFraming)
                     {
                         return true;
                     }
                 }
-                if (cate.Equals("卫浴装置"))
+                if (cate.Equals("结构柱"))
                 {
                     if (a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_Floors)
                     {
                         return true;
                     }
                 }
-                if (cate.Equals("机械设备"))
+                if (cate.Equals("柱"))
                 {
                     if (a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_StructuralColumns || a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_Columns)
                     {
                         return true;
                     }
                 }
-                if (cate.Equals("阀门"))
+                if (cate.Equals("电力桥架"))
                 {
                     if (a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_DuctCurves)
                     {
                         return true;
                     }
                 }
-                if (cate.Equals("风管末端"))
+                if (cate.Equals("给排水管道"))
                 {
                     if (a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_PipeCurves)
                     {
                         return true;
                     }
                 }
-                if (cate.Equals("风管附件"))
+                if (cate.Equals("电气"))
                 {
                     if (a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_CableTray)
                     {
                         return true;
                     }
                 }
-                if (cate.Equals("电缆桥架"))
+                if (cate.Equals("管道"))
                 {
                     if (a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_MechanicalEquipment)
                     {
                         return true;
                     }
                 }
-                if (cate.Equals("电气设备"))
+                if (cate.Equals("结构框架"))
                 {
                     if (a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_Doors)
                     {
@@ -143,7 +143,7 @@ namespace WELROREN.Command.FormCmd
             List<List<Autodesk.Revit.DB.Element>> lst = new List<List<Autodesk.Revit.DB.Element>>();
             foreach (var cate in lstOutInfo)
             {
-                if (cate.Equals("管道附件"))
+                if (cate.Equals("墙"))
                 {
                     // Collectors here are limited to the active view, so only elements visible
                     // there become first elements.
@@ -151,19 +151,19 @@ namespace WELROREN.Command.FormCmd
                     List<Autodesk.Revit.DB.Element> lst0 = filter.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_Walls).ToElements().ToList();
                     lst.Add(lst0);
                 }
-                if (cate.Equals("喷头"))
+                if (cate.Equals("楼板"))
                 {
                     Autodesk.Revit.DB.FilteredElementCollector filter = new Autodesk.Revit.DB.FilteredElementCollector(doc, doc.ActiveView.Id);
                     List<Autodesk.Revit.DB.Element> lst1 = filter.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_StructuralFraming).ToElements().ToList();
                     lst.Add(lst1);
                 }
-                if (cate.Equals("卫浴装置"))
+                if (cate.Equals("结构柱"))
                 {
                     Autodesk.Revit.DB.FilteredElementCollector filter = new Autodesk.Revit.DB.FilteredElementCollector(doc, doc.ActiveView.Id);
                     List<Autodesk.Revit.DB.Element> lst2 = filter.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_Floors).ToElements().ToList();
                     lst.Add(lst2);
                 }
-                if (cate.Equals("机械设备"))
+                if (cate.Equals("柱"))
                 {
                     Autodesk.Revit.DB.FilteredElementCollector filter = new Autodesk.Revit.DB.FilteredElementCollector(doc, doc.ActiveView.Id);
                     List<Autodesk.Revit.DB.Element> lst3 = filter.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_StructuralColumns).ToElements().ToList();
@@ -176,31 +176,31 @@ namespace WELROREN.Command.FormCmd
                     lst3.AddRange(lst4);
                     lst.Add(lst3);
                 }
-                if (cate.Equals("阀门"))
+                if (cate.Equals("电力桥架"))
                 {
                     Autodesk.Revit.DB.FilteredElementCollector filter = new Autodesk.Revit.DB.FilteredElementCollector(doc, doc.ActiveView.Id);
                     List<Autodesk.Revit.DB.Element> lst5 = filter.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_DuctCurves).ToElements().ToList();
                     lst.Add(lst5);
                 }
-                if (cate.Equals("风管末端"))
+                if (cate.Equals("给排水管道"))
                 {
                     Autodesk.Revit.DB.FilteredElementCollector filter = new Autodesk.Revit.DB.FilteredElementCollector(doc, doc.ActiveView.Id);
                     List<Autodesk.Revit.DB.Element> lst6 = filter.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_PipeCurves).ToElements().ToList();
                     lst.Add(lst6);
                 }
-                if (cate.Equals("风管附件"))
+                if (cate.Equals("电气"))
                 {
                     Autodesk.Revit.DB.FilteredElementCollector filter = new Autodesk.Revit.DB.FilteredElementCollector(doc, doc.ActiveView.Id);
                     List<Autodesk.Revit.DB.Element> lst7 = filter.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_CableTray).ToElements().ToList();
                     lst.Add(lst7);
                 }
-                if (cate.Equals("电缆桥架"))
+                if (cate.Equals("管道"))
                 {
                     Autodesk.Revit.DB.FilteredElementCollector filter = new Autodesk.Revit.DB.FilteredElementCollector(doc, doc.ActiveView.Id);
                     List<Autodesk.Revit.DB.Element> lst8 = filter.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_MechanicalEquipment).ToElements().ToList();
                     lst.Add(lst8);
                 }
-                if (cate.Equals("电气设备"))
+                if (cate.Equals("结构框架"))
                 {
                     Autodesk.Revit.DB.FilteredElementCollector filter = new Autodesk.Revit.DB.FilteredElementCollector( doc,doc.ActiveView.Id);
                     List<Autodesk.Revit.DB.Element> lst9 = filter.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_Doors).ToElements().ToList();
