@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
 using RenvoRa;
 using RenvoRa.Section;
@@ -106,21 +107,46 @@ public class LineLayoutTests
         typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
 
     /// <summary>
-    /// LogicPipeDeri.Excute cannot run under Mono (it names WPF's MessageBox, so the method does not
-    /// load); its branch layout is tested from DrawMultiPipeUtility, which it draws the new pipes with.
-    /// Pipe 1 runs 300 mm to the left of pipe 0 (both along +X); a branch turning right keeps it on
-    /// the outside of the turn, one turning left on the inside, so the branches never cross.
+    /// LogicPipeDeri.Excute cannot run under Mono (it names WPF's MessageBox, so the method does not load). Behind
+    /// cmdPipeDeri's licence check and in the transaction it opens, the steps Excute runs after its form (OK with the
+    /// defaults: original spacing, level 0) and its picks (pipe 1001 at x 3000, then the branch end), on three pipes
+    /// along X, 300 mm apart, in a model holding the tee family 管道T型三通.
     /// </summary>
     [Theory]
-    [InlineData(-3000, 3300)]
-    [InlineData(3000, 2700)]
-    public void PipeDeriBranchesKeepTheOriginalSpacingWithoutCrossing(double branchY, double secondX)
+    [InlineData(3000)]
+    [InlineData(-3000)]
+    public void PipeDeriBranchesStartOnTheirOwnPipesAtTheirTees(double branchY)
     {
-        var first = new ExistingPipeStruct { pipeDirection = XYZ.BasisX, verticalDirection = XYZ.BasisY, serialNumber = 0 };
-        var second = new ExistingPipeStruct { pipeDirection = XYZ.BasisX, verticalDirection = XYZ.BasisY, serialNumber = 1, distance = 300 / 304.8 };
-        var lines = DrawMultiPipeUtility.DrawMutilFromExistingPipes(new List<ExistingPipeStruct> { first, second },
-            new XYZ(3000, 0, 0) / 304.8, new XYZ(3000, branchY, 0) / 304.8, DeriPipeOffSet.OriginalPipeOff, null)[0];
-        Assert.True(lines[0].StartPoint.IsAlmostEqualTo(new XYZ(3000, 0, 0) / 304.8) && lines[0].EndPoint.IsAlmostEqualTo(new XYZ(3000, branchY, 0) / 304.8));
-        Assert.True(lines[1].StartPoint.IsAlmostEqualTo(new XYZ(secondX, 0, 0) / 304.8) && lines[1].EndPoint.IsAlmostEqualTo(new XYZ(secondX, branchY, 0) / 304.8));
+        Document model = host.OpenModel(Data("PipeDeri", "three.txt"));
+        var form = new FormPipeDeriDraw();
+        using (OnOpenForms<FormPipeDeriDraw>(f => Click(f, "buttonOk"))) Assert.Equal(DialogResult.OK, form.ShowDialog());
+        var logic = new LogicPipeDeri(host.UIApplication);
+        var branches = new Dictionary<Pipe, Pipe>();
+        using (var t = new Transaction(model, "管道横向生成支线"))
+        {
+            t.Start();
+            model.LoadFamily(Data("PipeDeri", "管道T型三通.rfa"));
+            object[] pick = { new FilteredElementCollector(model).OfClass(typeof(Pipe)).Cast<Pipe>().ToList(), null };
+            RevitAPIUI.UIHost.Enqueue("1001@3000,0,1000");
+            var mains = (List<ExistingPipeStruct>)Invoke(logic, "selectExistPipes", pick);
+            XYZ start = (XYZ)pick[1];
+            var lines = DrawMultiPipeUtility.DrawMutilFromExistingPipes(mains, start, new XYZ(3000, branchY, 0) / 304.8, form.pipeOffSet, form.pipeOff);
+            Invoke(logic, "LayOneColumnPipes", lines[0], DrawMultiPipeUtility.GetPipeInfo(model, mains, form.pipeOff, form.pipeLevel), branches);
+            Invoke(logic, "ConnectTwoColumnsPipes1", branches, start);
+            t.Commit();
+        }
+        foreach (var (main, branch) in branches.Select(kv => (kv.Key, kv.Value)))
+        {
+            // One tee joins the branch and both halves of its main, and sits on that main where the branch crosses it.
+            FamilyInstance tee = branch.ConnectorManager.Connectors.Cast<Connector>().SelectMany(c => c.AllRefs.Cast<Connector>()).Select(c => c.Owner).OfType<FamilyInstance>().Single();
+            List<Element> joined = tee.MEPModel.ConnectorManager.Connectors.Cast<Connector>().SelectMany(c => c.AllRefs.Cast<Connector>()).Select(c => c.Owner).ToList();
+            Assert.Equal(3, joined.Count);
+            Assert.Contains(main, joined);
+            XYZ at = ((LocationPoint)tee.Location).Point, mainStart = ((LocationCurve)main.Location).Curve.GetEndPoint(0);
+            Assert.True(at.IsAlmostEqualTo(new XYZ(((LocationCurve)branch.Location).Curve.GetEndPoint(1).X, mainStart.Y, mainStart.Z)), at.ToString());
+        }
     }
+
+    private static object Invoke(LogicPipeDeri logic, string method, params object[] args) =>
+        typeof(LogicPipeDeri).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(logic, args);
 }

@@ -20,7 +20,11 @@ namespace WELROREN.Command.Comprehensive
                 System.Windows.Forms.MessageBox.Show("没有使用权限");
                 return Result.Failed;
             }
+            // The new pipes and their joins are made in one transaction, as the neighbouring commands do.
+            Transaction tran = new Transaction(commandData.Application.ActiveUIDocument.Document, "管道横向生成支线");
+            tran.Start();
             new LogicPipeDeri(commandData.Application).Excute();
+            tran.Commit();
             return Result.Succeeded;
         }
     }
