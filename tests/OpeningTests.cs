@@ -79,13 +79,17 @@ public class OpeningTests
         using (var t = new Transaction(doc, "beam"))
         {
             t.Start();
-            beam = doc.Create.NewFamilyInstance(Line.CreateBound(new XYZ(1500 / Mm, -1000 / Mm, 1100 / Mm), new XYZ(1500 / Mm, 1000 / Mm, 1100 / Mm)), type, doc.ActiveView.GenLevel, Autodesk.Revit.DB.Structure.StructuralType.Beam);
+            // The beam's line is its top, at 1500 mm: its 600 mm section reaches down past pipe 1001 at 1000 mm.
+            beam = doc.Create.NewFamilyInstance(Line.CreateBound(new XYZ(1500 / Mm, -1000 / Mm, 1500 / Mm), new XYZ(1500 / Mm, 1000 / Mm, 1500 / Mm)), type, doc.ActiveView.GenLevel, Autodesk.Revit.DB.Structure.StructuralType.Beam);
             t.Commit();
         }
         host.UIApplication.ActiveUIDocument.ActiveView = new FilteredElementCollector(doc).OfClass(typeof(View3D)).Cast<View3D>().First();
         Sleeve(beam.Id.IntegerValue.ToString());
-        // The sleeve sits where pipe 1001 crosses the beam's line, at the pipe's height.
-        Assert.True(((LocationPoint)SleeveOf(doc, "圆形套管").Location).Point.IsAlmostEqualTo(new XYZ(1500 / Mm, 0, 1000 / Mm)));
+        // The sleeve sits where pipe 1001 crosses the beam's line, at the pipe's height; it fills the beam's 600 mm
+        // height, rounded up a 100 mm step.
+        FamilyInstance sleeve = SleeveOf(doc, "圆形套管");
+        Assert.True(((LocationPoint)sleeve.Location).Point.IsAlmostEqualTo(new XYZ(1500 / Mm, 0, 1000 / Mm)));
+        Assert.Equal(700, sleeve.LookupParameter("填充宽度").AsDouble() * Mm, 3);
         Assert.Empty(doc.HostChanges.Added.OfType<IndependentTag>());
     }
 

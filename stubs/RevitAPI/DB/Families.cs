@@ -1,7 +1,9 @@
 // Stands in for Revit's families (Autodesk.Revit.DB): Family, FamilySymbol, FamilyInstance and the MEP
 // fittings made from them. A family instance has a point location, a rotation about Z, hand/facing flips
-// and, when its category is an MEP one, connectors kept in its own coordinates. Simplified: a loaded
-// family file is not read; its symbol is created by name with two connectors for MEP categories.
+// and, when its category is an MEP one, connectors kept in its own coordinates; a framing member (beam)
+// has a curve location instead, and its transform runs along the curve. Simplified: a loaded family file
+// is not read; its symbol is created by name with two connectors for MEP categories; a framing type's
+// section is read from its "WxH" name (millimetres) or its b and h parameters.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,6 +43,16 @@ namespace Autodesk.Revit.DB
         public bool IsActive => active;
         public void Activate() { if (active) return; active = true; Changed("active", () => active = false); }
         internal override bool DeletedWith(Element owner) => owner.Id == familyId;
+        // a framing type's section (feet): its name "WxH" in millimetres (e.g. 300x600), else its b and h parameters
+        internal bool FramingSection(out double b, out double h)
+        {
+            b = h = 0;
+            if (Category?.Id.IntegerValue != (int)BuiltInCategory.OST_StructuralFraming) return false;
+            var m = System.Text.RegularExpressions.Regex.Match(Name, @"^\s*(\d+(?:\.\d+)?)\s*[xX×]\s*(\d+(?:\.\d+)?)");
+            if (m.Success) { b = ModelFile.Num(m.Groups[1].Value) / 304.8; h = ModelFile.Num(m.Groups[2].Value) / 304.8; }
+            else { b = LookupParameter("b")?.AsDouble() ?? 0; h = LookupParameter("h")?.AsDouble() ?? 0; }
+            return b > 0 && h > 0;
+        }
     }
 
     public class Instance : Element
@@ -93,6 +105,14 @@ namespace Autodesk.Revit.DB
         public Architecture.Room Room => null;
         public override Transform GetTransform()
         {
+            if (location is LocationCurve lc)
+            {
+                // a member on a curve: X along it (start to end), Y across it level, Z up
+                XYZ a = lc.Curve.GetEndPoint(0), x = (lc.Curve.GetEndPoint(1) - a).Normalize(), y = Math.Abs(x.Z) > 0.99 ? XYZ.BasisY : XYZ.BasisZ.CrossProduct(x).Normalize();
+                var c = Transform.CreateTranslation(a);
+                c.BasisX = x; c.BasisY = y; c.BasisZ = x.CrossProduct(y);
+                return c;
+            }
             var lp = (LocationPoint)location;
             var t = Transform.CreateRotationAtPoint(XYZ.BasisZ, lp.rotation, XYZ.Zero);
             if (handFlipped) t.BasisX = t.BasisX.Negate();
@@ -101,6 +121,7 @@ namespace Autodesk.Revit.DB
             t.Origin = lp.point;
             return t;
         }
+        public override BoundingBoxXYZ get_BoundingBox(View view) => Solids.FramingSolid(this)?.GetBoundingBox() ?? base.get_BoundingBox(view);
         internal override double HalfSize => Math.Max(0.5, MEPModel?.ConnectorManager.list.Select(c => Math.Max(c.radius, Math.Max(c.width, c.height) / 2)).DefaultIfEmpty(0).Max() ?? 0);
         internal override IEnumerable<XYZ> GeometryPoints() => base.GeometryPoints().Concat(MEPModel?.ConnectorManager.list.Select(c => c.Origin) ?? Enumerable.Empty<XYZ>());
         internal override bool DeletedWith(Element owner) => base.DeletedWith(owner) || hostId == owner.Id;

@@ -25,6 +25,9 @@
 //   cabletray   start= end= width= height= [type=] [level=]
 //   conduit     start= end= diameter= [type=] [level=]
 //   instance    symbol="Family:Type" at= [level=] [rotation=]
+//               or symbol= start= end= [level=]   (on a line, e.g. a beam: its line is the top of the beam, and a
+//                                                  framing type's section is its "WxH" name, e.g. 300x600, else
+//                                                  its b and h parameters, given by param lines on the symbol)
 //   connector   owner=<id> at= dir=dx,dy,dz (diameter= | width= height=)   (adds a connector to an instance)
 //   connect     a=<id>:<connector index> b=<id>:<connector index>
 //   grid        name= start= end=
@@ -233,8 +236,16 @@ namespace Autodesk.Revit.DB
                     var parts = Get("symbol").Split(':');
                     var s = doc.elements.Values.OfType<FamilySymbol>().FirstOrDefault(x => x.FamilyName == parts[0] && (parts.Length < 2 || x.Name == parts[1])) ?? throw new FormatException("no symbol " + Get("symbol"));
                     var fi = new FamilyInstance(doc) { typeId = s.Id, levelId = LevelOf() }.WithFamilyParams();
-                    ((LocationPoint)fi.location).point = Pt(Get("at", "0,0,0"));
-                    ((LocationPoint)fi.location).rotation = Num(Get("rotation", "0")) * Math.PI / 180;
+                    if (a.ContainsKey("start"))
+                    {
+                        fi.location = new LocationCurve { owner = fi, curve = Line.CreateBound(Pt(Get("start")), Pt(Get("end"))) };
+                        if (s.Category?.Id.IntegerValue == (int)BuiltInCategory.OST_StructuralFraming) fi.StructuralType = Structure.StructuralType.Beam;
+                    }
+                    else
+                    {
+                        ((LocationPoint)fi.location).point = Pt(Get("at", "0,0,0"));
+                        ((LocationPoint)fi.location).rotation = Num(Get("rotation", "0")) * Math.PI / 180;
+                    }
                     if (FamilyInstance.IsMep(s.Category)) fi.mepModel = s.partType != PartType.Undefined ? new MechanicalFitting(fi) { PartType = s.partType } : new MEPModel(fi);
                     Add(fi);
                     break;
@@ -357,6 +368,9 @@ namespace Autodesk.Revit.DB
                         sb.AppendLine($"instance{id} symbol={Q(fi.Symbol.FamilyName + ":" + fi.Symbol.Name)} at={P(lp.point)} rotation={Math.Round(lp.rotation * 180 / Math.PI, 6).ToString(Inv)} level={N(fi.levelId)}");
                         foreach (var c in fi.MEPModel?.ConnectorManager.list ?? new List<Connector>())
                             sb.AppendLine($"connector owner={e.Id} at={P(c.Origin)} dir={V(c.Dir)} " + (c.Shape == ConnectorProfileType.Round ? $"diameter={F(c.radius * 2)}" : $"width={F(c.width)} height={F(c.height)}"));
+                        break;
+                    case FamilyInstance fi when fi.Symbol != null && fi.location is LocationCurve lc && lc.curve is Line:
+                        sb.AppendLine($"instance{id} symbol={Q(fi.Symbol.FamilyName + ":" + fi.Symbol.Name)} start={P(lc.curve.GetEndPoint(0))} end={P(lc.curve.GetEndPoint(1))} level={N(fi.levelId)}");
                         break;
                     case Grid g: sb.AppendLine($"grid{id} name={Q(g.Name)} start={P(g.Curve.GetEndPoint(0))} end={P(g.Curve.GetEndPoint(1))}"); break;
                     case TextNote t: sb.AppendLine($"textnote{id} view={N(t.OwnerViewId)} at={P(t.Coord)} text={Q(t.Text)} type={N(t.GetTypeId())}"); break;

@@ -1,7 +1,9 @@
 // Stands in for Revit's solid geometry (Autodesk.Revit.DB): GeometryElement, Solid, Face, PlanarFace, Edge,
 // Options, GeometryCreationUtilities. Simplified: every solid is a convex prism with planar faces; an MEP
-// curve's solid is its swept box (a 16-sided prism for round sections), any other element's solid is its
-// bounding box. Intersection of two solids is tested with separating planes.
+// curve's solid is its swept box (a 16-sided prism for round sections), a beam's the box of its type's
+// section (b wide about its curve, h down from it: top-justified as Revit places beams) along its curve,
+// a framing type's the same section 1 ft long on X, any other element's solid is its bounding box.
+// Intersection of two solids is tested with separating planes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -252,12 +254,20 @@ namespace Autodesk.Revit.DB
                 XYZ d = wl.Direction, n = d.CrossProduct(XYZ.BasisZ).Normalize() * (w2.Width / 2), o = wl.GetEndPoint(0), len = wl.GetEndPoint(1) - o;
                 return Solid.Prism(new List<XYZ> { o - n, o + n, o + n + len, o - n + len }, new XYZ(0, 0, w2.height));
             }
+            if (e is FamilyInstance fi && FramingSolid(fi) is Solid beam) return beam;
+            if (e is FamilySymbol fs && fs.FramingSection(out double fb, out double fh)) return Framing(fb, fh, 1);
             var bb = e.get_BoundingBox(null);
             if (bb == null || e is Level || e is View || e is ElementType) return null;
             XYZ mn = bb.Min, mx = bb.Max;
             mx = new XYZ(Math.Max(mx.X, mn.X + 1e-3), Math.Max(mx.Y, mn.Y + 1e-3), Math.Max(mx.Z, mn.Z + 1e-3));
             return Solid.Prism(new List<XYZ> { mn, new XYZ(mx.X, mn.Y, mn.Z), new XYZ(mx.X, mx.Y, mn.Z), new XYZ(mn.X, mx.Y, mn.Z) }, new XYZ(0, 0, mx.Z - mn.Z));
         }
+        // a framing member on a line: its type's section swept along the line, in the member's own frame
+        internal static Solid FramingSolid(FamilyInstance fi) =>
+            fi.Location is LocationCurve lc && fi.Symbol != null && fi.Symbol.FramingSection(out double b, out double h)
+                ? Framing(b, h, lc.Curve.GetEndPoint(0).DistanceTo(lc.Curve.GetEndPoint(1))).Transformed(fi.GetTransform()) : null;
+        static Solid Framing(double b, double h, double length) =>
+            Solid.Prism(new List<XYZ> { new XYZ(0, -b / 2, -h), new XYZ(0, b / 2, -h), new XYZ(0, b / 2, 0), new XYZ(0, -b / 2, 0) }, new XYZ(length, 0, 0));
         internal static bool Intersects(Solid a, Solid b)
         {
             if (a == null || b == null) return false;
