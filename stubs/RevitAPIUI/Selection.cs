@@ -4,7 +4,8 @@
 // would not let it be picked. A rectangle takes the elements whose bounding box in the active view lies inside it
 // in plan (X and Y). A picked point is first hovered: the cursor moves to it over the active view's window (the
 // view's zoom region fills its window rectangle), so a form laid over the view (a jig's overlay) gets the mouse
-// move and repaints before the click, as under Revit.
+// move and repaints before the click, as under Revit. Before each prompt WinForms idles once, as Revit's message loop
+// runs while a pick waits.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -125,6 +126,9 @@ namespace Autodesk.Revit.UI.Selection
 
         static PickInput Next(string prompt, System.Func<PickInput, bool> fits)
         {
+            // a pick runs Revit's message loop: WinForms idles once before the prompt is answered (a modeless window shown
+            // before the pick gets its idle turn)
+            Forms.Application.RaiseIdle(System.EventArgs.Empty);
             if (UIHost.Picks.Count == 0 || !fits(UIHost.Picks.Peek()))
             {
                 if (UIHost.Picks.Count > 0) UIHost.Picks.Dequeue();
