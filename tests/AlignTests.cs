@@ -26,8 +26,8 @@ public class AlignTests
         RevitAPIUI.UIHost.Enqueue("1001", "1002");
         // The done notice is closed; the empty pick queue then ends the session.
         using (OnOpenForms<QQMessageBox>(f => f.Close())) new LogicAlignment(host.UIApplication.ActiveUIDocument).Excute(null);
-        // Outside diameters 220 and 110 mm: both tops at 3110 mm puts pipe 1002's axis at 3055 mm.
+        // Outside diameters (none given: the nominal 200 and 100 mm): both tops at 3100 mm puts pipe 1002's axis at 3050 mm.
         Curve moved = ((LocationCurve)doc.GetElement(new ElementId(1002)).Location).Curve;
-        Assert.Equal(3055, moved.GetEndPoint(0).Z * Mm, 3);
+        Assert.Equal(3050, moved.GetEndPoint(0).Z * Mm, 3);
     }
 }

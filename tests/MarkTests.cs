@@ -37,7 +37,9 @@ public class MarkTests
     }
 
     /// <summary>cmdMark's work on the section: the section dialog's OK, then the annotation in its transaction.</summary>
-    private void Annotate()
+    private void Annotate() => Annotate(doc);
+
+    private void Annotate(Document doc)
     {
         using (var form = new FormPipeSection())
         {
@@ -67,12 +69,24 @@ public class MarkTests
         // (names, sizes, elevations); the pipes get no elevation, as the dialog's level choices come from the hidden-string
         // decoder, which decodes nothing.
         TextNote[] texts = InView<TextNote>();
-        Assert.Equal(new[] { "110- L=0 Default 300X100 +2.800", "55- L=0 200- 400X200 +3.200" },
+        Assert.Equal(new[] { "110- L=0 Default 300X100 +2.800", "60- L=0 305- 400X200 +3.200" },
             texts.GroupBy(t => Math.Round(t.Coord.Z * Mm)).OrderByDescending(g => g.Key).Select(g => string.Join(" ", g.OrderBy(t => t.Coord.X).Select(t => t.Text))));
         Assert.All(texts, t => Assert.True(t.Coord.X < 0 || t.Coord.X > 6000 / Mm));
         // One dimension 50 mm over the upper slab, through planes at the pipes' axes and the tray's sides.
         Assert.Equal(4250, InView<Dimension>().Single().Curve.GetEndPoint(0).Z * Mm, 3);
         Assert.Superset(new HashSet<double> { 1500, 2500, 4950, 5050 }, InView<ReferencePlane>().Select(r => Math.Round(r.FreeEnd.X * Mm)).ToHashSet());
+    }
+
+    [Fact]
+    public void SectionAnnotationSizesEachDuctByItsShape()
+    {
+        Document ducts = host.OpenModel(Data("Mark", "ducts.txt"));
+        host.UIApplication.ActiveUIDocument.ActiveView = (Autodesk.Revit.DB.View)ducts.GetElement(new ElementId(950));
+        Annotate(ducts);
+        // The rectangular duct's size is its width by its height, the round duct's its diameter.
+        string[] texts = new FilteredElementCollector(ducts, ducts.ActiveView.Id).OfClass(typeof(TextNote)).Cast<TextNote>().Select(t => t.Text).ToArray();
+        Assert.Contains("630X320", texts);
+        Assert.Contains("L=200", texts);
     }
 
     [Fact]

@@ -1,8 +1,10 @@
 // Stands in for Revit's MEP model (Autodesk.Revit.DB and .Plumbing/.Mechanical/.Electrical): connectors,
 // connector managers, MEP curves (pipes, ducts, flex ducts, cable trays, conduits), their types and systems.
 // A curve's two end connectors take origin and direction from its location line and size from the curve;
-// a family instance's connectors are kept in the instance's own coordinates. Simplified: a system is one
-// element per system type, flow and pressure are not computed, routing preferences only hold their rules.
+// a family instance's connectors are kept in the instance's own coordinates. A duct answers only its shape's
+// size parameters (width and height, or diameter). Simplified: a system is one element per system type, flow
+// and pressure are not computed, routing preferences only hold their rules; a pipe's outside diameter is the
+// one its model-file line gives for its size, else its nominal size (no size tables).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -347,7 +349,7 @@ namespace Autodesk.Revit.DB.Plumbing
             diameter = 100 / 304.8;
             AddParam(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM, "Diameter", StorageType.Double, () => diameter, v => SetDiameter((double)v), kind: "geometry");
             AddParam(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM, "Diameter", StorageType.Double, () => diameter, v => SetDiameter((double)v));
-            AddParam(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER, "Outside Diameter", StorageType.Double, () => diameter + 2 * WallThickness);
+            AddParam(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER, "Outside Diameter", StorageType.Double, () => OuterDiameter);
             AddParam(BuiltInParameter.RBS_PIPE_INNER_DIAM_PARAM, "Inside Diameter", StorageType.Double, () => diameter);
             AddParam(BuiltInParameter.RBS_PIPE_SLOPE, "Slope", StorageType.Double, () => Slope);
             AddParam(BuiltInParameter.RBS_PIPING_SYSTEM_TYPE_PARAM, "System Type", StorageType.ElementId, () => systemTypeId, v => SetSystemType((ElementId)v));
@@ -357,7 +359,10 @@ namespace Autodesk.Revit.DB.Plumbing
             AddParam(BuiltInParameter.RBS_PIPE_INSULATION_THICKNESS, "Insulation Thickness", StorageType.Double);
             AddParam(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS, "Insulation Thickness", StorageType.Double);
         }
-        double WallThickness => diameter * 0.05;
+        // the outside diameter the model gives for the pipe's size (model file: pipe outer=); at any other size, or none
+        // given, the nominal size
+        internal (double nominal, double outer)? outerGiven;
+        internal double OuterDiameter => outerGiven is (double n, double o) && Math.Abs(n - diameter) < 1e-9 ? o : diameter;
         double Slope { get { var l = LineCurve; double h = Math.Sqrt(Math.Pow(l.GetEndPoint(1).X - l.GetEndPoint(0).X, 2) + Math.Pow(l.GetEndPoint(1).Y - l.GetEndPoint(0).Y, 2)); return h < 1e-9 ? 0 : Math.Abs(l.GetEndPoint(1).Z - l.GetEndPoint(0).Z) / h; } }
         public PipeType PipeType { get => Document.GetElement(typeId) as PipeType; set => ChangeTypeId(value.Id); }
         public PipeSegment PipeSegment => Document.GetElement(get_Parameter(BuiltInParameter.RBS_PIPE_SEGMENT_DEVICE_PARAM).AsElementId()) as PipeSegment;
@@ -448,11 +453,10 @@ namespace Autodesk.Revit.DB.Mechanical
         internal Duct(Document doc) : base(doc, BuiltInCategory.OST_DuctCurves, Domain.DomainHvac)
         {
             width = 400 / 304.8; height = 200 / 304.8; diameter = 200 / 304.8;
-            AddParam(BuiltInParameter.RBS_CURVE_WIDTH_PARAM, "Width", StorageType.Double, () => width, v => SetWidth((double)v));
-            AddParam(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM, "Height", StorageType.Double, () => height, v => SetHeight((double)v));
-            AddParam(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM, "Diameter", StorageType.Double, () => diameter, v => SetDiameter((double)v));
-            AddParam(BuiltInParameter.RBS_DUCT_DIAMETER_PARAM, "Diameter", StorageType.Double, () => diameter, v => SetDiameter((double)v));
-            AddParam(BuiltInParameter.RBS_EQ_DIAMETER_CALC, "Equivalent Diameter", StorageType.Double, () => shape == ConnectorProfileType.Round ? diameter : 1.3 * Math.Pow(width * height, 0.625) / Math.Pow(width + height, 0.25));
+            SizeParams();
+            AddParam(BuiltInParameter.RBS_EQ_DIAMETER_CALC, "Equivalent Diameter", StorageType.Double, () => EquivalentDiameter);
+            // every duct's (read by cmdMark's section labels on either shape): its equivalent diameter
+            AddParam(BuiltInParameter.RBS_DUCT_DIAMETER_PARAM, "Equivalent Diameter", StorageType.Double, () => EquivalentDiameter);
             AddParam(BuiltInParameter.RBS_DUCT_SLOPE, "Slope", StorageType.Double);
             AddParam(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM, "System Type", StorageType.ElementId, () => systemTypeId, v => SetSystemType((ElementId)v));
             AddParam(BuiltInParameter.RBS_SYSTEM_TYPE_PARAM, "System Type", StorageType.ElementId, () => systemTypeId, v => SetSystemType((ElementId)v));
@@ -461,7 +465,21 @@ namespace Autodesk.Revit.DB.Mechanical
             AddParam(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS, "Insulation Thickness", StorageType.Double);
         }
         internal override ConnectorProfileType ProfileShape => shape;
-        internal override void TypeChanged() { if (Document.GetElement(typeId) is DuctType t) shape = t.Shape; }
+        double EquivalentDiameter => shape == ConnectorProfileType.Round ? diameter : 1.3 * Math.Pow(width * height, 0.625) / Math.Pow(width + height, 0.25);
+        internal override void TypeChanged() { if (Document.GetElement(typeId) is DuctType t) shape = t.Shape; SizeParams(); }
+        internal override void AfterClone(Element source) => SizeParams();
+        // a duct answers only its own shape's size parameters, as Revit's: width and height when rectangular, diameter when round
+        internal void SizeParams()
+        {
+            parms.RemoveAll(p => p.bip == BuiltInParameter.RBS_CURVE_WIDTH_PARAM || p.bip == BuiltInParameter.RBS_CURVE_HEIGHT_PARAM || p.bip == BuiltInParameter.RBS_CURVE_DIAMETER_PARAM);
+            if (shape == ConnectorProfileType.Round)
+                AddParam(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM, "Diameter", StorageType.Double, () => diameter, v => SetDiameter((double)v));
+            else
+            {
+                AddParam(BuiltInParameter.RBS_CURVE_WIDTH_PARAM, "Width", StorageType.Double, () => width, v => SetWidth((double)v));
+                AddParam(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM, "Height", StorageType.Double, () => height, v => SetHeight((double)v));
+            }
+        }
         public DuctType DuctType { get => Document.GetElement(typeId) as DuctType; set => ChangeTypeId(value.Id); }
         public static Duct Create(Document doc, ElementId systemTypeId, ElementId ductTypeId, ElementId levelId, XYZ startPoint, XYZ endPoint)
         {

@@ -20,8 +20,10 @@
 //   pipingsystem / ductsystem  name= class=<MEPSystemClassification> [abbr=]
 //   family      name= category=<OST_...> [part=<PartType>] [params=a,b,...]  (instance length parameters, 0 at first)
 //   symbol      name= family= [category=]         (category defaults to the family's)
-//   pipe        start= end= diameter= [type=] [system=] [level=]
-//   duct        start= end= (width= height= | diameter=) [type=] [system=] [level=]
+//   pipe        start= end= diameter= [outer=] [type=] [system=] [level=]   (outer: the outside diameter at that size;
+//                                                  none given, the outside diameter is the nominal one)
+//   duct        start= end= (width= height= | diameter=) [type=] [system=] [level=]   (a rectangular duct has width
+//                                                  and height parameters, a round one diameter, as in Revit)
 //   cabletray   start= end= width= height= [type=] [level=]
 //   conduit     start= end= diameter= [type=] [level=]
 //   instance    symbol="Family:Type" at= [level=] [rotation=]
@@ -230,7 +232,8 @@ namespace Autodesk.Revit.DB
                     else if (kind == "pipe") c.systemTypeId = Named<PipingSystemType>(doc, "Domestic Cold Water").Id;
                     else if (kind == "duct") c.systemTypeId = Named<MechanicalSystemType>(doc, "Supply Air").Id;
                     Add(c).name = doc.GetElement(c.typeId).Name;
-                    if (c is Duct d) { d.TypeChanged(); if (a.ContainsKey("diameter") && !a.ContainsKey("width")) d.shape = ConnectorProfileType.Round; }
+                    if (c is Duct d) { d.TypeChanged(); if (a.ContainsKey("diameter") && !a.ContainsKey("width")) { d.shape = ConnectorProfileType.Round; d.SizeParams(); } }
+                    if (c is Pipe pp && a.TryGetValue("outer", out var od)) pp.outerGiven = (pp.diameter, Num(od) / Mm);
                     break;
                 case "instance":
                     var parts = Get("symbol").Split(':');
@@ -361,6 +364,7 @@ namespace Autodesk.Revit.DB
                     case MEPCurve c when c is Pipe || c is Duct || c is CableTray || c is Conduit:
                         string kind = c is Pipe ? "pipe" : c is Duct ? "duct" : c is CableTray ? "cabletray" : "conduit";
                         string size = c.ProfileShape == ConnectorProfileType.Round ? $"diameter={F(c.diameter)}" : $"width={F(c.width)} height={F(c.height)}";
+                        if (c is Pipe pp && pp.OuterDiameter != pp.diameter) size += $" outer={F(pp.OuterDiameter)}";
                         string sys = c.systemTypeId != ElementId.InvalidElementId ? $" system={N(c.systemTypeId)}" : "";
                         sb.AppendLine($"{kind}{id} start={P(c.LineCurve.GetEndPoint(0))} end={P(c.LineCurve.GetEndPoint(1))} {size} type={N(c.typeId)} level={N(c.levelId)}{sys}");
                         break;
