@@ -125,6 +125,23 @@ public class CommandTests
     }
 
     [Fact]
+    public void HeightAnalysisLabelsTheRoomWithItsHeightUnderTheSlab()
+    {
+        Document rooms = host.OpenModel(Data("Commands", "rooms.txt"));
+        // HeightAnalysis's window measures each room of the view; its OK hands the rows to LogicSetRoomColor, whose
+        // labels question is answered OK.
+        List<Element> found = new FilteredElementCollector(rooms, rooms.ActiveView.Id).OfCategory(BuiltInCategory.OST_Rooms).ToElements().ToList();
+        var form = new WELROREN.Command.FormCmd.FormRoomAndParkAnalysis(host.UIApplication, found, new List<Element>());
+        form.Show();
+        form.Controls.OfType<Button>().First(b => b.Text == "确定").PerformClick();
+        using (OnOpenForms<Form>(f => f.Controls.OfType<Button>().FirstOrDefault(b => b.Text == "OK")?.PerformClick()))
+            new LogicSetRoomColor(host.UIApplication, form.lstInfo).Excute();
+        // The clear height is up to the slab's underside, 3800 mm; the walls round the room are no obstacle over it.
+        Assert.Single(rooms.HostChanges.Added.OfType<FilledRegion>());
+        Assert.Equal("Name:Office\n高度:3800", rooms.HostChanges.Added.OfType<TextNote>().Single().Text);
+    }
+
+    [Fact]
     public void LogicBeamHeightColoursTheBeamByItsBand()
     {
         FamilyInstance beam;

@@ -222,7 +222,7 @@ namespace Autodesk.Revit.DB
         readonly Element other;
         public ElementIntersectsElementFilter(Element element) : this(element, false) { }
         public ElementIntersectsElementFilter(Element element, bool inverted) : base(inverted) { other = element; }
-        protected override bool Test(Element e) => e.Id != other.Id && Solids.Intersects(Solids.SolidOf(e), Solids.SolidOf(other));
+        protected override bool Test(Element e) => e.Id != other.Id && Solids.Intersects(Solids.PlacedSolidOf(e), Solids.SolidOf(other));
     }
 
     public class ElementIntersectsSolidFilter : ElementSlowFilter
@@ -230,7 +230,7 @@ namespace Autodesk.Revit.DB
         readonly Solid solid;
         public ElementIntersectsSolidFilter(Solid solid) : this(solid, false) { }
         public ElementIntersectsSolidFilter(Solid solid, bool inverted) : base(inverted) { this.solid = solid; }
-        protected override bool Test(Element e) => Solids.Intersects(Solids.SolidOf(e), solid);
+        protected override bool Test(Element e) => Solids.Intersects(Solids.PlacedSolidOf(e), solid);
     }
 
     public class ElementParameterFilter : ElementSlowFilter

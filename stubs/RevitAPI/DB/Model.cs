@@ -517,7 +517,11 @@ namespace Autodesk.Revit.DB
 
     public partial class FilledRegion : Element
     {
-        internal FilledRegion(Document doc) : base(doc) { category = doc.Settings.Categories.get_Item(BuiltInCategory.OST_FilledRegion); }
+        internal FilledRegion(Document doc) : base(doc)
+        {
+            category = doc.Settings.Categories.get_Item(BuiltInCategory.OST_FilledRegion);
+            AddParam(BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS, "Comments", StorageType.String);
+        }
         internal IList<CurveLoop> loops = new List<CurveLoop>();
         public IList<CurveLoop> GetBoundaries() => loops;
         public static FilledRegion Create(Document doc, ElementId typeId, ElementId viewId, IList<CurveLoop> boundaries) =>

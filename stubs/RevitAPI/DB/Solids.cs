@@ -3,7 +3,8 @@
 // curve's solid is its swept box (a 16-sided prism for round sections), a beam's the box of its type's
 // section (b wide about its curve, h down from it: top-justified as Revit places beams) along its curve,
 // a framing type's the same section 1 ft long on X, any other element's solid is its bounding box.
-// Intersection of two solids is tested with separating planes.
+// Intersection of two solids is tested with separating planes; the intersection filters pass no element type,
+// room, space or view-specific element.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -268,6 +269,9 @@ namespace Autodesk.Revit.DB
                 ? Framing(b, h, lc.Curve.GetEndPoint(0).DistanceTo(lc.Curve.GetEndPoint(1))).Transformed(fi.GetTransform()) : null;
         static Solid Framing(double b, double h, double length) =>
             Solid.Prism(new List<XYZ> { new XYZ(0, -b / 2, -h), new XYZ(0, b / 2, -h), new XYZ(0, b / 2, 0), new XYZ(0, -b / 2, 0) }, new XYZ(length, 0, 0));
+        // the solid the intersection filters test: none for element types, rooms and spaces (no obstacle, so a room
+        // measured is not its own) and view-specific annotation (filled regions, texts), which have no 3D solid in Revit
+        internal static Solid PlacedSolidOf(Element e) => e is ElementType || e is SpatialElement || e.ViewSpecific ? null : SolidOf(e);
         internal static bool Intersects(Solid a, Solid b)
         {
             if (a == null || b == null) return false;
@@ -313,7 +317,8 @@ namespace Autodesk.Revit.DB
                         foreach (var p in poly) if (!r.vertices.Any(v => v.IsAlmostEqualTo(p, 1e-9))) r.vertices.Add(p);
                     }
                 }
-            return r;
+            // solids that only touch share no volume: the result is empty, as Revit's
+            return r.Volume < 1e-9 ? new Solid() : r;
         }
         static List<XYZ> Clip(List<XYZ> poly, XYZ origin, XYZ normal)
         {
