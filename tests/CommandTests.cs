@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -70,12 +71,14 @@ public class CommandTests
     [Fact]
     public void LogicRotatingAccessoriesTurnsTheValveAboutItsPipe()
     {
+        Document run = host.OpenModel(Data("Commands", "valve.txt"));
         RevitAPIUI.UIHost.Enqueue("1010");
         new LogicRotatingAccessories(new ExternalCommandData(host.UIApplication)).Excute(null);
-        var valve = (FamilyInstance)doc.GetElement(new ElementId(1010));
-        // The window opens on 90 degrees: the valve turns about riser 1003 and is joined to both pipes again.
-        Assert.True(valve.GetTransform().BasisY.IsAlmostEqualTo(-XYZ.BasisX));
-        Assert.All(valve.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.True(c.IsConnected));
+        var valve = (FamilyInstance)run.GetElement(new ElementId(1010));
+        // The window opens on 90 degrees: the valve turns about horizontal pipe 1001 (its Y comes up), its ends stay on
+        // the run, and it is joined to both pipes again.
+        Assert.True(valve.GetTransform().BasisY.IsAlmostEqualTo(XYZ.BasisZ));
+        Assert.All(valve.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.True(c.IsConnected && Math.Abs(c.Origin.Z * Mm - 1000) < 1e-6));
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 // Stands in for Revit's families (Autodesk.Revit.DB): Family, FamilySymbol, FamilyInstance and the MEP
 // fittings made from them. A family instance has a point location, a rotation about Z, hand/facing flips
-// and, when its category is an MEP one, connectors kept in its own coordinates; a framing member (beam)
+// (once turned about a non-vertical axis, its whole frame) and, when its category is an MEP one,
+// connectors kept in its own coordinates; a framing member (beam)
 // has a curve location instead, and its transform runs along the curve. Simplified: a loaded family file
 // is not read; its symbol is created by name with two connectors for MEP categories; a framing type's
 // section is read from its "WxH" name (millimetres) or its b and h parameters.
@@ -65,6 +66,7 @@ namespace Autodesk.Revit.DB
     public partial class FamilyInstance : Instance
     {
         internal bool handFlipped, facingFlipped, mirrored;
+        internal Transform tilted;   // the instance's axes while its Z is not up (turned about a non-vertical axis)
         internal ElementId hostId = ElementId.InvalidElementId;
         internal MEPModel mepModel;
         internal FamilyInstance(Document doc) : base(doc)
@@ -114,6 +116,7 @@ namespace Autodesk.Revit.DB
                 return c;
             }
             var lp = (LocationPoint)location;
+            if (tilted != null) return new Transform(tilted) { Origin = lp.point };
             var t = Transform.CreateRotationAtPoint(XYZ.BasisZ, lp.rotation, XYZ.Zero);
             if (handFlipped) t.BasisX = t.BasisX.Negate();
             if (facingFlipped) t.BasisY = t.BasisY.Negate();
@@ -137,7 +140,8 @@ namespace Autodesk.Revit.DB
         internal override bool ApplyTransform(Transform t)
         {
             if (!(location is LocationPoint lp)) return base.ApplyTransform(t);
-            // new frame = t * current frame; keep the hand/facing flags, fold a reflection into `mirrored`
+            // new frame = t * current frame; keep the hand/facing flags, fold a reflection into `mirrored`;
+            // a frame whose Z is no longer up is kept whole (a turn about any axis, as Revit's)
             var cur = GetTransform();
             XYZ by = t.OfVector(cur.BasisY);
             double det = t.Determinant * cur.Determinant;
@@ -145,9 +149,11 @@ namespace Autodesk.Revit.DB
             bool newMirrored = sx != (handFlipped ? -1 : 1);
             XYZ facing = by * sy;
             double r = Math.Atan2(facing.Y, facing.X) - Math.PI / 2;
-            XYZ p = lp.point; double oldR = lp.rotation; bool oldM = mirrored;
+            XYZ p = lp.point; double oldR = lp.rotation; bool oldM = mirrored; Transform oldT = tilted;
+            var frame = t.Multiply(cur);
+            tilted = frame.BasisZ.IsAlmostEqualTo(XYZ.BasisZ, 1e-6) ? null : frame;
             lp.point = t.OfPoint(p); lp.rotation = r; mirrored = newMirrored;
-            Changed("geometry", () => { lp.point = p; lp.rotation = oldR; mirrored = oldM; });
+            Changed("geometry", () => { lp.point = p; lp.rotation = oldR; mirrored = oldM; tilted = oldT; });
             return true;
         }
 

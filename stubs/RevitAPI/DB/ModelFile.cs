@@ -39,7 +39,8 @@
 //   detailcurve view= start= end=                 modelcurve start= end=
 //   param       element=<id> name= value=         (sets, or adds, a parameter by name, e.g. "Comments";
 //                                                  number values of Double parameters are millimetres)
-// Document.SaveAs / ModelFile.Save write this format back (a takeoff's tie to its main curve is not kept).
+// Document.SaveAs / ModelFile.Save write this format back (a takeoff's tie to its main curve is not kept, nor an
+// instance's turn about a non-vertical axis: rotation= is its turn about Z).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
