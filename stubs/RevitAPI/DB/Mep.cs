@@ -1,7 +1,8 @@
 // Stands in for Revit's MEP model (Autodesk.Revit.DB and .Plumbing/.Mechanical/.Electrical): connectors,
 // connector managers, MEP curves (pipes, ducts, flex ducts, cable trays, conduits), their types and systems.
 // A curve's two end connectors take origin and direction from its location line and size from the curve;
-// a family instance's connectors are kept in the instance's own coordinates. A duct answers only its shape's
+// a family instance's connectors are kept in the instance's own coordinates; a curve moved keeps its ends that
+// are joined to an instance's connector on its line at that connector. A duct answers only its shape's
 // size parameters (width and height, or diameter). Simplified: a system is one element per system type, flow
 // and pressure are not computed, routing preferences only hold their rules; a pipe's outside diameter is the
 // one its model-file line gives for its size, else its nominal size (no size tables).
@@ -210,6 +211,15 @@ namespace Autodesk.Revit.DB
             return base.ApplyTransform(t);
         }
         internal override double HalfSize => Math.Max(diameter, Math.Max(width, height)) / 2;
+        // after a move: an end joined to a family instance's connector that lies on the curve's line is put at that
+        // connector (the curve stretches or shortens to its fitting), as Revit keeps a joined curve on its fitting
+        internal void OntoJoinedFittings()
+        {
+            if (!(LineCurve is Line l)) return;
+            foreach (var c in ConnectorManager.list.Where(c => c.end >= 0))
+                foreach (var r in c.refs.Where(r => r.owner is FamilyInstance).ToList())
+                    if (!r.Origin.IsAlmostEqualTo(c.Origin) && (r.Origin - c.Origin).CrossProduct(l.Direction).GetLength() < 1e-6) c.Origin = r.Origin;
+        }
         internal void SetDiameter(double d) { var o = diameter; diameter = d; Changed("geometry", () => diameter = o); }
         internal void SetWidth(double d) { var o = width; width = d; Changed("geometry", () => width = o); }
         internal void SetHeight(double d) { var o = height; height = d; Changed("geometry", () => height = o); }

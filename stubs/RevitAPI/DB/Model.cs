@@ -679,6 +679,7 @@ namespace Autodesk.Revit.DB
             {
                 var e = doc.GetElement(id) ?? throw new Exceptions.ArgumentException("The element does not exist in the document.");
                 e.ApplyTransform(t);
+                (e as MEPCurve)?.OntoJoinedFittings();
             }
         }
         static List<ElementId> Copy(Document doc, ICollection<ElementId> ids)
