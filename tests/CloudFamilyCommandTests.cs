@@ -41,14 +41,17 @@ public class CloudFamilyCommandTests
     }
 
     [Fact]
-    public void WallSamplesLeaveDoorWindowFaceWallAndTypeCopy()
+    public void WallSamplesLeaveDoorWindowAndTypeCopyButNoFaceWallOnASketchPlane()
     {
         FamilyInstance door = Added(host, new CreateDoorOnWallDemo()).OfType<FamilyInstance>().Single();
         Assert.IsType<Wall>(door.Host);
         // The window family's file (D:\Families\Create\窗.rfa) is not here, so the family loaded in the model is used.
         FamilyInstance window = Added(host, new CretaeWindowDemo()).OfType<FamilyInstance>().Single();
         Assert.Equal("1800 x 1600 mm", window.Symbol.Name);
-        Assert.Single(Added(host, new CreateFaceWallDemo()).OfType<FaceWall>());
+        // A sketch plane is no face of a mass or generic model: FaceWall.Create refuses it, and the sample shows its own
+        // failure dialog.
+        Assert.Empty(Added(host, new CreateFaceWallDemo()).OfType<FaceWall>());
+        Assert.Contains(UIHost.TaskDialogs, t => t.StartsWith("[TaskDialog] create wall: "));
         Assert.Equal("Generic - 200mm_copy_by_demo", Added(host, new CreateWallDemo()).OfType<Wall>().Single().WallType.Name);
     }
 

@@ -32,6 +32,7 @@ namespace Autodesk.Revit.DB
         OST_IOSModelGroups = -2009009,
         OST_Levels = -2000240,
         OST_Lines = -2000051,
+        OST_Mass = -2003400,
         OST_MEPSpaceTags = -2009010,
         OST_MEPSpaces = -2009011,
         OST_MechanicalEquipment = -2001140,

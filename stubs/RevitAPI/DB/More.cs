@@ -1,7 +1,8 @@
 // Stands in for less used parts of Revit's RevitAPI (Autodesk.Revit.DB): export/import option objects,
 // file info, compound structures, duct size settings, link loading, extra element classes that the add-in
 // only filters by class. Simplified: exports and imports write or read nothing and report failure where
-// Revit would report it; duct size tables start with Revit's usual metric sizes.
+// Revit would report it; duct size tables start with Revit's usual metric sizes; a face wall is made only
+// on a face of a mass or generic model instance (and has no geometry).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -200,8 +201,14 @@ namespace Autodesk.Revit.DB
     public class FaceWall : HostObject
     {
         internal FaceWall(Document doc) : base(doc) { category = doc.Settings.Categories.get_Item(BuiltInCategory.OST_Walls); }
-        public static FaceWall Create(Document doc, ElementId wallType, WallLocationLine locationLine, Reference faceReference) =>
-            doc.AddElement(new FaceWall(doc) { typeId = wallType });
+        // only a face of a mass or generic model instance takes a face wall; any other reference throws, as in Revit
+        public static FaceWall Create(Document doc, ElementId wallType, WallLocationLine locationLine, Reference faceReference)
+        {
+            var cat = doc.GetElement(faceReference)?.Category?.Id.IntegerValue;
+            if (faceReference?.ElementReferenceType != ElementReferenceType.REFERENCE_TYPE_SURFACE || cat != (int)BuiltInCategory.OST_Mass && cat != (int)BuiltInCategory.OST_GenericModel)
+                throw new Exceptions.ArgumentException("The reference is not a face of a mass or generic model instance.");
+            return doc.AddElement(new FaceWall(doc) { typeId = wallType });
+        }
     }
 
     public class FailureDefinitionId
