@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -70,12 +71,14 @@ public class CommandTests
     [Fact]
     public void LogicRotatingAccessoriesTurnsTheValveAboutItsPipe()
     {
+        Document run = host.OpenModel(Data("Commands", "valve.txt"));
         RevitAPIUI.UIHost.Enqueue("1010");
         new LogicRotatingAccessories(new ExternalCommandData(host.UIApplication)).Excute(null);
-        var valve = (FamilyInstance)doc.GetElement(new ElementId(1010));
-        // The window opens on 90 degrees: the valve turns about riser 1003 and is joined to both pipes again.
-        Assert.True(valve.GetTransform().BasisY.IsAlmostEqualTo(-XYZ.BasisX));
-        Assert.All(valve.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.True(c.IsConnected));
+        var valve = (FamilyInstance)run.GetElement(new ElementId(1010));
+        // The window opens on 90 degrees: the valve turns about horizontal pipe 1001 (its Y comes up), its ends stay on
+        // the run, and it is joined to both pipes again.
+        Assert.True(valve.GetTransform().BasisY.IsAlmostEqualTo(XYZ.BasisZ));
+        Assert.All(valve.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.True(c.IsConnected && Math.Abs(c.Origin.Z * Mm - 1000) < 1e-6));
     }
 
     [Fact]
@@ -122,6 +125,23 @@ public class CommandTests
         FilledRegion region = doc.HostChanges.Added.OfType<FilledRegion>().Single();
         Assert.Equal(4, region.GetBoundaries().Single().Count());
         Assert.Empty(doc.HostChanges.Added.OfType<TextNote>());
+    }
+
+    [Fact]
+    public void HeightAnalysisLabelsTheRoomWithItsHeightUnderTheSlab()
+    {
+        Document rooms = host.OpenModel(Data("Commands", "rooms.txt"));
+        // HeightAnalysis's window measures each room of the view; its OK hands the rows to LogicSetRoomColor, whose
+        // labels question is answered OK.
+        List<Element> found = new FilteredElementCollector(rooms, rooms.ActiveView.Id).OfCategory(BuiltInCategory.OST_Rooms).ToElements().ToList();
+        var form = new WELROREN.Command.FormCmd.FormRoomAndParkAnalysis(host.UIApplication, found, new List<Element>());
+        form.Show();
+        form.Controls.OfType<Button>().First(b => b.Text == "确定").PerformClick();
+        using (OnOpenForms<Form>(f => f.Controls.OfType<Button>().FirstOrDefault(b => b.Text == "OK")?.PerformClick()))
+            new LogicSetRoomColor(host.UIApplication, form.lstInfo).Excute();
+        // The clear height is up to the slab's underside, 3800 mm; the walls round the room are no obstacle over it.
+        Assert.Single(rooms.HostChanges.Added.OfType<FilledRegion>());
+        Assert.Equal("Name:Office\n高度:3800", rooms.HostChanges.Added.OfType<TextNote>().Single().Text);
     }
 
     [Fact]
