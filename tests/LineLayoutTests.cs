@@ -137,11 +137,12 @@ public class LineLayoutTests
         }
         foreach (var (main, branch) in branches.Select(kv => (kv.Key, kv.Value)))
         {
-            // One tee joins the branch and both halves of its main, and sits on that main where the branch crosses it.
+            // One tee joins the branch and both halves of its main, and sits on that main where the branch crosses it;
+            // each end it joins sits at its connector, so the branch starts at the tee on its own main.
             FamilyInstance tee = branch.ConnectorManager.Connectors.Cast<Connector>().SelectMany(c => c.AllRefs.Cast<Connector>()).Select(c => c.Owner).OfType<FamilyInstance>().Single();
-            List<Element> joined = tee.MEPModel.ConnectorManager.Connectors.Cast<Connector>().SelectMany(c => c.AllRefs.Cast<Connector>()).Select(c => c.Owner).ToList();
-            Assert.Equal(3, joined.Count);
-            Assert.Contains(main, joined);
+            List<Connector> ends = tee.MEPModel.ConnectorManager.Connectors.Cast<Connector>().Select(c => c.AllRefs.Cast<Connector>().Single()).ToList();
+            Assert.Contains(ends, e => e.Owner.Id == main.Id);
+            Assert.All(tee.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.True(c.AllRefs.Cast<Connector>().Single().Origin.IsAlmostEqualTo(c.Origin), c.Origin.ToString()));
             XYZ at = ((LocationPoint)tee.Location).Point, mainStart = ((LocationCurve)main.Location).Curve.GetEndPoint(0);
             Assert.True(at.IsAlmostEqualTo(new XYZ(((LocationCurve)branch.Location).Curve.GetEndPoint(1).X, mainStart.Y, mainStart.Z)), at.ToString());
         }
