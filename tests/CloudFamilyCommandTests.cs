@@ -41,14 +41,17 @@ public class CloudFamilyCommandTests
     }
 
     [Fact]
-    public void WallSamplesLeaveDoorWindowFaceWallAndTypeCopy()
+    public void WallSamplesLeaveDoorWindowAndTypeCopyButNoFaceWallOnASketchPlane()
     {
         FamilyInstance door = Added(host, new CreateDoorOnWallDemo()).OfType<FamilyInstance>().Single();
         Assert.IsType<Wall>(door.Host);
         // The window family's file (D:\Families\Create\窗.rfa) is not here, so the family loaded in the model is used.
         FamilyInstance window = Added(host, new CretaeWindowDemo()).OfType<FamilyInstance>().Single();
         Assert.Equal("1800 x 1600 mm", window.Symbol.Name);
-        Assert.Single(Added(host, new CreateFaceWallDemo()).OfType<FaceWall>());
+        // A sketch plane is no face of a mass or generic model: FaceWall.Create refuses it, and the sample shows its own
+        // failure dialog.
+        Assert.Empty(Added(host, new CreateFaceWallDemo()).OfType<FaceWall>());
+        Assert.Contains(UIHost.TaskDialogs, t => t.StartsWith("[TaskDialog] create wall: "));
         Assert.Equal("Generic - 200mm_copy_by_demo", Added(host, new CreateWallDemo()).OfType<Wall>().Single().WallType.Name);
     }
 
@@ -83,11 +86,16 @@ public class CloudFamilyCommandTests
     }
 
     [Fact]
-    public void RaisedRequestHandlerDrawsTheTenFootWall()
+    public void ModelessDialogButtonRaisesTheRequestThatDrawsTheTenFootWall()
     {
-        ExternalEvent.Create(new JalleNia.CloudFamily.Command.ModelessDialog.RequestHandler()).Raise();
-        // The host runs raised events after a command, as Revit does when it idles; OpenEK does nothing itself.
-        Wall wall = Added(host, new WELROREN.Command.Login.OpenEK()).OfType<Wall>().Single();
+        Assert.Empty(Added(host, new JalleNia.CloudFamily.Command.ModelessDialog.ModelessDialogDemo()));
+        using (var form = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Single(f => f.Text == "无模式对话框"))
+        {
+            form.Controls.OfType<System.Windows.Forms.Button>().Single().PerformClick();
+            // The host runs the raised event when it idles, as Revit does.
+            Assert.Equal(1, UIHost.RunRaisedEvents(host.UIApplication));
+        }
+        Wall wall = doc.HostChanges.Added.OfType<Wall>().Single();
         Assert.Equal(10, ((LocationCurve)wall.Location).Curve.Length, 6);
     }
 

@@ -2,9 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
+using RenvoRa;
+using RenvoRa.Section;
+using RenvoRa.Section.AIPathSection;
 using SolteRia.LineLayout;
 using WELROREN.Command.Comprehensive;
 using WELROREN.Command.FormCmd;
@@ -56,39 +61,93 @@ public class LineLayoutTests
     }
 
     [Fact]
-    public void IntersectingSurfaceSketchesAPipeThroughTheOpening()
+    public void IntersectingSurfaceDrawsTheAddedRunsAndKeepsTheDraggedPipesPlace()
     {
         // cmdIntersectingSurface refuses at its licence check (CommandTests); behind it, the form it opens for an
-        // opening as wide as two picks 1500 mm apart and as high as the storey (3000 mm).
+        // opening as wide as two picks 1500 mm apart and as high as the storey (3000 mm), drawn at 490/3000 px per mm.
         var shown = new FormIntersectingSurface(doc, 3000, 1500);
-        // Adds one pipe with the form's default size and place, then confirms.
+        var panel = (DesignPanel)shown.Controls.Find("m_rectDesignPanel", true).Single();
+        BaseSection.RefreshLevel();
+        // Two pipes (200 mm at 100/100 mm from the opening's left/top, 100 mm at 800/500), a duct and a tray with the
+        // form's defaults; the first pipe, centred at (980, 230) mm from the drawing's origin, is dragged 49 px (300 mm) to the
+        // right (with no bands on the panel a drag moves sideways only); then OK.
         DialogResult result;
         using (OnOpenForms<FormIntersectingSurface>(f =>
         {
-            Click(f, "button6");
+            Pipe(f, "200", "100", "100");
+            Pipe(f, "100", "800", "500");
+            Click(f, "button5");
+            Click(f, "button1");
+            Mouse(panel, "OnMouseDown", 160, 38);
+            Mouse(panel, "OnMouseMove", 209, 60);
+            Mouse(panel, "OnMouseUp", 209, 60);
             Click(f, "nodeButton");
         }))
             result = shown.ShowDialog();
         Assert.True(result == DialogResult.OK, log.ToString());
-        Assert.Equal(20, shown.lstPipes.Single().nPipeDimmer);
+        Assert.Equal(2, panel._DrawInfoOperator.AllSections.OfType<PipeSection>().Count());
+        Assert.Equal(2, panel._DrawInfoOperator.AllSections.OfType<RecDuctSection>().Count());
+        Assert.Single(panel._DrawInfoOperator.AllSections.OfType<CableTraySection>());
+        // OK writes each section's centre, measured from the drawing's origin, back into the form's lists.
+        Assert.Equal((1280, 230), (shown.lstPipes[0].nPipeLeft, shown.lstPipes[0].nPipeTop));
+        Assert.Equal((1630, 580), (shown.lstPipes[1].nPipeLeft, shown.lstPipes[1].nPipeTop));
+        Assert.Equal((850, 250), (shown.lstDucts[0].nDuctLeft, shown.lstDucts[0].nDuctTop));
+        Assert.Equal((850, 60), (shown.lstCables[0].nCableTrayLeft, shown.lstCables[0].nCableTrayTop));
     }
 
+    private static void Pipe(Form form, string diameter, string left, string top)
+    {
+        form.Controls.Find("textBox1", true).Single().Text = diameter;
+        form.Controls.Find("Lx_Coordinate", true).Single().Text = left;
+        form.Controls.Find("Lx_Coordinate_text", true).Single().Text = top;
+        Click(form, "button6");
+    }
+
+    private static void Mouse(Control panel, string handler, int x, int y) =>
+        typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+
     /// <summary>
-    /// LogicPipeDeri.Excute cannot run under Mono (it names WPF's MessageBox, so the method does not
-    /// load); its branch layout is tested from DrawMultiPipeUtility, which it draws the new pipes with.
-    /// Pipe 1 runs 300 mm to the left of pipe 0 (both along +X); a branch turning right keeps it on
-    /// the outside of the turn, one turning left on the inside, so the branches never cross.
+    /// LogicPipeDeri.Excute cannot run under Mono (it names WPF's MessageBox, so the method does not load). Behind
+    /// cmdPipeDeri's licence check and in the transaction it opens, the steps Excute runs after its form (OK with the
+    /// defaults: original spacing, level 0) and its picks (pipe 1001 at x 3000, then the branch end), on three pipes
+    /// along X, 300 mm apart, in a model holding the tee family 管道T型三通.
     /// </summary>
     [Theory]
-    [InlineData(-3000, 3300)]
-    [InlineData(3000, 2700)]
-    public void PipeDeriBranchesKeepTheOriginalSpacingWithoutCrossing(double branchY, double secondX)
+    [InlineData(3000)]
+    [InlineData(-3000)]
+    public void PipeDeriBranchesStartOnTheirOwnPipesAtTheirTees(double branchY)
     {
-        var first = new ExistingPipeStruct { pipeDirection = XYZ.BasisX, verticalDirection = XYZ.BasisY, serialNumber = 0 };
-        var second = new ExistingPipeStruct { pipeDirection = XYZ.BasisX, verticalDirection = XYZ.BasisY, serialNumber = 1, distance = 300 / 304.8 };
-        var lines = DrawMultiPipeUtility.DrawMutilFromExistingPipes(new List<ExistingPipeStruct> { first, second },
-            new XYZ(3000, 0, 0) / 304.8, new XYZ(3000, branchY, 0) / 304.8, DeriPipeOffSet.OriginalPipeOff, null)[0];
-        Assert.True(lines[0].StartPoint.IsAlmostEqualTo(new XYZ(3000, 0, 0) / 304.8) && lines[0].EndPoint.IsAlmostEqualTo(new XYZ(3000, branchY, 0) / 304.8));
-        Assert.True(lines[1].StartPoint.IsAlmostEqualTo(new XYZ(secondX, 0, 0) / 304.8) && lines[1].EndPoint.IsAlmostEqualTo(new XYZ(secondX, branchY, 0) / 304.8));
+        Document model = host.OpenModel(Data("PipeDeri", "three.txt"));
+        var form = new FormPipeDeriDraw();
+        using (OnOpenForms<FormPipeDeriDraw>(f => Click(f, "buttonOk"))) Assert.Equal(DialogResult.OK, form.ShowDialog());
+        var logic = new LogicPipeDeri(host.UIApplication);
+        var branches = new Dictionary<Pipe, Pipe>();
+        using (var t = new Transaction(model, "管道横向生成支线"))
+        {
+            t.Start();
+            model.LoadFamily(Data("PipeDeri", "管道T型三通.rfa"));
+            object[] pick = { new FilteredElementCollector(model).OfClass(typeof(Pipe)).Cast<Pipe>().ToList(), null };
+            RevitAPIUI.UIHost.Enqueue("1001@3000,0,1000");
+            var mains = (List<ExistingPipeStruct>)Invoke(logic, "selectExistPipes", pick);
+            XYZ start = (XYZ)pick[1];
+            var lines = DrawMultiPipeUtility.DrawMutilFromExistingPipes(mains, start, new XYZ(3000, branchY, 0) / 304.8, form.pipeOffSet, form.pipeOff);
+            Invoke(logic, "LayOneColumnPipes", lines[0], DrawMultiPipeUtility.GetPipeInfo(model, mains, form.pipeOff, form.pipeLevel), branches);
+            Invoke(logic, "ConnectTwoColumnsPipes1", branches, start);
+            t.Commit();
+        }
+        foreach (var (main, branch) in branches.Select(kv => (kv.Key, kv.Value)))
+        {
+            // One tee joins the branch and both halves of its main, and sits on that main where the branch crosses it;
+            // each end it joins sits at its connector, so the branch starts at the tee on its own main.
+            FamilyInstance tee = branch.ConnectorManager.Connectors.Cast<Connector>().SelectMany(c => c.AllRefs.Cast<Connector>()).Select(c => c.Owner).OfType<FamilyInstance>().Single();
+            List<Connector> ends = tee.MEPModel.ConnectorManager.Connectors.Cast<Connector>().Select(c => c.AllRefs.Cast<Connector>().Single()).ToList();
+            Assert.Contains(ends, e => e.Owner.Id == main.Id);
+            Assert.All(tee.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.True(c.AllRefs.Cast<Connector>().Single().Origin.IsAlmostEqualTo(c.Origin), c.Origin.ToString()));
+            XYZ at = ((LocationPoint)tee.Location).Point, mainStart = ((LocationCurve)main.Location).Curve.GetEndPoint(0);
+            Assert.True(at.IsAlmostEqualTo(new XYZ(((LocationCurve)branch.Location).Curve.GetEndPoint(1).X, mainStart.Y, mainStart.Z)), at.ToString());
+        }
     }
+
+    private static object Invoke(LogicPipeDeri logic, string method, params object[] args) =>
+        typeof(LogicPipeDeri).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(logic, args);
 }

@@ -20,11 +20,16 @@
 //   pipingsystem / ductsystem  name= class=<MEPSystemClassification> [abbr=]
 //   family      name= category=<OST_...> [part=<PartType>] [params=a,b,...]  (instance length parameters, 0 at first)
 //   symbol      name= family= [category=]         (category defaults to the family's)
-//   pipe        start= end= diameter= [type=] [system=] [level=]
-//   duct        start= end= (width= height= | diameter=) [type=] [system=] [level=]
+//   pipe        start= end= diameter= [outer=] [type=] [system=] [level=]   (outer: the outside diameter at that size;
+//                                                  none given, the outside diameter is the nominal one)
+//   duct        start= end= (width= height= | diameter=) [type=] [system=] [level=]   (a rectangular duct has width
+//                                                  and height parameters, a round one diameter, as in Revit)
 //   cabletray   start= end= width= height= [type=] [level=]
 //   conduit     start= end= diameter= [type=] [level=]
 //   instance    symbol="Family:Type" at= [level=] [rotation=]
+//               or symbol= start= end= [level=]   (on a line, e.g. a beam: its line is the top of the beam, and a
+//                                                  framing type's section is its "WxH" name, e.g. 300x600, else
+//                                                  its b and h parameters, given by param lines on the symbol)
 //   connector   owner=<id> at= dir=dx,dy,dz (diameter= | width= height=)   (adds a connector to an instance)
 //   connect     a=<id>:<connector index> b=<id>:<connector index>
 //   grid        name= start= end=
@@ -34,7 +39,8 @@
 //   detailcurve view= start= end=                 modelcurve start= end=
 //   param       element=<id> name= value=         (sets, or adds, a parameter by name, e.g. "Comments";
 //                                                  number values of Double parameters are millimetres)
-// Document.SaveAs / ModelFile.Save write this format back (a takeoff's tie to its main curve is not kept).
+// Document.SaveAs / ModelFile.Save write this format back (a takeoff's tie to its main curve is not kept, nor an
+// instance's turn about a non-vertical axis: rotation= is its turn about Z).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -227,14 +233,23 @@ namespace Autodesk.Revit.DB
                     else if (kind == "pipe") c.systemTypeId = Named<PipingSystemType>(doc, "Domestic Cold Water").Id;
                     else if (kind == "duct") c.systemTypeId = Named<MechanicalSystemType>(doc, "Supply Air").Id;
                     Add(c).name = doc.GetElement(c.typeId).Name;
-                    if (c is Duct d) { d.TypeChanged(); if (a.ContainsKey("diameter") && !a.ContainsKey("width")) d.shape = ConnectorProfileType.Round; }
+                    if (c is Duct d) { d.TypeChanged(); if (a.ContainsKey("diameter") && !a.ContainsKey("width")) { d.shape = ConnectorProfileType.Round; d.SizeParams(); } }
+                    if (c is Pipe pp && a.TryGetValue("outer", out var od)) pp.outerGiven = (pp.diameter, Num(od) / Mm);
                     break;
                 case "instance":
                     var parts = Get("symbol").Split(':');
                     var s = doc.elements.Values.OfType<FamilySymbol>().FirstOrDefault(x => x.FamilyName == parts[0] && (parts.Length < 2 || x.Name == parts[1])) ?? throw new FormatException("no symbol " + Get("symbol"));
                     var fi = new FamilyInstance(doc) { typeId = s.Id, levelId = LevelOf() }.WithFamilyParams();
-                    ((LocationPoint)fi.location).point = Pt(Get("at", "0,0,0"));
-                    ((LocationPoint)fi.location).rotation = Num(Get("rotation", "0")) * Math.PI / 180;
+                    if (a.ContainsKey("start"))
+                    {
+                        fi.location = new LocationCurve { owner = fi, curve = Line.CreateBound(Pt(Get("start")), Pt(Get("end"))) };
+                        if (s.Category?.Id.IntegerValue == (int)BuiltInCategory.OST_StructuralFraming) fi.StructuralType = Structure.StructuralType.Beam;
+                    }
+                    else
+                    {
+                        ((LocationPoint)fi.location).point = Pt(Get("at", "0,0,0"));
+                        ((LocationPoint)fi.location).rotation = Num(Get("rotation", "0")) * Math.PI / 180;
+                    }
                     if (FamilyInstance.IsMep(s.Category)) fi.mepModel = s.partType != PartType.Undefined ? new MechanicalFitting(fi) { PartType = s.partType } : new MEPModel(fi);
                     Add(fi);
                     break;
@@ -350,6 +365,7 @@ namespace Autodesk.Revit.DB
                     case MEPCurve c when c is Pipe || c is Duct || c is CableTray || c is Conduit:
                         string kind = c is Pipe ? "pipe" : c is Duct ? "duct" : c is CableTray ? "cabletray" : "conduit";
                         string size = c.ProfileShape == ConnectorProfileType.Round ? $"diameter={F(c.diameter)}" : $"width={F(c.width)} height={F(c.height)}";
+                        if (c is Pipe pp && pp.OuterDiameter != pp.diameter) size += $" outer={F(pp.OuterDiameter)}";
                         string sys = c.systemTypeId != ElementId.InvalidElementId ? $" system={N(c.systemTypeId)}" : "";
                         sb.AppendLine($"{kind}{id} start={P(c.LineCurve.GetEndPoint(0))} end={P(c.LineCurve.GetEndPoint(1))} {size} type={N(c.typeId)} level={N(c.levelId)}{sys}");
                         break;
@@ -357,6 +373,9 @@ namespace Autodesk.Revit.DB
                         sb.AppendLine($"instance{id} symbol={Q(fi.Symbol.FamilyName + ":" + fi.Symbol.Name)} at={P(lp.point)} rotation={Math.Round(lp.rotation * 180 / Math.PI, 6).ToString(Inv)} level={N(fi.levelId)}");
                         foreach (var c in fi.MEPModel?.ConnectorManager.list ?? new List<Connector>())
                             sb.AppendLine($"connector owner={e.Id} at={P(c.Origin)} dir={V(c.Dir)} " + (c.Shape == ConnectorProfileType.Round ? $"diameter={F(c.radius * 2)}" : $"width={F(c.width)} height={F(c.height)}"));
+                        break;
+                    case FamilyInstance fi when fi.Symbol != null && fi.location is LocationCurve lc && lc.curve is Line:
+                        sb.AppendLine($"instance{id} symbol={Q(fi.Symbol.FamilyName + ":" + fi.Symbol.Name)} start={P(lc.curve.GetEndPoint(0))} end={P(lc.curve.GetEndPoint(1))} level={N(fi.levelId)}");
                         break;
                     case Grid g: sb.AppendLine($"grid{id} name={Q(g.Name)} start={P(g.Curve.GetEndPoint(0))} end={P(g.Curve.GetEndPoint(1))}"); break;
                     case TextNote t: sb.AppendLine($"textnote{id} view={N(t.OwnerViewId)} at={P(t.Coord)} text={Q(t.Text)} type={N(t.GetTypeId())}"); break;
