@@ -172,6 +172,18 @@ public class CommandTests
     }
 
     [Fact]
+    public void LogicAutoConnectMepCurveJoinsThreeRunsWithATee()
+    {
+        // Data/Commands/tee.txt: a main cut in two and a branch, all three selected, meet at (3000,0,1000).
+        Document tee = host.OpenModel(Data("Commands", "tee.txt"));
+        host.UIApplication.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { new ElementId(2001), new ElementId(2002), new ElementId(2003) });
+        new LogicAutoConnectMepCurve(host.UIApplication.ActiveUIDocument).Excute(null);
+        FamilyInstance fitting = tee.HostChanges.Added.OfType<FamilyInstance>().Single();
+        Assert.Equal(3, fitting.MEPModel.ConnectorManager.Connectors.Cast<Connector>().Count(c => c.IsConnected));
+        Assert.True(((LocationPoint)fitting.Location).Point.IsAlmostEqualTo(new XYZ(3000 / Mm, 0, 1000 / Mm)));
+    }
+
+    [Fact]
     public void FormCollideInfoListsThePipesClashingWithTheWall()
     {
         // cmdCollide's clash list, in the 3D view it switches to, for the labels FormCollide returns: runs under
