@@ -144,14 +144,16 @@ namespace WELROREN.Command.FormCmd
 
         public formType GetFormType()
         {
+            // LogicCreateVerMepCurve sizes a rectangular duct with dimmer as its height and height as its width.
+            bool rectDuct = comboKind.SelectedIndex == 0 && comboShape.SelectedIndex == 1;
             return new formType
             {
                 strSelecttype = comboKind.Text,
                 strCurveOrRect = comboShape.Text,
                 strType = comboType.Text,
                 strSystemType = comboSystem.Text,
-                dimmer = (double)numDimmer.Value,
-                height = (double)numHeight.Value,
+                dimmer = (double)(rectDuct ? numHeight : numDimmer).Value,
+                height = (double)(rectDuct ? numDimmer : numHeight).Value,
                 level1Offset = (double)numLevel1Offset.Value / 304.8,
                 level2Offsset = (double)numLevel2Offset.Value / 304.8,
                 IsSelectLevel = checkLevel.Checked,
