@@ -68,6 +68,22 @@ public class CommandTests
     }
 
     [Fact]
+    public void LogicCreateVerMepCurveDrawsARectangularRiserAsTyped()
+    {
+        RevitAPIUI.UIHost.Enqueue("1000,2000,0");
+        // The window, on a rectangular duct, is typed 宽 400, 高 200.
+        using (OnOpenForms<WELROREN.Command.FormCmd.FormRiserMepCurve>(f =>
+        {
+            List<Control> cells = f.Controls[0].Controls.Cast<Control>().ToList();
+            ((NumericUpDown)cells[cells.FindIndex(c => c.Text == "宽/直径(mm)") + 1]).Value = 400;
+            ((NumericUpDown)cells[cells.FindIndex(c => c.Text == "高(mm)") + 1]).Value = 200;
+        }))
+            new LogicCreateVerMepCurve(new ExternalCommandData(host.UIApplication)).Excute(null);
+        var riser = doc.HostChanges.Added.OfType<Autodesk.Revit.DB.Mechanical.Duct>().Single();
+        Assert.Equal(new[] { 400.0, 200.0 }, new[] { riser.Width * Mm, riser.Height * Mm }.Select(v => System.Math.Round(v, 3)));
+    }
+
+    [Fact]
     public void LogicRotatingAccessoriesTurnsTheValveAboutItsPipe()
     {
         RevitAPIUI.UIHost.Enqueue("1010");
