@@ -141,21 +141,14 @@ public class CommandTests
     }
 
     [Fact]
-    public void LogicBeamHeightColoursTheBeamByItsBand()
+    public void LogicBeamHeightColoursEachBeamByTheBandOfItsClearHeight()
     {
-        FamilyInstance beam;
-        using (var t = new Transaction(doc, "beam"))
-        {
-            t.Start();
-            FamilySymbol type = new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>().Single(s => s.Name == "300x600");
-            beam = doc.Create.NewFamilyInstance(Line.CreateBound(new XYZ(0, 3000 / Mm, 3000 / Mm), new XYZ(6000 / Mm, 3000 / Mm, 3000 / Mm)), type, doc.ActiveView.GenLevel, Autodesk.Revit.DB.Structure.StructuralType.Beam);
-            t.Commit();
-        }
-        new LogicBeamHeight(host.UIApplication).Excute(new Dictionary<double, string> { { 1e6, "RGB 255 0 0" } }, new List<Element> { beam });
-        OverrideGraphicSettings ogs = doc.ActiveView.GetElementOverrides(beam.Id);
-        // The band above every height is red.
-        Color colour = ogs.SurfaceBackgroundPatternColor;
-        Assert.Equal(new byte[] { 255, 0, 0 }, new[] { colour.Red, colour.Green, colour.Blue });
+        // Data/Commands/beams.txt: beams 3001, 3002, 3003 under a slab, 3.2, 3.0 and 2.8 m clear; bands up to 2.9, 3.1, 3.3 m.
+        Document beams = host.OpenModel(Data("Commands", "beams.txt"));
+        var bands = new Dictionary<double, string> { { 2.9, "RGB 0 255 0" }, { 3.1, "RGB 0 0 255" }, { 3.3, "RGB 255 255 0" } };
+        new LogicBeamHeight(host.UIApplication).Excute(bands, new[] { 3001, 3002, 3003 }.Select(i => beams.GetElement(new ElementId(i))).ToList());
+        Color[] colours = new[] { 3001, 3002, 3003 }.Select(i => beams.ActiveView.GetElementOverrides(new ElementId(i)).SurfaceBackgroundPatternColor).ToArray();
+        Assert.Equal(new[] { "255 255 0", "0 0 255", "0 255 0" }, colours.Select(c => c.Red + " " + c.Green + " " + c.Blue));
     }
 
     [Fact]

@@ -88,10 +88,9 @@ namespace WELROREN.Command.LJLogic
                         {
                             double th = RevitHelper.GetHeightElement(uiApp, eleline, false);
 
-                            // 304.8 converts feet, Revit's internal length unit, to millimetres,
-                            // and /1000 turns those into metres, so th = 10 gives 3.048. The range
-                            // keys are compared in that unit.
-                            Color color = GetColor(dicColor, (th * 304.8) / 1000.0);
+                            // th comes back in millimetres; /1000 turns it into metres, the unit
+                            // of the range keys, so th = 3100 gives 3.1.
+                            Color color = GetColor(dicColor, th / 1000.0);
                             ElementColorUtils.SetElementColor(ele, color);
                         }
                     }
