@@ -61,7 +61,7 @@ public class CommandTests
     {
         RevitAPIUI.UIHost.Enqueue("1000,2000,0");
         new LogicCreateVerMepCurve(new ExternalCommandData(host.UIApplication)).Excute(null);
-        // The window opens on a round duct riser; the empty pick queue then ends the session, which keeps it.
+        // The window opens on a rectangular duct riser; the empty pick queue then ends the session, which keeps it.
         Curve riser = ((LocationCurve)doc.HostChanges.Added.OfType<Autodesk.Revit.DB.Mechanical.Duct>().Single().Location).Curve;
         Assert.True(riser.GetEndPoint(0).IsAlmostEqualTo(new XYZ(1000 / Mm, 2000 / Mm, 0)));
         Assert.True(riser.GetEndPoint(1).IsAlmostEqualTo(new XYZ(1000 / Mm, 2000 / Mm, 3000 / Mm)));
