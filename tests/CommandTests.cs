@@ -62,10 +62,26 @@ public class CommandTests
     {
         RevitAPIUI.UIHost.Enqueue("1000,2000,0");
         new LogicCreateVerMepCurve(new ExternalCommandData(host.UIApplication)).Excute(null);
-        // The window opens on a round duct riser; the empty pick queue then ends the session, which keeps it.
+        // The window opens on a rectangular duct riser; the empty pick queue then ends the session, which keeps it.
         Curve riser = ((LocationCurve)doc.HostChanges.Added.OfType<Autodesk.Revit.DB.Mechanical.Duct>().Single().Location).Curve;
         Assert.True(riser.GetEndPoint(0).IsAlmostEqualTo(new XYZ(1000 / Mm, 2000 / Mm, 0)));
         Assert.True(riser.GetEndPoint(1).IsAlmostEqualTo(new XYZ(1000 / Mm, 2000 / Mm, 3000 / Mm)));
+    }
+
+    [Fact]
+    public void LogicCreateVerMepCurveDrawsARectangularRiserAsTyped()
+    {
+        RevitAPIUI.UIHost.Enqueue("1000,2000,0");
+        // The window, on a rectangular duct, is typed 宽 400, 高 200.
+        using (OnOpenForms<WELROREN.Command.FormCmd.FormRiserMepCurve>(f =>
+        {
+            List<Control> cells = f.Controls[0].Controls.Cast<Control>().ToList();
+            ((NumericUpDown)cells[cells.FindIndex(c => c.Text == "宽/直径(mm)") + 1]).Value = 400;
+            ((NumericUpDown)cells[cells.FindIndex(c => c.Text == "高(mm)") + 1]).Value = 200;
+        }))
+            new LogicCreateVerMepCurve(new ExternalCommandData(host.UIApplication)).Excute(null);
+        var riser = doc.HostChanges.Added.OfType<Autodesk.Revit.DB.Mechanical.Duct>().Single();
+        Assert.Equal(new[] { 400.0, 200.0 }, new[] { riser.Width * Mm, riser.Height * Mm }.Select(v => System.Math.Round(v, 3)));
     }
 
     [Fact]
@@ -145,21 +161,14 @@ public class CommandTests
     }
 
     [Fact]
-    public void LogicBeamHeightColoursTheBeamByItsBand()
+    public void LogicBeamHeightColoursEachBeamByTheBandOfItsClearHeight()
     {
-        FamilyInstance beam;
-        using (var t = new Transaction(doc, "beam"))
-        {
-            t.Start();
-            FamilySymbol type = new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>().Single(s => s.Name == "300x600");
-            beam = doc.Create.NewFamilyInstance(Line.CreateBound(new XYZ(0, 3000 / Mm, 3000 / Mm), new XYZ(6000 / Mm, 3000 / Mm, 3000 / Mm)), type, doc.ActiveView.GenLevel, Autodesk.Revit.DB.Structure.StructuralType.Beam);
-            t.Commit();
-        }
-        new LogicBeamHeight(host.UIApplication).Excute(new Dictionary<double, string> { { 1e6, "RGB 255 0 0" } }, new List<Element> { beam });
-        OverrideGraphicSettings ogs = doc.ActiveView.GetElementOverrides(beam.Id);
-        // The band above every height is red.
-        Color colour = ogs.SurfaceBackgroundPatternColor;
-        Assert.Equal(new byte[] { 255, 0, 0 }, new[] { colour.Red, colour.Green, colour.Blue });
+        // Data/Commands/beams.txt: beams 3001, 3002, 3003 under a slab, 3.2, 3.0 and 2.8 m clear; bands up to 2.9, 3.1, 3.3 m.
+        Document beams = host.OpenModel(Data("Commands", "beams.txt"));
+        var bands = new Dictionary<double, string> { { 2.9, "RGB 0 255 0" }, { 3.1, "RGB 0 0 255" }, { 3.3, "RGB 255 255 0" } };
+        new LogicBeamHeight(host.UIApplication).Excute(bands, new[] { 3001, 3002, 3003 }.Select(i => beams.GetElement(new ElementId(i))).ToList());
+        Color[] colours = new[] { 3001, 3002, 3003 }.Select(i => beams.ActiveView.GetElementOverrides(new ElementId(i)).SurfaceBackgroundPatternColor).ToArray();
+        Assert.Equal(new[] { "255 255 0", "0 0 255", "0 255 0" }, colours.Select(c => c.Red + " " + c.Green + " " + c.Blue));
     }
 
     [Fact]
@@ -189,6 +198,18 @@ public class CommandTests
         new LogicAutoConnectMepCurve(host.UIApplication.ActiveUIDocument).Excute(null);
         FamilyInstance elbow = doc.HostChanges.Added.OfType<FamilyInstance>().Single();
         Assert.All(elbow.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.True(c.IsConnected));
+    }
+
+    [Fact]
+    public void LogicAutoConnectMepCurveJoinsThreeRunsWithATee()
+    {
+        // Data/Commands/tee.txt: a main cut in two and a branch, all three selected, meet at (3000,0,1000).
+        Document tee = host.OpenModel(Data("Commands", "tee.txt"));
+        host.UIApplication.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { new ElementId(2001), new ElementId(2002), new ElementId(2003) });
+        new LogicAutoConnectMepCurve(host.UIApplication.ActiveUIDocument).Excute(null);
+        FamilyInstance fitting = tee.HostChanges.Added.OfType<FamilyInstance>().Single();
+        Assert.Equal(3, fitting.MEPModel.ConnectorManager.Connectors.Cast<Connector>().Count(c => c.IsConnected));
+        Assert.True(((LocationPoint)fitting.Location).Point.IsAlmostEqualTo(new XYZ(3000 / Mm, 0, 1000 / Mm)));
     }
 
     [Fact]
