@@ -630,7 +630,8 @@ namespace WELROREN.Command.FormCmd
 			{
 				if (formDuct.strDuctType.Contains("圆形"))
 				{
-					PipeSection item = null;
+					PipeSection item = new PipeSection(new PointF(num2, num), formDuct.nDuctDimmerOrWidth, formDuct.nDuctDimmerOrWidth, 0.0, scaleFactor, Color.Brown);
+					item.SystemName = formDuct.strDuctSystemType;
 					m_rectDesignPanel._DrawInfoOperator.Add(item);
 					formDuct.LstSection.Add(item);
 				}
@@ -644,7 +645,8 @@ namespace WELROREN.Command.FormCmd
 			}
 			else
 			{
-				PipeSection item3 = null;
+				PipeSection item3 = new PipeSection(new PointF(num2, num), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, 0.0, scaleFactor, Color.Brown);
+				item3.SystemName = formDuct.strDuctSystemType;
 				m_rectDesignPanel._DrawInfoOperator.Add(item3);
 			}
 			// Duct tags are built after the height may have been replaced, so they match the size
