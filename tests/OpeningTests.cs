@@ -122,6 +122,9 @@ public class OpeningTests
         Assert.Equal(new[] { 1001, 1002, 1003 }, tags.Select(t => t.TaggedLocalElementId.IntegerValue).OrderBy(i => i));
         Assert.All(tags, t => Assert.Equal("标记 - 管道 _ 系统缩写 + 直径", doc.GetElement(t.GetTypeId()).Name));
         Assert.Equal(2, doc.HostChanges.Added.OfType<Group>().Count());
+        // Each tag's head sits just over a leader line (its text's height and the lead distance, under 300 mm at 1:100).
+        List<DetailCurve> leaders = doc.HostChanges.Added.OfType<DetailCurve>().ToList();
+        Assert.All(tags, t => Assert.Contains(leaders, l => l.GeometryCurve.Distance(t.TagHeadPosition) < 300 / Mm));
     }
 
     [Fact]

@@ -286,7 +286,7 @@ namespace Autodesk.Revit.DB
         public TextElementType Symbol => Document.GetElement(typeId) as TextElementType;
         public static double GetMinimumAllowedWidth(Document doc, ElementId typeId) => 0.00260416666666667;
         public static double GetMaximumAllowedWidth(Document doc, ElementId typeId) => 49.9;
-        // Width is on paper, as in Revit (model length = Width x view scale); LineHeight is in the model
+        // Width (and a note's Height) are on paper, as in Revit (model length = Width x view scale); LineHeight is in the model
         internal override IEnumerable<XYZ> GeometryPoints() { yield return coord; yield return coord + BaseDirection * width * ViewScale - UpDirection * LineHeight * Math.Max(1, text.Split('\n').Length); }
         internal int ViewScale => (Document.GetElement(OwnerViewId) as View)?.Scale ?? 100;
         internal double LineHeight => ((Document.GetElement(typeId) as TextElementType)?.get_Parameter(BuiltInParameter.TEXT_SIZE)?.AsDouble() ?? 2.5 / 304.8) * 1.6 * ViewScale;
@@ -325,7 +325,7 @@ namespace Autodesk.Revit.DB
         internal TextNote(Document doc) : base(doc) { category = doc.Settings.Categories.get_Item(BuiltInCategory.OST_TextNotes); }
         public TextNoteType TextNoteType { get => Document.GetElement(typeId) as TextNoteType; set => ChangeTypeId(value.Id); }
         public IList<Leader> GetLeaders() => new List<Leader>();
-        public double Height => LineHeight * Math.Max(1, text.Split('\n').Length);
+        public double Height => LineHeight / ViewScale * Math.Max(1, text.Split('\n').Length);
         public static TextNote Create(Document doc, ElementId viewId, XYZ position, string text, ElementId typeId) =>
             Create(doc, viewId, position, text, new TextNoteOptions(typeId));
         public static TextNote Create(Document doc, ElementId viewId, XYZ position, double width, string text, ElementId typeId) =>
