@@ -200,16 +200,18 @@ public class CommandTests
         Assert.All(elbow.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.True(c.IsConnected));
     }
 
-    [Fact]
-    public void LogicAutoConnectMepCurveJoinsThreeRunsWithATee()
+    [Theory]
+    [InlineData(2001, 0)]
+    [InlineData(2011, 5000)]
+    public void LogicAutoConnectMepCurveJoinsThreeRunsWithATee(int first, double y)
     {
-        // Data/Commands/tee.txt: a main cut in two and a branch, all three selected, meet at (3000,0,1000).
+        // Data/Commands/tee.txt: a main cut in two and a branch, all three selected, meet at (3000,y,1000): pipes, or ducts.
         Document tee = host.OpenModel(Data("Commands", "tee.txt"));
-        host.UIApplication.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { new ElementId(2001), new ElementId(2002), new ElementId(2003) });
+        host.UIApplication.ActiveUIDocument.Selection.SetElementIds(Enumerable.Range(first, 3).Select(i => new ElementId(i)).ToList());
         new LogicAutoConnectMepCurve(host.UIApplication.ActiveUIDocument).Excute(null);
         FamilyInstance fitting = tee.HostChanges.Added.OfType<FamilyInstance>().Single();
         Assert.Equal(3, fitting.MEPModel.ConnectorManager.Connectors.Cast<Connector>().Count(c => c.IsConnected));
-        Assert.True(((LocationPoint)fitting.Location).Point.IsAlmostEqualTo(new XYZ(3000 / Mm, 0, 1000 / Mm)));
+        Assert.True(((LocationPoint)fitting.Location).Point.IsAlmostEqualTo(new XYZ(3000 / Mm, y / Mm, 1000 / Mm)));
     }
 
     [Fact]

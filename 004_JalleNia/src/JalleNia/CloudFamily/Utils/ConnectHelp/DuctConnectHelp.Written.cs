@@ -16,7 +16,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         /// <summary>Wraps each picked duct; NewSomeConnect joins them pair by pair in this order.</summary>
         private IList<PipeExtend<Duct>> FilterPipings(IList<Duct> ducts)
         {
-            return ducts.Select(d => new PipeExtend<Duct>(d)).ToList();
+            return PipeConnectHelp.InJoinPairs(ducts).Select(d => new PipeExtend<Duct>(d)).ToList();
         }
 
         /// <summary>Cross pieces in run order: items 0/1 lie on one line, 2/3 on the crossing line.</summary>
