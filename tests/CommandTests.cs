@@ -69,19 +69,32 @@ public class CommandTests
     }
 
     [Fact]
-    public void LogicCreateVerMepCurveDrawsARectangularRiserAsTyped()
+    public void LogicCreateVerMepCurveDrawsEachShapeOfRiserWithItsTemplateTypeAsTyped()
     {
-        RevitAPIUI.UIHost.Enqueue("1000,2000,0");
-        // The window, on a rectangular duct, is typed 宽 400, 高 200.
-        using (OnOpenForms<WELROREN.Command.FormCmd.FormRiserMepCurve>(f =>
+        // risers.txt has the duct types of a Chinese template, of the families 圆形风管 and 矩形风管. Each run picks one
+        // point with the window set as given: its 形状, 宽/直径 and 高.
+        Autodesk.Revit.DB.Mechanical.Duct Riser(int shape, decimal dimmer, decimal height)
         {
-            List<Control> cells = f.Controls[0].Controls.Cast<Control>().ToList();
-            ((NumericUpDown)cells[cells.FindIndex(c => c.Text == "宽/直径(mm)") + 1]).Value = 400;
-            ((NumericUpDown)cells[cells.FindIndex(c => c.Text == "高(mm)") + 1]).Value = 200;
-        }))
-            new LogicCreateVerMepCurve(new ExternalCommandData(host.UIApplication)).Excute(null);
-        var riser = doc.HostChanges.Added.OfType<Autodesk.Revit.DB.Mechanical.Duct>().Single();
-        Assert.Equal(new[] { 400.0, 200.0 }, new[] { riser.Width * Mm, riser.Height * Mm }.Select(v => System.Math.Round(v, 3)));
+            Document run = host.OpenModel(Data("Commands", "risers.txt"));
+            RevitAPIUI.UIHost.Enqueue("1000,2000,0");
+            using (OnOpenForms<WELROREN.Command.FormCmd.FormRiserMepCurve>(f =>
+            {
+                List<Control> cells = f.Controls[0].Controls.Cast<Control>().ToList();
+                ((System.Windows.Forms.ComboBox)cells[cells.FindIndex(c => c.Text == "形状") + 1]).SelectedIndex = shape;
+                ((NumericUpDown)cells[cells.FindIndex(c => c.Text == "宽/直径(mm)") + 1]).Value = dimmer;
+                ((NumericUpDown)cells[cells.FindIndex(c => c.Text == "高(mm)") + 1]).Value = height;
+            }))
+                new LogicCreateVerMepCurve(new ExternalCommandData(host.UIApplication)).Excute(null);
+            return run.HostChanges.Added.OfType<Autodesk.Revit.DB.Mechanical.Duct>().Single();
+        }
+        // 风管 / 圆形 / 250: a round riser of 250 mm at the pick.
+        var round = Riser(0, 250, 100);
+        Assert.Equal(("圆形风管", 250.0), (round.DuctType.FamilyName, System.Math.Round(round.Diameter * Mm, 3)));
+        Assert.True(((LocationCurve)round.Location).Curve.GetEndPoint(0).IsAlmostEqualTo(new XYZ(1000 / Mm, 2000 / Mm, 0)));
+        // 风管 / 矩形 / 宽 400 / 高 200: a rectangular riser 400 wide and 200 high.
+        var rect = Riser(1, 400, 200);
+        Assert.Equal("矩形风管", rect.DuctType.FamilyName);
+        Assert.Equal(new[] { 400.0, 200.0 }, new[] { rect.Width * Mm, rect.Height * Mm }.Select(v => System.Math.Round(v, 3)));
     }
 
     [Fact]

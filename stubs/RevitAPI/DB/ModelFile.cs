@@ -17,6 +17,7 @@
 //   viewsection name= origin= right=dx,dy,dz up=dx,dy,dz [scale=]   (looks along -(right x up), as Revit's views)
 //   walltype    name= width=                      wall start= end= level= type= height=
 //   pipetype / ducttype / cabletraytype / conduittype  name= [shape=round|rect (ducts)]
+//               [family= (ducts: the type's family name, e.g. 圆形风管; by default "Round Duct" or "Rectangular Duct")]
 //   pipingsystem / ductsystem  name= class=<MEPSystemClassification> [abbr=]
 //   family      name= category=<OST_...> [part=<PartType>] [params=a,b,...]  (instance length parameters, 0 at first)
 //   symbol      name= family= [category=]         (category defaults to the family's)
@@ -196,7 +197,8 @@ namespace Autodesk.Revit.DB
                 case "pipetype": AddOrUpdateType(doc, Named<PipeType>(doc, Get("name")) ?? Add(new PipeType(doc)), BuiltInCategory.OST_PipeFitting, "Pipe"); break;
                 case "ducttype":
                     var dt = Named<DuctType>(doc, Get("name")) ?? Add(new DuctType(doc));
-                    if (Get("shape", "rect").StartsWith("round")) dt.Shape = ConnectorProfileType.Round;
+                    if (Get("shape", "rect").StartsWith("round")) { dt.Shape = ConnectorProfileType.Round; dt.familyName = "Round Duct"; }
+                    dt.familyName = Get("family", dt.familyName);
                     AddOrUpdateType(doc, dt, BuiltInCategory.OST_DuctFitting, dt.Shape == ConnectorProfileType.Round ? "Round Duct" : "Duct");
                     break;
                 case "cabletraytype": AddOrUpdateType(doc, Named<CableTrayType>(doc, Get("name")) ?? Add(new CableTrayType(doc)), BuiltInCategory.OST_CableTrayFitting, "Cable Tray"); break;
@@ -354,7 +356,7 @@ namespace Autodesk.Revit.DB
                     case Family f when IsDefault(f): break;
                     case WallType wt: sb.AppendLine($"walltype{id} name={Q(wt.Name)} width={F(wt.width)}"); break;
                     case PipeType _: sb.AppendLine($"pipetype{id} name={Q(e.Name)}"); break;
-                    case DuctType dt: sb.AppendLine($"ducttype{id} name={Q(e.Name)} shape={(dt.Shape == ConnectorProfileType.Round ? "round" : "rect")}"); break;
+                    case DuctType dt: sb.AppendLine($"ducttype{id} name={Q(e.Name)} shape={(dt.Shape == ConnectorProfileType.Round ? "round" : "rect")} family={Q(dt.FamilyName)}"); break;
                     case CableTrayType _: sb.AppendLine($"cabletraytype{id} name={Q(e.Name)}"); break;
                     case ConduitType _: sb.AppendLine($"conduittype{id} name={Q(e.Name)}"); break;
                     case MEPSystemType st: sb.AppendLine($"{(st is PipingSystemType ? "pipingsystem" : "ductsystem")}{id} name={Q(st.Name)} class={st.SystemClassification} abbr={Q(st.abbreviation)}"); break;
