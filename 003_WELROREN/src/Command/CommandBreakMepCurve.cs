@@ -128,7 +128,7 @@ namespace Command
                                 continue;
                             }
 
-                            _doc.Delete(l.Id);
+                            if (l != null) _doc.Delete(l.Id);
                             tran.Commit();
                             // Width of the search band around the drawn break line.
                             var els = CollectElements(ex, 1.6404199475065617);
