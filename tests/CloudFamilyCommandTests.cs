@@ -124,6 +124,9 @@ public class CloudFamilyCommandTests
         Assert.Equal(Result.Succeeded, host.Run(new DockablePaneCollide.cmdDockablePaneCollide()));
         Assert.True(host.UIApplication.GetDockablePane(paneId).IsShown());
         Assert.Null(doc.GetElement(new ElementId(1001)));
+        // A second delete request for the same row, its element already gone, deletes nothing.
+        new DockablePaneCollide.RequestHandler().Raise(1001, 2);
+        Assert.Equal(1, UIHost.RunRaisedEvents(host.UIApplication));
     }
 
     private class HiddenPane : IDockablePaneProvider

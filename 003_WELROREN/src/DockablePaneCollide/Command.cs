@@ -151,7 +151,7 @@ namespace DockablePaneCollide
                     transaction.Start();
                     // The element may have become invalid between the panel raising the request
                     // and Revit running it.
-                    if (element.IsValidObject)
+                    if (element != null && element.IsValidObject)
                     {
                         document.Delete(element.Id);
                     }
@@ -270,8 +270,9 @@ namespace DockablePaneCollide
                 outWordCollide.ExcuteOutWordCollide(wordCollide1s);
                 System.Windows.MessageBox.Show("输出Word完成!");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                System.Windows.MessageBox.Show(ex.Message);
             }
 
         }
