@@ -528,7 +528,7 @@ namespace ExtendedFilter.ExtendedFilter
         private FilterType GetFilterType()
         {
             FilterType filterType = WELROREN.ExtendedFilter.FilterType.FT_Type;
-            if (radioButton1.Checked)
+            if (!radioButton2.Checked)
             {
                 filterType = WELROREN.ExtendedFilter.FilterType.FT_Proporty;
             }
