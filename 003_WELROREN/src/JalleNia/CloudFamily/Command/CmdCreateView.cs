@@ -51,7 +51,7 @@ namespace JalleNia.CloudFamily.Command
             filteredElements = filteredElements.WherePasses(filter);
             using (Transaction item = new Transaction(doc))
             {
-                foreach (Autodesk.Revit.DB.ViewFamilyType item2 in filteredElements)
+                foreach (Autodesk.Revit.DB.ViewFamilyType item2 in filteredElements.ToList())
                 {
                     // Only structural plan and floor plan types are used. One plan view is created
                     // per matching type, so a model with several floor plan types gets several
