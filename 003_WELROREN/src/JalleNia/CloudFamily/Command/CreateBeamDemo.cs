@@ -28,6 +28,12 @@ namespace JalleNia.CloudFamily.Command
                 }
             }
 
+            if (beamFamily == null)
+            {
+                message = "No structural framing family is loaded in the project.";
+                return Autodesk.Revit.UI.Result.Failed;
+            }
+
             // A 20 ft beam along Y, starting at the origin.
             Curve curve = Line.CreateBound(new XYZ(0, 0, 0), new XYZ(0, 20, 0));
 
