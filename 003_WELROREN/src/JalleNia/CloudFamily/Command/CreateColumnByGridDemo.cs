@@ -60,6 +60,11 @@ namespace JalleNia.CloudFamily.Command
                 levelStart = levels.FirstOrDefault();
                 levelEnd = levels.LastOrDefault();
             }
+            else if (pts.Count > 0)
+            {
+                message = "至少需要两个标高";
+                return Result.Failed;
+            }
 
             //7.3.创建柱子
             string filePath = "Z:\\公司创建的族\\Y轴S[400X400]_KFXS_20240311\\Y轴S[400X400]_KFXS_20240311.rfa"; //设置中心线矩形柱的路径及名称
@@ -73,6 +78,12 @@ namespace JalleNia.CloudFamily.Command
             // A symbol must be active before NewFamilyInstance can place it, and Activate also
             // needs an open transaction.
             if (columnType != null && !columnType.IsActive) { columnType.Activate(); }
+            if (columnType == null && pts.Count > 0)
+            {
+                trans.RollBack();
+                message = "未找到柱类型";
+                return Result.Failed;
+            }
             foreach (XYZ pt in pts)
             {
                 FamilyInstance column = doc.Create.NewFamilyInstance(pt, columnType, levelStart, StructuralType.Column);
