@@ -143,10 +143,13 @@ namespace Autodesk.Revit.DB
         public static SketchPlane Create(Document doc, Reference r) => Create(doc, new Plane());
     }
 
+    public enum WallKind { Unknown = -1, Basic, Curtain, Stacked }
+
     public partial class WallType : ElementType
     {
         internal WallType(Document doc) : base(doc) { category = doc.Settings.Categories.get_Item(BuiltInCategory.OST_Walls); familyName = "Basic Wall"; }
         internal double width = 200 / 304.8;
+        public WallKind Kind => WallKind.Basic; // the stand-in's walls are all basic walls
         public double Width { get => width; set { var o = width; width = value; Changed("geometry", () => width = o); } }
     }
 

@@ -32,7 +32,7 @@ namespace JalleNia.CloudFamily.Command
             WallType wallType = null;
             foreach (WallType walltype in filteredElementCollector1)
             {
-                if (walltype.FamilyName.Contains("Basic Wall"))
+                if (walltype.Kind == WallKind.Basic)
                 {
                     wallType = walltype;
                     break;
@@ -53,6 +53,12 @@ namespace JalleNia.CloudFamily.Command
                 Wall wall = Autodesk.Revit.DB.Wall.Create(document, Line.CreateBound(new XYZ(0, 0, 0), new XYZ(0, 20, 0)), wallType.Id, level.Id, (double)10, 0, false, false);
                 //创建窗户
                 FamilySymbol windowType = GetFamilySymbol(document, familyPath, familyName, familySymbolName);
+                if (windowType == null)
+                {
+                    message = "Window type not found.";
+                    transaction.RollBack();
+                    return Autodesk.Revit.UI.Result.Failed;
+                }
 
                 if (windowType != null && !windowType.IsActive)
                 {
