@@ -25,6 +25,11 @@ namespace JalleNia.CloudFamily.Command
 			// type is not a FamilySymbol.
 			ElementId element = selection1.GetTypeId();
 			FamilySymbol symbolToCopy =doc.GetElement(element) as FamilySymbol;
+			if (symbolToCopy == null)
+			{
+				message = "The selected element is not a family instance.";
+				return Result.Failed;
+			}
 			// Opens a separate family document. Changes made there reach the project only after
 			// the family is reloaded.
 			familyDocument= doc.EditFamily(symbolToCopy.Family);
@@ -39,13 +44,12 @@ namespace JalleNia.CloudFamily.Command
 			subTransaction.Start();
 			//remove parameters  
 			familyManager1.RemoveParameter(parameters1.First());
+			subTransaction.Commit();
+			transaction.Commit();
 			//reload then  reload over will remove loaded parameters of family in project file when reload method called  
 			Family family = familyDocument.LoadFamily(doc, new FamilyLoadOptions());
-			subTransaction.Commit();
 			//then must be subTransaction out of reload,in order make "autodesk.revit.exceptions.invalidoperationexception :can't append on open transaction" 
 			uidoc.PromptForFamilyInstancePlacement(symbolToCopy);
-
-			transaction.Commit();
 
             return Result.Succeeded;
 		}
