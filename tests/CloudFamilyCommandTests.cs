@@ -76,6 +76,9 @@ public class CloudFamilyCommandTests
         Assert.Equal("6000", dimension.ValueString);
         Assert.Equal(Result.Cancelled, host.Run(new DimensionGridDemo(), "-500,-1000,0:500,11000,0"));
         Assert.Contains(UIHost.TaskDialogs, t => t.Contains("请选择至少两条轴网"));
+        // The second grid drawn the other way: the dimension still runs straight across the two.
+        host.Document = ModelFrom("grid name=1 start=0,0,0 end=0,10000,0\ngrid name=2 start=6000,10000,0 end=6000,0,0\n");
+        Assert.Equal("6000", Added(host, new DimensionGridDemo(), "-2000,-1000,0:7000,11000,0").OfType<Dimension>().Single().ValueString);
     }
 
     [Fact]

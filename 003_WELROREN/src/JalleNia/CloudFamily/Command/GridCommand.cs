@@ -54,9 +54,11 @@ namespace JalleNia.CloudFamily.Command
 
             //依据第一条与第二条轴网获取测量线起始点
             XYZ start_point = getStartPoint(Line.CreateBound(curve_grid1.GetEndPoint(0), curve_grid1.GetEndPoint(1)), offset);
-            // The dimension line joins the point 1 ft along the first grid to the point 1 ft along
-            // the second, so it crosses every grid between them.
-            XYZ end_point = getStartPoint(Line.CreateBound(curve_grid2.GetEndPoint(0), curve_grid2.GetEndPoint(1)), offset);
+            // The dimension line runs from the point 1 ft along the first grid straight across to
+            // the second grid, so it crosses every grid between them.
+            XYZ grid2_origin = curve_grid2.GetEndPoint(0);
+            XYZ grid2_direct = (curve_grid2.GetEndPoint(1) - grid2_origin).Normalize();
+            XYZ end_point = grid2_origin + grid2_direct.DotProduct(start_point - grid2_origin) * grid2_direct;
             Line line = Line.CreateBound(start_point, end_point);
 
             //开启事物处理并创建标注
