@@ -517,6 +517,7 @@ namespace JalleNia.CloudFamily.Command.Preview
 			listView1GroupPreview.Anchor = AnchorStyles.None;
 			listView1GroupPreview.Font = new Font("", 9f);
 			listView1GroupPreview.HideSelection = false;
+			listView1GroupPreview.LargeImageList = imageListCommonPreview;
 			listView1GroupPreview.Location = new Point(3, 0);
 			listView1GroupPreview.Margin = new Padding(3, 4, 3, 4);
 			listView1GroupPreview.MultiSelect = false;
