@@ -40,13 +40,24 @@ public class LineLayoutTests
     [Fact]
     public void SectionModifyMovesTheCrossingCurvesToTheEditedSection()
     {
-        // A line along the curves, then two points setting the band's width (3000 mm), then a last
-        // start; the jig's rectangle preview (drawn between walls while the mouse moves) never runs
-        // here, so the cancelled pick after it ends the list at six entries.
-        Result result;
+        // The jig's rectangle preview (drawn between walls while the mouse moves) never runs here, so
+        // PickRegionPoints completes no pick: behind it, the steps cmdSectionModify runs on its points, a
+        // line along the curves and a band 3000 mm wide, with the form's OK.
+        var cut = new JalleNia.CloudFamily.Utils.MepCurveHelp.LineExtend(Mm(0, 0, 0), Mm(9000, 0, 0));
+        double band = 3000 / 304.8, upLevel = 3000 / 304.8;
+        Type helperType = typeof(cmdSectionModify).Assembly.GetType("SectionPipeRecognition.SectionMepCurveHelper");
+        object helper = Activator.CreateInstance(helperType, true);
+        object curves = helperType.GetMethod("GetHorizontalMepCurves").Invoke(null, new object[] { doc, cut, band });
+        var form = new FrmProjectLineLayout((WELROREN.DataModel.RoomInfoSeciton)helperType.GetMethod("GetSectionInfo").Invoke(helper, new object[] { upLevel, curves, cut, band }),
+            1, host.UIApplication.ActiveUIDocument.Selection, doc, host.UIApplication, "切割", 3000, upLevel);
         using (OnOpenForms<FrmProjectLineLayout>(f => f.Controls.OfType<Button>().First(b => b.Text == "确定").PerformClick()))
-            result = host.Run(new cmdSectionModify(), "0,0,0", "9000,0,0", "0,0,0", "0,3000,0", "0,6000,0");
-        Assert.True(result == Result.Succeeded, log.ToString());
+            Assert.Equal(DialogResult.OK, form.ShowDialog());
+        using (var t = new Transaction(doc, "截面修改"))
+        {
+            t.Start();
+            helperType.GetMethod("MoveSectionElements").Invoke(helper, new object[] { doc, form.allRoomInfo, cut, band });
+            t.Commit();
+        }
         // The form lays the four sections out side by side on one support; apply moves each
         // sideways to its laid-out place and never raises one (3001 stays at 2500 mm).
         Assert.True(Start(3001).IsAlmostEqualTo(new XYZ(0, -1370, 2500) / 304.8), Start(3001).ToString());

@@ -58,12 +58,12 @@ namespace SectionPipeRecognition
                 XYZ ptSet = CommonHelp.SetZValue(lineIntended.GetProject(lineElem.StartPoint), 0);
                 // DistanceTo is never negative, so the left offset says how far the element's
                 // start lies from the offset section line, not which side it is on. The value is
-                // in millimetres and is later truncated to int.
-                double li = ptSet.DistanceTo(CommonHelp.SetZValue(lineElem.StartPoint, 0)) * 304.8;//投影点到左下角标高
+                // in millimetres, rounded to the nearest whole millimetre.
+                double li = Math.Round(ptSet.DistanceTo(CommonHelp.SetZValue(lineElem.StartPoint, 0)) * 304.8);//投影点到左下角标高
                 // This is positive when the element's start lies below Zvalue.
                 // MoveElementToSection reads it back as a drop below the level above the current
                 // level, so the caller's Zvalue has to be that same reference.
-                double zs = (Zvalue - lineElem.StartPoint.Z) * 304.8;//标高到左下角标高
+                double zs = Math.Round((Zvalue - lineElem.StartPoint.Z) * 304.8);//标高到左下角标高
                 Parameter dereferenceParam = item.LookupParameter("系统类型");
                 string systemName = "";
                 if (null != dereferenceParam)
@@ -77,9 +77,9 @@ namespace SectionPipeRecognition
                 {
                     FormPipe line = new FormPipe();
                     // Revit lengths are in feet and 304.8 converts them to millimetres. The helper
-                    // value is doubled to get the full size. The int cast truncates rather than
-                    // rounds, so 0.164 ft gives 0.328 × 304.8 = 99.97, stored as 99.
-                    line.nPipeDimmer = (int)(CommonHelp.GetOffsetH(item) * 2 * 304.8);
+                    // value is doubled to get the full size. The value is rounded to the nearest
+                    // millimetre, so 0.164 ft gives 0.328 × 304.8 = 99.97, stored as 100.
+                    line.nPipeDimmer = (int)Math.Round(CommonHelp.GetOffsetH(item) * 2 * 304.8);
                     line.nPipeLeft = (int)li;
                     line.nPipeTop = (int)zs;
                     line.strPipeSystemType = systemName;
@@ -93,8 +93,8 @@ namespace SectionPipeRecognition
                 if (item is Duct)
                 {
                     FormDuct line = new FormDuct();
-                    line.nDuctDimmerOrWidth = (int)(CommonHelp.GetOffsetH(item) * 2 * 304.8);
-                    line.nDuctHeight = (int)(CommonHelp.GetOffsetS(item) * 2 * 304.8);
+                    line.nDuctDimmerOrWidth = (int)Math.Round(CommonHelp.GetOffsetH(item) * 2 * 304.8);
+                    line.nDuctHeight = (int)Math.Round(CommonHelp.GetOffsetS(item) * 2 * 304.8);
                     line.nDuctLeft = (int)li;
                     line.nDuctTop = (int)zs;
                     line.strDuctSystemType = systemName;
@@ -106,8 +106,8 @@ namespace SectionPipeRecognition
                 if (item is CableTray)
                 {
                     FormCableTray line = new FormCableTray();
-                    line.nCableTrayHeight = (int)(CommonHelp.GetOffsetS(item) * 2 * 304.8);
-                    line.nCableTrayWidth = (int)(CommonHelp.GetOffsetH(item) * 2 * 304.8);
+                    line.nCableTrayHeight = (int)Math.Round(CommonHelp.GetOffsetS(item) * 2 * 304.8);
+                    line.nCableTrayWidth = (int)Math.Round(CommonHelp.GetOffsetH(item) * 2 * 304.8);
                     line.nCableTrayLeft = (int)li;
                     line.nCableTrayTop = (int)zs;
                     line.strCableTraySystemType = systemName;
@@ -646,12 +646,12 @@ namespace SectionPipeRecognition
                         jig.StartPoint = null;
                         end = jig.PickStartPoint("选择起点");
 
-                        lst.Add(end);
                         if (null == end)
                         {
                             jig.Dispose();
                             break;
                         }
+                        lst.Add(end);
                     }
 
                     jig.DrawSize = true;
@@ -659,18 +659,19 @@ namespace SectionPipeRecognition
                     jig.ResetPoint = EResetPoint.Point;
                     XYZ endPointResult = jig.PickEndPoint(ref end, "请移动鼠标确定终点位置,右击重新拾取起点");
                     // A null end point (right-click) restarts from a new start point. The points
-                    // already added stay in the list.
+                    // already added are discarded.
                     if (null == endPointResult)
                     {
                         jig.Dispose();
+                        lst.Clear();
                         mark = true;
                         continue;
                     }
                     lst.Add(endPointResult);
                     List<Curve> curves = jig.CreateCurves();//结果为四条线，包扩重复的线
                     // Both the jig's stored curves and the newly created curves must be non-empty.
-                    // Otherwise the pass is retried from the end-point pick while keeping the
-                    // start point.
+                    // Otherwise the points of this attempt are discarded and the pick restarts
+                    // from a new start point.
                     if (null != jig.curves && jig.curves.Count != 0 && curves != null && curves.Count != 0)
                     {
                         ElementId idFilledRegion = CreateFilledRegion(doc, jig.curves, regionColor);
@@ -692,6 +693,7 @@ namespace SectionPipeRecognition
                     else
                     {
                         jig.Dispose();
+                        lst.Clear();
                         continue;
                     }
 
@@ -730,11 +732,11 @@ namespace SectionPipeRecognition
             }
             FilledRegionType filledRegionType = GetFilledRegionType(doc, colorInput);
             FilledRegion filledRegion = CreateRegion(doc, curveLoop, filledRegionType);
-            SetRegionComment(filledRegion);
             // filledRegion is null when FilledRegion.Create threw inside CreateRegion, because
             // that exception is swallowed there.
             if (null != filledRegion)
             {
+                SetRegionComment(filledRegion);
                 return filledRegion.Id;
             }
             return null;
