@@ -213,9 +213,9 @@ namespace SolteRia.LineLayout
         {
             double dHeight = 0;
 
-            // When any pipe has a positive outer size, only pipes whose type names an electrical
-            // category are measured, so other pipes add nothing.
-            if (_pipes.Where(x => x.nHeatPreservation * 2 + x.nPipeDimmer > 0).Any())
+            // When any pipe names an electrical category, only those electrical pipes are
+            // measured, so other pipes add nothing.
+            if (_pipes.Where(x => (x.strPipeSystemType.Contains("电气") || x.strPipeSystemType.Contains("强电") || x.strPipeSystemType.Contains("弱电"))).Any())
             {
                 foreach (var pipe in _pipes)
                 {
