@@ -37,12 +37,11 @@ public class LineLayoutTests
 
     private static void Click(Form form, string name) => ((Button)form.Controls.Find(name, true).Single()).PerformClick();
 
-    [Fact]
-    public void SectionModifyMovesTheCrossingCurvesToTheEditedSection()
+    // The jig's rectangle preview (drawn between walls while the mouse moves) never runs here, so
+    // PickRegionPoints completes no pick: behind it, the steps cmdSectionModify runs on its points, a
+    // line along the curves and a band 3000 mm wide, with the layout form answered by press.
+    private DialogResult SectionModifyBehindThePick(Action<Form> press)
     {
-        // The jig's rectangle preview (drawn between walls while the mouse moves) never runs here, so
-        // PickRegionPoints completes no pick: behind it, the steps cmdSectionModify runs on its points, a
-        // line along the curves and a band 3000 mm wide, with the form's OK.
         var cut = new JalleNia.CloudFamily.Utils.MepCurveHelp.LineExtend(Mm(0, 0, 0), Mm(9000, 0, 0));
         double band = 3000 / 304.8, upLevel = 3000 / 304.8;
         Type helperType = typeof(cmdSectionModify).Assembly.GetType("SectionPipeRecognition.SectionMepCurveHelper");
@@ -50,18 +49,41 @@ public class LineLayoutTests
         object curves = helperType.GetMethod("GetHorizontalMepCurves").Invoke(null, new object[] { doc, cut, band });
         var form = new FrmProjectLineLayout((WELROREN.DataModel.RoomInfoSeciton)helperType.GetMethod("GetSectionInfo").Invoke(helper, new object[] { upLevel, curves, cut, band }),
             1, host.UIApplication.ActiveUIDocument.Selection, doc, host.UIApplication, "切割", 3000, upLevel);
-        using (OnOpenForms<FrmProjectLineLayout>(f => f.Controls.OfType<Button>().First(b => b.Text == "确定").PerformClick()))
-            Assert.Equal(DialogResult.OK, form.ShowDialog());
-        using (var t = new Transaction(doc, "截面修改"))
-        {
-            t.Start();
-            helperType.GetMethod("MoveSectionElements").Invoke(helper, new object[] { doc, form.allRoomInfo, cut, band });
-            t.Commit();
-        }
+        DialogResult answer;
+        using (OnOpenForms<Form>(press))
+            answer = form.ShowDialog();
+        if (answer == DialogResult.OK)
+            using (var t = new Transaction(doc, "截面修改"))
+            {
+                t.Start();
+                helperType.GetMethod("MoveSectionElements").Invoke(helper, new object[] { doc, form.allRoomInfo, cut, band });
+                t.Commit();
+            }
+        return answer;
+    }
+
+    [Fact]
+    public void SectionModifyMovesTheCrossingCurvesToTheEditedSection()
+    {
+        Assert.Equal(DialogResult.OK, SectionModifyBehindThePick(f => f.Controls.OfType<Button>().FirstOrDefault(b => b.Text == "确定")?.PerformClick()));
         // The form lays the four sections out side by side on one support; apply moves each
         // sideways to its laid-out place and never raises one (3001 stays at 2500 mm).
         Assert.True(Start(3001).IsAlmostEqualTo(new XYZ(0, -1370, 2500) / 304.8), Start(3001).ToString());
         Assert.Equal(4, new[] { 3001, 3002, 3003, 3004 }.Select(id => Math.Round(Start(id).Y, 6)).Distinct().Count());
+    }
+
+    [Fact]
+    public void SectionModifyCancelledAndConfirmedLeavesTheCurves()
+    {
+        // The form's 取消, its question answered OK: the command ends and nothing moves.
+        bool cancelled = false;
+        Assert.NotEqual(DialogResult.OK, SectionModifyBehindThePick(f =>
+        {
+            if (f is FrmProjectLineLayout) { if (!cancelled) { cancelled = true; f.Controls.OfType<Button>().First(b => b.Text == "取消").PerformClick(); } }
+            else f.Controls.OfType<Button>().FirstOrDefault(b => b.Text == "OK")?.PerformClick();
+        }));
+        Assert.True(cancelled);
+        Assert.True(Start(3001).IsAlmostEqualTo(new XYZ(0, 300, 2500) / 304.8), Start(3001).ToString());
     }
 
     [Fact]

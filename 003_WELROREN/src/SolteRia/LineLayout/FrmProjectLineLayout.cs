@@ -530,11 +530,11 @@ namespace SolteRia.LineLayout
 
         private void Form1_Click(object sender, EventArgs e)
         {
-            DialogResult = DialogResult.OK;
-            // projectState becomes 0 only when the prompt is answered with Cancel.
-            if (MessageBox.Show("确定要取消绘制结果？", "", System.Windows.Forms.MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == (DialogResult.Cancel))
+            // projectState becomes 0 only when the prompt is answered with OK.
+            if (MessageBox.Show("确定要取消绘制结果？", "", System.Windows.Forms.MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == (DialogResult.OK))
             {
                 projectState = 0;
+                DialogResult = DialogResult.Cancel;
                 Close();
             }
 
