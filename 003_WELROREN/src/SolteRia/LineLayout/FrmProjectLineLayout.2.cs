@@ -66,7 +66,7 @@ namespace SolteRia.LineLayout
 
         /// <summary>
         /// Cable tray counterpart of RefreshTempLinkData. It has no insulation term and matches on
-        /// width, height and system name.
+        /// the guid.
         /// </summary>
         private void RefreshTempLinkDataCab(List<CableTraySection> sectionAICab)
         {
@@ -93,10 +93,10 @@ namespace SolteRia.LineLayout
                 tempPipe.nCableTrayLeft = temp.Xlocation;
                 tempPipe.nCableTrayTop = temp.Ylocation;
                 this.tempCableTrays.Add(tempPipe);
-                // Only the first tray of equal size and system is updated.
+                // The tray whose guid is the section's Id is updated.
                 foreach (var tempallList in allRoomInfo.lstCableTray)
                 {
-                    if (tempallList.nCableTrayWidth == temp.Width && tempallList.nCableTrayHeight == temp.Height && tempallList.strCableTraySystemType == temp.LineSystemName)
+                    if (tempallList.strGuid == temp.ProjectGuid)
                     {
                         tempallList.nCableTrayLeft = temp.Xlocation;
                         tempallList.nCableTrayTop = temp.Ylocation;
@@ -107,8 +107,7 @@ namespace SolteRia.LineLayout
         }
 
         /// <summary>
-        /// Rectangular duct counterpart of RefreshTempLinkData. It matches on height, width and
-        /// system name.
+        /// Rectangular duct counterpart of RefreshTempLinkData. It matches on the guid.
         /// </summary>
         private void RefreshTempLinkDataDuct(List<RecDuctSection> sectionAIPipe)
         {
@@ -137,10 +136,10 @@ namespace SolteRia.LineLayout
                 tempPipe.nDuctLeft = temp.Xlocation;
                 tempPipe.nDuctTop = temp.Ylocation;
                 this.tempDucts.Add(tempPipe);
-                // Only the first duct of equal size and system is updated.
+                // The duct whose guid is the section's Id is updated.
                 foreach (var tempallList in allRoomInfo.lstDuct)
                 {
-                    if (tempallList.nDuctHeight == temp.Height && tempallList.nDuctDimmerOrWidth == temp.Width && tempallList.strDuctSystemType == temp.LineSystemName)
+                    if (tempallList.strGuid == temp.ProjectGuid)
                     {
                         tempallList.nDuctLeft = temp.Xlocation;
                         tempallList.nDuctTop = temp.Ylocation;
@@ -399,20 +398,20 @@ namespace SolteRia.LineLayout
 
             if (ductList.Count > 0)
             {
-                if (roomInfo1.lstPipe.Count > 0)
+                if (pipeList.Count > 0)
                 {
-                    pipeSection = SetPipeSection(roomInfo1.lstPipe, startX, typeInterval, "", odlY, index);
+                    pipeSection = SetPipeSection(pipeList, startX, typeInterval, "", odlY, index);
                     recDuctSection = SetRecDuctSection(pipeSection, ductList, index == 1 ? 0 : startX, typeInterval, "", odlY, index);
 
-                    if (roomInfo1.lstCableTray.Count > 0)
+                    if (cabList.Count > 0)
                     {
-                        cableTraySection = CreateCableTraySection(recDuctSection, roomInfo1.lstCableTray, startX, typeInterval, "", odlY, index, 9);
+                        cableTraySection = CreateCableTraySection(recDuctSection, cabList, startX, typeInterval, "", odlY, index, 9);
                     }
                 }
-                else if (roomInfo1.lstCableTray.Count > 0)
+                else if (cabList.Count > 0)
                 {
                     recDuctSection = SetRecDuctSection(null, ductList, index == 1 ? 0 : startX, typeInterval, "", odlY, index);
-                    cableTraySection = CreateCableTraySection(recDuctSection, roomInfo1.lstCableTray, startX, typeInterval, "", odlY, index, 9);
+                    cableTraySection = CreateCableTraySection(recDuctSection, cabList, startX, typeInterval, "", odlY, index, 9);
                 }
                 else
                 {

@@ -36,6 +36,7 @@ namespace SolteRia.LineLayout
         {
             // The list is cleared first so it holds only the trays from this call.
             tempCableTrays.Clear();
+            var matchedTrays = new HashSet<FormCableTray>();
 
             foreach (var item in lstCableTray)
             {
@@ -70,11 +71,11 @@ namespace SolteRia.LineLayout
                 tempCableTrays.Add(jz);
 
                 // The matching entry in allRoomInfo is found by width, height and system name, not
-                // by id. Only the first hit is moved.
+                // by id. Only the first hit not yet moved in this call is moved.
                 foreach (var item2 in allRoomInfo.lstCableTray)
                 {
                     if (item2.nCableTrayWidth == temp.Width && item2.nCableTrayHeight == temp.Height &&
-                        item2.strCableTraySystemType == temp.LineSystemName
+                        item2.strCableTraySystemType == temp.LineSystemName && matchedTrays.Add(item2)
                         )
                     {
                         item2.nCableTrayLeft = temp.Xlocation;
@@ -92,6 +93,7 @@ namespace SolteRia.LineLayout
         {
             // The list is cleared first so it holds only the ducts from this call.
             tempDucts.Clear();
+            var matchedDucts = new HashSet<FormDuct>();
             foreach (var item in lstRecDuct)
             {
 
@@ -123,10 +125,10 @@ namespace SolteRia.LineLayout
                 tempDucts.Add(jz);
 
                 // As with trays, the match is by size and system name, and only the first matching
-                // duct is updated.
+                // duct not yet updated in this call is updated.
                 foreach (var item2 in allRoomInfo.lstDuct)
                 {
-                    if (item2.nDuctHeight == temp.Height && item2.nDuctDimmerOrWidth == temp.Width && item2.strDuctSystemType == temp.LineSystemName)
+                    if (item2.nDuctHeight == temp.Height && item2.nDuctDimmerOrWidth == temp.Width && item2.strDuctSystemType == temp.LineSystemName && matchedDucts.Add(item2))
                     {
                         item2.nDuctLeft = temp.Xlocation;
                         item2.nDuctTop = temp.Ylocation;
@@ -164,14 +166,14 @@ namespace SolteRia.LineLayout
             // The room heights, name, code and the gVdNIdTy0a and uG3NRxYM2k values are listed as
             // strings for the property grid.
             List<LinePropertyData> dataSource = new List<LinePropertyData>() {
-                    new LinePropertyData(){PropertyName="处长·米",PropertyValue=Ct6NPoeTEb.BottomElevMm+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.OpX"},
+                    new LinePropertyData(){PropertyName="处长·米",PropertyValue=Ct6NPoeTEb.OpX+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.OpX"},
                     new LinePropertyData(){PropertyName="处长·毫米",PropertyValue=Ct6NPoeTEb.OpY+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.OpY"  },
                     new LinePropertyData(){PropertyName="层底·米",PropertyValue=Ct6NPoeTEb.MinZ+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.MinZ"},
-                    new LinePropertyData(){PropertyName="层底·毫米",PropertyValue=Ct6NPoeTEb.OpX+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.BottomElevMm"  },
+                    new LinePropertyData(){PropertyName="层底·毫米",PropertyValue=Ct6NPoeTEb.BottomElevMm+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.BottomElevMm"  },
                     new LinePropertyData(){PropertyName="净高·米",PropertyValue=Ct6NPoeTEb.Height+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.Height"},
-                    new LinePropertyData(){PropertyName="净高·毫米",PropertyValue=Ct6NPoeTEb.BuildingClearHeightMm+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.ClearHeightMm"  },
+                    new LinePropertyData(){PropertyName="净高·毫米",PropertyValue=Ct6NPoeTEb.ClearHeightMm+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.ClearHeightMm"  },
                     new LinePropertyData(){PropertyName="建筑净高·米",PropertyValue=Ct6NPoeTEb.BuildingClearHeight+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.BuildingClearHeight"},
-                    new LinePropertyData(){PropertyName="建筑净高·毫米",PropertyValue=Ct6NPoeTEb.ClearHeightMm+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.BuildingClearHeightMm"},
+                    new LinePropertyData(){PropertyName="建筑净高·毫米",PropertyValue=Ct6NPoeTEb.BuildingClearHeightMm+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.BuildingClearHeightMm"},
                     new LinePropertyData(){PropertyName="结构净高·米",PropertyValue=Ct6NPoeTEb.StructClearHeightM+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.StructClearHeightM"},
                     new LinePropertyData(){PropertyName="结构净高·毫米",PropertyValue=Ct6NPoeTEb.StructClearHeightMm+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.Height"},
                     new LinePropertyData(){PropertyName="机房名称",PropertyValue=Ct6NPoeTEb.RoomName.ToString(),codeValue="RoomInfoLinkEntity.DBRoomInfo.RoomName"},
@@ -452,18 +454,18 @@ namespace SolteRia.LineLayout
             // Otherwise pipes lead, and trays only follow pipes or stand alone.
             if (DuctObjList.Count > 0)
             {
-                if (roomInfo.lstPipe.Count > 0)
+                if (PipeObjList.Count > 0)
                 {
                     // Pipes start at the previous level plus half of ClearHeightMm.
-                    pipeObj = InitNewPipeSection(roomInfo.lstPipe, lastHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, assist, "", LocationX, index);
+                    pipeObj = InitNewPipeSection(PipeObjList, lastHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, assist, "", LocationX, index);
                     ductObj = AutoLayoutRedProjectLine(pipeObj, DuctObjList, index == 1 ? 0 : lastHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, assist, "", LocationX, index);
-                    if (roomInfo.lstCableTray.Count > 0)
-                        cableTrayObj = AutoLayoutRedProjectLine(ductObj, roomInfo.lstCableTray, lastHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, assist, "", LocationX, index, 9);
+                    if (CableTrayObjList.Count > 0)
+                        cableTrayObj = AutoLayoutRedProjectLine(ductObj, CableTrayObjList, lastHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, assist, "", LocationX, index, 9);
                 }
-                else if (roomInfo.lstCableTray.Count > 0)
+                else if (CableTrayObjList.Count > 0)
                 {
                     ductObj = AutoLayoutRedProjectLine(null, DuctObjList, index == 1 ? 0 : lastHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, assist, "", LocationX, index);
-                    cableTrayObj = AutoLayoutRedProjectLine(ductObj, roomInfo.lstCableTray, lastHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, assist, "", LocationX, index, 9);
+                    cableTrayObj = AutoLayoutRedProjectLine(ductObj, CableTrayObjList, lastHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, assist, "", LocationX, index, 9);
                 }
                 else
                 {
