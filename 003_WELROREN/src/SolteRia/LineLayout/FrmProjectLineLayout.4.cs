@@ -409,18 +409,17 @@ namespace SolteRia.LineLayout
             PipeSection resPipeSection = null;
             bool firstFlag = true;
             TagSection tag = null;
-            // The threshold here is > 4 while the duct overload uses >= 4. Direction 4 therefore
-            // starts ducts from the right edge but pipes from the left.
+            // As in the duct overload, direction 4 and above starts from the right edge.
             if (x == 0)
             {
-                if (direction > 4)
+                if (direction >= 4)
                     x = GqDesignWidth - m_matchingValue.b;
                 else
                     x = m_matchingValue.b;
             }
             else
             {
-                if (direction > 4)
+                if (direction >= 4)
                     x = x - m_matchingValue.b;
                 else
                     x = x + m_matchingValue.b;

@@ -367,11 +367,11 @@ namespace SolteRia.LineLayout
             RenvoRa.Section.AIPathSection.TagSection tagSection = null;
             if (posX == 0.0)
             {
-                posX = ((direction <= 4) ? ((double)this.Ct6NPoeTEb.b) : (this.gVdNIdTy0a - (double)this.Ct6NPoeTEb.b));
+                posX = ((direction < 4) ? ((double)this.Ct6NPoeTEb.b) : (this.gVdNIdTy0a - (double)this.Ct6NPoeTEb.b));
             }
             else
             {
-                posX = ((direction <= 4) ? (posX + (double)this.Ct6NPoeTEb.b) : (posX - (double)this.Ct6NPoeTEb.b));
+                posX = ((direction < 4) ? (posX + (double)this.Ct6NPoeTEb.b) : (posX - (double)this.Ct6NPoeTEb.b));
             }
             double forwardX = posX;
             foreach (FormPipe formPipe in pipes)
