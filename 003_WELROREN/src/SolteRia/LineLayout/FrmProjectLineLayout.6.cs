@@ -212,7 +212,7 @@ namespace SolteRia.LineLayout
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void BtnDeleteSelected_Click(object sender, EventArgs e)
 		{
-			if (System.Windows.Forms.MessageBox.Show(NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1280), "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.Cancel)
+			if (System.Windows.Forms.MessageBox.Show(NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1280), "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK)
 			{
 				return;
 			}
@@ -453,6 +453,10 @@ namespace SolteRia.LineLayout
 		private void DgvEquipment_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
 		{
 			int index = e.RowIndex;
+			if (index < 0)
+			{
+				return;
+			}
 			DataGridViewRow row = dgvEquipment.Rows[index];
 			string category = row.Cells[0].Value.ToString();
 			string typeName = row.Cells[1].Value.ToString();
@@ -523,7 +527,7 @@ namespace SolteRia.LineLayout
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void BtnClearEquipment_Click(object sender, EventArgs e)
 		{
-			if (System.Windows.Forms.MessageBox.Show(NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1340), "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.Cancel)
+			if (System.Windows.Forms.MessageBox.Show(NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1340), "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
 			{
 				UpdateTagList(new List<EquipmentInfo>());
 			}

@@ -220,7 +220,7 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 	[MethodImp(MethodImplOptions.NoInlining)]
 	private void OnDeleteClick(object sender, EventArgs e)
 	{
-		if (MessageBox.Show(NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1280), "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.Cancel)
+		if (MessageBox.Show(NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1280), "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
 		{
 			string sectionType = "";
 			string guid = string.Empty;
@@ -478,6 +478,10 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 	private void OnEquipmentCellDoubleClick(object sender, DataGridViewCellEventArgs e)
 	{
 		int rowIndex = e.RowIndex;
+		if (rowIndex < 0)
+		{
+			return;
+		}
 		DataGridViewRow dataGridViewRow = OwwNxu6PtU.Rows[rowIndex];
 		string category = dataGridViewRow.Cells[0].Value.ToString();
 		string systemName = dataGridViewRow.Cells[1].Value.ToString();
@@ -539,7 +543,7 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 	[MethodImp(MethodImplOptions.NoInlining)]
 	private void OnResetClick(object sender, EventArgs e)
 	{
-		if (MessageBox.Show(NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1340), "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.Cancel)
+		if (MessageBox.Show(NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1340), "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
 		{
 			kfDes4ad0(true);
 		}
