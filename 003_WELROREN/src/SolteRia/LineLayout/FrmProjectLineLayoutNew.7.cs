@@ -45,10 +45,10 @@ namespace SolteRia.LineLayout
                 if (_ComponentSection != null)
                 {
                     // Answering No leaves both sections and the active section as they were.
-                    // Drawing also stays switched off, since this returns before drawing is
-                    // enabled again.
+                    // Drawing is switched back on before this returns.
                     if (MessageBox.Show("Do you want to rebuild an instance?Modified data will be lost.", "Form.ProductCode", MessageBoxButtons.YesNo) == DialogResult.No)
                     {
+                        designPanel.AllowDraw = true;
                         return;
                     }
                     // The nested call builds a fresh table section and re-enables drawing. The
@@ -378,7 +378,7 @@ namespace SolteRia.LineLayout
         private void dgvProperty_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
             DataGridView dm = (DataGridView)sender;
-            if (dm.CurrentCell.ColumnIndex == 5 && e.RowIndex != -1)
+            if (dm.CurrentCell.ColumnIndex == 1 && e.RowIndex != -1)
             {
                 DataGridViewCell cell = dm.CurrentCell;
                 // The edited text is stored under the property name taken from column 2 of the
