@@ -49,12 +49,11 @@ namespace SolteRia.LineLayout
                 tempPipe.nPipeLeft = temp.Xlocation;
                 tempPipe.nPipeTop = temp.Ylocation;
                 this.tempPipes.Add(tempPipe);
-                // Matching is by size and system name, not by guid. The break means only the first
-                // match moves, so other entries with the same size and system keep their old
-                // position.
+                // The pipe whose guid is the section's Id is moved, so pipes with the same size
+                // and system each keep their own position.
                 foreach (var tempallList in allRoomInfo.lstPipe)
                 {
-                    if (tempallList.nPipeDimmer == temp.Width && tempallList.nPipeDimmer == temp.Height && tempallList.strPipeSystemType == temp.LineSystemName)
+                    if (tempallList.strGuid == temp.ProjectGuid)
                     {
                         tempallList.nPipeLeft = temp.Xlocation;
                         tempallList.nPipeTop = temp.Ylocation;

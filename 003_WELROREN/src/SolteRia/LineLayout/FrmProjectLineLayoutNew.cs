@@ -608,11 +608,9 @@ namespace SolteRia.LineLayout
                 tempPipes.Add(dbGoods);
                 foreach (FormPipe item1 in allRoomInfo.lstPipe)
                 {
-                    // Only the first pipe in allRoomInfo whose diameter equals both the section's
-                    // width and height and whose system name matches is moved. Later pipes with
-                    // the same size and system keep their old position, so duplicates all resolve
-                    // to the first one.
-                    if (item1.nPipeDimmer == sender.Width && item1.nPipeDimmer == sender.Height && item1.strPipeSystemType == sender.LineSystemName)
+                    // The pipe in allRoomInfo whose guid equals the section's Id is moved, so
+                    // pipes with the same size and system each keep their own position.
+                    if (item1.strGuid == sender.ProjectGuid)
                     {
                         item1.nPipeLeft = sender.Xlocation;
                         item1.nPipeTop = sender.Ylocation;
