@@ -718,7 +718,7 @@ namespace TagAvoidance
         /// <returns></returns>
         public string GetPipeLengthText(Pipe pipe, int index)
         {
-            // Indexes 0 and 1 read the outer-diameter parameter; index 2 reads two parameters by
+            // Indexes 0 and 1 read the curve length parameter; index 2 reads two parameters by
             // name. Values are converted from feet to mm and appended with the default culture's
             // number format. Any other index returns "".
             string Length = "";
@@ -727,7 +727,7 @@ namespace TagAvoidance
             {
                 case 0:
                     {
-                        _pipeParamter = pipe.GetParameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
+                        _pipeParamter = pipe.GetParameter(BuiltInParameter.CURVE_ELEM_LENGTH);
                         if (_pipeParamter != null)
                         {
                             Length = "L=" + (_pipeParamter.AsDouble() * 304.8);
@@ -737,7 +737,7 @@ namespace TagAvoidance
                     break;
                 case 1:
                     {
-                        _pipeParamter = pipe.GetParameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
+                        _pipeParamter = pipe.GetParameter(BuiltInParameter.CURVE_ELEM_LENGTH);
                         if (_pipeParamter != null)
                         {
                             Length = "normalL=" + (_pipeParamter.AsDouble() * 304.8);
@@ -1318,8 +1318,8 @@ namespace TagAvoidance
                     LogicalOrFilter filter = new LogicalOrFilter(filter1, filter2);
 
                     FilteredElementCollector collector = new FilteredElementCollector(link);
-                    // Only elements passing filter1, the room-tag category, are collected here.
-                    collector.WherePasses(filter1).WhereElementIsNotElementType();
+                    // Only elements passing filter, the room-tag and text-note categories, are collected here.
+                    collector.WherePasses(filter).WhereElementIsNotElementType();
                     foreach (Element elem in collector.ToElements())
                     {
                         if (elem is RoomTag ||elem is TextNote)
