@@ -72,7 +72,7 @@ namespace WELROREN.Command.FormCmd
                 if (item.Equals("楼板"))
                 {
                     FilteredElementCollector filteredElementCollector2 = new FilteredElementCollector(m_document, m_document.ActiveView.Id);
-                    List<Element> source2 = filteredElementCollector2.OfCategory(BuiltInCategory.OST_StructuralFraming).ToElements().ToList();
+                    List<Element> source2 = filteredElementCollector2.OfCategory(BuiltInCategory.OST_Floors).ToElements().ToList();
                     if (source2.Count > 0)
                     {
                         list.Add(item);
@@ -81,7 +81,7 @@ namespace WELROREN.Command.FormCmd
                 if (item.Equals("结构柱"))
                 {
                     FilteredElementCollector filteredElementCollector3 = new FilteredElementCollector(m_document, m_document.ActiveView.Id);
-                    List<Element> source3 = filteredElementCollector3.OfCategory(BuiltInCategory.OST_Floors).ToElements().ToList();
+                    List<Element> source3 = filteredElementCollector3.OfCategory(BuiltInCategory.OST_StructuralColumns).ToElements().ToList();
                     if (source3.Count > 0)
                     {
                         list.Add(item);
@@ -102,7 +102,7 @@ namespace WELROREN.Command.FormCmd
                 if (item.Equals("电力桥架"))
                 {
                     FilteredElementCollector filteredElementCollector6 = new FilteredElementCollector(m_document, m_document.ActiveView.Id);
-                    List<Element> source5 = filteredElementCollector6.OfCategory(BuiltInCategory.OST_DuctCurves).ToElements().ToList();
+                    List<Element> source5 = filteredElementCollector6.OfCategory(BuiltInCategory.OST_CableTray).ToElements().ToList();
                     if (source5.Count > 0)
                     {
                         list.Add(item);
@@ -138,7 +138,7 @@ namespace WELROREN.Command.FormCmd
                 if (item.Equals("结构框架"))
                 {
                     FilteredElementCollector filteredElementCollector10 = new FilteredElementCollector(m_document, m_document.ActiveView.Id);
-                    List<Element> source9 = filteredElementCollector10.OfCategory(BuiltInCategory.OST_Doors).ToElements().ToList();
+                    List<Element> source9 = filteredElementCollector10.OfCategory(BuiltInCategory.OST_StructuralFraming).ToElements().ToList();
                     if (source9.Count > 0)
                     {
                         list.Add(item);
@@ -256,6 +256,8 @@ namespace WELROREN.Command.FormCmd
         /// </summary>
         private void btnRun_Click(object sender, EventArgs e)
         {
+            lstOut1.Clear();
+            lstOut2.Clear();
             foreach (ListViewItem item in listViewA.Items)
             {
                 if (item.Checked)

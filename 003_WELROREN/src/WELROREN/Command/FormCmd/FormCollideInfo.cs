@@ -73,14 +73,14 @@ namespace WELROREN.Command.FormCmd
                 }
                 if (cate.Equals("楼板"))
                 {
-                    if (a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_StructuralFraming)
+                    if (a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_Floors)
                     {
                         return true;
                     }
                 }
                 if (cate.Equals("结构柱"))
                 {
-                    if (a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_Floors)
+                    if (a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_StructuralColumns)
                     {
                         return true;
                     }
@@ -94,7 +94,7 @@ namespace WELROREN.Command.FormCmd
                 }
                 if (cate.Equals("电力桥架"))
                 {
-                    if (a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_DuctCurves)
+                    if (a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_CableTray)
                     {
                         return true;
                     }
@@ -122,7 +122,7 @@ namespace WELROREN.Command.FormCmd
                 }
                 if (cate.Equals("结构框架"))
                 {
-                    if (a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_Doors)
+                    if (a.Category.Id.IntegerValue == (int)Autodesk.Revit.DB.BuiltInCategory.OST_StructuralFraming)
                     {
                         return true;
                     }
@@ -154,13 +154,13 @@ namespace WELROREN.Command.FormCmd
                 if (cate.Equals("楼板"))
                 {
                     Autodesk.Revit.DB.FilteredElementCollector filter = new Autodesk.Revit.DB.FilteredElementCollector(doc, doc.ActiveView.Id);
-                    List<Autodesk.Revit.DB.Element> lst1 = filter.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_StructuralFraming).ToElements().ToList();
+                    List<Autodesk.Revit.DB.Element> lst1 = filter.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_Floors).ToElements().ToList();
                     lst.Add(lst1);
                 }
                 if (cate.Equals("结构柱"))
                 {
                     Autodesk.Revit.DB.FilteredElementCollector filter = new Autodesk.Revit.DB.FilteredElementCollector(doc, doc.ActiveView.Id);
-                    List<Autodesk.Revit.DB.Element> lst2 = filter.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_Floors).ToElements().ToList();
+                    List<Autodesk.Revit.DB.Element> lst2 = filter.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_StructuralColumns).ToElements().ToList();
                     lst.Add(lst2);
                 }
                 if (cate.Equals("柱"))
@@ -179,7 +179,7 @@ namespace WELROREN.Command.FormCmd
                 if (cate.Equals("电力桥架"))
                 {
                     Autodesk.Revit.DB.FilteredElementCollector filter = new Autodesk.Revit.DB.FilteredElementCollector(doc, doc.ActiveView.Id);
-                    List<Autodesk.Revit.DB.Element> lst5 = filter.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_DuctCurves).ToElements().ToList();
+                    List<Autodesk.Revit.DB.Element> lst5 = filter.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_CableTray).ToElements().ToList();
                     lst.Add(lst5);
                 }
                 if (cate.Equals("给排水管道"))
@@ -203,7 +203,7 @@ namespace WELROREN.Command.FormCmd
                 if (cate.Equals("结构框架"))
                 {
                     Autodesk.Revit.DB.FilteredElementCollector filter = new Autodesk.Revit.DB.FilteredElementCollector( doc,doc.ActiveView.Id);
-                    List<Autodesk.Revit.DB.Element> lst9 = filter.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_Doors).ToElements().ToList();
+                    List<Autodesk.Revit.DB.Element> lst9 = filter.OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_StructuralFraming).ToElements().ToList();
                     lst.Add(lst9);
                 }
             }
