@@ -129,6 +129,11 @@ public class MarkTests
             location.Show();
             var grid = (DataGridView)Find(location, "dataGridView1");
             Assert.Equal(new object[] { 1, "MarkSection", "给水立管", "Level 1", 1001 }, grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
+            // Its delete button, answered with Cancel, keeps the row, its record and the element.
+            using (OnOpenForms<Form>(f => f.Controls.OfType<Button>().FirstOrDefault(b => b.Text == "Cancel")?.PerformClick()))
+                typeof(FormLocation).GetMethod("button_ModelDel_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(location, new object[] { null, EventArgs.Empty });
+            Assert.Equal(1001, grid.Rows[0].Cells[4].Value);
+            Assert.Equal(new[] { 1001 }, new SqlLiteHelp().GetLocationInfo("MarkSection").Select(r => r.SelectId));
             Find(location, "textBox_Describe").Text = "风管";
             typeof(FormLocation).GetMethod("pictureBox1_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(location, new object[] { null, EventArgs.Empty });
             Assert.Equal(DialogResult.OK, location.DialogResult);

@@ -221,10 +221,12 @@ namespace WELROREN.Command.FormCmd
 
 
                 }
+                if (dr != DialogResult.OK)
+                    return;
                 // 在数据库中删除
                 SqlLiteHelp sqlLiteHelp = new SqlLiteHelp();
-                // This runs whether or not the model delete was confirmed or committed, so Cancel
-                // removes only the saved record.
+                // This runs once the delete is confirmed, whether or not the model delete was
+                // committed.
                 sqlLiteHelp.DelUserHistoryData(id);
                 this.dataGridView1.Rows.RemoveAt(curRowindex);
                
