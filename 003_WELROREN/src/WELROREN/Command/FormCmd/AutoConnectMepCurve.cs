@@ -139,7 +139,8 @@ namespace WELROREN.Command.FormCmd
             if (!ClientRectangle.Contains(PointToClient(Cursor.Position)))
             {
                 int msg = 7;
-                SendMessage(cmdAutoConnect.wndRevit.Handle, msg, IntPtr.Zero, IntPtr.Zero);
+                if (cmdAutoConnect.wndRevit != null)
+                    SendMessage(cmdAutoConnect.wndRevit.Handle, msg, IntPtr.Zero, IntPtr.Zero);
             }
             else
             {
@@ -222,7 +223,8 @@ namespace WELROREN.Command.FormCmd
 
             int dwExtraInfo1 = 2;
             int msg = 7;
-            SendMessage(cmdAutoConnect.wndRevit.Handle, msg, IntPtr.Zero, IntPtr.Zero);
+            if (cmdAutoConnect.wndRevit != null)
+                SendMessage(cmdAutoConnect.wndRevit.Handle, msg, IntPtr.Zero, IntPtr.Zero);
             keybd_event(vk, 0, dwFlags, 0);
             keybd_event(vk, 0, dwExtraInfo1, 0);
         }

@@ -189,7 +189,8 @@ namespace WELROREN.Command.FormCmd
                 else
                 {
                     int r = 7;
-                    SendMessage(WELROREN.Command.Comprehensive.BreakPipe.wndRevit.Handle, r, IntPtr.Zero, IntPtr.Zero);
+                    if (WELROREN.Command.Comprehensive.BreakPipe.wndRevit != null)
+                        SendMessage(WELROREN.Command.Comprehensive.BreakPipe.wndRevit.Handle, r, IntPtr.Zero, IntPtr.Zero);
                 }
             }
             else

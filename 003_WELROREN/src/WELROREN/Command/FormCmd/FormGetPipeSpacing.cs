@@ -273,7 +273,8 @@ namespace WELROREN.Command.FormCmd
                 int hh = GetBreakDist();
                 if (hh != 0) return;
                 const int WM_CLOSE = 0x0007;
-                SendMessage(BreakPipe.wndRevit.Handle, WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
+                if (BreakPipe.wndRevit != null)
+                    SendMessage(BreakPipe.wndRevit.Handle, WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
             }
             else
             {

@@ -56,8 +56,8 @@ namespace WELROREN.Command.FormCmd
                 else rbReverseIndex.Checked = true;
 
                 if (lst[2] == "Type_1") rbStraightLine.Checked = true;
-                if (lst[2] == "Type_2") rbLightningLine.Checked = true;
-                if (lst[2] == "Type_3") rbLeaderLine.Checked = true;
+                if (lst[2] == "Type_2") { rbLightningLine.Checked = true; nSelectLineType = 1; }
+                if (lst[2] == "Type_3") { rbLeaderLine.Checked = true; nSelectLineType = 2; }
 
             }
             // isInit turns true only after the saved choices are restored, so the CheckedChanged
@@ -104,7 +104,8 @@ namespace WELROREN.Command.FormCmd
 			{
 			
 				int WM_SETFOCUS = 0X0007;
-				SendMessage(cmdQuickSign.wndRevit.Handle, WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
+				if (cmdQuickSign.wndRevit != null)
+					SendMessage(cmdQuickSign.wndRevit.Handle, WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
 			}
 			else
 			{
@@ -183,7 +184,7 @@ namespace WELROREN.Command.FormCmd
 		{
 			if (rbLightningLine.Checked && isInit)
 			{
-				if (rbPipe.Checked && rbForwardIndex.Checked)
+				if ((rbDuct.Checked || rbCableTray.Checked) && rbReverseIndex.Checked)
 				{
 					MessageBox.Show("风管和桥架不能设置反向索引标注！！");
 					// Checking rbStraightLine re-enters its handler, which sets nSelectLineType to

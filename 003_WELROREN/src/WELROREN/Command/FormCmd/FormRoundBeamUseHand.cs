@@ -282,7 +282,8 @@ namespace WELROREN.Command.FormCmd
             if (!this.ClientRectangle.Contains(this.PointToClient(Cursor.Position)))
             {
                 int WM_SETFOCUS = 0x0007;
-                SendMessage(cmdOffMepCurve.wndRevit.Handle, WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
+                if (cmdOffMepCurve.wndRevit != null)
+                    SendMessage(cmdOffMepCurve.wndRevit.Handle, WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
             }
             else
             {
