@@ -242,7 +242,7 @@ namespace WELROREN.Command.FormCmd
 				}
 				else
 				{
-					cbHole.Checked = true;
+					cbHole.Checked = false;
 				}
 				if (history[7] == "是")
 				{
@@ -250,7 +250,7 @@ namespace WELROREN.Command.FormCmd
 				}
 				else
 				{
-					cbTag.Checked = true;
+					cbTag.Checked = false;
 				}
 				if (history[8] == "是")
 				{
@@ -258,7 +258,7 @@ namespace WELROREN.Command.FormCmd
 				}
 				else
 				{
-					cbMove.Checked = true;
+					cbMove.Checked = false;
 				}
 			}
 			ifTrue = true;
@@ -325,7 +325,8 @@ namespace WELROREN.Command.FormCmd
 			if (!base.ClientRectangle.Contains(PointToClient(Cursor.Position)))
 			{
 				int uint_ = 7;
-				SendMessage(cmdCreateOpening.wndRevit.Handle, uint_, IntPtr.Zero, IntPtr.Zero);
+				if (cmdCreateOpening.wndRevit != null)
+					SendMessage(cmdCreateOpening.wndRevit.Handle, uint_, IntPtr.Zero, IntPtr.Zero);
 			}
 			else
 			{
