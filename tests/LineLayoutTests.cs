@@ -128,6 +128,30 @@ public class LineLayoutTests
         Assert.Equal((850, 60), (shown.lstCables[0].nCableTrayLeft, shown.lstCables[0].nCableTrayTop));
     }
 
+    [Fact]
+    public void PipeDeriFormReadsADottedOffsetUnderACommaCulture()
+    {
+        // cmdPipeDeri's form with a new offset of 1.5 under a culture whose decimal separator is a comma.
+        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            var form = new FormPipeDeriDraw();
+            using (OnOpenForms<FormPipeDeriDraw>(f =>
+            {
+                ((RadioButton)f.Controls.Find("radioButtonNewOffset", true).Single()).Checked = true;
+                f.Controls.Find("textBoxOffset", true).Single().Text = "1.5";
+                Click(f, "buttonOk");
+            }))
+                Assert.Equal(DialogResult.OK, form.ShowDialog());
+            Assert.Equal((DeriPipeOffSet.NewPipeOff, (double?)1.5), (form.pipeOffSet, form.pipeOff));
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
+    }
+
     private static void Pipe(Form form, string diameter, string left, string top)
     {
         form.Controls.Find("textBox1", true).Single().Text = diameter;

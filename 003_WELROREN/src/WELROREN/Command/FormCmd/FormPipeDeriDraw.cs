@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using WELROREN.Command.LJLogic;
@@ -71,11 +72,13 @@ namespace WELROREN.Command.FormCmd
             {
                 if (this.radioButtonNewOffset.Checked)
                 {
-                    this.pipeOff = new double?(Convert.ToDouble(this.textBoxOffset.Text.Trim()));
+                    this.pipeOff = new double?(Convert.ToDouble(this.textBoxOffset.Text.Trim(), CultureInfo.InvariantCulture));
+                    this.pipeOffSet = DeriPipeOffSet.NewPipeOff;
                 }
                 else
                 {
                     this.pipeOff = null;
+                    this.pipeOffSet = DeriPipeOffSet.OriginalPipeOff;
                 }
                 // TryParse writes straight into pipeLevel, which is left at 0 when parsing fails.
                 bool flag = double.TryParse(this.textBoxLevel.Text.Trim(), out this.pipeLevel);
@@ -123,7 +126,7 @@ namespace WELROREN.Command.FormCmd
             if (this.radioButtonNewOffset.Checked && this.ValidateOffset())
             {
                 this.textBoxOffset.Enabled = true;
-                this.pipeOff = new double?(Convert.ToDouble(this.textBoxOffset.Text));
+                this.pipeOff = new double?(Convert.ToDouble(this.textBoxOffset.Text, CultureInfo.InvariantCulture));
                 this.pipeOffSet = DeriPipeOffSet.NewPipeOff;
             }
         }
