@@ -32,6 +32,7 @@ namespace WELROREN.Command.FormCmd
                 if (lstHistory[1] == NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(12348)) radioButton90.Checked = true;
                 if (lstHistory[1] == NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(12354)) radioButtonCustom.Checked = true;
                 textBoxAngle.Text = lstHistory[2];
+                textBoxAngle.Enabled = radioButtonCustom.Checked;
                 if (lstHistory[3] == NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(10374)) radioButtonSingle.Checked = true; else radioButtonMultiple.Checked = true;
             }
             isLoaded = true;
@@ -104,7 +105,8 @@ namespace WELROREN.Command.FormCmd
             if (!ClientRectangle.Contains(PointToClient(Cursor.Position)))
             {
                 int WM_SETFOCUS = 0x7;
-                SendMessage(Comprehensive.cmdRemote.wndRevit.Handle, WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
+                if (Comprehensive.cmdRemote.wndRevit != null)
+                    SendMessage(Comprehensive.cmdRemote.wndRevit.Handle, WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
             }
             else
             {
