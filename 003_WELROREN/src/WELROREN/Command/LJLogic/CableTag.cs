@@ -118,6 +118,8 @@ namespace WELROREN.Command.LJLogic
                 FilteredElementCollector fCollector = new FilteredElementCollector(fDoc);
                 fCollector.OfClass(typeof(TextElement));
 
+                Transaction trans = new Transaction(fDoc, "修改字体大小");
+                trans.Start();
                 using (IEnumerator<Element> enumItor = fCollector.GetEnumerator())
                 {
                     enumItor.Reset();
@@ -136,6 +138,7 @@ namespace WELROREN.Command.LJLogic
                         }
                     }
                 }
+                trans.Commit();
                 fDoc.LoadFamily(f.Document, new FamilyLoadOptions());
             }
         }
@@ -230,7 +233,7 @@ namespace WELROREN.Command.LJLogic
             string ctTagName = "CJ-桥架编号";
             string folderName = "日常标注";
             string fieName = System.IO.Path.Combine(Product.FamilyLocation,
-                "注释标记", folderName, ctTagName);
+                "注释标记", folderName, ctTagName + ".rfa");
 
             Family fFamily = null;
             // The result of the load is not checked; the tag type is looked up by name further
@@ -262,6 +265,8 @@ namespace WELROREN.Command.LJLogic
 
                     // Returns null for trays shorter than TubeLength (1000 mm).
                     XYZ pt = localCenterPoint_Electrical(item, pTag);
+                    if (pt == null)
+                        pt = pTag;
 
                     // Later checks override earlier ones. Size alone or no flag gives
                     // "4~LineOffset", system alone gives "Traffic…", and level alone gives "ld".
