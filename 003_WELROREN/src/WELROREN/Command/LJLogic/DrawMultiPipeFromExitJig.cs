@@ -113,7 +113,7 @@ namespace WELROREN.Command.LJLogic
                             lastPoint = new XYZ(currentPoint.X, currentPoint.Y, StartFromPoint.Z);
                         }
                         var axisPoint = DrawMultiPipeUtility.GetAxisPoint(UiDoc,
-                            lastPoint, PointsList[PointsList.Count - 1]);
+                            lastPoint, PointsList.Count > 0 ? PointsList[PointsList.Count - 1] : StartFromPoint);
                         if (axisPoint != null)
                         {
                             lastPoint = axisPoint;
