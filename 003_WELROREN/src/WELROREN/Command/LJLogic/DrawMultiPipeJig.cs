@@ -141,6 +141,7 @@ public class IndependentTagJig : XUiJigBase
 		XLine2D xLine2D = new XLine2D(Revit2Client(StartPoint), Revit2Client(end));
 		xLine2D.Draw(graphics);
 		DirMove = end - StartPoint;
+		XYZ dirDrag = DirMove;
 		for (int i = 0; i < m_lstDimData.Count; i++)
 		{
 			DimDataClass dimDataClass = m_lstDimData[i];
@@ -148,9 +149,9 @@ public class IndependentTagJig : XUiJigBase
 			// The in-view perpendicular to the pipe. Projecting the drag onto it keeps the moved
 			// dimension line parallel to the pipe.
 			XYZ xYZ = line.Direction.CrossProduct(m_Document.ActiveView.ViewDirection);
-			double angle = xYZ.AngleOnPlaneTo(DirMove, m_Document.ActiveView.ViewDirection);
+			double angle = xYZ.AngleOnPlaneTo(dirDrag, m_Document.ActiveView.ViewDirection);
 			// DirMove becomes the drag component along that perpendicular: length × cos(angle).
-			DirMove = xYZ.Normalize() * DirMove.GetLength() * Math.Cos(angle);
+			DirMove = xYZ.Normalize() * dirDrag.GetLength() * Math.Cos(angle);
 			XYZ xYZ2 = line.GetEndPoint(0) + DirMove;
 			XYZ endPoint = line.GetEndPoint(1);
 			XYZ pt = endPoint + DirMove;
