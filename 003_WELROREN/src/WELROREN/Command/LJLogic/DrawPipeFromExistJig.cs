@@ -25,7 +25,7 @@ namespace WELROREN.Command.LJLogic
         {
             PipeLines = new List<List<LineInfo>>();
 
-            eResetPointTemp = default(XUiJigBase.EResetPoint);
+            eResetPointTemp = eResetPoint == XUiJigBase.EResetPoint.eNONE ? default(XUiJigBase.EResetPoint) : eResetPoint;
             JigStage = EStage.eNoOper;
             ResetPoint = eResetPoint;
             ResetPoint = XUiJigBase.EResetPoint.eNONE;
@@ -36,8 +36,8 @@ namespace WELROREN.Command.LJLogic
 
         /// <summary>
         /// Shift swaps modes. From any other mode it stores that mode and switches to eNONE; from
-        /// eNONE it restores the stored one. Before anything is stored, that is
-        /// default(EResetPoint).
+        /// eNONE it restores the stored one. Before anything is stored, that is the mode passed to
+        /// the constructor, or default(EResetPoint) when that mode is eNONE.
         /// </summary>
         private void CBF(object sender, System.Windows.Forms.KeyEventArgs e)
         {
