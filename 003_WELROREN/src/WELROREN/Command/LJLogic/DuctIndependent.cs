@@ -643,7 +643,7 @@ namespace WELROREN.Command.LJLogic
         private void SetTagGroundHeight(Duct duct)
         {
             // Writes three heights in internal feet. With a level value of 10 and a duct height of
-            // 1: D_Refer_Height 10.5, D_Cur_BottomLv 10, D_Cur_TopLv 9.5. A missing or read-only
+            // 1: D_Refer_Height 10.5, D_Cur_BottomLv 10, D_Cur_TopLv 11. A missing or read-only
             // parameter is skipped.
             Parameter para = duct.GetParameter("D_Refer_Height");
             double height = 0;
@@ -669,7 +669,7 @@ namespace WELROREN.Command.LJLogic
             para = duct.GetParameter("D_Cur_TopLv");
             if (para != null && !para.IsReadOnly)
             {
-                height = GetLevelValue(duct) - new JalleNia.CloudFamily.Utils.MepCurveHelp.PipeExtend<Duct>(duct).GetHeightOrDiameter() / 2;
+                height = GetLevelValue(duct) + new JalleNia.CloudFamily.Utils.MepCurveHelp.PipeExtend<Duct>(duct).GetHeightOrDiameter();
                 para.Set(height);
                 Par_ParaValueSet(para, height);
             }
@@ -696,8 +696,8 @@ namespace WELROREN.Command.LJLogic
         /// <returns></returns>
         private double GetLevelValue(Duct pipe)
         {
-            // Duct level offset plus the reference level's RBS_OFFSET_PARAM value, in feet.
-            return pipe.LevelOffset + pipe.ReferenceLevel.GetParameter(BuiltInParameter.RBS_OFFSET_PARAM).AsDouble();
+            // Duct level offset plus the reference level's elevation, in feet.
+            return pipe.LevelOffset + pipe.ReferenceLevel.Elevation;
         }
 
         /// <summary>
@@ -722,7 +722,7 @@ namespace WELROREN.Command.LJLogic
                        GetCompositionFamilyName(), GetCompositionTagName(), frm.MarkSetting.Splite == "底" ? true : false);
                 XYZ offsetComposition = new XYZ();
                 XYZ offsetOutput = new XYZ();
-                if (frm.rboLine.Checked)
+                if (frm.rboLine.Checked && frm.rboLine.Enabled)
                 {
                     // Line mode returns two offsets, one per side. The other modes return a single
                     // vector, so index 1 is read only here.
@@ -1108,7 +1108,7 @@ namespace WELROREN.Command.LJLogic
             {
                 familyName = "上-标高-1X";
             }
-            string path = System.IO.Path.Combine(Product.FamilyLocation, "2016", typeName, familyName);
+            string path = System.IO.Path.Combine(Product.FamilyLocation, "2016", typeName, familyName + ".rfa");
             Family f = null;
             bool valid = false;
             SubTransaction sa12 = null;
@@ -1119,10 +1119,9 @@ namespace WELROREN.Command.LJLogic
                 foreach (Element d in ducttags)
                 {
                     // Family names are compared with the part of familyName before its first '.',
-                    // so familyName must contain a '.'. Without one, Substring throws, the catch
-                    // swallows it and the method returns null.
+                    // or with the whole familyName when it has no '.'.
                     if (((d as FamilySymbol).Family).Name ==
-                        familyName.Substring(0, familyName.IndexOf(".")))
+                        (familyName.Contains(".") ? familyName.Substring(0, familyName.IndexOf(".")) : familyName))
                     {
                         if (d.Name == symbolName)
                         {
@@ -1157,7 +1156,7 @@ namespace WELROREN.Command.LJLogic
                 List<FamilySymbol> fss = f.GetSymbols();
                 foreach (FamilySymbol _fs in fss)
                 {
-                    if (_fs.Family.Name == familyName.Substring(0, familyName.IndexOf(".")))
+                    if (_fs.Family.Name == (familyName.Contains(".") ? familyName.Substring(0, familyName.IndexOf(".")) : familyName))
                     {
                         if (_fs.Name == symbolName)
                         {
@@ -1220,7 +1219,7 @@ namespace WELROREN.Command.LJLogic
 
             // pd is read only in this branch. SetDuctTag passes null and reaches its call only
             // when the line option is not both checked and enabled.
-            if (frm.rboLine.Checked)
+            if (frm.rboLine.Checked && frm.rboLine.Enabled)
             {
                 int i = GetTagTextLength(pipe);
                 // Gap from the duct in millimetres, converted to feet: LeadDistance plus a quarter
