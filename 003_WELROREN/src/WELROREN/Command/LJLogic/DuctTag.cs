@@ -198,6 +198,8 @@ namespace WELROREN.Command.LJLogic
                         if (mFrmCot.nLineOptimize == 0 && result.DistanceTo(new XYZ(0, 0, 0)) == 0)
                         {
                             duct_algorism.GlobalPoint = locPoint;
+                            bool wasUp = duct_algorism.frm.rboUpLine.Checked;
+                            bool wasDown = duct_algorism.frm.rboDownLine.Checked;
 
                             if (frmCot.rboUpLine.Checked)
                             {
@@ -209,7 +211,15 @@ namespace WELROREN.Command.LJLogic
                                 duct_algorism.frm.rboDownLine.Checked = false;
                                 duct_algorism.frm.rboUpLine.Checked = true;
                             }
-                            duct_algorism.SetDuctTag(theDuct, result);
+                            try
+                            {
+                                duct_algorism.SetDuctTag(theDuct, result);
+                            }
+                            finally
+                            {
+                                duct_algorism.frm.rboUpLine.Checked = wasUp;
+                                duct_algorism.frm.rboDownLine.Checked = wasDown;
+                            }
                             continue;
 
                         }
@@ -640,12 +650,12 @@ namespace WELROREN.Command.LJLogic
                     Line line1 = lcCurve.Curve as Line;
                     // Walls and grids are kept only if they cross the terminal span when both are
                     // flattened to Z=0, so elevation differences are ignored.
-                    if (lineExtend.IntersectionPoint(GetZ0Line(line1)) != null)
+                    if (line1 != null && lineExtend.IntersectionPoint(GetZ0Line(line1)) != null)
                         listTobeDims.Add(element);
                 }
                 foreach (Document linkDoc in linkInstances)
                 {
-                    List<Wall> referenceP = GetElementsFromCurrentView<Wall>(m_doc);
+                    List<Wall> referenceP = GetElementsFromCurrentView<Wall>(linkDoc);
                     foreach (Wall r in referenceP)
                     {
                         try
@@ -680,7 +690,7 @@ namespace WELROREN.Command.LJLogic
                 }
                 foreach (Document linkDoc in linkInstances)
                 {
-                    List<Grid> grid = GetElementsFromCurrentView<Grid>(m_doc);
+                    List<Grid> grid = GetElementsFromCurrentView<Grid>(linkDoc);
                     foreach (Grid r in grid)
                     {
 
@@ -976,6 +986,8 @@ namespace WELROREN.Command.LJLogic
                 Document newDoc = fam.Document.EditFamily(fam);   //在族里面修改
                 FilteredElementCollector collector = new FilteredElementCollector(newDoc);
                 collector.OfClass(typeof(TextElement));
+                Transaction trans = new Transaction(newDoc, "Modify text size");
+                trans.Start();
                 using (IEnumerator<Element> iter = collector.GetEnumerator())
                 {
 
@@ -993,6 +1005,7 @@ namespace WELROREN.Command.LJLogic
                         }
                     }
                 }
+                trans.Commit();
                 // The edited family is loaded back so the project picks up the new text size.
                 newDoc.LoadFamily(fam.Document, new FamilyLoadOptions());
             }
