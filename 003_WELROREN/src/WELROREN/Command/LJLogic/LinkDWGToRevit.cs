@@ -24,9 +24,9 @@ namespace WELROREN.Command.LJLogic {
             dLevelThickness = 0.0;
             refPos = new XYZ();
             this.doc = doc;
-            // The active view must have an associated level; this stores that level's elevation
-            // for the import reference point.
-            dLevelThickness = doc.ActiveView.GenLevel.Elevation;
+            // When the active view has an associated level, this stores that level's elevation
+            // for the import reference point; otherwise it stays 0.
+            dLevelThickness = doc.ActiveView.GenLevel != null ? doc.ActiveView.GenLevel.Elevation : 0.0;
             this.strNeedFile = strNeedFile;
         }
 
