@@ -17,17 +17,20 @@ public class AlignTests
     private const double Mm = 304.8;
     private readonly RevitHost.Host host = new RevitHost.Host(TextWriter.Null);
 
-    [Fact]
-    public void LogicAlignmentBringsTheSecondPipeToTheFirstPipesTop()
+    // The window opens on the settings it was last closed with: group, auto mode, the alignment, no offsets; the
+    // done notice is closed, and the empty pick queue then ends the session. Pipes on 居顶: outside diameters
+    // (none given: the nominal 200 and 100 mm), both tops at 3100 mm puts pipe 1002's axis at 3050 mm. Trays
+    // (1001 at 3000 mm, 1002 at 2000 mm) on 中心: the second pick is the tray moved, one pick per tray.
+    [Theory]
+    [InlineData("pipes.txt", "居顶", 3050)]
+    [InlineData("trays.txt", "中心", 3000)]
+    public void LogicAlignmentBringsTheSecondRunPickedToTheFirstRunsTopOrCentre(string model, string alignment, double z)
     {
-        Document doc = host.OpenModel(Data("Align", "pipes.txt"));
-        // The window opens on the settings it was last closed with: group, auto mode, 居顶, no offsets.
-        SqlLiteHelp.WriteHistoryData("管线调整工具", new[] { "是", "是", "居顶", "0", "0", "0" }.ToList());
+        Document doc = host.OpenModel(Data("Align", model));
+        SqlLiteHelp.WriteHistoryData("管线调整工具", new[] { "是", "是", alignment, "0", "0", "0" }.ToList());
         RevitAPIUI.UIHost.Enqueue("1001", "1002");
-        // The done notice is closed; the empty pick queue then ends the session.
         using (OnOpenForms<QQMessageBox>(f => f.Close())) new LogicAlignment(host.UIApplication.ActiveUIDocument).Excute(null);
-        // Outside diameters (none given: the nominal 200 and 100 mm): both tops at 3100 mm puts pipe 1002's axis at 3050 mm.
         Curve moved = ((LocationCurve)doc.GetElement(new ElementId(1002)).Location).Curve;
-        Assert.Equal(3050, moved.GetEndPoint(0).Z * Mm, 3);
+        Assert.Equal(z, moved.GetEndPoint(0).Z * Mm, 3);
     }
 }

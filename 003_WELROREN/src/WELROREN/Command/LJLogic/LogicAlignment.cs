@@ -212,9 +212,9 @@ namespace WELROREN.Command.LJLogic
             var line1 = new LineExtend((ele1.Location as LocationCurve).Curve as Line);
             var line2 = new LineExtend((ele2.Location as LocationCurve).Curve as Line);
 
-            // p1 and p2 are the higher endpoints. p1ss and p2ss are always the start points.
+            // p1 and p2 are the higher endpoints. p1ss and p2ss are the lower endpoints.
             var p1 = line1.StartPoint;
-            var p1ss = line1.StartPoint;
+            var p1ss = line1.EndPoint;
             if (line1.EndPoint.Z > line1.StartPoint.Z)
             {
                 p1 = line1.EndPoint;
@@ -223,7 +223,7 @@ namespace WELROREN.Command.LJLogic
 
             var MidPt1 = line1.MidPoint;
             var p2 = line2.StartPoint;
-            var p2ss = line2.StartPoint;
+            var p2ss = line2.EndPoint;
             if (line2.EndPoint.Z > line2.StartPoint.Z)
             {
                 p2 = line2.EndPoint;
@@ -536,16 +536,12 @@ namespace WELROREN.Command.LJLogic
             if (master_pipe is CableTray)
             {
                 var mtray = master_pipe as CableTray;
-                r1 = sel.PickObject(Autodesk.Revit.UI.Selection.ObjectType.Element, f1, "请选择第二根线管");
-                slave_pipe = doc.GetElement(r1);
                 LineExtend line1 = new LineExtend((mtray.Location as LocationCurve).Curve as Line);
                 LineExtend line2 = new LineExtend((slave_pipe.Location as LocationCurve).Curve as Line);
             }
             if (master_pipe is Conduit)
             {
                 var mtray = master_pipe as Conduit;
-                r1 = sel.PickObject(Autodesk.Revit.UI.Selection.ObjectType.Element, f2, "请选择第二根线管");
-                slave_pipe = doc.GetElement(r1);
                 LineExtend line1 = new LineExtend((mtray.Location as LocationCurve).Curve as Line);
                 LineExtend line2 = new LineExtend((slave_pipe.Location as LocationCurve).Curve as Line);
             }
