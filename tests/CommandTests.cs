@@ -213,6 +213,22 @@ public class CommandTests
         Assert.All(elbow.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.True(c.IsConnected));
     }
 
+    [Fact]
+    public void LogicAutoConnectMepCurveJoinsTwoPipesAtDifferentHeightsAtTheWindowsAngle()
+    {
+        // Data/Commands/slope.txt: pipe 1001 at 1000 mm and pipe 1002 at 2000 mm, neither a riser, both selected; the
+        // window on 45°.
+        Document slope = host.OpenModel(Data("Commands", "slope.txt"));
+        WELROREN.Utils.SqlLiteHelp.WriteHistoryData("自动连接", new List<string> { "U42", "0", "U41" });
+        host.UIApplication.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { new ElementId(1001), new ElementId(1002) });
+        new LogicAutoConnectMepCurve(host.UIApplication.ActiveUIDocument).Excute(null);
+        // The 1000 mm rise takes 1000 mm along pipe 1002 at 45°, from where the lines meet in plan; an elbow at each end.
+        Curve link = ((LocationCurve)slope.HostChanges.Added.OfType<Autodesk.Revit.DB.Plumbing.Pipe>().Single().Location).Curve;
+        Assert.True(link.GetEndPoint(0).IsAlmostEqualTo(new XYZ(4000 / Mm, 0, 1000 / Mm)));
+        Assert.True(link.GetEndPoint(1).IsAlmostEqualTo(new XYZ(4000 / Mm, 1000 / Mm, 2000 / Mm)));
+        Assert.Equal(2, slope.HostChanges.Added.OfType<FamilyInstance>().Count());
+    }
+
     [Theory]
     [InlineData(2001, 0)]
     [InlineData(2011, 5000)]

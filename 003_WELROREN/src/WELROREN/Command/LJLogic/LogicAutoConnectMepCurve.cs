@@ -329,15 +329,15 @@ namespace WELROREN.Command.LJLogic
                 {
                     if (sepa.lstElems.Count == 2)
                     {
-                        // A riser is always passed to NewElbow first. When both pipes are risers,
-                        // or neither is, the original order is kept, so these two checks between
-                        // them cover every pair.
-                        if ((RevitToolsHelp.isRiserPipe(sepa.lstElems[0] as Pipe) || !RevitToolsHelp.isRiserPipe(sepa.lstElems[1] as Pipe)))
+                        // A riser is always passed to NewElbow first. When both pipes are risers
+                        // the original order is kept; when neither is, no elbow is made and the
+                        // pair is joined by a connecting segment below.
+                        if (RevitToolsHelp.isRiserPipe(sepa.lstElems[0] as Pipe))
                         {
                             NewElbow(sepa.lstElems[0] as Pipe, sepa.lstElems[1] as Pipe, _doc);
                             continue;
                         }
-                        if ((RevitToolsHelp.isRiserPipe(sepa.lstElems[1] as Pipe) || !RevitToolsHelp.isRiserPipe(sepa.lstElems[0] as Pipe)))
+                        if (RevitToolsHelp.isRiserPipe(sepa.lstElems[1] as Pipe))
                         {
                             NewElbow(sepa.lstElems[1] as Pipe, sepa.lstElems[0] as Pipe, _doc);
                             continue;
