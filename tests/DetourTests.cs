@@ -60,6 +60,18 @@ public class DetourTests
     }
 
     [Fact]
+    public void LogicAutoRoundBeamGoesOnAfterARoundWhoseRunsMissTheMainRun()
+    {
+        Document doc = Open("1", "0", "1000");
+        // First round: main run pipe 1002 and a rectangle round tray 1003, which runs beside it and crosses nothing
+        // (its message is closed); the session goes on: second round as above, main run 1001, then pipe 1002.
+        RevitAPIUI.UIHost.Enqueue("1002", "-100,800,0:6100,1200,0", "1001", "1002");
+        using (OnOpenForms<System.Windows.Forms.Form>(f => { if (!(f is FormAutoRoungBeam)) f.Close(); }))
+            new LogicAutoRoundBeam(new ExternalCommandData(host.UIApplication)).Excute(null);
+        Assert.Contains("2000,0,3500 2500,0,4000", Runs(doc));
+    }
+
+    [Fact]
     public void HandDetourTakesThePipeUnderTheDuct()
     {
         Document doc = Open("3", "1", "500");

@@ -177,6 +177,11 @@ namespace WELROREN.Command.LJLogic
                                 // mm per foot): 600 mm gives about 1.969 ft.
                                 fixWidth = autoForm.width / 304.8;
                                 LineExtend le = new LineExtend(((elm.Location as LocationCurve).Curve as Line));
+                                if (intersectpt == null)
+                                {
+                                    System.Windows.Forms.MessageBox.Show("无法建立圆梁，请重新选择被选效物：Fix");
+                                    continue;
+                                }
                                 // Moves the shared crossing point onto this run, so each run is
                                 // offset at its own nearest point.
                                 intersectpt = le.GetProject(intersectpt);
@@ -241,6 +246,10 @@ namespace WELROREN.Command.LJLogic
                     }
                     catch (Autodesk.Revit.Exceptions.OperationCanceledException)
                     {
+                        if (tran != null && TransactionStatus.Started == tran.GetStatus())
+                        {
+                            tran.RollBack();
+                        }
                         // Status 0 keeps every round and closes the window. The break below then
                         // ends the session.
                         if (autoForm.status == 0)
@@ -277,11 +286,12 @@ namespace WELROREN.Command.LJLogic
             }
             catch (Autodesk.Revit.Exceptions.OperationCanceledException)
             {
-                // Failures end the session without a message; the finally block still runs.
+                // Cancels end the session without a message; the finally block still runs.
                 return;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                System.Windows.Forms.MessageBox.Show(ex.Message);
                 return;
             }
             finally
@@ -291,6 +301,14 @@ namespace WELROREN.Command.LJLogic
                 if (tran != null && TransactionStatus.Started == tran.GetStatus())
                 {
                     tran.RollBack();
+                }
+                if (trans.HasStarted())
+                {
+                    trans.Commit();
+                }
+                if (!autoForm.IsDisposed)
+                {
+                    autoForm.Close();
                 }
             }
         }
