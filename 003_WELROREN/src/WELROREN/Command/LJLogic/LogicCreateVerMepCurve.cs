@@ -270,12 +270,10 @@ namespace WELROREN.Command.LJLogic
 				if (item.Name.Contains(" "))
 				{
 					name = item.Name.Substring(0, item.Name.IndexOf(' '));
-					// This renames the system type in the document, cutting its name at the first
-					// space, so "A B" becomes "A". The new name is kept when the transaction
-					// commits.
-					item.Name = name;
+					// The name used for matching is cut at the first space, so "A B" is compared
+					// as "A". The system type in the document keeps its own name.
 				}
-				if (item.Name.Equals(cs.strType))
+				if (name.Equals(cs.strType))
 				{
 					mEPSystemId = item.Id;
 					break;
