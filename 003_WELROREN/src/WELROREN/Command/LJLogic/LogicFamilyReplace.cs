@@ -46,6 +46,7 @@ namespace WELROREN.Command.LJLogic {
                 while (true) {
                     FormFamilyReplace formFamilyReplace = new FormFamilyReplace();
                     if (formFamilyReplace.ShowDialog() == DialogResult.OK) {
+                        SubTransaction subTransaction = new SubTransaction(doc);
                         try {
                             if (formFamilyReplace.selectIndex == 0) {
                                 Reference reference2 = selection.PickObject(ObjectType.Element, selectionFilter, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(9800));
@@ -59,7 +60,9 @@ namespace WELROREN.Command.LJLogic {
                                 } else {
                                     // The target goes into the parameter named oldFamilyInstance
                                     // and is the one deleted; the source supplies the type.
+                                    subTransaction.Start();
                                     FamilyInstanceReplaces(doc, newFamilyInstance, familyInstance, true);
+                                    subTransaction.Commit();
                                 }
                             } else {
                                 Reference reference3 = selection.PickObject(ObjectType.Element, selectionFilter, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(9800));
@@ -73,27 +76,31 @@ namespace WELROREN.Command.LJLogic {
                                     // Every instance sharing the target's type and family name is
                                     // replaced, including the picked one.
                                     List<FamilyInstance> familyInstanceAccordFi = GetFamilyInstanceAccordFi(doc, fi);
+                                    subTransaction.Start();
                                     foreach (FamilyInstance newFamilyInstance2 in familyInstanceAccordFi) {
                                         FamilyInstance item = newFamilyInstance2;
                                         FamilyInstanceReplaces(doc, item, familyInstance, true);
                                     }
+                                    subTransaction.Commit();
                                 }
                             }
                         }
                         catch (Exception) {
-                            // RollBack undoes every replacement made so far in this command, not
-                            // only the one that failed.
-                            if ( transaction.HasStarted() )
-                                transaction.RollBack();
+                            // RollBack undoes only the replacement that failed; earlier ones stay
+                            // in the open transaction.
+                            if ( subTransaction.GetStatus() == TransactionStatus.Started )
+                                subTransaction.RollBack();
                         }
                     } else {
                         break;
                     }
                 }
-                transaction.Commit();
+                if (transaction.GetStatus() == TransactionStatus.Started)
+                    transaction.Commit();
             }
             catch {
-                transaction.RollBack();
+                if (transaction.GetStatus() == TransactionStatus.Started)
+                    transaction.RollBack();
             }
         }
 
