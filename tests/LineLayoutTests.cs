@@ -205,6 +205,27 @@ public class LineLayoutTests
         }
     }
 
+    [Fact]
+    public void PipeDeriDoesNotMergeCollinearPipesOfDifferentSystems()
+    {
+        // A source pipe of cold water and, on its line, a new pipe of sanitary: they are not merged into one.
+        string path = Path.GetTempFileName();
+        File.WriteAllText(path, "level name=\"Level 1\" elevation=0\nviewplan name=\"Level 1\" level=\"Level 1\"\n" +
+            "pipe id=1001 start=0,0,1000 end=3000,0,1000 diameter=100 system=\"Domestic Cold Water\"\n" +
+            "pipe id=1002 start=3000,0,1000 end=6000,0,1000 diameter=100 system=\"Sanitary\"\n");
+        Document model = host.OpenModel(path);
+        Pipe source = (Pipe)model.GetElement(new ElementId(1001)), laid = (Pipe)model.GetElement(new ElementId(1002));
+        using (var t = new Transaction(model, "管道横向生成支线"))
+        {
+            t.Start();
+            var pairs = (Dictionary<Pipe, Pipe>)Invoke(new LogicPipeDeri(host.UIApplication), "ConnectTwoColumnsPipes1", new Dictionary<Pipe, Pipe> { { source, laid } }, new XYZ(0, 0, 1000 / 304.8));
+            t.Commit();
+            Assert.Equal(laid.Id, pairs[source].Id);
+        }
+        Assert.True(laid.IsValidObject);
+        Assert.True(((LocationCurve)source.Location).Curve.GetEndPoint(1).IsAlmostEqualTo(new XYZ(3000 / 304.8, 0, 1000 / 304.8)));
+    }
+
     private static object Invoke(LogicPipeDeri logic, string method, params object[] args) =>
         typeof(LogicPipeDeri).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(logic, args);
 }

@@ -1008,11 +1008,13 @@ namespace WELROREN.Command.LJLogic
                     {
                         if (line1.IsLineOnLine(secondColumnPipeCurve))
                         {
-                            this.CombLineOnLine(fistColumn[iCount], kv.Value);
-
                             // A null value marks a merge; GetCreatPipeList then uses the key in
-                            // place of the new pipe.
-                            dicNewSourcePipes.Add(fistColumn[iCount], null);
+                            // place of the new pipe. Pipes of different systems are not merged and
+                            // the new pipe is kept.
+                            if (this.CombLineOnLine(fistColumn[iCount], kv.Value) != null)
+                                dicNewSourcePipes.Add(fistColumn[iCount], null);
+                            else
+                                dicNewSourcePipes.Add(kv.Key, kv.Value);
                         }
                     }
                     iCount++;
@@ -1081,7 +1083,11 @@ namespace WELROREN.Command.LJLogic
                         {
                             Pipe pipeOnLine = this.CombLineOnLine(kv.Key, kv.Value);
 
-                            dicNewSourcePipes.Add(pipeOnLine, null);
+                            // Pipes of different systems are not merged (null); the new pipe is kept.
+                            if (pipeOnLine != null)
+                                dicNewSourcePipes.Add(pipeOnLine, null);
+                            else
+                                dicNewSourcePipes.Add(kv.Key, kv.Value);
                         }
                     }
                 }
@@ -1111,14 +1117,14 @@ namespace WELROREN.Command.LJLogic
             var p2DNC = RevitVersionExtension.GetParameter(pipe2, BuiltInParameter.RBS_PIPING_SYSTEM_TYPE_PARAM);
 
             Element dic1 = pipe1.Document.GetElement(p1DNC.AsElementId());
-            Element dic2 = pipe2.Document.GetElement(p1DNC.AsElementId());
+            Element dic2 = pipe2.Document.GetElement(p2DNC.AsElementId());
             String dicString1 = "";
             String dicString2 = "";
             if (dic1 != null)
             {
                 dicString1 = dic1.Name;
             }
-            if (dic1 != null)
+            if (dic2 != null)
             {
                 dicString2 = dic2.Name;
             }
