@@ -177,6 +177,8 @@ namespace WELROREN.Command.LJLogic
                     pipV1.MakeUnBound();
                 }
 
+                XYZ pickedXyz1 = xyz1;
+                XYZ pickedXyz2 = xyz2;
                 trans.Start();
                 foreach (var element in elements)
                 {
@@ -198,8 +200,8 @@ namespace WELROREN.Command.LJLogic
                     else
                     {
                         // The move points are projected onto this element's own location line.
-                        xyz1 = lineExtend_.GetProject(xyz1);
-                        xyz2 = lineExtend_.GetProject(xyz2);
+                        xyz1 = lineExtend_.GetProject(pickedXyz1);
+                        xyz2 = lineExtend_.GetProject(pickedXyz2);
                     }
                     
                     // Elements that CanMove rejects are skipped.
