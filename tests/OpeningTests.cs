@@ -128,6 +128,16 @@ public class OpeningTests
     }
 
     [Fact]
+    public void QuickSignGroupsTwoEqualOverlappingPipesEachOnItsOwn()
+    {
+        // Two DN100 pipes of equal length on one line, overlapping: the collinear removal drops both from the group.
+        Document doc = ModelFrom("level name=\"Level 1\" elevation=0\nviewplan name=\"Level 1\" level=\"Level 1\"\n" +
+            "pipe id=1001 start=0,0,3000 end=6000,0,3000 diameter=100\npipe id=1002 start=100,0,3000 end=6100,0,3000 diameter=100\n");
+        List<List<Element>> groups = new MarkOperation().GetParallel(doc, new FilteredElementCollector(doc).OfClass(typeof(Pipe)).ToList());
+        Assert.Equal(new[] { 1001, 1002 }, groups.Select(g => g.Single().Id.IntegerValue));
+    }
+
+    [Fact]
     public void MergedOpeningThroughAWallSitsAtThePipesHeight()
     {
         Document doc = host.OpenModel(Data("Openings", "pair.txt"));

@@ -116,7 +116,7 @@ namespace WELROREN.Command.LJLogic
             DimensionType markLineType = GetDetailDimensionType(strName, doc, ref elems, ref firstElemSymbol, regStr);
             // When the named type is missing, it is duplicated from a regStr match or else from
             // the first linear type. First throws if no linear type remains.
-            if (markLineType == null)
+            if (markLineType == null || markLineType.Name != strName)
             {
                 if (firstElemSymbol != null)
                 {
@@ -1024,7 +1024,7 @@ namespace WELROREN.Command.LJLogic
             // may not be the element the caller started from.
             lst = RemoveCollinear(lst);
 
-            if (lst.Count == 1) return lst;
+            if (lst.Count <= 1) return lst;
             List<XYZ> tmps = new List<XYZ>();
 
             LocationCurve firstLc = (lst[0].Location as LocationCurve);
