@@ -487,6 +487,7 @@ namespace WELROREN.Command.PipeMergeTag
                     maxPoint += move;
                     minPoint += move;
                     MarkPoint += move;
+                    linePt2 += move;
                     linePt3 += move;
                 }
 
@@ -591,6 +592,8 @@ namespace WELROREN.Command.PipeMergeTag
                 var familyDocument = family.Document.EditFamily(family);
                 var collector = new FilteredElementCollector(familyDocument);
                 collector.OfClass(typeof(TextElement));
+                var transaction = new Transaction(familyDocument, "修改字体大小");
+                transaction.Start();
                 using (var enumerator = collector.GetEnumerator())
                 {
                     enumerator.Reset();
@@ -607,6 +610,7 @@ namespace WELROREN.Command.PipeMergeTag
                         }
                     }
                 }
+                transaction.Commit();
                 familyDocument.LoadFamily(
                     family.Document,
                    new JalleNia.CloudFamily.Utils.FamilyLoadOptions());
@@ -900,6 +904,17 @@ namespace WELROREN.Command.PipeMergeTag
                         if (move != null)
                         {
                             center += move;
+                            upperStart += move;
+                            upperTop += move;
+                            upperTopEnd += move;
+                            upperEnd += move;
+                            if (annotation != null)
+                            {
+                                annotation.SetEndPoint1(lowerStart + move);
+                                annotation.SetEndPoint(lowerTop + move);
+                                annotation.SetMarkPoint(lowerTopEnd + move);
+                                annotation.SetMarkPoint1(lowerEnd + move);
+                            }
                         }
                         lastTagPoint = center;
                     }
@@ -1312,6 +1327,11 @@ namespace WELROREN.Command.PipeMergeTag
             catch (Exception e)
             {
                 e.ToString();
+                if (sub != null && sub.GetStatus() == TransactionStatus.Started)
+                {
+                    sub.RollBack();
+                }
+                group = null;
             }
 
             return group;
@@ -1729,6 +1749,7 @@ namespace WELROREN.Command.PipeMergeTag
             // Text-to-space adjustment depends on the Revit version. For width 20 it gives 170 in
             // 2016 to 2021 and 1900 in 2022 and 2023. Other versions get the width unchanged.
             if (RevitVersion.Version == "16"
+                || RevitVersion.Version == "17"
                 || RevitVersion.Version == "18"
                 || RevitVersion.Version == "20"
                 || RevitVersion.Version == "19"
@@ -1783,6 +1804,7 @@ namespace WELROREN.Command.PipeMergeTag
         {
             SubTransaction sub = new SubTransaction(doc);
             DetailCurve detailCurve = null;
+            List<DetailCurve> drawn = new List<DetailCurve>();
             try
             {
                 sub.Start();
@@ -1792,12 +1814,19 @@ namespace WELROREN.Command.PipeMergeTag
                     // one sub-transaction.
                     detailCurve = RevitVersionExtension.CreatHYDetailCurve(doc, Line.CreateBound(CommonHelp.SetZValue(line.GetEndPoint(0), 0), CommonHelp.SetZValue(line.GetEndPoint(1), 0)));
                     CreatedElements.Insert(detailCurve);
+                    drawn.Add(detailCurve);
                 }
                 sub.Commit();
             }
             catch (Exception e)
             {
                 e.ToString();
+                if (sub != null && sub.GetStatus() == TransactionStatus.Started)
+                {
+                    // The rolled-back lines no longer exist, so they leave the set to be grouped.
+                    sub.RollBack();
+                    drawn.ForEach(c => CreatedElements.Erase(c));
+                }
             }
         }
 
