@@ -58,6 +58,15 @@ public class CommandTests
     }
 
     [Fact]
+    public void LinkRvtToRevitLinksTheFileFromA3DView()
+    {
+        // The 3D view has no level.
+        doc.ActiveView = new FilteredElementCollector(doc).OfClass(typeof(View3D)).Cast<View3D>().First();
+        Assert.True(new LinkRvtToRevit(doc, new List<string> { Data("Commands", "pipes.txt") }).DoWork());
+        Assert.Single(new FilteredElementCollector(doc).OfClass(typeof(RevitLinkInstance)));
+    }
+
+    [Fact]
     public void LogicCreateVerMepCurveDrawsARiserAtThePick()
     {
         RevitAPIUI.UIHost.Enqueue("1000,2000,0");

@@ -67,7 +67,8 @@ namespace WELROREN.Command.Comprehensive
                         // that point.
                         operCopyRevit.offset = point;
 
-                        operCopyRevit.DoWork();
+                        if (!operCopyRevit.DoWork())
+                            return Result.Failed;
                     }
                     catch
                     {

@@ -28,9 +28,11 @@ namespace WELROREN.Command.RevitLink {
             levelElevation = 0.0;
             offset = new XYZ();
             doc = document;
-            // The active view must have an associated level; views without one have a null
-            // GenLevel.
-            levelElevation = document.ActiveView.GenLevel.Elevation;
+            // Views without an associated level have a null GenLevel; the elevation then stays
+            // zero.
+            if (document.ActiveView.GenLevel != null) {
+                levelElevation = document.ActiveView.GenLevel.Elevation;
+            }
             filePaths = paths;
         }
 
@@ -47,6 +49,7 @@ namespace WELROREN.Command.RevitLink {
             }
             catch {
                 transaction.RollBack();
+                return false;
             }
 
             return true;
