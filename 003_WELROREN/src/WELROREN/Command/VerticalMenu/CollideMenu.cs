@@ -237,10 +237,10 @@ namespace WELROREN.Command.VerticalMenu
 
             foreach (var t in ruleInfosAll)//空间不符
             {
-                // A rule applies when its strSystem equals the element's system name or contains
-                // it. Only the first rule that is broken appends "空间不符". A rule that matches but
+                // A rule applies when its strSystem equals the element's non-empty system name or
+                // contains it. Only the first rule that is broken appends "空间不符". A rule that matches but
                 // is in range lets the loop go on.
-                if (t.strSystem.Equals(typeName) || t.strSystem.Contains(typeName))
+                if (!string.IsNullOrEmpty(typeName) && (t.strSystem.Equals(typeName) || t.strSystem.Contains(typeName)))
                 {
                     // Both limits count as out of range: a height exactly equal to minHeight or
                     // maxHeight is flagged.
@@ -325,7 +325,7 @@ namespace WELROREN.Command.VerticalMenu
                 cisSub.MarginLeft = 30;
                 cisSub.IsVisible = Visibility.Collapsed;
                 cisSub.IdIndex = iIndex++;
-                cisSub.strCollidType = GetCollisType(vFirstElem, true);
+                cisSub.strCollidType = GetCollisType(vElement, true);
                 cisSub.IsSub = true;
                 cis.Subordinates.Add(cisSub);
 
