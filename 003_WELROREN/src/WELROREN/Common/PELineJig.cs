@@ -261,9 +261,9 @@ namespace WELROREN.Common
                 if (this.DrawSize == true)
                 {
                     double dDist = this.StartPoint.DistanceTo(ptRealCur);
-                    // The displayed value is the model distance divided by 304.8, with default
+                    // The displayed value is the model distance multiplied by 304.8, with default
                     // formatting and no rounding.
-                    string strText = string.Format("{0}", dDist / 304.8);
+                    string strText = string.Format("{0}", dDist * 304.8);
                     PELineJig.DrawLineSize
                         (
                         this.Revit2Client(this.StartPoint),
