@@ -166,7 +166,7 @@ namespace WELROREN.Common
                         // Walls from linked models are gathered with the box filter only, so the
                         // category is checked here by type.
                         List<Element> linkList = RevitToolsHelp.GetLinkIntersectsElemet(doc, boundFilter);
-                        List<Wall> wList = eleCollector.WherePasses(filter).Cast<Wall>().ToList();
+                        List<Wall> wList = eleCollector.WherePasses(filter).OfType<Wall>().ToList();
                         if (linkList != null)
                         {
                             foreach (Element e in linkList)
@@ -210,6 +210,7 @@ namespace WELROREN.Common
                             }
                         }
                         #region 侦测即将放置的门洞的两边墙体的边缘，取墙体中线的绘制上一个参考
+                        bool pairFound = false;
                         List<Wall> ws = new List<Wall>();
                         //按照鼠标放置点，对排序后的门洞与墙体的两个交点点集排序，获取离当前鼠标位置最近的墙体集合的第一个元素
                         if (dic1.Count > 1)
@@ -256,12 +257,14 @@ namespace WELROREN.Common
                                 //如果是平行线，说明计算正确
                                 if (wLeftDir.IsAlmostEqualTo(-wRightDir, 0.0001))
                                 {
+                                    pairFound = true;
                                     if (LineE1D != null && LineE2D != null)
                                     {
                                         if (getLineDirection(leftWall, leftPt).IsAlmostEqualTo(getLineDirection(LineE1D, leftPt))
                                                 || getLineDirection(leftWall, leftPt).IsAlmostEqualTo(-getLineDirection(LineE1D, leftPt)))
                                           {
-                                            // The stored pair persists between Draw calls. A new
+                                            // The stored pair persists between Draw calls while a
+                                            // pair is found. A new
                                             // parallel pair replaces it only if it encloses the
                                             // cursor more tightly, judged by the smaller sum of
                                             // distances. A pair with a different orientation
@@ -288,6 +291,10 @@ namespace WELROREN.Common
                             #endregion
                         }
                         #endregion
+                        if (!pairFound)
+                        {
+                            LineE1D = null; LineE2D = null;
+                        }
                         if (LineE1D != null && LineE2D != null)
                         {
                             #region 侦测即将放置的门洞的门框，取门框外边缘的绘制上的另外一个参考

@@ -443,9 +443,9 @@ namespace WELROREN.Utils.FamilyHelp
             List<XYZ> pointList = new List<XYZ>();
             if (isWall)
             {
-                // Cast<Wall>() throws if any element passing this category test is not a Wall. The
-                // same holds for Grid below.
-                List<Wall> walls = hasPicks.Where(s => s.Category.Id.IntegerValue == -2000011).Cast<Wall>().ToList<Wall>();
+                // Elements of the walls category that are not a Wall (in-place walls) are left out.
+                // Cast<Grid>() below throws if an element of the grids category is not a Grid.
+                List<Wall> walls = hasPicks.Where(s => s.Category.Id.IntegerValue == -2000011).OfType<Wall>().ToList<Wall>();
                 List<Wall> dimWalls = new List<Wall>();
                 dimWalls.AddRange(walls);
                 foreach (Wall item in walls)
