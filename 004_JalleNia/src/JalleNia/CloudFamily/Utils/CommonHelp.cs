@@ -1541,6 +1541,7 @@ namespace JalleNia.CloudFamily.Utils
             catch (Exception)
             {
                 t.RollBack();
+                return false;
             }
 
 
