@@ -1427,7 +1427,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             double olDist = (int)(min.DistanceTo(max) * 304.8);
             double curDist = (int)(min.DistanceTo(max) * 304.8);
             //计算行列个数
-            int rowCount = (int)Math.Ceiling((curDist - xdistSide * 2) / xdistSide) + 1;
+            int rowCount = (int)Math.Ceiling((curDist - xdistSide * 2) / rowDistance) + 1;
             XYZ normal = new XYZ();
             if (max.Y - min.Y > 0)
             {
@@ -1556,7 +1556,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 {
                     vector = new XYZ(0, -1, 0);
                 }
-                int rowCount = (int)Math.Ceiling((endDist - xdistSide * 2) / xdistSide) + 1;
+                int rowCount = (int)Math.Ceiling((endDist - xdistSide * 2) / rowDistance) + 1;
                 if (N > 0)
                 {
                     //行优先布置
@@ -1642,7 +1642,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 {
                     vector = new XYZ(-1, 0, 0);
                 }
-                int colCount = (int)Math.Ceiling((maxDist - ydistSide * 2) / ydistSide) + 1;
+                int colCount = (int)Math.Ceiling((maxDist - ydistSide * 2) / colDistance) + 1;
                 if (N > 0)
                 {
                     //列优先布置
@@ -1752,8 +1752,8 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             // columns step along min→max over olDist.
             double curDist = (int)(line.GetProject(end).DistanceTo(end) * 304.8);
             //计算行列个数
-            int rowCount = (int)Math.Ceiling((curDist - xdistSide * 2) / xdistSide) + 1;
-            int colCount = (int)Math.Ceiling((olDist - ydistSide * 2) / ydistSide) + 1;
+            int rowCount = (int)Math.Ceiling((curDist - xdistSide * 2) / rowDistance) + 1;
+            int colCount = (int)Math.Ceiling((olDist - ydistSide * 2) / colDistance) + 1;
             XYZ layVector = (max - min).Normalize();
             XYZ Z = new XYZ(0, 0, 1);
             XYZ normal = Z.CrossProduct(layVector).Normalize();
