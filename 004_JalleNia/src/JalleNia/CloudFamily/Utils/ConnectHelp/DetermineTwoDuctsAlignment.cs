@@ -143,7 +143,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         {
             this.ductA = ductA;
             this.ductB = ductB;
-            this.baseVector = baseVector;
+            this.baseVector = baseVector.Normalize();
 
             // Must run before initAlignPoint, which reads Cona.
             GetClossConnetor();
@@ -153,12 +153,12 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         bool IsParallel()
         {
             var pc = new PipeExtend<Duct>(ductA);
-            return pc.IsParallel(ductB);
+            return alignVector != null && pc.IsParallel(ductB);
         }
         bool IsVertical()
         {
             var pc = new PipeExtend<Duct>(ductA);
-            return pc.IsVertical(ductB);
+            return alignVector != null && pc.IsVertical(ductB);
         }
 
         void GetClossConnetor()
@@ -226,7 +226,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             var newp = Conb.Origin + heightVector * (-Conb.Height / 2);
             var p = new LineExtend(l);
             var pc2 = p.GetProject(newp);
-            var v = (pc2 - newp).Normalize();
+            var v = isZero(pc2 - newp) ? XYZ.Zero : (pc2 - newp).Normalize();
 
             // A zero result means B's point already lies on the line within 0.0001.
             if (isZero(v))
@@ -262,7 +262,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             var newp = Conb.Origin + heightVector * (Conb.Height / 2);
             var p = new LineExtend(l);
             var pc2 = p.GetProject(newp);
-            var v = (pc2 - newp).Normalize();
+            var v = isZero(pc2 - newp) ? XYZ.Zero : (pc2 - newp).Normalize();
             if (isZero(v))
             {
                 return true;
@@ -281,7 +281,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             var newp = Conb.Origin;
             var p = new LineExtend(l);
             var pc2 = p.GetProject(newp);
-            var v = (pc2 - newp).Normalize();
+            var v = isZero(pc2 - newp) ? XYZ.Zero : (pc2 - newp).Normalize();
             if (isZero(v))
             {
                 return true;
@@ -301,7 +301,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             var newp = Conb.Origin + heightVector * (-Conb.Height / 2);
             var p = new LineExtend(l);
             var pc2 = p.GetProject(newp);
-            var v = (pc2 - newp).Normalize();
+            var v = isZero(pc2 - newp) ? XYZ.Zero : (pc2 - newp).Normalize();
             if (isZero(v))
             {
                 return true;
@@ -318,7 +318,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             var newp = Conb.Origin + heightVector * (Conb.Height / 2);
             var p = new LineExtend(l);
             var pc2 = p.GetProject(newp);
-            var v = (pc2 - newp).Normalize();
+            var v = isZero(pc2 - newp) ? XYZ.Zero : (pc2 - newp).Normalize();
             if (isZero(v))
             {
                 return true;
@@ -337,7 +337,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             var newp = Conb.Origin;
             var p = new LineExtend(l);
             var pc2 = p.GetProject(newp);
-            var v = (pc2 - newp).Normalize();
+            var v = isZero(pc2 - newp) ? XYZ.Zero : (pc2 - newp).Normalize();
 
             if (isZero(v))
             {
@@ -360,7 +360,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             var newp = Conb.Origin + alignVector * (-Conb.Width / 2);
             var p = new LineExtend(l);
             var pc2 = p.GetProject(newp);
-            var v = (pc2 - newp).Normalize();
+            var v = isZero(pc2 - newp) ? XYZ.Zero : (pc2 - newp).Normalize();
             if (isZero(v))
             {
                 return true;
@@ -379,7 +379,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             var newp = Conb.Origin + alignVector * (Conb.Width / 2);
             var p = new LineExtend(l);
             var pc2 = p.GetProject(newp);
-            var v = (pc2 - newp).Normalize();
+            var v = isZero(pc2 - newp) ? XYZ.Zero : (pc2 - newp).Normalize();
             if (isZero(v))
             {
                 return true;
@@ -397,7 +397,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             var newp = Conb.Origin;
             var p = new LineExtend(l);
             var pc2 = p.GetProject(newp);
-            var v = (pc2 - newp).Normalize();
+            var v = isZero(pc2 - newp) ? XYZ.Zero : (pc2 - newp).Normalize();
 
             if (isZero(v))
             {
