@@ -112,6 +112,11 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                     connMSG = $"根据相互射线集合无法判定交叉点";
                     return rsultFittingins;
                 }
+                // SubTransaction needs an open outer Transaction on the document. Everything from
+                // here on, the splits included, is rolled back by the finally block unless Commit
+                // is reached.
+                su = new SubTransaction(document);
+                su.Start();
                 RotateFamilyHelp rotateFamilyHelp = new RotateFamilyHelp();
                 var length2 = 0.0;
                 var length3 = 0.0;
@@ -166,8 +171,8 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                     //切割
                     IList<Duct> seList = new List<Duct>();
                     seList = pipe3.Separate(dline3);
-                    length2 = xyzs[0].DistanceTo(RevitToolsHelp.GetElementCurve(seList[1], 0)) + xyzs[0].DistanceTo(RevitToolsHelp.GetElementCurve(seList[1], 1));
-                    length3 = xyzs[1].DistanceTo(RevitToolsHelp.GetElementCurve(seList[1], 0)) + xyzs[1].DistanceTo(RevitToolsHelp.GetElementCurve(seList[1], 1));
+                    length2 = xyzs[2].DistanceTo(RevitToolsHelp.GetElementCurve(seList[1], 0)) + xyzs[2].DistanceTo(RevitToolsHelp.GetElementCurve(seList[1], 1));
+                    length3 = xyzs[3].DistanceTo(RevitToolsHelp.GetElementCurve(seList[1], 0)) + xyzs[3].DistanceTo(RevitToolsHelp.GetElementCurve(seList[1], 1));
                     if (length2 > length3)
                     {
                         //length2越大 第二根管位置越靠前
@@ -206,7 +211,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                     return rsultFittingins;
                 }
                 // With no fitting name, the four ducts are joined by NewSomeConnect without a
-                // cross. No sub-transaction is started, and null is returned even on success.
+                // cross. The splits are committed, and null is returned even on success.
                 if (fittingName == "")
                 {
                     //只保留两通
@@ -216,6 +221,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                     tpipeNameList.Add(pipe3.Piping);
                     tpipeNameList.Add(newpipe3.Piping);
                     NewSomeConnect(tpipeNameList);
+                    su.Commit();
                     return null;
                 }
                 var fmlname = fittingName;
@@ -239,14 +245,8 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                     connMSG = $"{fmlname}族加载错误";
                     return curveInstance;
                 }
-                // The symbol is activated before the sub-transaction starts, then checked again
-                // inside it.
                 fmlSymbol.Activate();
                 ConnectHelper connectHelper = new ConnectHelper();
-                // SubTransaction needs an open outer Transaction on the document. Everything from
-                // here on is rolled back by the finally block unless Commit is reached.
-                su = new SubTransaction(document);
-                su.Start();
                 if (!fmlSymbol.IsActive)
                 {
                     fmlSymbol.Activate();
@@ -503,9 +503,8 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             }
             finally
             {
-                // Rolling back here undoes the fitting, rotations and transitions on any early
-                // return after su.Start. The splits and moves made before su.Start are not part of
-                // this sub-transaction and remain.
+                // Rolling back here undoes the splits, fitting, rotations and transitions on any
+                // early return after su.Start.
                 if (su != null)
                 {
                     var statues = su.GetStatus();
