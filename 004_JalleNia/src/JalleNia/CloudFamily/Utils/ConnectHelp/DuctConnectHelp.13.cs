@@ -127,6 +127,10 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         }
                     }
                 }
+                if (newH2 == null || newV2 == null)
+                {
+                    return false;
+                }
                 // The caller's list is replaced so it holds the piece made by a split rather than
                 // the original duct twice.
                 ducts.Clear();
