@@ -68,6 +68,24 @@ public class ConnectTests
     }
 
     [Fact]
+    public void AnOddDuctLeftOverAfterThePairsIsLeftAsItIs()
+    {
+        // Five picked ducts: the two pairs get their elbows; the fifth has no partner and stays free.
+        Document doc = ModelFrom("duct start=0,0,3000 end=2000,0,3000 width=400 height=200\nduct start=2300,300,3000 end=2300,3000,3000 width=400 height=200\n" +
+            "duct start=0,8000,3000 end=2000,8000,3000 width=400 height=200\nduct start=2300,8300,3000 end=2300,11000,3000 width=400 height=200\n" +
+            "duct start=9000,0,3000 end=9000,3000,3000 width=400 height=200\n");
+        List<Duct> ducts = new FilteredElementCollector(doc).OfClass(typeof(Duct)).Cast<Duct>().OrderBy(d => d.Id.IntegerValue).ToList();
+        using (var t = new Transaction(doc, "connect"))
+        {
+            t.Start();
+            Assert.True(new DuctConnectHelp().NewSomeConnect(ducts));
+            t.Commit();
+        }
+        Assert.Equal(2, new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Count());
+        Assert.All(ducts[4].ConnectorManager.Connectors.Cast<Connector>(), c => Assert.False(c.IsConnected));
+    }
+
+    [Fact]
     public void BranchEndingShortOfTheMainIsJoinedByATeeWhereTheMainIsCut()
     {
         Document doc = ModelFrom("pipe start=0,0,3000 end=5000,0,3000 diameter=100\npipe start=2300,300,3000 end=2300,3000,3000 diameter=50\n");

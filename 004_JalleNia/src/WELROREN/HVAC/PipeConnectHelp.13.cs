@@ -177,9 +177,9 @@ namespace WELROREN.HVAC
 
 
                     IList<Pipe> pipings = new List<Pipe>();
-                    // Entries are taken in pairs (0,1), (2,3) and so on. ls[i + 1] is read for
-                    // each even i, so the list is expected to hold an even number of entries.
-                    for (int i = 0; i < ls.Count; i += 2)
+                    // Entries are taken in pairs (0,1), (2,3) and so on; a last odd entry is left
+                    // as it is.
+                    for (int i = 0; i + 1 < ls.Count; i += 2)
                     {
                         List<FamilySymbol> types = null;
                         if (typesDic != null)

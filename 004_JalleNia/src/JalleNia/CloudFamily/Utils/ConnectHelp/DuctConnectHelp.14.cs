@@ -33,7 +33,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                     // Entries are taken in consecutive pairs, (0,1), (2,3) and so on, so the order
                     // the caller builds decides which ducts are joined. For ducts grouped and
                     // sorted by GroupPipe or FilterPipings, that order is the one they produced.
-                    for (int i = 0; i < cpipings.Count; i += 2)
+                    for (int i = 0; i + 1 < cpipings.Count; i += 2)
                     {
                         PipeExtend<Duct> cpipe = new PipeExtend<Duct>(cpipings[i].Piping);
                         PipeExtend<Duct> pipe = new PipeExtend<Duct>(cpipings[i + 1].Piping);
