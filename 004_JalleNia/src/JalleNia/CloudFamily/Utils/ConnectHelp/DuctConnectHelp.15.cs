@@ -267,7 +267,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                             if (d111.IsIntersection(d222.Piping))
                             {
                                 l.Add(d111.Piping);
-                                l.Add(d333.Piping);
+                                l.Add(d333333.Piping);
                                 l.Add(d222.Piping);
                                 l.Add(d222.Piping);
                                 NewCrossFitting(l);
@@ -346,15 +346,13 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                     }
                     else if (d222.IsPipingOnLine(d333333.Piping))
                     {
-                        // In this branch and the next, the merge test is equal Diameter plus the
-                        // same system, not BeConnected.
-                        if (d222.Piping.Diameter == d333333.Piping.Diameter && d222.GetSystemElementId() == d333333.GetSystemElementId())
+                        if (BeConnected(d222, d333333) && d222.GetSystemElementId() == d333333.GetSystemElementId())
                         {
                             d222.Combine(d333333.Piping);
                             sums++;
 
                         }
-                        if (d111.Piping.Diameter == d333.Piping.Diameter && d111.GetSystemElementId() == d333.GetSystemElementId())
+                        if (BeConnected(d111, d333) && d111.GetSystemElementId() == d333.GetSystemElementId())
                         {
                             d111.Combine(d333.Piping);
                             sums += 2;
@@ -407,13 +405,13 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                     }
                     else if (d333.IsPipingOnLine(d333333.Piping))
                     {
-                        if (d333.Piping.Diameter == d333333.Piping.Diameter && d333.GetSystemElementId() == d333333.GetSystemElementId())
+                        if (BeConnected(d333, d333333) && d333.GetSystemElementId() == d333333.GetSystemElementId())
                         {
                             d333.Combine(d333333.Piping);
                             sums++;
 
                         }
-                        if (d111.Piping.Diameter == d222.Piping.Diameter && d222.GetSystemElementId() == d111.GetSystemElementId())
+                        if (BeConnected(d111, d222) && d222.GetSystemElementId() == d111.GetSystemElementId())
                         {
                             d111.Combine(d222.Piping);
                             sums += 2;
