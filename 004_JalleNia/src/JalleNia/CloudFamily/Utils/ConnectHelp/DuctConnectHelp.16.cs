@@ -444,6 +444,10 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                                     CollectConnectorInfo(ductSharp.Piping, ductSharp.Piping, t1Info.ConnDuct, t2Info.ConnDuct, ref newlyConnDucts, ref ps,
                                         ref motifyInfo, 2);
                                     NewCrossFitting(newlyConnDucts, ps, motifyInfo,ref connMSG);
+                                    if (!string.IsNullOrEmpty(connMSG))
+                                    {
+                                        return false;
+                                    }
                                     result = true;
                                     doc.Regenerate();
                                     connDucts.Add(prepareConnDuct);
@@ -515,7 +519,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                                 if (ductSharp.IsPointOnPipingCurve(t1Info.PointOnDuct, ductSharp.GetDuctWidthOrHeight(0) / 3))
                                 {
                                     fi = doc.Create.NewTakeoffFitting(
-                                        newDuctSharp.GetCloseConnector(t1Info.PointOnDuct, false), newDuctSharp.Piping);
+                                        newDuctSharp.GetCloseConnector(t1Info.PointOnDuct, false), ductSharp.Piping);
                                     if (fi == null)
                                     {
                                         connMSG = "ミ★.sℊSℯℛviℭeuℜ.五四7.cℴⅯミ两个风口不在同一竖直线上，不予连接";
@@ -605,7 +609,10 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         {
                             // Terminal1 is connected alone first. That call refills connDucts, and
                             // the result decides where terminal2 goes.
-                            ConnectVerticalTerminal(terminal1, duct,ref connMSG,  ref connDucts);
+                            if (!ConnectVerticalTerminal(terminal1, duct,ref connMSG,  ref connDucts))
+                            {
+                                return false;
+                            }
                             Duct prepareConnDuct1 = null;
                             // One returned duct is reused. With two, the one whose midpoint is
                             // nearer terminal2's connector wins, and a tie goes to connDucts[0].
@@ -629,7 +636,10 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
 
                             if (prepareConnDuct1 != null)
                             {
-                                ConnectVerticalTerminal(terminal2, prepareConnDuct1, ref connMSG, ref connDucts);
+                                if (!ConnectVerticalTerminal(terminal2, prepareConnDuct1, ref connMSG, ref connDucts))
+                                {
+                                    return false;
+                                }
                             }
                             else
                             {
