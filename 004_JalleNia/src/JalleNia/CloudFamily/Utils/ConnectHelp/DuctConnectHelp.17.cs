@@ -222,10 +222,11 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         case 220:
 
 
-                            // The helper's outcome reaches the caller only through connMSG. result
-                            // keeps its initial true for cases 217 and 220.
+                            // The helper reports its outcome through connMSG, which sets result
+                            // for cases 217 and 220.
                             doc.Delete(createResult.ConnDuct.Id);
                             DuctConnectAirTerminalTakeOff(modiPiping, terminal1, ref connMSG);
+                            result = string.IsNullOrEmpty(connMSG);
                             connDucts.Add(modiPiping);
 
 
@@ -305,7 +306,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                             NewLHWFitting(newPipes, true, FindElementDirection(modiPiping), ref connMSG);
                             doc.Regenerate();
                             connDucts.Add(modiPiping);
-                            result = true;
+                            result = string.IsNullOrEmpty(connMSG);
                             break;
                         case 113:
                         case 100:
@@ -387,9 +388,10 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 }
                 else
                     return false;
-                // Cases that set result to false still reach Commit, so anything created before
-                // the message was set stays in the document.
-                t.Commit();
+                // Cases that set result to false are not committed, so the finally block rolls
+                // back anything created before the message was set.
+                if (result)
+                    t.Commit();
             }
             catch (Exception)
             {
