@@ -130,9 +130,17 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
 
                 {
 
-                    // This call already adds a riser duct to the model, which stays only if the
-                    // sub-transaction commits.
+                    // This call adds a riser duct to the model that is only needed for the check,
+                    // so it is deleted again straight away.
                     conn1 = CheckRelatePosition(duct, terminal1);
+
+                    if (conn1.ConnDuct != null)
+
+                    {
+
+                        doc.Delete(conn1.ConnDuct.Id);
+
+                    }
 
                     if (conn1.PositionType == -1)
 
