@@ -372,7 +372,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             //...根据风管截面形状计算截面积
             if (pipeExtend0.Shape == ConnectorSharp.Round)
             {
-                hArea = Math.PI * hW * hH;
+                hArea = Math.PI * hW * hH / 4;
             }
             else
             {
@@ -380,7 +380,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             }
             if (conn.Shape == ConnectorSharp.Round)
             {
-                cArea = Math.PI * cW1 * cH1;
+                cArea = Math.PI * cW1 * cH1 / 4;
             }
             else
             {
