@@ -653,6 +653,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp {
 
                 doc.Regenerate();
                 st.Commit();
+                flag = true;
                 return flag;
             } catch (Exception e) {
                 flag = false;
