@@ -508,7 +508,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             // directions is zero and gives no rotation axis.
             if (angdu != 0 && angdu != 180)
             {
-                var line = Line.CreateBound(conn.Origin, conn.Origin.Add(wgdir.CrossProduct(dir1).Normalize()));
+                var line = Line.CreateBound(conn.Origin, conn.Origin.Add((-wgdir.CrossProduct(dir1)).Normalize()));
                 ElementTransformUtils.RotateElement(doc, wg.Id, line, ang);
             }
 
