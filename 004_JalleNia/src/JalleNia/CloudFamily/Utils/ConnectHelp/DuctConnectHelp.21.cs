@@ -331,7 +331,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         airTerminalPoints[0],
                         airTerminalPoints[1]
                         );
-                    if (bottom.DistanceTo(top) < hDuct.GetDiameter())
+                    if (bottom.DistanceTo(top) >= hDuct.GetWeightOrDiameter())
                     {
                         connMSG = "风管和空气终端没有相交";
                         return false;
