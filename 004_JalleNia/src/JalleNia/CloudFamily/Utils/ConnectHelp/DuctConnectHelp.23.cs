@@ -232,9 +232,9 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         list2.Add(duct2);
                         text = "";//分流、合流、两侧风管不在同一轴线上
                         pipeExtend = new PipeExtend<Duct>(list2[0]);
-                        list3.Add(RevitToolsHelp.GetElementCurve(list2[0], 0) + RevitToolsHelp.GetElementCurve(list2[0], 1) / 2);
-                        list3.Add(RevitToolsHelp.GetElementCurve(list2[1], 0) + RevitToolsHelp.GetElementCurve(list2[1], 1) / 2);
-                        list3.Add(RevitToolsHelp.GetElementCurve(list2[2], 0) + RevitToolsHelp.GetElementCurve(list2[2], 1) / 2);
+                        list3.Add((RevitToolsHelp.GetElementCurve(list2[0], 0) + RevitToolsHelp.GetElementCurve(list2[0], 1)) / 2);
+                        list3.Add((RevitToolsHelp.GetElementCurve(list2[1], 0) + RevitToolsHelp.GetElementCurve(list2[1], 1)) / 2);
+                        list3.Add((RevitToolsHelp.GetElementCurve(list2[2], 0) + RevitToolsHelp.GetElementCurve(list2[2], 1)) / 2);
                         if (connectorSharpName == RevitToolsHelp.RoundDuctSymbol())
                         {
                             ConnectDuctManage connectDuctManage = new ConnectDuctManage();
@@ -304,9 +304,9 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         list2.Add(ductMove2);
                         text = "";//分流、合流、两侧风管不在同一轴线上
                         pipeExtend = new PipeExtend<Duct>(list2[0]);
-                        list3.Add(RevitToolsHelp.GetElementCurve(list2[0], 0) + RevitToolsHelp.GetElementCurve(list2[0], 1) / 2);
-                        list3.Add(RevitToolsHelp.GetElementCurve(list2[1], 0) + RevitToolsHelp.GetElementCurve(list2[1], 1) / 2);
-                        list3.Add(RevitToolsHelp.GetElementCurve(list2[2], 0) + RevitToolsHelp.GetElementCurve(list2[2], 1) / 2);
+                        list3.Add((RevitToolsHelp.GetElementCurve(list2[0], 0) + RevitToolsHelp.GetElementCurve(list2[0], 1)) / 2);
+                        list3.Add((RevitToolsHelp.GetElementCurve(list2[1], 0) + RevitToolsHelp.GetElementCurve(list2[1], 1)) / 2);
+                        list3.Add((RevitToolsHelp.GetElementCurve(list2[2], 0) + RevitToolsHelp.GetElementCurve(list2[2], 1)) / 2);
                         if (connectorSharpName == RevitToolsHelp.RoundDuctSymbol())
                         {
                             ConnectDuctManage connectDuctManage = new ConnectDuctManage();
