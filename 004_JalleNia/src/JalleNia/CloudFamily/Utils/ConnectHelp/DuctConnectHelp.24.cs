@@ -343,12 +343,12 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         PIPE = new PipeExtend<Duct>(_ducts[0]);
 
                         //获取点
-                        _points.Add(RevitToolsHelp.GetElementCurve(_ducts[0], 0) +
-                            (RevitToolsHelp.GetElementCurve(_ducts[0], 1) / 2));
-                        _points.Add(RevitToolsHelp.GetElementCurve(_ducts[1], 0) +
-                            (RevitToolsHelp.GetElementCurve(_ducts[1], 1) / 2));
-                        _points.Add(RevitToolsHelp.GetElementCurve(_ducts[2], 0) +
-                            (RevitToolsHelp.GetElementCurve(_ducts[2], 1) / 2));
+                        _points.Add((RevitToolsHelp.GetElementCurve(_ducts[0], 0) +
+                            RevitToolsHelp.GetElementCurve(_ducts[0], 1)) / 2);
+                        _points.Add((RevitToolsHelp.GetElementCurve(_ducts[1], 0) +
+                            RevitToolsHelp.GetElementCurve(_ducts[1], 1)) / 2);
+                        _points.Add((RevitToolsHelp.GetElementCurve(_ducts[2], 0) +
+                            RevitToolsHelp.GetElementCurve(_ducts[2], 1)) / 2);
 
                         //连接
                         if (sharpName == "圆风管")
@@ -371,6 +371,10 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         else
                         {
                             throw new Exception("不存在的风管类型");
+                        }
+                        if (!string.IsNullOrEmpty(_errorMsg))
+                        {
+                            throw new Exception(_errorMsg);
                         }
                         PipeExtend<Duct> PIPE2 = new PipeExtend<Duct>(_ducts[1]);
 
@@ -457,12 +461,12 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                             PIPE = new PipeExtend<Duct>(_ducts[0]);
 
                             //获取点
-                            _points.Add(RevitToolsHelp.GetElementCurve(_ducts[0], 0) +
-                                (RevitToolsHelp.GetElementCurve(_ducts[0], 1) / 2));
-                            _points.Add(RevitToolsHelp.GetElementCurve(_ducts[1], 0) +
-                            (RevitToolsHelp.GetElementCurve(_ducts[1], 1) / 2));
-                            _points.Add(RevitToolsHelp.GetElementCurve(_ducts[2], 0) +
-                                (RevitToolsHelp.GetElementCurve(_ducts[2], 1) / 2));
+                            _points.Add((RevitToolsHelp.GetElementCurve(_ducts[0], 0) +
+                                RevitToolsHelp.GetElementCurve(_ducts[0], 1)) / 2);
+                            _points.Add((RevitToolsHelp.GetElementCurve(_ducts[1], 0) +
+                            RevitToolsHelp.GetElementCurve(_ducts[1], 1)) / 2);
+                            _points.Add((RevitToolsHelp.GetElementCurve(_ducts[2], 0) +
+                                RevitToolsHelp.GetElementCurve(_ducts[2], 1)) / 2);
 
                             //连接
                             if (sharpName == "圆风管")
@@ -485,6 +489,10 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                             else
                             {
                                 throw new Exception("不存在的风管类型");
+                            }
+                            if (!string.IsNullOrEmpty(_errorMsg))
+                            {
+                                throw new Exception(_errorMsg);
                             }
                             PipeExtend<Duct> PIPE2 = new PipeExtend<Duct>(_ducts[1]);
                             doc.Regenerate();
@@ -677,12 +685,12 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         PIPE = new PipeExtend<Duct>(_ducts[0]);
 
                         //获取点
-                        _points.Add(RevitToolsHelp.GetElementCurve(_ducts[0], 0) +
-                            (RevitToolsHelp.GetElementCurve(_ducts[0], 1) / 2));
-                        _points.Add(RevitToolsHelp.GetElementCurve(_ducts[1], 0) +
-                            (RevitToolsHelp.GetElementCurve(_ducts[1], 1) / 2));
-                        _points.Add(RevitToolsHelp.GetElementCurve(_ducts[2], 0) +
-                            (RevitToolsHelp.GetElementCurve(_ducts[2], 1) / 2));
+                        _points.Add((RevitToolsHelp.GetElementCurve(_ducts[0], 0) +
+                            RevitToolsHelp.GetElementCurve(_ducts[0], 1)) / 2);
+                        _points.Add((RevitToolsHelp.GetElementCurve(_ducts[1], 0) +
+                            RevitToolsHelp.GetElementCurve(_ducts[1], 1)) / 2);
+                        _points.Add((RevitToolsHelp.GetElementCurve(_ducts[2], 0) +
+                            RevitToolsHelp.GetElementCurve(_ducts[2], 1)) / 2);
 
                         //连接
                         if (sharpName == "圆风管")
@@ -707,6 +715,10 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         else
                         {
                             throw new Exception("不存在的风管类型");
+                        }
+                        if (!string.IsNullOrEmpty(_errorMsg))
+                        {
+                            throw new Exception(_errorMsg);
                         }
                         PipeExtend<Duct> PIPE2 = new PipeExtend<Duct>(_ducts[1]);
 
@@ -810,12 +822,12 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                                 PIPE = new PipeExtend<Duct>(_ducts[0]);
 
                                 //获取点
-                                _points.Add(RevitToolsHelp.GetElementCurve(_ducts[0], 0) +
-                                    (RevitToolsHelp.GetElementCurve(_ducts[0], 1) / 2));
-                                _points.Add(RevitToolsHelp.GetElementCurve(_ducts[1], 0) +
-                                    (RevitToolsHelp.GetElementCurve(_ducts[1], 1) / 2));
-                                _points.Add(RevitToolsHelp.GetElementCurve(_ducts[2], 0) +
-                                    (RevitToolsHelp.GetElementCurve(_ducts[2], 1) / 2));
+                                _points.Add((RevitToolsHelp.GetElementCurve(_ducts[0], 0) +
+                                    RevitToolsHelp.GetElementCurve(_ducts[0], 1)) / 2);
+                                _points.Add((RevitToolsHelp.GetElementCurve(_ducts[1], 0) +
+                                    RevitToolsHelp.GetElementCurve(_ducts[1], 1)) / 2);
+                                _points.Add((RevitToolsHelp.GetElementCurve(_ducts[2], 0) +
+                                    RevitToolsHelp.GetElementCurve(_ducts[2], 1)) / 2);
 
                                 //连接
                                 if (sharpName == "圆风管")
@@ -841,6 +853,10 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                                 else
                                 {
                                     throw new Exception("不存在的风管类型");
+                                }
+                                if (!string.IsNullOrEmpty(_errorMsg))
+                                {
+                                    throw new Exception(_errorMsg);
                                 }
                                 PipeExtend<Duct> PIPE2 = new PipeExtend<Duct>(_ducts[1]);
                                 doc.Regenerate();
