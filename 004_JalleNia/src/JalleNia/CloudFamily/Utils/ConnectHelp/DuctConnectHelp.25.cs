@@ -213,7 +213,10 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 // The work is committed only after every fitting is placed. The finally block
                 // rolls back anything not committed, so a thrown exception leaves no partial
                 // branch.
-                trans.Commit();
+                if (connectOk)
+                {
+                    trans.Commit();
+                }
 
                 return connectOk;
             }
