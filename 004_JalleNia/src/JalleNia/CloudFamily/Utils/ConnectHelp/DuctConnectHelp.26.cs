@@ -443,24 +443,24 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                             {
                                 ducts.Add(ducts1[0]);
                                 entDuctV1 = new PipeExtend<Duct>(ducts1[0]);
-                                points.Add(RevitToolsHelp.GetElementCurve(ducts1[0], 0) + RevitToolsHelp.GetElementCurve(ducts1[0], 1) / 2);
+                                points.Add((RevitToolsHelp.GetElementCurve(ducts1[0], 0) + RevitToolsHelp.GetElementCurve(ducts1[0], 1)) / 2);
                                 ducts.Add(ducts1[1]);
                                 originDuct = new PipeExtend<Duct>(ducts1[1]);
-                                points.Add(RevitToolsHelp.GetElementCurve(ducts1[1], 0) + RevitToolsHelp.GetElementCurve(ducts1[1], 1) / 2);
+                                points.Add((RevitToolsHelp.GetElementCurve(ducts1[1], 0) + RevitToolsHelp.GetElementCurve(ducts1[1], 1)) / 2);
                             }
                             else
                             {
                                 ducts.Add(ducts1[1]);
                                 entDuctV1 = new PipeExtend<Duct>(ducts1[1]);
-                                points.Add(RevitToolsHelp.GetElementCurve(ducts1[1], 0) + RevitToolsHelp.GetElementCurve(ducts1[1], 1) / 2);
+                                points.Add((RevitToolsHelp.GetElementCurve(ducts1[1], 0) + RevitToolsHelp.GetElementCurve(ducts1[1], 1)) / 2);
                                 ducts.Add(ducts1[0]);
                                 originDuct = new PipeExtend<Duct>(ducts1[0]);
-                                points.Add(RevitToolsHelp.GetElementCurve(ducts1[0], 0) + RevitToolsHelp.GetElementCurve(ducts1[0], 1) / 2);
+                                points.Add((RevitToolsHelp.GetElementCurve(ducts1[0], 0) + RevitToolsHelp.GetElementCurve(ducts1[0], 1)) / 2);
                             }
                             ducts.Add(entDuct2.Piping);
-                            points.Add(RevitToolsHelp.GetElementCurve(entDuct2.Piping, 0) + RevitToolsHelp.GetElementCurve(entDuct2.Piping, 1) / 2);
+                            points.Add((RevitToolsHelp.GetElementCurve(entDuct2.Piping, 0) + RevitToolsHelp.GetElementCurve(entDuct2.Piping, 1)) / 2);
                             ducts.Add(entDuct5.Piping);
-                            points.Add(RevitToolsHelp.GetElementCurve(entDuct5.Piping, 0) + RevitToolsHelp.GetElementCurve(entDuct5.Piping, 1) / 2);
+                            points.Add((RevitToolsHelp.GetElementCurve(entDuct5.Piping, 0) + RevitToolsHelp.GetElementCurve(entDuct5.Piping, 1)) / 2);
                             //为十字四通指定族
                             fittingType = "";
                             // A round duct gets a cross from ConnectDuctsByFitting using
@@ -497,11 +497,11 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                             ducts = new List<Duct>();
                             points = new List<XYZ>();
                             ducts.Add(entDuctV1.Piping);
-                            points.Add(RevitToolsHelp.GetElementCurve(entDuctV1.Piping, 0) + RevitToolsHelp.GetElementCurve(entDuctV1.Piping, 1) / 2);
+                            points.Add((RevitToolsHelp.GetElementCurve(entDuctV1.Piping, 0) + RevitToolsHelp.GetElementCurve(entDuctV1.Piping, 1)) / 2);
                             ducts.Add(entDuct2.Piping);
-                            points.Add(RevitToolsHelp.GetElementCurve(entDuct2.Piping, 0) + RevitToolsHelp.GetElementCurve(entDuct2.Piping, 1) / 2);
+                            points.Add((RevitToolsHelp.GetElementCurve(entDuct2.Piping, 0) + RevitToolsHelp.GetElementCurve(entDuct2.Piping, 1)) / 2);
                             ducts.Add(entDuct5.Piping);
-                            points.Add(RevitToolsHelp.GetElementCurve(entDuct5.Piping, 0) + RevitToolsHelp.GetElementCurve(entDuct5.Piping, 1) / 2);
+                            points.Add((RevitToolsHelp.GetElementCurve(entDuct5.Piping, 0) + RevitToolsHelp.GetElementCurve(entDuct5.Piping, 1)) / 2);
                             ConnectDuctManage connect = new ConnectDuctManage();
                             fittingType = ConnectDuctsName.FittingYShapeTee;
                             // The round Y-tee is given a fixed last argument of 0, not alignType.
@@ -513,11 +513,11 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                             ducts = new List<Duct>();
                             points = new List<XYZ>();
                             ducts.Add(entDuct2.Piping);
-                            points.Add(RevitToolsHelp.GetElementCurve(entDuct2.Piping, 0) + RevitToolsHelp.GetElementCurve(entDuct2.Piping, 1) / 2);
+                            points.Add((RevitToolsHelp.GetElementCurve(entDuct2.Piping, 0) + RevitToolsHelp.GetElementCurve(entDuct2.Piping, 1)) / 2);
                             ducts.Add(entDuct5.Piping);
-                            points.Add(RevitToolsHelp.GetElementCurve(entDuct5.Piping, 0) + RevitToolsHelp.GetElementCurve(entDuct5.Piping, 1) / 2);
+                            points.Add((RevitToolsHelp.GetElementCurve(entDuct5.Piping, 0) + RevitToolsHelp.GetElementCurve(entDuct5.Piping, 1)) / 2);
                             ducts.Add(entDuctV1.Piping);
-                            points.Add(RevitToolsHelp.GetElementCurve(entDuctV1.Piping, 0) + RevitToolsHelp.GetElementCurve(entDuctV1.Piping, 1) / 2);
+                            points.Add((RevitToolsHelp.GetElementCurve(entDuctV1.Piping, 0) + RevitToolsHelp.GetElementCurve(entDuctV1.Piping, 1)) / 2);
                             fittingType = MepTypeName.Fitting_Tee;
                             NewTeeFittingT(ducts, points, fittingType, ref fittingShape);
                         }
