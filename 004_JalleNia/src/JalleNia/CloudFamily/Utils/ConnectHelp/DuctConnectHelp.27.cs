@@ -32,12 +32,12 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 ElementClassFilter elementClassFilter = new ElementClassFilter(typeof(Autodesk.Revit.DB.Mechanical.DuctType));
                 FilteredElementCollector source = new FilteredElementCollector(document);
                 FilteredElementCollector source2 = source.WherePasses(elementClassFilter);
-                // The first type whose family and type name matches the filter replaces the source
+                // The first round type whose family and type name passes the filter replaces the source
                 // type. If none matches, the new duct keeps srcDuct's type.
                 foreach (Autodesk.Revit.DB.Mechanical.DuctType ductType in source2)
                 {
                     string text = ductType.FamilyName + "--" + ductType.Name;
-                    if (text.Contains("矩形风管"))
+                    if (ductType.Shape == ConnectorProfileType.Round)
                     {
                         bool flag = text.Contains("非标");
                         if (!flag)
