@@ -156,28 +156,28 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         {
                             ducts1.Add(ducts2[0]);
                             pipeExtend1 = new PipeExtend<Autodesk.Revit.DB.Mechanical.Duct>(ducts2[0]);
-                            XYZ3.Add(RevitToolsHelp.GetElementCurve(ducts2[0], 0) + RevitToolsHelp.GetElementCurve(ducts2[0], 1) / 2);
+                            XYZ3.Add((RevitToolsHelp.GetElementCurve(ducts2[0], 0) + RevitToolsHelp.GetElementCurve(ducts2[0], 1)) / 2);
 
                             ducts1.Add(ducts2[1]);
                             pipeExtend4 = new PipeExtend<Autodesk.Revit.DB.Mechanical.Duct>(ducts2[1]);
-                            XYZ3.Add(RevitToolsHelp.GetElementCurve(ducts2[1], 0) + RevitToolsHelp.GetElementCurve(ducts2[1], 1) / 2);
+                            XYZ3.Add((RevitToolsHelp.GetElementCurve(ducts2[1], 0) + RevitToolsHelp.GetElementCurve(ducts2[1], 1)) / 2);
                         }
                         else
                         {
                             ducts1.Add(ducts2[1]);
                             pipeExtend1 = new PipeExtend<Autodesk.Revit.DB.Mechanical.Duct>(ducts2[1]);
-                            XYZ3.Add(RevitToolsHelp.GetElementCurve(ducts2[1], 0) + RevitToolsHelp.GetElementCurve(ducts2[1], 1) / 2);
+                            XYZ3.Add((RevitToolsHelp.GetElementCurve(ducts2[1], 0) + RevitToolsHelp.GetElementCurve(ducts2[1], 1)) / 2);
 
                             ducts1.Add(ducts2[0]);
                             pipeExtend4 = new PipeExtend<Autodesk.Revit.DB.Mechanical.Duct>(ducts2[0]);
-                            XYZ3.Add(RevitToolsHelp.GetElementCurve(ducts2[0], 0) + RevitToolsHelp.GetElementCurve(ducts2[0], 1) / 2);
+                            XYZ3.Add((RevitToolsHelp.GetElementCurve(ducts2[0], 0) + RevitToolsHelp.GetElementCurve(ducts2[0], 1)) / 2);
                         }
                         // ducts1 and XYZ3 must stay aligned index for index. XYZ3[i] is the point
                         // passed for ducts1[i].
                         ducts1.Add(duct1);
-                        XYZ3.Add(RevitToolsHelp.GetElementCurve(duct1, 0) + RevitToolsHelp.GetElementCurve(duct1, 1) / 2);
+                        XYZ3.Add((RevitToolsHelp.GetElementCurve(duct1, 0) + RevitToolsHelp.GetElementCurve(duct1, 1)) / 2);
                         ducts1.Add(duct2);
-                        XYZ3.Add(RevitToolsHelp.GetElementCurve(duct2, 0) + RevitToolsHelp.GetElementCurve(duct2, 1) / 2);
+                        XYZ3.Add((RevitToolsHelp.GetElementCurve(duct2, 0) + RevitToolsHelp.GetElementCurve(duct2, 1)) / 2);
 
                         deleteEle = new List<string>();
                         // The fitting depends on the main duct's profile. Rectangular ducts get a
@@ -194,6 +194,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                             deleteEle.Add(RoundConnectorHelp.PipeRoundSuperTee());
                             deleteEle.Add(RoundConnectorHelp.PipeRoundTeeP());
                             deleteEle.Add(RoundConnectorHelp.PipeRoundCross());
+                            connectType = RoundConnectorHelp.Round_SuperTee();
                             NewCrossFitting(ducts1, XYZ3, connectType, ref strCrossId);
                         }
                         else
@@ -328,26 +329,26 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                                     {
                                         ducts1.Add(collection1[0]);
                                         pipeExtend1 = new PipeExtend<Autodesk.Revit.DB.Mechanical.Duct>(collection1[0]);
-                                        XYZ3.Add(RevitToolsHelp.GetElementCurve(collection1[0], 0) + RevitToolsHelp.GetElementCurve(collection1[0], 1) / 2);
+                                        XYZ3.Add((RevitToolsHelp.GetElementCurve(collection1[0], 0) + RevitToolsHelp.GetElementCurve(collection1[0], 1)) / 2);
 
                                         ducts1.Add(collection1[1]);
                                         pipeExtend6 = new PipeExtend<Autodesk.Revit.DB.Mechanical.Duct>(collection1[1]);
-                                        XYZ3.Add(RevitToolsHelp.GetElementCurve(collection1[1], 0) + RevitToolsHelp.GetElementCurve(collection1[1], 1) / 2);
+                                        XYZ3.Add((RevitToolsHelp.GetElementCurve(collection1[1], 0) + RevitToolsHelp.GetElementCurve(collection1[1], 1)) / 2);
                                     }
                                     else
                                     {
                                         ducts1.Add(collection1[1]);
                                         pipeExtend1 = new PipeExtend<Autodesk.Revit.DB.Mechanical.Duct>(collection1[1]);
-                                        XYZ3.Add(RevitToolsHelp.GetElementCurve(collection1[1], 0) + RevitToolsHelp.GetElementCurve(collection1[1], 1) / 2);
+                                        XYZ3.Add((RevitToolsHelp.GetElementCurve(collection1[1], 0) + RevitToolsHelp.GetElementCurve(collection1[1], 1)) / 2);
 
                                         ducts1.Add(collection1[0]);
                                         pipeExtend6 = new PipeExtend<Autodesk.Revit.DB.Mechanical.Duct>(collection1[0]);
-                                        XYZ3.Add(RevitToolsHelp.GetElementCurve(collection1[0], 0) + RevitToolsHelp.GetElementCurve(collection1[0], 1) / 2);
+                                        XYZ3.Add((RevitToolsHelp.GetElementCurve(collection1[0], 0) + RevitToolsHelp.GetElementCurve(collection1[0], 1)) / 2);
                                     }
                                     ducts1.Add(pipeExtend3.Piping);
-                                    XYZ3.Add(RevitToolsHelp.GetElementCurve(pipeExtend3.Piping, 0) + RevitToolsHelp.GetElementCurve(pipeExtend3.Piping, 1) / 2);
+                                    XYZ3.Add((RevitToolsHelp.GetElementCurve(pipeExtend3.Piping, 0) + RevitToolsHelp.GetElementCurve(pipeExtend3.Piping, 1)) / 2);
                                     ducts1.Add(pipeExtend5.Piping);
-                                    XYZ3.Add(RevitToolsHelp.GetElementCurve(pipeExtend5.Piping, 0) + RevitToolsHelp.GetElementCurve(pipeExtend5.Piping, 1) / 2);
+                                    XYZ3.Add((RevitToolsHelp.GetElementCurve(pipeExtend5.Piping, 0) + RevitToolsHelp.GetElementCurve(pipeExtend5.Piping, 1)) / 2);
 
                                     deleteEle = new List<string>();
                                     if (sharpName == RevitToolsHelp.RectDuctSymbol())
@@ -391,11 +392,11 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                                     ducts1 = new List<Autodesk.Revit.DB.Mechanical.Duct>();
                                     XYZ3 = new List<XYZ>();
                                     ducts1.Add(pipeExtend1.Piping);
-                                    XYZ3.Add(RevitToolsHelp.GetElementCurve(pipeExtend1.Piping, 0) + RevitToolsHelp.GetElementCurve(pipeExtend1.Piping, 1) / 2);
+                                    XYZ3.Add((RevitToolsHelp.GetElementCurve(pipeExtend1.Piping, 0) + RevitToolsHelp.GetElementCurve(pipeExtend1.Piping, 1)) / 2);
                                     ducts1.Add(pipeExtend3.Piping);
-                                    XYZ3.Add(RevitToolsHelp.GetElementCurve(pipeExtend3.Piping, 0) + RevitToolsHelp.GetElementCurve(pipeExtend3.Piping, 1) / 2);
+                                    XYZ3.Add((RevitToolsHelp.GetElementCurve(pipeExtend3.Piping, 0) + RevitToolsHelp.GetElementCurve(pipeExtend3.Piping, 1)) / 2);
                                     ducts1.Add(pipeExtend5.Piping);
-                                    XYZ3.Add(RevitToolsHelp.GetElementCurve(pipeExtend5.Piping, 0) + RevitToolsHelp.GetElementCurve(pipeExtend5.Piping, 1) / 2);
+                                    XYZ3.Add((RevitToolsHelp.GetElementCurve(pipeExtend5.Piping, 0) + RevitToolsHelp.GetElementCurve(pipeExtend5.Piping, 1)) / 2);
 
                                     ConnectDuctManage connectDuct = new ConnectDuctManage();
                                     connectType = RectangleConnectorHelp.RectCross();
@@ -406,11 +407,11 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                                     ducts1 = new List<Autodesk.Revit.DB.Mechanical.Duct>();
                                     XYZ3 = new List<XYZ>();
                                     ducts1.Add(pipeExtend3.Piping);
-                                    XYZ3.Add(RevitToolsHelp.GetElementCurve(pipeExtend3.Piping, 0) + RevitToolsHelp.GetElementCurve(pipeExtend3.Piping, 1) / 2);
+                                    XYZ3.Add((RevitToolsHelp.GetElementCurve(pipeExtend3.Piping, 0) + RevitToolsHelp.GetElementCurve(pipeExtend3.Piping, 1)) / 2);
                                     ducts1.Add(pipeExtend5.Piping);
-                                    XYZ3.Add(RevitToolsHelp.GetElementCurve(pipeExtend5.Piping, 0) + RevitToolsHelp.GetElementCurve(pipeExtend5.Piping, 1) / 2);
+                                    XYZ3.Add((RevitToolsHelp.GetElementCurve(pipeExtend5.Piping, 0) + RevitToolsHelp.GetElementCurve(pipeExtend5.Piping, 1)) / 2);
                                     ducts1.Add(pipeExtend1.Piping);
-                                    XYZ3.Add(RevitToolsHelp.GetElementCurve(pipeExtend1.Piping, 0) + RevitToolsHelp.GetElementCurve(pipeExtend1.Piping, 1) / 2);
+                                    XYZ3.Add((RevitToolsHelp.GetElementCurve(pipeExtend1.Piping, 0) + RevitToolsHelp.GetElementCurve(pipeExtend1.Piping, 1)) / 2);
                                     connectType = RoundConnectorHelp.Round_Tee();
                                     NewTeeFittingT(ducts1, XYZ3, connectType, ref strCrossId);//t型交叉
                                 }
