@@ -217,14 +217,14 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                     }
 
                 }
-                if (!isExist)
+                if (!isExist && !connector2.IsConnected)
                 {
                     otherConnectors.Add(connector2);
                 }
             }
 
-            // Second pass over unmatched connectors. It has no system-type check, and the
-            // different-shape branch does not test whether the connector is already connected.
+            // Second pass over unmatched connectors that are still free. It has no system-type
+            // check.
             foreach (Connector connector in otherConnectors)
             {
                 XYZ origin = connector.Origin;
