@@ -63,7 +63,7 @@ public partial class DuctConnectHelp
         }
         else if (4 == ducts.Count)
         {
-            PipeExtend<Duct> d4 = new PipeExtend<Duct>(ducts[3]);
+            PipeExtend<Duct> d4 = new PipeExtend<Duct>(ducts[3], xyzs[3]);
 
             // Unlike the three-duct case, only ducts on one line count here; parallel ones do not.
             if (d1.IsPipingOnLine(d2.Piping))
@@ -229,9 +229,6 @@ public partial class DuctConnectHelp
         }
         finally
         {
-            // The temporary instance is removed on every path, including after a failure.
-            if (tempFi is not null) doc.Delete(tempFi.Id);
-
             if (tran is not null)
             {
                 var status = tran.GetStatus();
@@ -240,6 +237,9 @@ public partial class DuctConnectHelp
                     tran.RollBack();
                 }
             }
+
+            // The temporary instance is removed on every path, including after a failure.
+            if (tempFi is not null) doc.Delete(tempFi.Id);
         }
     }
 
