@@ -204,7 +204,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 var par3 = newFitting.GetParameter("OutletSize");
 
                 var pipePar1 = d1.Piping.GetParameter(BuiltInParameter.RBS_CURVE_WIDTH_PARAM);
-                var pipePar3 = d3.Piping.GetParameter(BuiltInParameter.RBS_CURVE_WIDTH_PARAM);
+                var pipePar3 = d3.Piping.GetParameter(BuiltInParameter.RBS_CURVE_WIDTH_PARAM) ?? d3.Piping.GetParameter(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM);
                 double size1 = 0, size2 = 0;
 
                 if (pipePar1 != null)
@@ -221,7 +221,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 {
                     // Computed as size2 minus half the branch width. With a first width of 1.0 and
                     // a branch width of 0.6, this is 1.0 - 0.3 = 0.7. Directions 0 and 2 read the
-                    // branch width, so it must exist.
+                    // branch width, or the diameter of a round branch.
                     par2.Set(size2 - pipePar3.AsDouble() / 2);
                 }
                 else if (connDirection == 1)
