@@ -139,6 +139,9 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                             return returnInstance;
                         }
                         IList<Duct> separateElements = new List<Duct>();
+                        // The split is made inside the sub-transaction so a later rejection undoes it.
+                        subTran = new SubTransaction(docee);
+                        subTran.Start();
                         separateElements = pipeExtend_Start2.Separate(dLineP_S);
                         // v1 and v2 add the distances from each pick to both ends of segment 1.
                         // Example: the segment ends at 0 and 10 along the axis, pick 0 is at -5
@@ -254,8 +257,11 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
 
                     // Every return from here until the commit leaves the sub-transaction open, so
                     // the finally block rolls it back.
-                    subTran = new SubTransaction(docee);
-                    subTran.Start();
+                    if (subTran == null)
+                    {
+                        subTran = new SubTransaction(docee);
+                        subTran.Start();
+                    }
                     rotateFamilyHelp = new RotateFamilyHelp();
                     // Revit requires a symbol to be activated before an instance of it can be
                     // placed.

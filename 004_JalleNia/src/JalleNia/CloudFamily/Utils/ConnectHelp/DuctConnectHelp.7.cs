@@ -112,6 +112,9 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         return inssym;
                     }
                     IList<Duct> des = new List<Duct>();
+                    // The split is made inside the sub-transaction so a later rejection undoes it.
+                    sta = new SubTransaction(doc);
+                    sta.Start();
                     // The split yields two ducts. des[1] becomes the run duct pe and des[0] stays
                     // as duct 3, both keyed to duct 2's picked point.
                     des = ductExtend3.Separate(fitp);
@@ -164,10 +167,13 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 ConnectHelper cth = new ConnectHelper();
                 
                 //开启子事务
-                sta = new SubTransaction(doc);
-                // Every model change after this is rolled back in finally unless the commit below
-                // is reached, including on each early return.
-                sta.Start();
+                if (sta == null)
+                {
+                    sta = new SubTransaction(doc);
+                    // Every model change after this is rolled back in finally unless the commit below
+                    // is reached, including on each early return.
+                    sta.Start();
+                }
                 RotateFamilyHelp rh = new RotateFamilyHelp();
                 if (!fs.IsActive)
                 {
@@ -191,6 +197,11 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                     return inssym;
                 }
                 px = CheckFittingConnector(symIns, ductExtend3.Piping, 3, false, false);
+                if (px != 0 && px != 1)
+                {
+                    connMSG = "管道与变径无法连接此错误可忽略";
+                    return inssym;
+                }
 
                 Connector cnMain = cth.GetTeeMainConnector(symIns);
                 Connector cnOut1 = cth.GetTeeOutConnector(symIns, new XYZ(0, -1, 0));
