@@ -217,6 +217,11 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                     return tempFamIns;
                 }
                 errorFlag = CheckFittingConnector(famIns, duct3.Piping, 3, false, false);
+                if (errorFlag != 0 && errorFlag != 1)
+                {
+                    connMSG = "错误13";
+                    return tempFamIns;
+                }
                 Connector famMainConn = connectHelper.GetTeeMainConnector(famIns);
                 Connector famOutConn1 = connectHelper.GetTeeOutConnector(famIns, new XYZ(0, -1, 0));
                 Connector famOutConn2 = connectHelper.GetTeeOutConnector(famIns, new XYZ(0, 1, 0));
