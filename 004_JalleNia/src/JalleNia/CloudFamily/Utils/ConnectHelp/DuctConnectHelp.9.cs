@@ -194,9 +194,9 @@ public partial class DuctConnectHelp
             var diaElevationParam = fitting.GetParameter("60-61");
             var diaSide1Param = fitting.GetParameter("60-60");
             var diaSide0Param = fitting.GetParameter("60-59");
-            var pipeSide1Param = pipeExtend1.Piping.GetParameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
-            var pipeElevationParam = pipeExtend4.Piping.GetParameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
-            var pipeSide0Param = pipeExtend3.Piping.GetParameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
+            var pipeSide1Param = pipeExtend1.Piping.GetParameter(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM);
+            var pipeElevationParam = pipeExtend4.Piping.GetParameter(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM);
+            var pipeSide0Param = pipeExtend3.Piping.GetParameter(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM);
             // If the main diameter parameter is missing, both sizes stay 0 and the fitting
             // parameters are set to 0.
             var pipe1size = 0.0;
