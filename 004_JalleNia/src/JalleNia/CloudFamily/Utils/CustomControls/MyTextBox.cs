@@ -21,7 +21,7 @@ namespace JalleNia.CloudFamily.Utils.CustomControls
         /// <summary>
         /// 匹配整数
         /// </summary>
-        private string regexInt = @"(-)?[0-9].?[0-9]*$";
+        private string regexInt = @"^[-+]?[0-9]*$";
         /// <summary>
         /// 匹配正数
         /// </summary>
@@ -37,7 +37,7 @@ namespace JalleNia.CloudFamily.Utils.CustomControls
         /// <summary>
         /// 匹配负整数
         /// </summary>
-        private string regexIntLessThan =@"^-[1-9]?[0-9].?[0-9]*$";
+        private string regexIntLessThan =@"^-[1-9]?[0-9]*$";
         /// <summary>
         /// 记住上一次有意义的输入值
         /// </summary>
@@ -455,6 +455,7 @@ namespace JalleNia.CloudFamily.Utils.CustomControls
                 }
             }
             base.OnKeyPress(e);
+            isProgramInput = false;
         }
         /// <summary>
         /// 内容改变判断
@@ -462,9 +463,9 @@ namespace JalleNia.CloudFamily.Utils.CustomControls
         /// <param name="e"></param>
         protected override void OnTextChanged(EventArgs e)
         {
-            // OnKeyPress sets this flag when it suppresses a key. The first TextChanged after that
-            // clears the flag, selects all text and returns. Validation and the base handler are
-            // skipped for that one change.
+            // OnKeyPress sets this flag only while it handles a suppressed key and clears it before
+            // returning. A TextChanged raised while it is set clears the flag, selects all text and
+            // returns. Validation and the base handler are skipped for that one change.
             if (isProgramInput)
             {
                 isProgramInput = false;
@@ -480,6 +481,7 @@ namespace JalleNia.CloudFamily.Utils.CustomControls
                     if (Convert.ToDouble(this.Text.Trim()) > int.MaxValue ||
                         Convert.ToDouble(this.Text.Trim()) < -int.MaxValue)
                     {
+                        this.Text = oldRegex;
                         this.SelectAll();
                         return;
                     }
@@ -510,7 +512,14 @@ namespace JalleNia.CloudFamily.Utils.CustomControls
                 }
                 catch (Exception)
                 {
-                    return;
+                    // Empty text or a lone sign or dot is still being typed: it is kept and
+                    // raised, and OnLeave deals with it. Other text that does not parse is left
+                    // to the pattern check below.
+                    if (this.Text.Trim().Trim('+', '-', '.') == "")
+                    {
+                        base.OnTextChanged(e);
+                        return;
+                    }
                 }
 
             }
