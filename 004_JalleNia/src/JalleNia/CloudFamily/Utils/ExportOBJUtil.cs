@@ -88,6 +88,10 @@ namespace JalleNia.CloudFamily.Utils
         internal static string GetDocModelName(Document doc)
         {
             string docModelName = "";
+            if (string.IsNullOrEmpty(doc.PathName))
+            {
+                return doc.Title;
+            }
             string[] docPathList = doc.PathName.Split('\\');
             // Drops the last 4 characters of the file name, which assumes a dot plus a 3-letter
             // extension. For example, C:\Proj\Tower.rvt gives Tower.
