@@ -30,8 +30,9 @@ namespace JalleNia.CloudFamily.Utils.FamilyHelp
 		{
 			Element mainElem = null;
 			// The last FamilyInstance in the list becomes the rotation centre, while every
-			// element, instance or not, is queued for the rotation. Ids add to the field on each
+			// element, instance or not, is queued for the rotation. The field is refilled on each
 			// call.
+			_icElemId.Clear();
 			foreach (Element el in _listElem) {
 				if (el is FamilyInstance) {
 					mainElem = el;
@@ -46,7 +47,7 @@ namespace JalleNia.CloudFamily.Utils.FamilyHelp
 			if (elem is FamilyInstance) {
 				Location location = elem.Location;
 				LocationPoint lp = location as LocationPoint;
-				XYZ pt = lp.Point;
+				XYZ pt = lp != null ? lp.Point : (location as LocationCurve).Curve.Evaluate(0.5, true);
 				
 				// A vertical axis through the instance's point keeps the rotation in plan.
 				line = Line.CreateUnbound(pt,new XYZ(0,0,1));
