@@ -56,8 +56,8 @@ namespace JalleNia.CloudFamily.Utils
             // The type is looked up by name through reflection on the assembly that holds
             // StorageInfo. When the type is absent, fileRes stays null, and any result other than
             // a StorageInfo also leads to null.
-            var aType = typeof(StorageInfo).Assembly.GetType("System.IO.Packaging.StreamInfo");
-            var fileRes = aType?.InvokeMember("PreviewImageStream",
+            var aType = typeof(StorageInfo).Assembly.GetType("System.IO.Packaging.StorageRoot");
+            var fileRes = aType?.InvokeMember("Open",
                 BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.InvokeMethod |
                 BindingFlags.Public | BindingFlags.Static, null, null, new object[]
                 {
@@ -69,9 +69,9 @@ namespace JalleNia.CloudFamily.Utils
                 var storageInfo = fileRes as StorageInfo;
                 foreach (var stream in storageInfo.GetStreams())
                 {
-                    // Only the first stream named exactly "BodyContents", compared with case, is
+                    // Only the first stream named exactly "RevitPreview4.0", compared with case, is
                     // read, and it is read whole.
-                    if (stream.Name.Equals("BodyContents", StringComparison.Ordinal))
+                    if (stream.Name.Equals("RevitPreview4.0", StringComparison.Ordinal))
                     {
                         using (var s = stream.GetStream(FileMode.Open, FileAccess.Read))
                         {
@@ -853,7 +853,8 @@ namespace JalleNia.CloudFamily.Utils
             }
             catch (Exception)
             {
-                return int.Parse(version);
+                int result;
+                return int.TryParse(version, out result) ? result : -1;
             }
         }
 
