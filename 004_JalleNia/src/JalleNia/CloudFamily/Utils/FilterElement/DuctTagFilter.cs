@@ -10,7 +10,7 @@ namespace JalleNia.CloudFamily.Utils.FilterElement
         {
             // Air terminals pass by category and ducts by class. Any element in that category
             // passes, whatever its type.
-            if (elem.Category.Id.IntegerValue == (int)BuiltInCategory.OST_DuctTerminal)
+            if (elem.Category != null && elem.Category.Id.IntegerValue == (int)BuiltInCategory.OST_DuctTerminal)
                 return true;
             else if (elem is Duct)
                 return true;

@@ -10,7 +10,7 @@ namespace JalleNia.CloudFamily.Utils.FilterElement
         {
             // Mechanical equipment passes by category and pipes by class. Any element in that
             // category passes, whatever its type.
-            if (elem.Category.Id.IntegerValue== (int)BuiltInCategory.OST_MechanicalEquipment)
+            if (elem.Category != null && elem.Category.Id.IntegerValue== (int)BuiltInCategory.OST_MechanicalEquipment)
                 return true;
             else if (elem is Pipe)
                 return true;
