@@ -12,6 +12,8 @@ namespace JalleNia.CloudFamily.Utils.FilterElement
         {
             // Structural framing, floors and walls are matched by category alone, so any element
             // in these categories passes.
+            if (elem.Category == null)
+                return false;
             if ((elem.Category.Id.IntegerValue == (int)BuiltInCategory.OST_StructuralFraming) || (elem.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Floors)
                 || (elem.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Walls ) )
             {
