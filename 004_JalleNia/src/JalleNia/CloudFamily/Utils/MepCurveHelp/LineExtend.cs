@@ -390,11 +390,12 @@ namespace JalleNia.CloudFamily.Utils.MepCurveHelp
 
             LineExtend lineExtend = new LineExtend(line);
             XYZ ins = null;
-            // Directions are compared in 3D. When they match, line1's end point stands in for the
-            // intersection, so the result is that end projected onto line1.
+            // Directions are compared in 3D. When they match, or the plan lines do not meet,
+            // line1's end point stands in for the intersection, so the result is that end
+            // projected onto line1.
             if (!line1.Direction.IsAlmostEqualTo(line2.Direction))
             {
-                ins = lineExtend.IntersectionPoint(l, false);
+                ins = lineExtend.IntersectionPoint(l, false) ?? line1.GetEndPoint(1);
             }
             else
             {
