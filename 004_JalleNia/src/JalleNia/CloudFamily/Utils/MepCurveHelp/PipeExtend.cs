@@ -2786,7 +2786,8 @@ namespace JalleNia.CloudFamily.Utils.MepCurveHelp
 
             if (paramResult != null)
             {
-                if (paramResult.Definition.Name == fsName)
+                FamilySymbol fitting = this.Piping.Document.GetElement(paramResult.AsElementId()) as FamilySymbol;
+                if (fitting != null && fitting.Family.Name == fsName)
                 {
                     beCheck = true;
                 }
@@ -2809,7 +2810,7 @@ namespace JalleNia.CloudFamily.Utils.MepCurveHelp
 
             if (paramResult != null)
             {
-                if (paramResult.Definition.Name != "")
+                if (paramResult.AsElementId() == ElementId.InvalidElementId)
                 {
                     beCheck = true;
                 }
@@ -2859,7 +2860,8 @@ namespace JalleNia.CloudFamily.Utils.MepCurveHelp
 
             if (paramResult != null)
             {
-                if (paramResult.Definition.Name == fsName)
+                FamilySymbol fitting = this.Piping.Document.GetElement(paramResult.AsElementId()) as FamilySymbol;
+                if (fitting != null && fitting.Family.Name == fsName)
                 {
                     beCheck = true;
                 }
@@ -2886,7 +2888,7 @@ namespace JalleNia.CloudFamily.Utils.MepCurveHelp
 
             if (paramResult != null)
             {
-                if (paramResult.Definition.Name != "")
+                if (paramResult.AsElementId() == ElementId.InvalidElementId)
                 {
                     beCheck = true;
                 }
@@ -2936,7 +2938,8 @@ namespace JalleNia.CloudFamily.Utils.MepCurveHelp
 
             if (paramResult != null)
             {
-                if (paramResult.Definition.Name == fsName)
+                FamilySymbol fitting = this.Piping.Document.GetElement(paramResult.AsElementId()) as FamilySymbol;
+                if (fitting != null && fitting.Family.Name == fsName)
                 {
                     beCheck = true;
                 }
@@ -2962,7 +2965,7 @@ namespace JalleNia.CloudFamily.Utils.MepCurveHelp
 
             if (paramResult != null)
             {
-                if (paramResult.Definition.Name != "")
+                if (paramResult.AsElementId() == ElementId.InvalidElementId)
                 {
                     beCheck = true;
                 }
@@ -3012,7 +3015,8 @@ namespace JalleNia.CloudFamily.Utils.MepCurveHelp
 
             if (paramResult != null)
             {
-                if (paramResult.Definition.Name == fsName)
+                FamilySymbol fitting = this.Piping.Document.GetElement(paramResult.AsElementId()) as FamilySymbol;
+                if (fitting != null && fitting.Family.Name == fsName)
                 {
                     beCheck = true;
                 }
@@ -3038,7 +3042,7 @@ namespace JalleNia.CloudFamily.Utils.MepCurveHelp
 
             if (paramResult != null)
             {
-                if (paramResult.Definition.Name != "")
+                if (paramResult.AsElementId() == ElementId.InvalidElementId)
                 {
                     beCheck = true;
                 }
@@ -3087,7 +3091,8 @@ namespace JalleNia.CloudFamily.Utils.MepCurveHelp
 
             if (paramResult != null)
             {
-                if (paramResult.Definition.Name == fsName)
+                FamilySymbol fitting = this.Piping.Document.GetElement(paramResult.AsElementId()) as FamilySymbol;
+                if (fitting != null && fitting.Family.Name == fsName)
                 {
                     beCheck = true;
                 }
@@ -3113,7 +3118,7 @@ namespace JalleNia.CloudFamily.Utils.MepCurveHelp
 
             if (paramResult != null)
             {
-                if (paramResult.Definition.Name != "")
+                if (paramResult.AsElementId() == ElementId.InvalidElementId)
                 {
                     beCheck = true;
                 }
