@@ -68,12 +68,12 @@ namespace JalleNia.CloudFamily.Utils
                 // dropped.
                 string[] splitstr = destr.Split(new string[] { Environment.NewLine, "\0" }, StringSplitOptions.RemoveEmptyEntries);
                 string buildLine = splitstr.First(s => s.StartsWith("<Build>"));
-                int endIndex = buildLine.IndexOf("<", 0, StringComparison.Ordinal);
+                int endIndex = buildLine.IndexOf("<", 1, StringComparison.Ordinal);
                 string revitVerion = buildLine.Substring(0, endIndex - 1);
                 revitVerion = revitVerion.Remove(0, 15);
                 if (revitVerion.Contains(";"))
                 {
-                    revitVerion = ";";
+                    revitVerion = revitVerion.Substring(0, revitVerion.IndexOf(";", StringComparison.Ordinal));
                 }
                 if (string.IsNullOrEmpty(revitVerion)) return -1;
                 return int.Parse(revitVerion);
