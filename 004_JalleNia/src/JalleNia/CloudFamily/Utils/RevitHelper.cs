@@ -197,8 +197,8 @@ namespace JalleNia.CloudFamily.Utils
                     List<Element> elements = fec.ToList<Element>();
                     foreach (ViewFamilyType v in elements)
                     {
-                        // The view family type is matched by its exact name.
-                        if ("三维视图".Equals(v.Name))
+                        // The view family type is matched by its exact name or by its 3D view family.
+                        if ("三维视图".Equals(v.Name) || v.ViewFamily == ViewFamily.ThreeDimensional)
                         {
                             // This opens its own transaction, so the method must run with none
                             // open. The view is activated only after the commit.
@@ -724,6 +724,11 @@ namespace JalleNia.CloudFamily.Utils
                     }
                 }
             }
+            else
+            {
+                dChang = realHson.AsDouble();
+                dKuan = realHDiameter_realH.AsDouble();
+            }
             strPara.Add(dChang);
             strPara.Add(dKuan);
             return strPara;
@@ -1052,8 +1057,8 @@ namespace JalleNia.CloudFamily.Utils
                             PlanarFace geomPlanarFace = face as PlanarFace;
                             if (null != geomPlanarFace)
                             {
-                                if (geomPlanarFace.FaceNormal.AngleTo(new XYZ(1, 1, 0)) == 0 ||
-                                   geomPlanarFace.FaceNormal.AngleTo(new XYZ(1, 1, 0)) == Math.PI)
+                                if (geomPlanarFace.FaceNormal.IsAlmostEqualTo(XYZ.BasisZ) ||
+                                   geomPlanarFace.FaceNormal.IsAlmostEqualTo(-XYZ.BasisZ))
                                 {
                                     ceilingFace = face;
                                     // break leaves only the face loop, so a face from a later
