@@ -401,9 +401,8 @@ namespace JalleNia.CloudFamily.RevitAPI
                 else if (tmpEle is Solid)
                 {
                     Solid solid = tmpEle as Solid;
-                    // The foreach casts every face to PlanarFace, so a solid with a curved face
-                    // throws InvalidCastException. GetDuctSurface filters by type instead.
-                    foreach (PlanarFace face in solid.Faces)
+                    // Curved faces are skipped, as GetDuctSurface does.
+                    foreach (PlanarFace face in solid.Faces.OfType<PlanarFace>())
                     {
                         sufaces.Add(face);
                     }
@@ -437,7 +436,7 @@ namespace JalleNia.CloudFamily.RevitAPI
                 else if (item is Solid)
                 {
                     Solid solid = item as Solid;
-                    foreach (PlanarFace face in solid.Faces)
+                    foreach (PlanarFace face in solid.Faces.OfType<PlanarFace>())
                     {
                         sufaces.Add(face);
                     }

@@ -1199,7 +1199,7 @@ namespace JalleNia.CloudFamily.Utils
 
             //剖切面标高
             ElementId viewDepthElementIdPrimary = viewRange.GetLevelId(PlanViewPlane.CutPlane);  //获取视图中的剖切面标高
-            if (viewDepthElementIdPrimary != null && doc.GetElement(id) != null && doc.GetElement(viewDepthElementIdPrimary) is Level)
+            if (viewDepthElementIdPrimary != null && doc.GetElement(viewDepthElementIdPrimary) is Level)
             {
                 Level levelPrimary = (doc.GetElement(viewDepthElementIdPrimary) as Level);
                 cutDepth = levelPrimary.Elevation + viewRange.GetOffset(PlanViewPlane.CutPlane);//得到剖切面的高度。
@@ -2246,9 +2246,10 @@ namespace JalleNia.CloudFamily.Utils
                 else if (geoObject is Solid)
                 {
                     Solid solid = geoObject as Solid;
-                    foreach (PlanarFace face in solid.Faces)
+                    foreach (Face face in solid.Faces)
                     {
-                        lstFaces.Add(face);
+                        if (face is PlanarFace)
+                            lstFaces.Add(face as PlanarFace);
                     }
                 }
             }
@@ -2281,9 +2282,10 @@ namespace JalleNia.CloudFamily.Utils
                 else if (item is Solid)
                 {
                     Solid solid = item as Solid;
-                    foreach (PlanarFace face in solid.Faces)
+                    foreach (Face face in solid.Faces)
                     {
-                        lstFaces.Add(face);
+                        if (face is PlanarFace)
+                            lstFaces.Add(face as PlanarFace);
                     }
                 }
             }

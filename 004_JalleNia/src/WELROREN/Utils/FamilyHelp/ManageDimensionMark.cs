@@ -1511,7 +1511,7 @@ namespace WELROREN.Utils.FamilyHelp
                     {
                         continue;
                     }
-                    foreach (PlanarFace item in (geoObject as Solid).Faces)
+                    foreach (PlanarFace item in (geoObject as Solid).Faces.OfType<PlanarFace>())
                     {
                         XYZ pfn = item.GetFaceFaceNormal();
                         // Only the first face whose normal almost equals the requested normal is
