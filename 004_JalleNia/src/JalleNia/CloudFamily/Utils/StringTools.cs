@@ -45,8 +45,12 @@ namespace JalleNia.CloudFamily.Utils
                     // "3.000", then "3.", then "3". Zeros must go before the point or the point
                     // would stay.
                     string resultFormat = string.Format("f{0}", precision); ////F3保留三位小数
-                    resultStr = dValue.ToString(resultFormat).TrimEnd(splitChars);/////去掉小数点后的0
-                    resultStr = resultStr.TrimEnd(new char[] {perChar});//////去掉小数点
+                    resultStr = dValue.ToString(resultFormat);
+                    if (resultStr.IndexOf(perChar) > 0)
+                    {
+                        resultStr = resultStr.TrimEnd(splitChars);/////去掉小数点后的0
+                        resultStr = resultStr.TrimEnd(new char[] {perChar});//////去掉小数点
+                    }
                 }
 
                 return resultStr;
