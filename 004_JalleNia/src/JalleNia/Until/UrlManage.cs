@@ -97,7 +97,7 @@ namespace JalleNia.Until
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetProductUrl(bool bl)//产品获取
         {
-            string str = string.Format("{0}api/products/GetProductsForFileReduce", GetBaseUrl());
+            string str = string.Format("{0}api/products/GetProductsForFileReduce", bl ? GetBaseUrl() : GetBaseUrlVer());
             return str;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
