@@ -111,4 +111,22 @@ public class ConnectTests
         Assert.Equal(new[] { 0.0, 3000.0, 0.0, 3000.0 }, ducts.SelectMany(d => ((Duct)d).ConnectorManager.Connectors.Cast<Connector>()).Select(c => Math.Round(c.Origin.Y * 304.8, 3)).ToArray());
         Assert.True(((Duct)ducts[1]).ConnectorManager.Lookup(0).Origin.IsAlmostEqualTo(Mm(1000, 0, 3000)));
     }
+
+    [Fact]
+    public void CableTrayTeeThatFailsIsNotReportedAsConnected()
+    {
+        // A main of two trays of two widths and a riser up from their joint: the vertical tee cannot be
+        // made (its family is not in the model), so the connect must not report success.
+        Document doc = ModelFrom("cabletray start=0,0,3000 end=2800,0,3000 width=200 height=100\ncabletray start=3200,0,3000 end=6000,0,3000 width=100 height=100\ncabletray start=3000,0,3300 end=3000,0,6000 width=200 height=100\n");
+        List<Autodesk.Revit.DB.Electrical.CableTray> trays = new FilteredElementCollector(doc).OfClass(typeof(Autodesk.Revit.DB.Electrical.CableTray)).Cast<Autodesk.Revit.DB.Electrical.CableTray>().OrderBy(c => c.Id.IntegerValue).ToList();
+        bool connected = false;
+        using (var t = new Transaction(doc, "connect"))
+        {
+            t.Start();
+            try { connected = new Model.CableTrayConnectHelp().NewSomeConnect(trays); }
+            catch (Exception) { }
+            t.RollBack();
+        }
+        Assert.False(connected);
+    }
 }

@@ -759,13 +759,13 @@ namespace Model
                         {
                             cableTray1 = cableTray1;
                         }
-                        else if(cableTray2.CableTray.Id.IntegerValue != cableTray2.CableTray.Id.IntegerValue && cableTray2.CableTray.Id.IntegerValue != cableTray3.CableTray.Id.IntegerValue)
+                        else if(tempCableTrays[1].Id.IntegerValue != cableTray2.CableTray.Id.IntegerValue && tempCableTrays[1].Id.IntegerValue != cableTray3.CableTray.Id.IntegerValue)
                         {
-                            cableTray1 = cableTray2;
+                            cableTray1 = new CableTrayExtend<CableTray>(tempCableTrays[1]);
                         }
                         else
                         {
-                            cableTray1 = cableTray3;
+                            cableTray1 = new CableTrayExtend<CableTray>(tempCableTrays[2]);
                         }
                         // pos is where cableTray1's end point projects onto cableTray2's line. The
                         // fitting is placed there, and every connector is looked up from it.
@@ -1037,7 +1037,7 @@ namespace Model
 
                                                 if (!PipingIsCommonDefinition(cableTray2, tempCableTray))
                                                 {
-                                                    Transform transform1 = cableTray1.CustomConnectorStart.Connector.CoordinateSystem;
+                                                    Transform transform1 = cableTray2.CustomConnectorStart.Connector.CoordinateSystem;
                                                     Transform transform2 = tempCableTray.CustomConnectorStart.Connector.CoordinateSystem;
                                                     cableTrayV1X = transform1.BasisX;
                                                     cableTrayV1Y = transform1.BasisY;
@@ -1101,7 +1101,7 @@ namespace Model
                                                 cableTray2.Rotate90();
                                             }
 
-                                            if (t2.BasisX.IsAlmostEqualTo(cableTrayV2X) || (t2.BasisX.IsAlmostEqualTo(-cableTrayV2X) && t2.BasisY.IsAlmostEqualTo(cableTrayV2X)) || t2.BasisY.IsAlmostEqualTo(-cableTrayV2X))
+                                            if (t2.BasisX.IsAlmostEqualTo(cableTrayV3Y) || (t2.BasisX.IsAlmostEqualTo(-cableTrayV3Y) && t2.BasisY.IsAlmostEqualTo(cableTrayV2X)) || t2.BasisY.IsAlmostEqualTo(-cableTrayV2X))
                                             {
                                                 tempCableTray.Rotate90();
                                             }
@@ -1277,7 +1277,7 @@ namespace Model
             // Turns the fitting about a vertical axis through its location. Straight tees align
             // the vertical connector's X axis with connector1's X axis, and side tees align it
             // with connector1's Z axis. Straight tees then get a half turn when that connector's Y
-            // axis differs from connector's by any non-zero angle. Other types are not turned.
+            // axis faces against connector's. Other types are not turned.
             Transform t2 = connector1.CoordinateSystem;
             Connector basisZConn = null;
             List<Connector> connList = RevitToolsHelp.GetConduitFittingConnectors(familyInstance);
@@ -1316,7 +1316,7 @@ namespace Model
                     if (item.CoordinateSystem.BasisZ.IsAlmostEqualTo(new XYZ(0, 0, 1)) || item.CoordinateSystem.BasisZ.IsAlmostEqualTo(new XYZ(0, 0, -1)))
                     {
                         angle = item.CoordinateSystem.BasisY.AngleOnPlaneTo(connector.CoordinateSystem.BasisY, XYZ.BasisZ);
-                        if (angle != 0)
+                        if (Math.Abs(angle - Math.PI) < 0.001)
                         {
                             Line rotateLine2 = Line.CreateUnbound((familyInstance.Location as LocationPoint).Point, XYZ.BasisZ);
                             familyInstance.Location.Rotate(rotateLine2, Math.PI);
@@ -2827,14 +2827,14 @@ namespace Model
 
                         if (j == 0)
                         {
-                            // Only this call swallows errors; the matching calls in the other
-                            // branches let them through.
+                            // Errors from this call reach the caller, as in the other branches.
                             try
                             {
                                 NewCrossFitting(cableTrays);
                             }
                             catch (Exception)
                             {
+                                throw;
                             }
                         }
                         else if (1 == j)
@@ -3253,8 +3253,8 @@ namespace Model
         private IList<CableTrayExtend<CableTray>> JudgeCableTray(CableTrayExtend<CableTray> cableTray1, CableTrayExtend<CableTray> cableTray2, CableTrayExtend<CableTray> cableTray3)
         {
             // The first collinear pair found is merged when sizes agree and returned with the
-            // third tray. When sizes differ, a tee is tried, any error from it is dropped, and
-            // null is returned so the caller stops. tempCableTrays is filled before any merge and
+            // third tray. When sizes differ, a tee is tried, any error from it is passed on, and
+            // otherwise null is returned so the caller stops. tempCableTrays is filled before any merge and
             // holds the original three.
             IList<CableTrayExtend<CableTray>> cableTrayCts = new List<CableTrayExtend<CableTray>>();
             IList<CableTray> tempCableTrays = new List<CableTray>();
@@ -3278,6 +3278,7 @@ namespace Model
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                     cableTrayCts = null;
                 }
@@ -3299,6 +3300,7 @@ namespace Model
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                     cableTrayCts = null;
                 }
@@ -3319,6 +3321,7 @@ namespace Model
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                     cableTrayCts = null;
                 }
@@ -3363,8 +3366,8 @@ namespace Model
         {
             // Joins two trays through a new link between the connectors from
             // GetAppropriateConnector, copied from the first tray, with an elbow at each end. If
-            // either elbow fails, the link is deleted, yet the call still commits and returns
-            // true. Other exceptions return false after rollback.
+            // either elbow fails, the link is deleted and the call returns false after rollback,
+            // as do other exceptions.
             bool isSucceed = false;
             CableTray f1 = null;
             SubTransaction subTransaction = null;
@@ -3410,8 +3413,9 @@ namespace Model
                 }
                 catch (Exception)
                 {
-                    // Deleting the link does not stop the commit below.
+                    // The link is deleted and the error passed on, so nothing is committed.
                     doc.Delete(f1.Id);
+                    throw;
                 }
                 isSucceed = true;
 
