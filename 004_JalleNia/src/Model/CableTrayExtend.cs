@@ -1106,8 +1106,8 @@ namespace Model
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ElementId GetSystemElementId()
         {
-            Parameter parameter = cableTray.get_Parameter(BuiltInParameter.RBS_SYSTEM_NAME_PARAM);
-            return parameter.AsElementId();
+            MEPSystem system = cableTray.MEPSystem;
+            return system != null ? system.Id : ElementId.InvalidElementId;
         }
 
         /// <summary>
