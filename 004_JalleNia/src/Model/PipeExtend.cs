@@ -214,6 +214,10 @@ namespace Model
                 {
                     result = (result - stp).Normalize();
                 }
+                else
+                {
+                    result = new XYZ(0, 0, 0);
+                }
             }
             return result;
         }
