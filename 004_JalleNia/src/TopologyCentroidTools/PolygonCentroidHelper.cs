@@ -111,7 +111,7 @@ namespace TopologyCentroidTools
             {
                 return false;
             }
-            HYPointXYZ usePoint = new HYPointXYZ( daInrior.X, daInrior.Y, daInrior.Z, true, 3 );
+            HYPointXYZ usePoint = new HYPointXYZ( daInrior.X, daInrior.Y, daInrior.Z, true, decimalCount );
             findCentroid = usePoint;
             return true;
         }
