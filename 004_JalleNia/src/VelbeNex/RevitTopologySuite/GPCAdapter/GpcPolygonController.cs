@@ -72,9 +72,10 @@ namespace VelbeNex.RevitTopologySuite.GPCAdapter
             {
                 // Internal points follow the external ones, offset by the external count. With 5
                 // external points, the internal points fill slots 5 to 8.
-                for (int i = pts1.Count(); i < iArrSize; i++)
+                int iOffset = p1_ok ? pts1.Count() : 0;
+                for (int i = iOffset; i < iArrSize; i++)
                 {
-                    ptsShow[i] = new PointF(pts2[i - pts1.Count()].X, pts2[i - pts1.Count()].Y);
+                    ptsShow[i] = new PointF(pts2[i - iOffset].X, pts2[i - iOffset].Y);
                 }
             }
             List<List<List<Autodesk.Revit.DB.Curve>>> envCreases = null;
