@@ -80,11 +80,14 @@ namespace WELROREN.HVAC
                 {
                     // Rolling back leaves the document as it was before the load attempt.
                     tran.RollBack();
+                    loadMSG = "族文件载入失败";
                     return null;
                 }
                 // LoadFamily returns a Family rather than a type, so the symbol is looked up again
                 // by name after loading.
                 fs = FamilyHelper.GetFamilySymbol(fsName, doc);
+                if (fs == null)
+                    loadMSG = "族载入后未找到此类型";
                 tran.Commit();
             }
 
