@@ -151,7 +151,7 @@ namespace WELROREN.HVAC
                         }
 
 
-                        var crossName = "正三通";
+                        var crossName = "正四通";
                         ConnectPipeManage set = new ConnectPipeManage();
                         // The symbol is found by exact name. When it is null, the message comes
                         // from GetFamilySymbolByName.
