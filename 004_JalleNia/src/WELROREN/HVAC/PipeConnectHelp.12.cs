@@ -295,11 +295,14 @@ namespace WELROREN.HVAC
                     }
                     // The caller's list is replaced with the four arm pipes so later steps see the
                     // split pieces.
-                    pipes.Clear();
-                    pipes.Add(firstPipe.Piping);
-                    pipes.Add(newSecondPipe.Piping);
-                    pipes.Add(thirdPipe.Piping);
-                    pipes.Add(newFourthPipe.Piping);
+                    if (newSecondPipe != null && newFourthPipe != null)
+                    {
+                        pipes.Clear();
+                        pipes.Add(firstPipe.Piping);
+                        pipes.Add(newSecondPipe.Piping);
+                        pipes.Add(thirdPipe.Piping);
+                        pipes.Add(newFourthPipe.Piping);
+                    }
                 }
                 if (beReginerate)
                 {
