@@ -289,6 +289,11 @@ namespace WELROREN.HVAC
                 {
                     result = connectPipe(ptPs, doc, ref pipes, false, 0d, null);
                 }
+                if (!result)
+                {
+                    errorMSG = "管道没有连接";
+                    return null;
+                }
                 // Returns the list as connectPipe left it through ref, which is not necessarily
                 // the caller's original list.
                 return pipes.ToList<Pipe>();
@@ -375,9 +380,9 @@ namespace WELROREN.HVAC
                 XYZ pt1 = p.StartConnector.Origin;
                 XYZ pt2 = p.EndConnector.Origin;
 
-                if (!lstPts.Contains(pt1))
+                if (!lstPts.Any(pt => pt.IsAlmostEqualTo(pt1)))
                     lstPts.Add(pt1);
-                if (!lstPts.Contains(pt2))
+                if (!lstPts.Any(pt => pt.IsAlmostEqualTo(pt2)))
                     lstPts.Add(pt2);
             }
 
