@@ -616,9 +616,9 @@ namespace WELROREN.HVAC
                     return result;
                 }
 
-                // If b has RBS_OFFSET_PARAM, Radius alone is compared. Otherwise both Width and
+                // If b is round, Radius alone is compared. Otherwise both Width and
                 // Height must match.
-                if (b.Piping.get_Parameter(BuiltInParameter.RBS_OFFSET_PARAM) != null)
+                if (b.StartConnector.Connector.Shape == ConnectorProfileType.Round)
                 {
                     if (b.StartConnector.Connector.Radius == a.StartConnector.Connector.Radius)
                     {
