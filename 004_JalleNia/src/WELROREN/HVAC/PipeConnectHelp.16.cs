@@ -352,7 +352,7 @@ namespace WELROREN.HVAC
                             if (l_1.IsIntersection(l_2.Piping))
                             {
                                 list1.Add(l_1.Piping);
-                                list1.Add(l_3.Piping);
+                                list1.Add(l_4.Piping);
                                 list1.Add(l_2.Piping);
                                 list1.Add(l_2.Piping);
                                 NewCrossFitting(ref list1, true);
