@@ -380,7 +380,10 @@ namespace WELROREN.HVAC
                 }
                 // Any exception reaches the catch before Commit, and the finally then rolls back
                 // every element created here. A null sprinkler connector also ends as false.
-                transaction.Commit();
+                if (connect)
+                {
+                    transaction.Commit();
+                }
                 return connect;
             }
             catch (Exception)
