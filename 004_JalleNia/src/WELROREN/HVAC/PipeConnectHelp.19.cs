@@ -85,7 +85,7 @@ namespace WELROREN.HVAC
                 // A direct cross is used only when both sprinkler lines hit the pipe line at the
                 // same point. If neither hits it, the branches are routed through elbows. Any
                 // other case creates nothing.
-                if (project1 != null && project1.IsAlmostEqualTo(project2))
+                if (project1 != null && project2 != null && project1.IsAlmostEqualTo(project2))
                 {
                     Pipe p1 = RevitToolsHelp.NewPipe(pipe, project1, hcon.Origin);
 
@@ -205,9 +205,12 @@ namespace WELROREN.HVAC
                         }
                     }
                 }
-                // Commit runs on every path that doesn't throw, even when result is false, so
-                // pipes created before a null Separate remain.
-                subTransaction.Commit();
+                // Commit runs only when result is true, so pipes created before a null Separate
+                // are rolled back in the finally block.
+                if (result)
+                {
+                    subTransaction.Commit();
+                }
                 return result;
             }
             catch (Exception ex)
