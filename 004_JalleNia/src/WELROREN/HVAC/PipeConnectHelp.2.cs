@@ -317,7 +317,8 @@ namespace WELROREN.HVAC
                             {
                                 var lineNewPoint = p2 + raise * (upPoint - p2).Normalize();
 
-                                Pipe newPipe = RevitToolsHelp.NewPipe(riserPipe, p1, lineNewPoint);
+                                Pipe newPipe = RevitToolsHelp.NewPipe(mainPipe, p1, lineNewPoint);
+                                newPipe.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM).Set(toMidDiameter);
 
 
                                 var riserPipes = new List<Pipe>();
@@ -479,7 +480,8 @@ namespace WELROREN.HVAC
                             {
                                 var lineNewPoint = p1 + raise * (upPoint - p1).Normalize();
 
-                                Pipe newPipe = RevitToolsHelp.NewPipe(riserPipe, p2, lineNewPoint);
+                                Pipe newPipe = RevitToolsHelp.NewPipe(mainPipe, p2, lineNewPoint);
+                                newPipe.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM).Set(toMidDiameter);
                                 changePipeElbow(pipe);
                                 changePipeElbow(newPipe);
                                 changePipeElbow(riserPipe);
@@ -621,7 +623,8 @@ namespace WELROREN.HVAC
 
 
                                 // 创建新的线段
-                                Pipe newPipe = RevitToolsHelp.NewPipe(riserPipe, p2, lineNewPoint);
+                                Pipe newPipe = RevitToolsHelp.NewPipe(mainPipe, p2, lineNewPoint);
+                                newPipe.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM).Set(toMidDiameter);
 
 
                                 // 判别中管连接主管进行T型连接，还是连接立管
