@@ -203,7 +203,7 @@ namespace WELROREN.HVAC
                 // diameter from both ends, which leaves room for the fitting on each half.
                 if (lineC.IsPointOnLine(intersectionPoint) && lineC.StartPoint.DistanceTo(intersectionPoint) > diaNamterC * 1.5 && lineC.EndPoint.DistanceTo(intersectionPoint) > diaNamterC * 1.5)
                 {
-                    // Only this split case sets result. It becomes whichever half ConnectTwoPipes
+                    // In this split case result becomes whichever half ConnectTwoPipes
                     // returns for sourcePoint.
                     retPipe = pipeExC.Separate(intersectionPoint);
                     rotateFamilyHelp.MovePiping(retPipe[0]);
@@ -226,6 +226,7 @@ namespace WELROREN.HVAC
                     connPipes.Add(pipeExB.Piping);
                     connPipes.Add(pipeExC.Piping);
                     NewTeeFitting(ref connPipes, true);
+                    result = pipeC;
                 }
             }
             else if (distanceii > (diaNamterA + diaNamterC) * 1.5)
@@ -262,6 +263,7 @@ namespace WELROREN.HVAC
                     connPipes.Add(retPipeA);
                     connPipes.Add(pipeExC.Piping);
                     NewElbowFitting(connPipes, true);
+                    result = pipeC;
                     connPipes = new List<Pipe>();
                     connPipes.Add(pipeExA.Piping);
                     connPipes.Add(pipeExB.Piping);
@@ -274,7 +276,7 @@ namespace WELROREN.HVAC
                 result = pipeC;
             }
             // pipeC receives result through ref. In the two tee-only branches no split happens and
-            // result is still null, so the caller's pipeC becomes null there.
+            // result is pipeC itself, so the caller keeps its reference there.
             pipeC = result;
             return result;
         }
@@ -648,7 +650,7 @@ namespace WELROREN.HVAC
                 if (!CurlinePipeEx.IsPointOnCurveLine(intersectionPoint))
                 {
                     Pipe newPipe = RevitToolsHelp.NewPipe(CurPipeEx.Piping, ConnPoint, intersectionPoint);
-                    SetPipeDiameter(branchPipe, diaNamterA);
+                    SetPipeDiameter(newPipe, diaNamterA);
                     doc.Regenerate();
                     connPipes = new List<Pipe>();
                     connPipes.Add(branchPipe);
@@ -686,7 +688,7 @@ namespace WELROREN.HVAC
                 if (!CurlinePipeEx.IsPointOnCurveLine(insertPoint))
                 {
                     Pipe newPipe = RevitToolsHelp.NewPipe(CurPipeEx.Piping, ConnPoint, insertPoint);
-                    SetPipeDiameter(branchPipe, diaNamterA);
+                    SetPipeDiameter(newPipe, diaNamterA);
                     doc.Regenerate();
                     connPipes = new List<Pipe>();
                     connPipes.Add(branchPipe);
