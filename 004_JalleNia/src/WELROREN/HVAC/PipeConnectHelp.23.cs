@@ -105,10 +105,10 @@ namespace WELROREN.HVAC
                     XYZ direction = (PipePoint20 - PipePoint10).Normalize();
                     XYZ pointMid1 = new XYZ();
                     XYZ pointMid2 = new XYZ();
-                    // Both raised points are shifted by the same xd along the direction and by
-                    // offSet in Z.
+                    // The first raised point is shifted by xd along the direction; both are
+                    // raised by offSet in Z, so the raised run ends above the pipe end.
                     pointMid1 = PipePoint10 + direction * xd + offSet * XYZ.BasisZ;
-                    pointMid2 = PipePoint20 + direction * xd + offSet * XYZ.BasisZ;
+                    pointMid2 = PipePoint20 + offSet * XYZ.BasisZ;
                     // Regenerate after each Separate so that the split pieces report their new
                     // location curves before they are read.
                     IList<Pipe> vs9 = ojbs.Separate(PipePoint10);
@@ -120,13 +120,12 @@ namespace WELROREN.HVAC
                     PipeConnectHelp PipeConnectMethod = new WELROREN.HVAC.PipeConnectHelp();
                     Pipe Pipe1 = null;
                     Pipe Pipe2 = null;
-                    // This decides which split piece is kept. It takes the X of each piece's
-                    // midpoint relative to the ramp's start X. A negative product means vs9[0]
-                    // lies on the other side from the raised run, so vs9[0] is kept and vs9[1] is
-                    // deleted. Only X is compared, so a product of zero, as for a pipe running
-                    // along Y, takes the else branch.
-                    double FirstPoint = ((vs9[0].Location as LocationCurve).Curve.GetEndPoint(0).X / 2 + (vs9[0].Location as LocationCurve).Curve.GetEndPoint(1).X / 2) - (pipeFirst.Location as LocationCurve).Curve.GetEndPoint(0).X;
-                    double ThirdPoint = ((pipe2.Location as LocationCurve).Curve.GetEndPoint(0).X / 2 + (pipe2.Location as LocationCurve).Curve.GetEndPoint(1).X / 2) - (pipeFirst.Location as LocationCurve).Curve.GetEndPoint(0).X;
+                    // This decides which split piece is kept. It projects each piece's midpoint,
+                    // taken relative to the ramp's start, onto the ramp direction. A negative
+                    // product means vs9[0] lies on the other side from the raised run, so vs9[0]
+                    // is kept and vs9[1] is deleted. A product of zero takes the else branch.
+                    double FirstPoint = (((vs9[0].Location as LocationCurve).Curve.GetEndPoint(0) + (vs9[0].Location as LocationCurve).Curve.GetEndPoint(1)) * 0.5 - (pipeFirst.Location as LocationCurve).Curve.GetEndPoint(0)).DotProduct(direction);
+                    double ThirdPoint = (((pipe2.Location as LocationCurve).Curve.GetEndPoint(0) + (pipe2.Location as LocationCurve).Curve.GetEndPoint(1)) * 0.5 - (pipeFirst.Location as LocationCurve).Curve.GetEndPoint(0)).DotProduct(direction);
                     if ((FirstPoint * ThirdPoint) < 0)
                     {
                         Pipe1 = vs9[0];
@@ -250,7 +249,7 @@ namespace WELROREN.HVAC
                     XYZ pointMid1 = new XYZ();
                     XYZ pointMid2 = new XYZ();
                     pointMid1 = PipePoint1 + direction * xd + offSet * XYZ.BasisZ;
-                    pointMid2 = PipePoint2 + direction * xd + offSet * XYZ.BasisZ;
+                    pointMid2 = PipePoint2 + offSet * XYZ.BasisZ;
                     IList<Pipe> vs9 = ojbs.Separate(PipePoint1);
                     doc.Regenerate();
                     Pipe pipeFirst = RevitToolsHelp.NewPipe(vs9[0], PipePoint1, pointMid1);
@@ -260,8 +259,8 @@ namespace WELROREN.HVAC
                     PipeConnectHelp PipeConnectMethod = new WELROREN.HVAC.PipeConnectHelp();
                     Pipe Pipe1 = null;
                     Pipe Pipe2 = null;
-                    double FirstPoint = ((vs9[0].Location as LocationCurve).Curve.GetEndPoint(0).X / 2 + (vs9[0].Location as LocationCurve).Curve.GetEndPoint(1).X / 2) - (pipeFirst.Location as LocationCurve).Curve.GetEndPoint(0).X;
-                    double ThirdPoint = ((pipe2.Location as LocationCurve).Curve.GetEndPoint(0).X / 2 + (pipe2.Location as LocationCurve).Curve.GetEndPoint(1).X / 2) - (pipeFirst.Location as LocationCurve).Curve.GetEndPoint(0).X;
+                    double FirstPoint = (((vs9[0].Location as LocationCurve).Curve.GetEndPoint(0) + (vs9[0].Location as LocationCurve).Curve.GetEndPoint(1)) * 0.5 - (pipeFirst.Location as LocationCurve).Curve.GetEndPoint(0)).DotProduct(direction);
+                    double ThirdPoint = (((pipe2.Location as LocationCurve).Curve.GetEndPoint(0) + (pipe2.Location as LocationCurve).Curve.GetEndPoint(1)) * 0.5 - (pipeFirst.Location as LocationCurve).Curve.GetEndPoint(0)).DotProduct(direction);
 
                     if((FirstPoint * ThirdPoint) < 0)
                     {
