@@ -133,7 +133,7 @@ namespace WELROREN.HVAC
                     var newPointOne = new XYZ();
                     var newPointTwo = new XYZ();
                     newPointOne = sameXyz + direction * length + offSet * XYZ.BasisZ;
-                    newPointTwo = diffXyz + direction * length + offSet * XYZ.BasisZ;
+                    newPointTwo = diffXyz + offSet * XYZ.BasisZ;
                     var pipes1 = leftPipe.Separate(sameXyz);
                     // Regenerate so the split pieces have current geometry before new pipes and
                     // elbows read their locations.
@@ -144,13 +144,11 @@ namespace WELROREN.HVAC
                     PipeTypeChangeParaStrSet(pipes1[1], connenctPipe2, doc);
                     var pch = new PipeConnectHelp();
                     Pipe c = null, f = null;
-                    var aSt = (((pipes1[0].Location as LocationCurve).Curve.GetEndPoint(0)).X / 2)
-                        + (((pipes1[0].Location as LocationCurve).Curve.GetEndPoint(1)).X / 2)
-                        - ((connenctPipe1.Location as LocationCurve).Curve.GetEndPoint(0)).X;
-                    var bSt = (((connenctPipe2.Location as LocationCurve).Curve.GetEndPoint(0)).X / 2)
-                        + (((connenctPipe2.Location as LocationCurve).Curve.GetEndPoint(1)).X / 2)
-                        - ((connenctPipe1.Location as LocationCurve).Curve.GetEndPoint(0)).X;
-                    // aSt and bSt compare, along X only, the midpoints of pipes1[0] and of the new
+                    var aSt = (GetPipeMidPoint(pipes1[0])
+                        - (connenctPipe1.Location as LocationCurve).Curve.GetEndPoint(0)).DotProduct(direction);
+                    var bSt = (GetPipeMidPoint(connenctPipe2)
+                        - (connenctPipe1.Location as LocationCurve).Curve.GetEndPoint(0)).DotProduct(direction);
+                    // aSt and bSt compare, along the pipe direction, the midpoints of pipes1[0] and of the new
                     // run against sameXyz. A negative product means they lie on opposite sides, so
                     // pipes1[0] is kept and pipes1[1] is deleted.
                     if (aSt * bSt < 0)
@@ -195,7 +193,7 @@ namespace WELROREN.HVAC
                     var newPointOne = new XYZ();
                     var newPointTwo = new XYZ();
                     newPointOne = sameXyz + direction * length + offSet * XYZ.BasisZ;
-                    newPointTwo = diffXyz + direction * length + offSet * XYZ.BasisZ;
+                    newPointTwo = diffXyz + offSet * XYZ.BasisZ;
                     var pipes2 = leftPipe.Separate(sameXyz);
                     doc.Regenerate();
                     var connenctPipe1 = RevitToolsHelp.NewPipe(pipes2[0], sameXyz, newPointOne);
@@ -204,12 +202,10 @@ namespace WELROREN.HVAC
                     PipeTypeChangeParaStrSet(pipes2[1], connenctPipe2, doc);
                     var pch = new PipeConnectHelp();
                     Pipe c = null, f = null;
-                    var aSt = (((pipes2[0].Location as LocationCurve).Curve.GetEndPoint(0)).X / 2)
-                        + (((pipes2[0].Location as LocationCurve).Curve.GetEndPoint(1)).X / 2)
-                        - ((connenctPipe1.Location as LocationCurve).Curve.GetEndPoint(0)).X;
-                    var bSt = (((connenctPipe2.Location as LocationCurve).Curve.GetEndPoint(0)).X / 2)
-                        + (((connenctPipe2.Location as LocationCurve).Curve.GetEndPoint(1)).X / 2)
-                        - ((connenctPipe1.Location as LocationCurve).Curve.GetEndPoint(0)).X;
+                    var aSt = (GetPipeMidPoint(pipes2[0])
+                        - (connenctPipe1.Location as LocationCurve).Curve.GetEndPoint(0)).DotProduct(direction);
+                    var bSt = (GetPipeMidPoint(connenctPipe2)
+                        - (connenctPipe1.Location as LocationCurve).Curve.GetEndPoint(0)).DotProduct(direction);
                     // Same side test as in the first branch, applied to pipes2.
                     if (aSt * bSt < 0)
                     {
