@@ -71,12 +71,15 @@ public class DetourTests
         Assert.Contains("2000,0,3500 2500,0,4000", Runs(doc));
     }
 
-    [Fact]
-    public void HandDetourTakesThePipeUnderTheDuct()
+    // Down 500 mm between the two picks (projected onto the pipe), on upright legs at 90°. At 22° ("0") the 500 mm
+    // legs need 1238 mm each, more than half the 2000 mm gap: the pipe is redone upright, still going down.
+    [Theory]
+    [InlineData("3")]
+    [InlineData("0")]
+    public void HandDetourTakesThePipeUnderTheDuct(string angle)
     {
-        Document doc = Open("3", "1", "500");
+        Document doc = Open(angle, "1", "500");
         Push(doc, 1002, new XYZ(2000, -500, 0), new XYZ(4000, -500, 0));
-        // Down 500 mm between the two picks (projected onto the pipe), on upright legs at 90°.
         List<string> runs = Runs(doc);
         Assert.Contains("2000,0,3500 2000,0,3000", runs);
         Assert.Contains("4000,0,3500 4000,0,3000", runs);

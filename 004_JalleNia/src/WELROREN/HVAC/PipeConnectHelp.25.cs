@@ -118,7 +118,7 @@ namespace WELROREN.HVAC
                             {
                                 if (bIsSJPY)
                                 {
-                                    xYZ7 = xYZ;
+                                    xYZ7 = xYZ5;
                                 }
                                 else
                                 {
@@ -370,6 +370,7 @@ namespace WELROREN.HVAC
                     Pipe pipe5 = null;
                     XYZ xYZ9 = null;
                     XYZ xYZ10 = null;
+                    double signedDistance = distance;
                     distance = Math.Abs(distance);
                     ElementTransformUtils.MoveElement(document, ((Element)right).Id, xYZ8 * Math.Abs(distance));
                     document.Regenerate();
@@ -394,14 +395,14 @@ namespace WELROREN.HVAC
                     XYZ xYZ12 = start + xYZ8 * Math.Abs(distance);
                     // True when xYZ9 does not lie on the segment from xYZ12 to the midpoint of the
                     // moved middle pipe, for example with a large offset at a shallow angle.
-                    if (xYZ9.DistanceTo(xYZ11) + xYZ12.DistanceTo(xYZ9) > xYZ12.DistanceTo(xYZ11))
+                    if (xYZ9.DistanceTo(xYZ11) + xYZ12.DistanceTo(xYZ9) > xYZ12.DistanceTo(xYZ11) + 1e-06)
                     {
                         subTransaction.RollBack();
                         document.Regenerate();
                         // A rollback discards the splits and the new pipes, so the original pipe
                         // is fetched again by its id. The retry uses a right angle, where xYZ9
                         // equals xYZ12, so this check cannot fire a second time.
-                        return NewPipePIANYI(document.GetElement(id) as Pipe, xyz1, xyz2, distance, 1.5707963267948966, model, false, true);
+                        return NewPipePIANYI(document.GetElement(id) as Pipe, xyz1, xyz2, signedDistance, 1.5707963267948966, model, isDirectSJ, bIsSJPY);
                     }
                     ConnectPipes(pipe2, pipe4, start, start);
                     ConnectPipes(pipe4, right, xYZ9, start);
