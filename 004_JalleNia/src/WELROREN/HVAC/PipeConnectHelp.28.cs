@@ -96,7 +96,7 @@ namespace WELROREN.HVAC
 
                     XYZ xLengthEndXYZ = null;
                     // The raised run heads toward the connector nearer the point that lies off the
-                    // duct, so it extends past that end of the original duct.
+                    // duct and ends above that end of the original duct.
                     if (xyzs[0].DistanceTo(endXYZ) > xyzs[0].DistanceTo(startXYZ))
                     {
                         xLengthEndXYZ = startXYZ;
@@ -109,9 +109,9 @@ namespace WELROREN.HVAC
                     XYZ xLengthCenterPoint = new XYZ();
                     XYZ xLengthEndCenterPoint = new XYZ();
                     xLengthCenterPoint = centerPoint + vec2 * xLength + offSet * XYZ.BasisZ;
-                    // The raised run goes from the slanted segment's top to xLength beyond the
-                    // chosen end, parallel to the original duct and offSet higher.
-                    xLengthEndCenterPoint = xLengthEndXYZ + vec2 * xLength + offSet * XYZ.BasisZ;
+                    // The raised run goes from the slanted segment's top to above the chosen
+                    // end, parallel to the original duct and offSet higher.
+                    xLengthEndCenterPoint = xLengthEndXYZ + offSet * XYZ.BasisZ;
 
                     //在定位点处分割风管
                     IList<Duct> ducts1 = hyDuct.Separate(centerPoint);
@@ -142,18 +142,18 @@ namespace WELROREN.HVAC
                     Duct xIs0Duct = null;
                     Duct xNoIs0Duct = null;
 
-                    // Only X is compared. A negative product means the first piece's midpoint and
-                    // the raised run lie on opposite sides of the slanted segment's start, so
-                    // ducts1[0] is kept and ducts1[1] is deleted. A zero product, for example when
-                    // every point shares one X, keeps ducts1[1] instead.
+                    // Positions are compared along the raised run's direction. A negative product
+                    // means the first piece's midpoint and the raised run lie on opposite sides of
+                    // the slanted segment's start, so ducts1[0] is kept and ducts1[1] is deleted.
+                    // Otherwise ducts1[1] is kept instead.
                     double firstX =
-                        (((LocationCurve)((Duct)ducts1[0]).Location).Curve.GetEndPoint(0).X / 2
-                        + ((LocationCurve)((Duct)ducts1[0]).Location).Curve.GetEndPoint(1).X / 2
-                        - ((LocationCurve)((Duct)interDuct).Location).Curve.GetEndPoint(0).X);
+                        (((LocationCurve)((Duct)ducts1[0]).Location).Curve.GetEndPoint(0) / 2
+                        + ((LocationCurve)((Duct)ducts1[0]).Location).Curve.GetEndPoint(1) / 2
+                        - ((LocationCurve)((Duct)interDuct).Location).Curve.GetEndPoint(0)).DotProduct(vec2);
                     double secondX =
-                        (((LocationCurve)((Duct)interDuct1).Location).Curve.GetEndPoint(0).X / 2
-                        + ((LocationCurve)((Duct)interDuct1).Location).Curve.GetEndPoint(1).X / 2
-                        - ((LocationCurve)((Duct)interDuct).Location).Curve.GetEndPoint(0).X);
+                        (((LocationCurve)((Duct)interDuct1).Location).Curve.GetEndPoint(0) / 2
+                        + ((LocationCurve)((Duct)interDuct1).Location).Curve.GetEndPoint(1) / 2
+                        - ((LocationCurve)((Duct)interDuct).Location).Curve.GetEndPoint(0)).DotProduct(vec2);
 
                     if ((firstX * secondX) < 0)
                     {
@@ -199,7 +199,7 @@ namespace WELROREN.HVAC
                     XYZ xLengthCenterPoint = new XYZ();
                     XYZ xLengthEndCenterPoint = new XYZ();
                     xLengthCenterPoint = centerPoint + vec2 * xLength + offSet * XYZ.BasisZ;
-                    xLengthEndCenterPoint = xLengthEndXYZ + vec2 * xLength + offSet * XYZ.BasisZ;
+                    xLengthEndCenterPoint = xLengthEndXYZ + offSet * XYZ.BasisZ;
 
                     //在定位点处分割风管
                     IList<Duct> ducts1 = hyDuct.Separate(centerPoint);
@@ -227,13 +227,13 @@ namespace WELROREN.HVAC
                     Duct xNoIs0Duct = null;
 
                     double firstX =
-                        (((LocationCurve)((Duct)ducts1[0]).Location).Curve.GetEndPoint(0).X / 2
-                        + ((LocationCurve)((Duct)ducts1[0]).Location).Curve.GetEndPoint(1).X / 2
-                        - ((LocationCurve)((Duct)interDuct).Location).Curve.GetEndPoint(0).X);
+                        (((LocationCurve)((Duct)ducts1[0]).Location).Curve.GetEndPoint(0) / 2
+                        + ((LocationCurve)((Duct)ducts1[0]).Location).Curve.GetEndPoint(1) / 2
+                        - ((LocationCurve)((Duct)interDuct).Location).Curve.GetEndPoint(0)).DotProduct(vec2);
                     double secondX =
-                        (((LocationCurve)((Duct)interDuct1).Location).Curve.GetEndPoint(0).X / 2
-                        + ((LocationCurve)((Duct)interDuct1).Location).Curve.GetEndPoint(1).X / 2
-                        - ((LocationCurve)((Duct)interDuct).Location).Curve.GetEndPoint(0).X);
+                        (((LocationCurve)((Duct)interDuct1).Location).Curve.GetEndPoint(0) / 2
+                        + ((LocationCurve)((Duct)interDuct1).Location).Curve.GetEndPoint(1) / 2
+                        - ((LocationCurve)((Duct)interDuct).Location).Curve.GetEndPoint(0)).DotProduct(vec2);
 
                     if ((firstX * secondX) < 0)
                     {
