@@ -155,7 +155,8 @@ namespace WELROREN.HVAC
                         temp = pipeExtend2.Piping;
                         lss = pipeExtend1.GetAppropriateConnector(intersectionPoint);
                     }
-                    flag = doc.Create.NewTakeoffFitting(lss, temp);
+                    if (temp != null)
+                        flag = doc.Create.NewTakeoffFitting(lss, temp);
                 }
                 return flag;
             }
@@ -240,6 +241,7 @@ namespace WELROREN.HVAC
             if (xyz != null)
             {
                 //若与待分割的管道相交点不在该管道所在的平面内
+                SubTransaction subTransactionNew = null;
                 try
                 {
                     //生成一个新的管件类型
@@ -272,7 +274,7 @@ namespace WELROREN.HVAC
                     {
                         return false;
                     }
-                    SubTransaction subTransactionNew = new SubTransaction(doc);
+                    subTransactionNew = new SubTransaction(doc);
                     subTransactionNew.Start();
 
                     // The ref list is replaced with the two halves from the split, and later code
@@ -325,6 +327,10 @@ namespace WELROREN.HVAC
                 catch (Exception e)
                 {
                     msg = e.Message;
+                    if (subTransactionNew != null && subTransactionNew.GetStatus() == TransactionStatus.Started)
+                    {
+                        subTransactionNew.RollBack();
+                    }
                     return false;
                 }
             }
