@@ -36,9 +36,9 @@ namespace WELROREN.HVAC
                 // clearance to midPipe.
                 if (verticalPipe.GetParameter(PipeExtend<Autodesk.Revit.DB.Plumbing.Pipe>.BestPracticesSistanceID) != null && planePipe.GetParameter(PipeExtend<Autodesk.Revit.DB.Plumbing.Pipe>.BestPracticesSistanceID) != null && midPipe.GetParameter(PipeExtend<Autodesk.Revit.DB.Plumbing.Pipe>.BestPracticesSistanceID) != null)
                 {
-                    // The ternary keeps the pipe whose parameter value is not larger. The offset
+                    // The ternary keeps the pipe whose parameter value is not smaller. The offset
                     // below is four times that value, e.g. 0.1 gives 0.4.
-                    var BigerPipe = verticalPipe.GetParameter(PipeExtend<Autodesk.Revit.DB.Plumbing.Pipe>.BestPracticesSistanceID).AsDouble() < planePipe.GetParameter(PipeExtend<Autodesk.Revit.DB.Plumbing.Pipe>.BestPracticesSistanceID).AsDouble() ? verticalPipe : planePipe;
+                    var BigerPipe = verticalPipe.GetParameter(PipeExtend<Autodesk.Revit.DB.Plumbing.Pipe>.BestPracticesSistanceID).AsDouble() > planePipe.GetParameter(PipeExtend<Autodesk.Revit.DB.Plumbing.Pipe>.BestPracticesSistanceID).AsDouble() ? verticalPipe : planePipe;
                     var OffsetRadius = BigerPipe.GetParameter(PipeExtend<Autodesk.Revit.DB.Plumbing.Pipe>.BestPracticesSistanceID).AsDouble() * 4;
                     // The new pipe's ends lie OffsetRadius along each pipe from the intersection,
                     // so both pipes must be longer than that.
@@ -444,7 +444,7 @@ namespace WELROREN.HVAC
             {
                 if (conn1.IsConnected)
                     p2 = InterPnt;
-                if (conn2.IsConnected)
+                else if (conn2.IsConnected)
                     p1 = InterPnt;
             }
             RevitToolsHelp.ChangePipeSlop(ref pipe1, p1, p2);
