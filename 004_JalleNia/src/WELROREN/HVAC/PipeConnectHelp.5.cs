@@ -73,9 +73,9 @@ namespace WELROREN.HVAC
                 rdspipe.Add(bibPipe[1]);
             }
             
-            // This is not an else. When the point lies on both lines both branches run, each pipe
-            // is re-sloped and split, and the list holds six entries.
-            if (bB)
+            // This is an else. When the point lies on both lines only the branch above runs, and
+            // the list holds three entries.
+            else if (bB)
             {
                 pnt = OnPipeIntersectionPoint(pipeB, temp);
                 IList<XYZ> tempLPoint = RevitToolsHelp.OrderPipePoint(pipeA, temp);
