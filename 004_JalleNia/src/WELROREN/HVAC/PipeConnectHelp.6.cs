@@ -561,7 +561,7 @@ namespace WELROREN.HVAC
                 IList<Pipe> temp = new List<Pipe>();
                 // When Bubbing finds an aligned pair, temp[1] and temp[2] are that pair and
                 // temp[0] is the remaining pipe.
-                temp = Bubbing(pipes);
+                temp = new List<Pipe>(Bubbing(pipes));
                 PipeExtend<Pipe> pipeExtendStart = new PipeExtend<Pipe>(temp[0]);
                 PipeExtend<Pipe> pipeExtendBranch = new PipeExtend<Pipe>(temp[1]);
                 PipeExtend<Pipe> pipeExtendEnd = new PipeExtend<Pipe>(temp[2]);
@@ -656,7 +656,7 @@ namespace WELROREN.HVAC
                     pipes.Clear();
                     pipes.Add(pipeExtendStart.Piping);
                     pipes.Add(pipeExtendBranch.Piping);
-                    pipes.Add(useTempPipe.Piping);
+                    pipes.Add(null != useTempPipe ? useTempPipe.Piping : pipeExtendEnd.Piping);
                 }
                 if (beReginerate)
                 {
@@ -760,7 +760,7 @@ namespace WELROREN.HVAC
                     pipes.Clear();
                     pipes.Add(pipeExtendStart.Piping);
                     pipes.Add(pipeExtendBranch.Piping);
-                    pipes.Add(useTempPipe.Piping);
+                    pipes.Add(null != useTempPipe ? useTempPipe.Piping : pipeExtendEnd.Piping);
                 }
                 return returnResult;
             }
