@@ -128,12 +128,13 @@ namespace WELROREN.HVAC
                 Document doc = pipes[0].Document;
                 IList<Pipe> linePipes = new List<Pipe>();
                 linePipes = getLinePipes(pipes, ref xyzs);
+                pipes = linePipes;
                 #endregion
 
                 #region 解析
-                PipeExtend<Pipe> pipe1 = new PipeExtend<Pipe>(pipes[0], xyzs[2]);
-                PipeExtend<Pipe> pipe2 = new PipeExtend<Pipe>(pipes[1], xyzs[0]);
-                PipeExtend<Pipe> pipe3 = new PipeExtend<Pipe>(pipes[2], xyzs[1]);
+                PipeExtend<Pipe> pipe1 = new PipeExtend<Pipe>(pipes[0], xyzs[0]);
+                PipeExtend<Pipe> pipe2 = new PipeExtend<Pipe>(pipes[1], xyzs[1]);
+                PipeExtend<Pipe> pipe3 = new PipeExtend<Pipe>(pipes[2], xyzs[2]);
                 PipeExtend<Pipe> newPipe = null;
 
                 //将在上面时会改变未知的pipe管件都改成正确的，避免异常
