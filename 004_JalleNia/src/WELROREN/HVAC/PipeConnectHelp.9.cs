@@ -640,7 +640,7 @@ namespace WELROREN.HVAC
             XYZ V2_trans =1 / Math.Cos(angle) * v2 - v1;
             var angle2 = RevitToolsHelp.GetTwoVectorAngle(v1, v3, v1.CrossProduct(v3));
 
-            XYZ V3_trans = 1 / Math.Cos(angle) * v3 - v1;
+            XYZ V3_trans = 1 / Math.Cos(angle2) * v3 - v1;
 
             Angle_V = RevitToolsHelp.GetTwoVectorAngle(V2_trans, V3_trans, V2_trans.CrossProduct(V3_trans));
           
