@@ -145,8 +145,8 @@ namespace WELROREN.HVAC
             {
                 jianJu = 2.65 * d1;
             }
-            //当中间管的直径大于1.5倍主管直径且小于2倍主管直径
-            else if (d2 > 1.5 * d1 && d2 < 2 * d1)
+            //当中间管的直径大于主管直径且不大于2倍主管直径
+            else if (d2 > d1 && d2 <= 2 * d1)
             {
                 jianJu = 2.25 * d1 + 0.5 * d2;
             }
