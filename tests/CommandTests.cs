@@ -203,6 +203,17 @@ public class CommandTests
     }
 
     [Fact]
+    public void LogicParallelTagLeavesOutLinkedPipesRaisedAboveTheViewRange()
+    {
+        // The same pipes linked 3 m aside and 10 m higher lie above the plan's view range: the line across all four
+        // measures only the host pipes 1001 and 1002.
+        Assert.True(new LinkRvtToRevit(doc, new List<string> { Data("Commands", "pipes.txt") }) { offset = new XYZ(0, 3000 / Mm, 10000 / Mm) }.DoWork());
+        RevitAPIUI.UIHost.Enqueue("2000,-500,0", "2000,4500,0", "2500,500,0");
+        using (DialogsClosed()) new LogicParallelTag(host.UIApplication).Excute();
+        Assert.Equal(1000, doc.HostChanges.Added.OfType<Dimension>().Single().Value.Value * Mm, 3);
+    }
+
+    [Fact]
     public void LogicSortMepRespacesThePipesFromTheDatum()
     {
         RevitAPIUI.UIHost.Enqueue("1001@3000,0,1000", "-100,500,0:6100,1500,0");

@@ -847,6 +847,14 @@ namespace WELROREN.HVAC
 				{
 					continue;
 				}
+				if (item.UseLinkeInstance != null)
+				{
+					Transform linkTransform = item.GetTotalTransform();
+					if (linkTransform != null)
+					{
+						curve = curve.CreateTransformed(linkTransform);
+					}
+				}
 				// Heights are rounded to 0.001 ft on both sides so floating noise does not decide
 				// the range edges.
 				double val = Math.Round(curve.GetEndPoint(0).Z, 3, MidpointRounding.AwayFromZero);
@@ -1113,6 +1121,10 @@ namespace WELROREN.HVAC
 						list3.Add(GetProject(item4.GetEndPoint(0), workPlane));
 					}
 					list3.Sort(new PointSort());
+					if (list3.Count <= 0)
+					{
+						continue;
+					}
 					JalleNia.CloudFamily.Utils.MepCurveHelp.LineExtend lineExtend2 = new JalleNia.CloudFamily.Utils.MepCurveHelp.LineExtend(list3[0], list3[list3.Count - 1]);
 					XYZ xYZ5 = line.IntersectionPoint(lineExtend2.Line);
 					if (xYZ5 == null || list3.Count <= 0)
