@@ -2112,6 +2112,7 @@ namespace WELROREN.HVAC
                     doc.Create.NewElbowFitting(pipeExtendNew.EndConnector.Connector, aaConn);
                     doc.Create.NewElbowFitting(pipeExtendNew.StartConnector.Connector, beeConn);
                 }
+                connResult = true;
             }
             catch (Exception)
             {
@@ -2162,7 +2163,7 @@ namespace WELROREN.HVAC
                 }
                 else
                 {
-                    connResult = true;
+                    connResult = false;
                     strErrorHint = "创建弯头失败！";
                 }
             }
@@ -2212,7 +2213,7 @@ namespace WELROREN.HVAC
                 }
                 else
                 {
-                    connResult = true;
+                    connResult = false;
                     strErrorHint = "创建弯头失败！";
                 }
             }
@@ -2366,6 +2367,7 @@ namespace WELROREN.HVAC
                         if (Math.Abs(finalExtend.GetDiameter() - initalExtend.GetDiameter()) < 0.001)
                         {
                             initalExtend.Combine(finalExtend.Piping);
+                            connResult = true;
                         }
                         else
                         {
@@ -2420,6 +2422,7 @@ namespace WELROREN.HVAC
                                 && Math.Abs(initalExtend.GetHeightOrDiameter() - finalExtend.GetHeightOrDiameter()) < 0.001)
                             {
                                 initalExtend.Combine(finalExtend.Piping);
+                                connResult = true;
                             }
                         }
                         else
