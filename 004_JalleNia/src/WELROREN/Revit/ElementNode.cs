@@ -115,8 +115,8 @@ public partial class ElementNode
                 if (m_vConnectorIn != null && IsSameConnector(m_vConnectorIn, item))
                     continue;
 
-                // Anything that is not taken as the outlet is kept as a branch connector.
-                if (!CheckValidConnector(item))
+                // Anything that is not taken as the inlet or the outlet is kept as a branch connector.
+                if (!CheckValidConnector(item) && item != m_vConnectorIn)
                 {
                     // The lists are created only when the first branch appears, so SubConnectors
                     // stays null for plain runs. The node list is created empty.
