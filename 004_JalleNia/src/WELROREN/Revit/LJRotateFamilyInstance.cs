@@ -49,6 +49,7 @@ namespace WELROREN.Revit
         private Element CheckSelectElems()
         {
             Element elem = null;
+            this.icElemId = new List<ElementId>();
             foreach (Element e in this.selectedElements)
             {
                 if (e is FamilyInstance)
