@@ -63,9 +63,9 @@ namespace WELROREN.Revit
         /// <returns>实际的点</returns>
         public XYZ GetPointInDocument(XYZ ptOnInstance)
         {
-            // Subtracts only the origin of the link's total transform, so any rotation in it is
-            // not applied. With origin (10,0,0), a picked point (12,3,0) maps to (2,3,0).
-            return ptOnInstance - this.Transform.Origin;
+            // Applies the inverse of the link's total transform, undoing both its rotation and
+            // its offset. With origin (10,0,0) and no rotation, a picked point (12,3,0) maps to (2,3,0).
+            return this.Transform.Inverse.OfPoint(ptOnInstance);
         }
 
         /// <summary>
@@ -75,8 +75,8 @@ namespace WELROREN.Revit
         /// <returns>实际的点</returns>
         public XYZ GetPointInLinkDocument(XYZ ptOnInstance)
         {
-            // The reverse offset: (2,3,0) with origin (10,0,0) gives (12,3,0).
-            return ptOnInstance + this.Transform.Origin;
+            // The reverse mapping: (2,3,0) with origin (10,0,0) and no rotation gives (12,3,0).
+            return this.Transform.OfPoint(ptOnInstance);
         }
         
         /// <summary>
@@ -176,8 +176,11 @@ namespace WELROREN.Revit
         /// <returns>是否相交</returns>
         public bool IsIntersectWithBox(XYZ bottomLeft, XYZ topRight)
         {
-            // Only the two given corners are tested against the link's box.
-            return this.ContainsPoint(bottomLeft) || this.ContainsPoint(topRight);
+            // The boxes overlap when their extents overlap on every axis.
+            var linkBox = this.BoundingBox;
+            return bottomLeft.X <= linkBox.Max.X && topRight.X >= linkBox.Min.X
+                && bottomLeft.Y <= linkBox.Max.Y && topRight.Y >= linkBox.Min.Y
+                && bottomLeft.Z <= linkBox.Max.Z && topRight.Z >= linkBox.Min.Z;
         }
 
         /// <summary>
