@@ -424,7 +424,7 @@ namespace WELROREN.RiserAutoConnectUtils {
 			MEPCurve mepBreak = null;
 			XYZ pointRunParallel2 = null;
 			XYZ ptVertical = null;
-			if (line.IsPointOnLine(pointRunParallel)) {
+			if (line.IsPointOnLine(pointRunParallel) && DistanceBytoPointToLine(mepParallel, pointRunParallel) > tolerance) {
 				mepBreak = mepParallel;
 				mepExtend = mepRun;
 				ptVertical = pointRunMepRun;
@@ -736,6 +736,7 @@ namespace WELROREN.RiserAutoConnectUtils {
 					}
 
 					geometryCurve = Line.CreateBound(xYZ, xYZ2);
+					SplitMepCurveByPoints(temp, xYZ, xYZ2);
 
 					List<Connector> lstParentConnectors = GetConnectedAllConnector(mep2);
 					List<Connector> lstTemp = new List<Connector>();
