@@ -170,6 +170,7 @@ namespace WELROREN.Utils.ConnectHelp
 
 
                 PipeExtend<Duct> extendWanqu = new PipeExtend<Duct>(wanqu);
+                double signedDistance = distance;
                 distance = Math.Abs(distance);
                 doc.Regenerate();
                 // Only wanqu moves; the gap it leaves is bridged by ductMid, running from
@@ -228,7 +229,7 @@ namespace WELROREN.Utils.ConnectHelp
                 {
                     sub.RollBack();
                     doc.Regenerate();
-                    return NewPipePIANYI(doc.GetElement(id) as Duct, xyz1, distance, Math.PI/2,model,xyzDirection);
+                    return NewPipePIANYI(doc.GetElement(id) as Duct, xyz1, signedDistance, Math.PI/2,model,xyzDirection);
                 }
 
                 var connHelp = new DuctConnectHelp();
@@ -690,6 +691,7 @@ namespace WELROREN.Utils.ConnectHelp
                 foreach (ElementNode tmp in fittingNodes)
                 {
                     var curElement = tmp.Element;
+                    if (!curElement.IsValidObject) continue;
                     
                     FamilyInstance curFamilyInstance =
                    curElement as FamilyInstance;
@@ -1233,6 +1235,7 @@ namespace WELROREN.Utils.ConnectHelp
                 foreach (ElementNode tmp in fittingNodes)
                 {
                     Element curElement = tmp.Element;
+                    if (!curElement.IsValidObject) continue;
                     FamilyInstance curFamilyInstance = curElement as FamilyInstance;
                     MechanicalFitting mf = curFamilyInstance.MEPModel as MechanicalFitting;
                     PartType pt = mf.PartType;
@@ -1380,6 +1383,7 @@ namespace WELROREN.Utils.ConnectHelp
 
             List<PipeExtend<Duct>> tmpducts = OrderDuctsByRoot(ducts, points, element);
             tmpducts = SortCrossDucts(tmpducts);
+            if (tmpducts == null) return;
             List<Duct> duct4ds = null;
             List<XYZ> dpoints = null;
             getDuctsFromPipeExtends(tmpducts, ref duct4ds, ref dpoints);
@@ -1409,6 +1413,7 @@ namespace WELROREN.Utils.ConnectHelp
                         FittingType = manage.GetConnFittingName(ConnectDuctStyle.RoundAngleCross);
                         connState = ConnectDuctStyle.RoundAngleCross;
                     }
+                    connHalp.NewCrossFitting(duct4ds, dpoints, FittingType, ref strMsg);
                     break;
             }
         }
@@ -1619,6 +1624,7 @@ namespace WELROREN.Utils.ConnectHelp
 
             int num = -1;
             List<PipeExtend<Duct>> tmpducts = getTwoDuctPointsForElement(ducts, points, element, ref num);
+            if (tmpducts == null) return;
             List<Duct> duct3ds = null;
             List<XYZ> dpoints = null;
             getDuctsFromPipeExtends(tmpducts, ref duct3ds, ref dpoints);
