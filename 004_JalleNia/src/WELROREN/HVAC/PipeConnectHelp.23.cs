@@ -124,8 +124,8 @@ namespace WELROREN.HVAC
                     // taken relative to the ramp's start, onto the ramp direction. A negative
                     // product means vs9[0] lies on the other side from the raised run, so vs9[0]
                     // is kept and vs9[1] is deleted. A product of zero takes the else branch.
-                    double FirstPoint = (((vs9[0].Location as LocationCurve).Curve.GetEndPoint(0) + (vs9[0].Location as LocationCurve).Curve.GetEndPoint(1)) * 0.5 - (pipeFirst.Location as LocationCurve).Curve.GetEndPoint(0)).DotProduct(direction);
-                    double ThirdPoint = (((pipe2.Location as LocationCurve).Curve.GetEndPoint(0) + (pipe2.Location as LocationCurve).Curve.GetEndPoint(1)) * 0.5 - (pipeFirst.Location as LocationCurve).Curve.GetEndPoint(0)).DotProduct(direction);
+                    double FirstPoint = (GetPipeMidPoint(vs9[0]) - (pipeFirst.Location as LocationCurve).Curve.GetEndPoint(0)).DotProduct(direction);
+                    double ThirdPoint = (GetPipeMidPoint(pipe2) - (pipeFirst.Location as LocationCurve).Curve.GetEndPoint(0)).DotProduct(direction);
                     if ((FirstPoint * ThirdPoint) < 0)
                     {
                         Pipe1 = vs9[0];
@@ -259,8 +259,8 @@ namespace WELROREN.HVAC
                     PipeConnectHelp PipeConnectMethod = new WELROREN.HVAC.PipeConnectHelp();
                     Pipe Pipe1 = null;
                     Pipe Pipe2 = null;
-                    double FirstPoint = (((vs9[0].Location as LocationCurve).Curve.GetEndPoint(0) + (vs9[0].Location as LocationCurve).Curve.GetEndPoint(1)) * 0.5 - (pipeFirst.Location as LocationCurve).Curve.GetEndPoint(0)).DotProduct(direction);
-                    double ThirdPoint = (((pipe2.Location as LocationCurve).Curve.GetEndPoint(0) + (pipe2.Location as LocationCurve).Curve.GetEndPoint(1)) * 0.5 - (pipeFirst.Location as LocationCurve).Curve.GetEndPoint(0)).DotProduct(direction);
+                    double FirstPoint = (GetPipeMidPoint(vs9[0]) - (pipeFirst.Location as LocationCurve).Curve.GetEndPoint(0)).DotProduct(direction);
+                    double ThirdPoint = (GetPipeMidPoint(pipe2) - (pipeFirst.Location as LocationCurve).Curve.GetEndPoint(0)).DotProduct(direction);
 
                     if((FirstPoint * ThirdPoint) < 0)
                     {

@@ -1109,6 +1109,9 @@ namespace WELROREN.Command.LJLogic
                 familyName = "上-标高-1X";
             }
             string path = System.IO.Path.Combine(Product.FamilyLocation, "2016", typeName, familyName + ".rfa");
+            // Family names are compared with the part of familyName before its first '.', or with
+            // the whole familyName when it has no '.'.
+            string familyStem = familyName.Split('.')[0];
             Family f = null;
             bool valid = false;
             SubTransaction sa12 = null;
@@ -1118,10 +1121,7 @@ namespace WELROREN.Command.LJLogic
                 List<Element> ducttags = GetElementByCategory(Doc, typeof(FamilySymbol), BuiltInCategory.OST_DuctTags);
                 foreach (Element d in ducttags)
                 {
-                    // Family names are compared with the part of familyName before its first '.',
-                    // or with the whole familyName when it has no '.'.
-                    if (((d as FamilySymbol).Family).Name ==
-                        (familyName.Contains(".") ? familyName.Substring(0, familyName.IndexOf(".")) : familyName))
+                    if (((d as FamilySymbol).Family).Name == familyStem)
                     {
                         if (d.Name == symbolName)
                         {
@@ -1156,7 +1156,7 @@ namespace WELROREN.Command.LJLogic
                 List<FamilySymbol> fss = f.GetSymbols();
                 foreach (FamilySymbol _fs in fss)
                 {
-                    if (_fs.Family.Name == (familyName.Contains(".") ? familyName.Substring(0, familyName.IndexOf(".")) : familyName))
+                    if (_fs.Family.Name == familyStem)
                     {
                         if (_fs.Name == symbolName)
                         {

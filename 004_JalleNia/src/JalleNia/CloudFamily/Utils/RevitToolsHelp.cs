@@ -2246,11 +2246,7 @@ namespace JalleNia.CloudFamily.Utils
                 else if (geoObject is Solid)
                 {
                     Solid solid = geoObject as Solid;
-                    foreach (Face face in solid.Faces)
-                    {
-                        if (face is PlanarFace)
-                            lstFaces.Add(face as PlanarFace);
-                    }
+                    lstFaces.AddRange(solid.Faces.OfType<PlanarFace>());
                 }
             }
             return lstFaces;
@@ -2282,11 +2278,7 @@ namespace JalleNia.CloudFamily.Utils
                 else if (item is Solid)
                 {
                     Solid solid = item as Solid;
-                    foreach (Face face in solid.Faces)
-                    {
-                        if (face is PlanarFace)
-                            lstFaces.Add(face as PlanarFace);
-                    }
+                    lstFaces.AddRange(solid.Faces.OfType<PlanarFace>());
                 }
             }
         }
