@@ -209,11 +209,9 @@ public class LineLayoutTests
     public void PipeDeriDoesNotMergeCollinearPipesOfDifferentSystems()
     {
         // A source pipe of cold water and, on its line, a new pipe of sanitary: they are not merged into one.
-        string path = Path.GetTempFileName();
-        File.WriteAllText(path, "level name=\"Level 1\" elevation=0\nviewplan name=\"Level 1\" level=\"Level 1\"\n" +
+        Document model = host.Document = ModelFrom("level name=\"Level 1\" elevation=0\nviewplan name=\"Level 1\" level=\"Level 1\"\n" +
             "pipe id=1001 start=0,0,1000 end=3000,0,1000 diameter=100 system=\"Domestic Cold Water\"\n" +
             "pipe id=1002 start=3000,0,1000 end=6000,0,1000 diameter=100 system=\"Sanitary\"\n");
-        Document model = host.OpenModel(path);
         Pipe source = (Pipe)model.GetElement(new ElementId(1001)), laid = (Pipe)model.GetElement(new ElementId(1002));
         using (var t = new Transaction(model, "管道横向生成支线"))
         {
