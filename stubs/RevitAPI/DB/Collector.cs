@@ -37,6 +37,7 @@ namespace Autodesk.Revit.DB
         public IList<Element> ToElements() => Elements().ToList();
         public ICollection<ElementId> ToElementIds() => Elements().Select(e => e.Id).ToList();
         public Element FirstElement() => Elements().FirstOrDefault();
+        public ElementId FirstElementId() => FirstElement()?.Id ?? ElementId.InvalidElementId;
         public IEnumerator<Element> GetEnumerator() => Elements().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         public FilteredElementIterator GetElementIterator() => new FilteredElementIterator(Elements().ToList());

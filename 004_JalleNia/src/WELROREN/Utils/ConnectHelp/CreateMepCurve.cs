@@ -55,7 +55,7 @@ namespace WELROREN.Utils.ConnectHelp
             //获取名称一致的风道
             MechanicalSystemType DuctSystemType = GetSameNameElement(collection, ductSystemTypeName) as MechanicalSystemType;
             //如果没有风管系统类型，就按名称创建风管系统类型
-            if (DuctSystemType == null)
+            if (DuctSystemType == null || DuctSystemType.Name != ductSystemTypeName)
             {
                 // Enum.Parse ignores case but throws when the mapped name is not an
                 // MEPSystemClassification member.
@@ -164,25 +164,24 @@ namespace WELROREN.Utils.ConnectHelp
             ElementClassFilter levelFilter = new ElementClassFilter(typeof(Level));//创建收集器
             FilteredElementCollector levelcollector = new FilteredElementCollector(doc);
             levelcollector = levelcollector.WherePasses(levelFilter);
-            id1 = doc.ActiveView.GenLevel.Id;
+            id1 = doc.ActiveView.GenLevel != null ? doc.ActiveView.GenLevel.Id : levelcollector.FirstElementId();
             if (id1 == ElementId.InvalidElementId) throw (new Exception("no levels found"));
             ElementClassFilter systemtypeFilter = new ElementClassFilter(typeof(MEPSystemType));//创建收集器
             FilteredElementCollector systemtypecollector = new FilteredElementCollector(doc);
             systemtypecollector = systemtypecollector.WherePasses(systemtypeFilter);
             List<MEPSystemType> al = new List<MEPSystemType>();
-            // Every system type visited before the match is renamed in the document to the text
-            // before its first space, so names with a suffix compare equal to the plain name.
+            // Each system type name is compared by the text before its first space, so names
+            // with a suffix compare equal to the plain name.
             foreach (MEPSystemType mst in systemtypecollector)
             {
                 string s = mst.Name;
-                //修改风管类型的名称
+                //截取风管类型名称空格前的部分
                 if (mst.Name.Contains(" "))
                 {
                     s = mst.Name.Substring(0, mst.Name.IndexOf(' '));
-                    mst.Name = s;
                 }
 
-                if (mst.Name.Equals(cs.strDuctSystemType))
+                if (s.Equals(cs.strDuctSystemType))
                 {
                     id2 = mst.Id;
                     break;
