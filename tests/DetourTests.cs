@@ -12,7 +12,7 @@ using static TestSupport;
 
 /// <summary>
 /// Issue 7: cmdAutoRoundBeam and cmdOffMepCurve refuse without a login; the logic behind their checks is run on
-/// Data/Detour/beam.txt (pipe 1002, tray 1003 and duct 1004 along X at 3500 mm, through the 800x400 duct 1001).
+/// Data/Detour/beam.txt (pipe 1002, tray 1003, duct 1004, conduit 1005 along X at 3500 mm, through the 800x400 duct 1001).
 /// The window (FormRoundBeamUseHand, FormAutoRoungBeam) opens on its history: model, angle (0 22°, 1 45°, 2 60°,
 /// 3 custom), custom angle, direction (0 up, 1 down, 2 and 3 sideways), height and width in mm, shape.
 /// </summary>
@@ -87,13 +87,15 @@ public class DetourTests
     }
 
     // Each run type's helper names the window's two modes its own way: the tray goes down (6 times its height,
-    // 600 mm), the duct sideways, square to the picks (at least 3 times its width, 960 mm).
+    // 600 mm), the duct sideways, square to the picks (at least 3 times its width, 960 mm). The conduit goes down
+    // 500 mm at 22° ("0"): its legs miss the moved span, so it is redone upright, still going down.
     [Theory]
     [InlineData(1003, "1", "2000,1000,2900 4000,1000,2900")]
     [InlineData(1004, "3", "2000,-40,3500 4000,-40,3500")]
-    public void HandDetourMovesTraysAndDuctsTheWayTheWindowSays(int id, string direction, string moved)
+    [InlineData(1005, "1", "2000,1500,3000 4000,1500,3000", "0")]
+    public void HandDetourMovesTraysAndDuctsTheWayTheWindowSays(int id, string direction, string moved, string angle = "1")
     {
-        Document doc = Open("1", direction, "500");
+        Document doc = Open(angle, direction, "500");
         Push(doc, id, new XYZ(2000, -500, 0), new XYZ(4000, -500, 0));
         Assert.Contains(moved, Runs(doc));
     }

@@ -233,6 +233,7 @@ namespace WELROREN.Utils.ConnectHelp
                     else
                         transDir = new XYZ(0, 0, -1);
                 }
+                double signedDistance = distance;
                 CableTray newBeam = null;
                 CableTray newBeam2 = null;
                 XYZ middle = null;
@@ -331,11 +332,11 @@ namespace WELROREN.Utils.ConnectHelp
                 if (middle.DistanceTo(movePoint) + targetPoint.DistanceTo(middle) > targetPoint.DistanceTo(movePoint))
                 {
                     // Rolling back undoes both splits and the move, so pipeID names the original
-                    // whole tray again. The retry passes isDirect as false and an already positive
-                    // distance, so the distance rule at the top is applied again.
+                    // whole tray again. The retry passes the signed distance and isDirect as true,
+                    // so the distance rule at the top is not applied again.
                     st.RollBack();
                     doc.Regenerate();
-                    return NewPipePIANYI(doc.GetElement(pipeID) as CableTray, xyz1, xyz2, distance, Math.PI / 2, model);
+                    return NewPipePIANYI(doc.GetElement(pipeID) as CableTray, xyz1, xyz2, signedDistance, Math.PI / 2, model, true);
                 }
 
                 //建立连接
@@ -533,6 +534,7 @@ namespace WELROREN.Utils.ConnectHelp
                     else
                         transDir = new XYZ(0, 0, -1);
                 }
+                double signedDistance = distance;
                 CableTray newBeam = null;
                 XYZ middle = null;
 
@@ -595,9 +597,8 @@ namespace WELROREN.Utils.ConnectHelp
                 {
                     st.RollBack();
                     doc.Regenerate();
-                    // distance is already positive here, so the retry always moves up or to the
-                    // positive perpendicular.
-                    return NewPipePIANYI((doc.GetElement(pipeID) as CableTray), xyz1, distance, Math.PI / 2, model, xyzDirection);
+                    // The retry keeps the sign of the requested offset.
+                    return NewPipePIANYI((doc.GetElement(pipeID) as CableTray), xyz1, signedDistance, Math.PI / 2, model, xyzDirection);
                 }
 
                 //建立连接
@@ -756,6 +757,7 @@ namespace WELROREN.Utils.ConnectHelp
                     else
                         transDir = new XYZ(0, 0, -1);
                 }
+                double signedDistance = distance;
                 Conduit newBeam = null;
                 Conduit newBeam2 = null;
                 XYZ middle = null;
@@ -791,7 +793,7 @@ namespace WELROREN.Utils.ConnectHelp
                 {
                     st.RollBack();
                     doc.Regenerate();
-                    return NewPipePIANYI((doc.GetElement(pipeID) as Conduit), xyz1, xyz2, distance, Math.PI / 2, model);
+                    return NewPipePIANYI((doc.GetElement(pipeID) as Conduit), xyz1, xyz2, signedDistance, Math.PI / 2, model, true);
                 }
 
                 //建立连接
@@ -938,6 +940,7 @@ namespace WELROREN.Utils.ConnectHelp
                     else
                         transDir = new XYZ(0, 0, -1);
                 }
+                double signedDistance = distance;
                 Conduit newBeam = null;
 
                 XYZ middle = null;
@@ -964,7 +967,7 @@ namespace WELROREN.Utils.ConnectHelp
                 {
                     st.RollBack();
                     doc.Regenerate();
-                    return NewPipePIANYI((doc.GetElement(pipeID) as Conduit), xyz1, distance, Math.PI / 2, model, xyzDirection);
+                    return NewPipePIANYI((doc.GetElement(pipeID) as Conduit), xyz1, signedDistance, Math.PI / 2, model, xyzDirection);
                 }
 
                 // The first elbow joins the cut end and the riser start, which both sit at ipXYZ.
