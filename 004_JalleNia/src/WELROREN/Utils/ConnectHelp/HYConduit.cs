@@ -693,7 +693,7 @@ namespace WELROREN.Utils.ConnectHelp
                 }
                 catch (Exception)
                 {
-
+                    throw;
                 }
             }
         }
@@ -865,6 +865,8 @@ namespace WELROREN.Utils.ConnectHelp
         {
             SubTransaction subTransaction1 = new SubTransaction(document);
             subTransaction1.Start();
+            try
+            {
 
             foreach (Parameter parameter in newfi.Parameters)
             {
@@ -907,7 +909,16 @@ namespace WELROREN.Utils.ConnectHelp
 
             // 参照基础参数
             Parameter parameter2 = newfi.get_Parameter(BuiltInParameter.SYMBOL_NAME_PARAM);
-            parameter2.Set(sourcefi.get_Parameter(parameter2.Definition).AsDouble());
+            if (null != parameter2 && false == parameter2.IsReadOnly)
+            {
+                parameter2.Set(sourcefi.get_Parameter(parameter2.Definition).AsString());
+            }
+            }
+            catch (Exception)
+            {
+                subTransaction1.RollBack();
+                throw;
+            }
 
 
             var statuss = subTransaction1.Commit();
