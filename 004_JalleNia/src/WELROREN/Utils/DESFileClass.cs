@@ -29,10 +29,13 @@ namespace WELROREN.Utils
         {
             try
             {
-                FileStream file = new FileStream(fileName, System.IO.FileMode.Open);
-                System.Security.Cryptography.MD5 md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
-                byte[] retVal = md5.ComputeHash(file);
-                file.Close();
+                byte[] retVal;
+                using (FileStream file = new FileStream(fileName, System.IO.FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    System.Security.Cryptography.MD5 md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
+                    retVal = md5.ComputeHash(file);
+                    file.Close();
+                }
 
                 StringBuilder sb = new StringBuilder();
                 for (int i = 0; i < retVal.Length; i++)
@@ -114,7 +117,7 @@ namespace WELROREN.Utils
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void EncryptFile(string inFile, string outFile, string password)
         {
-            using (FileStream fin = File.OpenRead(inFile), fout = File.OpenWrite(outFile))
+            using (FileStream fin = File.OpenRead(inFile), fout = File.Create(outFile))
             {
                 long lSize = fin.Length;
                 int size = (int)lSize;
@@ -242,6 +245,7 @@ namespace WELROREN.Utils
                     chasher.Flush();
                     chasher.Close();
 
+                    fout.SetLength(fout.Position);
                     fout.Flush();
                     fout.Close();
 
