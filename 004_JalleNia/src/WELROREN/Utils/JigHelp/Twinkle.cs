@@ -80,11 +80,13 @@ namespace WELROREN.Utils.JigHelp
             // kept, so the next tick retries.
             try
             {
-                var trans = new Transaction(View.Document, "Hid");
-                trans.Start();
-                View.HideElements(Ids);
-                trans.Commit();
-                state = true;
+                using (var trans = new Transaction(View.Document, "Hid"))
+                {
+                    trans.Start();
+                    View.HideElements(Ids);
+                    trans.Commit();
+                    state = true;
+                }
             }
             catch
             {
@@ -98,11 +100,13 @@ namespace WELROREN.Utils.JigHelp
 
             try
             {
-                var trans = new Transaction(View.Document, "Unhid");
-                trans.Start();
-                View.UnhideElements(Ids);
-                trans.Commit();
-                state = false;
+                using (var trans = new Transaction(View.Document, "Unhid"))
+                {
+                    trans.Start();
+                    View.UnhideElements(Ids);
+                    trans.Commit();
+                    state = false;
+                }
             }
             catch
             {
