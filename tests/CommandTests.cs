@@ -67,6 +67,15 @@ public class CommandTests
     }
 
     [Fact]
+    public void GetLinkedDocumentFindsTheLinkHoldingTheElement()
+    {
+        Assert.True(new LinkRvtToRevit(doc, new List<string> { Data("Commands", "pipes.txt"), Data("Commands", "tee.txt") }).DoWork());
+        // Pipe 2001 is only in the second link, tee.txt.
+        Document linked = WELROREN.Utils.LogicHelp.GetLinkedDocument(doc, new ElementId(2001)).Document;
+        Assert.NotNull(linked.GetElement(new ElementId(2001)));
+    }
+
+    [Fact]
     public void LogicCreateVerMepCurveDrawsARiserAtThePick()
     {
         RevitAPIUI.UIHost.Enqueue("1000,2000,0");

@@ -215,8 +215,8 @@ namespace WELROREN.Utils
         public static LinkedDocument GetLinkedDocument(Document document, ElementId elementIdInLinkDocument)
         {
             IEnumerable<LinkedDocument> linkedDocs = GetLinkedDocuments1(document);
-            // First throws when the document has no loaded links.
-            return linkedDocs.First();
+            // First throws when no loaded link contains the element.
+            return linkedDocs.First(lnkDoc => lnkDoc.Document.GetElement(elementIdInLinkDocument) != null);
         }
         /// <summary>
         /// 给一个组写入标注信息
