@@ -62,7 +62,11 @@ namespace WELROREN.Utils.ProgressBar
         {
             i++;
             if (maximum < i)
-                this.Close();
+            {
+                if (!this.IsDisposed)
+                    this.Close();
+                return;
+            }
             this.UpdateUi(i);
         }
         
