@@ -293,7 +293,7 @@ namespace TelviNex
                 ptLast = pEnd;
                 uiArc.Dispose();
             }
-            catch (Exception) { uiArc.Dispose(); }
+            catch (Exception) { uiArc.Dispose(); return Result.Failed; }
             return Result.Succeeded;
         }
 
@@ -343,7 +343,7 @@ namespace TelviNex
                 lstCurves = uiArc.CreateCurves();
                 uiArc.Dispose();
             }
-            catch (Exception) { uiArc.Dispose(); }
+            catch (Exception) { uiArc.Dispose(); return Result.Failed; }
             return Result.Succeeded;
         }
 
@@ -569,10 +569,11 @@ namespace TelviNex
 
             // The centre comes from the three-point circle formula solved with Cramer's rule,
             // where c is four times the cross product of (End-Start) and (OnArc-Start). When the
-            // three points are collinear, c is zero and the division gives infinity or NaN, so the
-            // (int) cast produces an unusable centre. Example: Start (0,0), End (2,0), OnArc (1,1)
+            // three points are collinear, c is zero, so the centre is set to the start point with a
+            // zero radius and Draw skips the arc. Example: Start (0,0), End (2,0), OnArc (1,1)
             // gives c1=8, c2=0, c=-8, so the centre is (-1,0)... the signs follow the formula as
             // written. Each coordinate is truncated toward zero, not rounded.
+            if (c == 0) { Center = ptStart; Radius = 0; return; }
             Center = new System.Drawing.Point((int)(c1 / c), (int)(c2 / c));
             Radius = Math.Sqrt((ptStart.X - Center.X) * (ptStart.X - Center.X)
                         + (ptStart.Y - Center.Y) * (ptStart.Y - Center.Y));
