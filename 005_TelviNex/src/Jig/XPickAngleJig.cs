@@ -49,9 +49,9 @@ namespace TelviNex.Jig
             {
                 XYZ ptPicked = UiDoc.Selection.PickPoint(strPrompt);
                 XPoint ptRevitBase = Revit2Client(BasePoint);
-                // The angle is measured in client pixels from the base point to the last cursor
-                // position.
-                dAngle = TwoPointAngle(ptRevitBase, m_ptCur);
+                // The angle is measured in client pixels from the base point to the picked
+                // point.
+                dAngle = TwoPointAngle(ptRevitBase, Revit2Client(ptPicked));
             }
             catch
             {
