@@ -1123,7 +1123,7 @@ namespace JalleNia.CloudFamily.RevitAPI2016
             // different color in another view.
             ogs = doc.ActiveView.GetElementOverrides(element.Id);
             Autodesk.Revit.DB.Color incolor = new Autodesk.Revit.DB.Color(255, 0, 0);
-            incolor = ogs.CutBackgroundPatternColor;
+            incolor = ogs.SurfaceBackgroundPatternColor;
             return incolor;
         }
 
@@ -2067,7 +2067,7 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         ///     Returns a string with the name of the <see cref="Element"/> owner MEP System of the given <paramref name="connector"/> if any
         /// </summary>        
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string GetSystemName(this Connector connector) => connector == null ? "" : connector.MEPSystem.Name;
+        public static string GetSystemName(this Connector connector) => connector == null || connector.MEPSystem == null ? "" : connector.MEPSystem.Name;
 
 
         /// <summary>
@@ -2444,7 +2444,7 @@ namespace JalleNia.CloudFamily.RevitAPI2016
             // The parameter stores an element id that points to the system type element.
             ElementId paraValId = param.AsElementId();
             Element elemValId = elem.Document.GetElement(paraValId);
-            return elemValId.Name;
+            return elemValId == null ? "" : elemValId.Name;
         }
 
         /// <summary>
