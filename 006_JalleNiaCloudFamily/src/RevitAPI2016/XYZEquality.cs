@@ -13,7 +13,8 @@ namespace JalleNia.CloudFamily.RevitAPI2016
 
         public int GetHashCode(XYZ obj)
         {
-            return obj == null ? 0 : obj.ToString().GetHashCode();
+            // Tolerance-based equality admits no finer consistent hash, so Equals decides.
+            return 0;
         }
     }
 }
