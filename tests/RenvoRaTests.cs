@@ -63,6 +63,17 @@ public class RenvoRaTests
     }
 
     [Fact]
+    public void MovingTagOrItsTextWithBlMoveKeepsEachItemOnce()
+    {
+        var (_, info) = NewPanel();
+        var (_, tag) = TaggedPipe(info);
+        info.blMove = true;
+        info.MoveSection(tag, 10, 0);
+        info.MoveSection(tag.tagFontSecion, 0, 10);
+        Assert.Equal(3, info.Count);
+    }
+
+    [Fact]
     public void LineToolPlacesClickInDesignCoordinates()
     {
         var (panel, info) = NewPanel();

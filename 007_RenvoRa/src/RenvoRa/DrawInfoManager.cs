@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
+using System.Runtime.Serialization;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI;
 using ArrowSections;
@@ -29,6 +30,15 @@ namespace RenvoRa
         [field: NonSerialized]
         [JsonIgnore]
         private IList<BaseSection> _allDeletedSections = new List<BaseSection>();
+
+        [OnDeserialized]
+        private void OnDeserializedRestoreList(StreamingContext context)
+        {
+            if (_allDeletedSections == null)
+            {
+                _allDeletedSections = new List<BaseSection>();
+            }
+        }
 
         public List<BaseSection> AllSections => _allSections;
 
@@ -435,6 +445,10 @@ namespace RenvoRa
                 throw new ArgumentNullException(nameof(section));
             }
             var isRemove = _allSections.Remove(section);
+            if (isRemove && section is TagSection && ((TagSection)section).tagFontSecion != null)
+            {
+                _allSections.Remove(((TagSection)section).tagFontSecion);
+            }
             if (isTranslation && section is AIPathBaseSection)
             {
                 ((AIPathBaseSection)section).TranslateMove(deltaX, deltaY);
@@ -445,7 +459,10 @@ namespace RenvoRa
                     section.Move(deltaX, deltaY);
                 else
                 {
-                    ((AIPathBaseSection)section).blMove = true;
+                    if (section is AIPathBaseSection)
+                    {
+                        ((AIPathBaseSection)section).blMove = true;
+                    }
                     section.Move(deltaX, deltaY);
                 }
             }
