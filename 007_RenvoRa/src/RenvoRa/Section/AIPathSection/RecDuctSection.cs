@@ -114,6 +114,10 @@ namespace RenvoRa.Section.AIPathSection
                 ps[i].X = ps[i].X + OffsetX; ;
                 ps[i].Y = ps[i].Y + OffsetY;
             }
+            if (EndPosition != PointF.Empty)
+            {
+                ps[listPointF.Count] = new PointF(EndPosition.X + OffsetX, EndPosition.Y + OffsetY);
+            }
             g.DrawLines(p, ps);
 
             if (HeatPreservation > 0)
@@ -134,7 +138,6 @@ namespace RenvoRa.Section.AIPathSection
                     ps[i].X = ps[i].X + OffsetX; ;
                     ps[i].Y = ps[i].Y + OffsetY;
                 }
-                g.DrawLines(p, ps);
 
                 if (EndPosition != PointF.Empty && listPointF.Count < count)
                 {
@@ -144,6 +147,7 @@ namespace RenvoRa.Section.AIPathSection
                     ps[point_index].X = ps[point_index].X + OffsetX; ;
                     ps[point_index].Y = ps[point_index].Y + OffsetY;
                 }
+                g.DrawLines(p, ps);
             }
 
             //重置临时坐标
