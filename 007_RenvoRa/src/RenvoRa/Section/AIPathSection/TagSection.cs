@@ -40,6 +40,17 @@ namespace RenvoRa.Section.AIPathSection
             // CreateTab.
             color = SystemColor.FromArgb(23, 125, 127);
             Location = new PointF((float)(location1.X * designScale), (float)(location1.Y * designScale));
+
+            y = location1.Y * designScale;
+            y2 = location2.Y * designScale;
+            x = location1.X * designScale;
+            x2 = location2.X * designScale;
+
+            if (Math.Abs(y - y2) > 0.01)
+            {
+                isHorizontal = false;
+            }
+
             CreateTab(location1, location2, designScale, color);
         }
 
