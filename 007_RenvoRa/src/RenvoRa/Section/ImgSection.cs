@@ -112,6 +112,7 @@ namespace RenvoRa.Section
             ImgSection imgSection = section as ImgSection;
             if (imgSection != null)
             {
+                bool decoded = imgSection._cachedImage == null;
                 Image image = imgSection.TempImage;
                 if (image != null)
                 {
@@ -121,6 +122,8 @@ namespace RenvoRa.Section
                     // that DrawBackground strokes on the same rectangle. For example, a rectangle
                     // at (10,10) of size 100x50 draws the image at (11,11) with size 98x48.
                     g.DrawImage(image, rectangleF.X + 1, rectangleF.Y + 1, rectangleF.Width - 2, rectangleF.Height - 2);
+                    if (decoded)
+                        image.Dispose();
                 }
             }
         }
