@@ -523,7 +523,7 @@ namespace RenvoRa.Section
             // numbers move the first or the last point.
             if (handleNumber < 1) handleNumber = 1;
             if (handleNumber > _pointArray.Count) handleNumber = _pointArray.Count;
-            _pointArray[handleNumber - 1] = point;
+            _pointArray[handleNumber - 1] = (PointF)point;
         }
         /// <summary>
         /// 判断两点内矩形是否包含潜点
