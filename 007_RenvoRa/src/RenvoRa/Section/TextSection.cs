@@ -294,6 +294,10 @@ namespace RenvoRa.Section
             // The text is drawn at its committed position plus the offset of any move still in
             // progress.
             g.DrawString(Text, font, brush, StartPosition.X + OffsetX, StartPosition.Y + OffsetY, strFormat);
+            strFormat.Dispose();
+            brush.Dispose();
+            font.Dispose();
+            family.Dispose();
         }
         /// <summary>
         /// 获取文字矩形区域
@@ -320,8 +324,8 @@ namespace RenvoRa.Section
 
                 // The box follows the drawn text, so it includes the pending move offset.
                 // GetRectangle uses StartPosition alone.
-                rect.X = StartPosition.X + OffsetX - offset;
-                rect.Y = StartPosition.Y + OffsetY - offset;
+                rect.X = StartPosition.X + OffsetX - offset - (isHorizontal ? sizeF.Width / 2 : 0);
+                rect.Y = StartPosition.Y + OffsetY - offset - (isHorizontal ? 0 : sizeF.Height / 2);
                 rect.Width = sizeF.Width + (offset * 2);
                 rect.Height = sizeF.Height + (offset * 2);
             }
@@ -421,8 +425,8 @@ namespace RenvoRa.Section
             SizeF sizeF = g.MeasureString(Text, font);
             g.PageUnit = a;
 
-            rect.X = StartPosition.X - offset;
-            rect.Y = StartPosition.Y - offset;
+            rect.X = StartPosition.X - offset - (isHorizontal ? sizeF.Width / 2 : 0);
+            rect.Y = StartPosition.Y - offset - (isHorizontal ? 0 : sizeF.Height / 2);
             rect.Width = sizeF.Width + offset * 2;
             rect.Height = sizeF.Height + offset * 2;
             return rect;

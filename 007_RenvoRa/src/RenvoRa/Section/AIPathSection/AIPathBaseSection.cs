@@ -168,6 +168,7 @@ namespace RenvoRa.Section.AIPathSection
             // EndPosition applies to one paint only, and each caller has to set it again before
             // the next Draw.
             EndPosition = PointF.Empty;
+            pen.Dispose();
         }
 
         public override void Scale( int scaleWidth, int scaleHeight )

@@ -84,6 +84,7 @@ namespace RenvoRa.Section.AIPathSection
 
                 graph.DrawLines(pen, points);
             }
+            pen.Dispose();
         }
         public override void EndMove()
         {

@@ -50,6 +50,7 @@ namespace RenvoRa.Section.AIPathSection
             float p1 = Location.Y - HDiameter / 2 + OffsetY;
             graph.DrawEllipse(pen, p, p1, WDiameter, HDiameter);
             EndPosition = PointF.Empty;
+            pen.Dispose();
 
         }
         public override void EndMove()

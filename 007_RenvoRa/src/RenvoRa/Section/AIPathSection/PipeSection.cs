@@ -58,6 +58,7 @@ namespace RenvoRa.Section.AIPathSection
 
             //重置临时坐标
             EndPosition = PointF.Empty;
+            p.Dispose();
         }
 
         public override bool PointIsInsection(PointF location, Graphics g)

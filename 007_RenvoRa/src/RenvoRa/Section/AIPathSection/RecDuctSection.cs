@@ -152,6 +152,7 @@ namespace RenvoRa.Section.AIPathSection
 
             //重置临时坐标
             EndPosition = PointF.Empty;
+            p.Dispose();
         }
     }
 }

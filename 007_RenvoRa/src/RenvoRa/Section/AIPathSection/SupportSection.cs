@@ -72,6 +72,7 @@ namespace RenvoRa.Section.AIPathSection
 
             //重置临时坐标
             EndPosition = PointF.Empty;
+            p.Dispose();
         }
         /// <summary>
         /// Empty override: a support block ignores Move, so only the offset-based drag and EndMove

@@ -219,6 +219,7 @@ namespace RenvoRa.Section.AIPathSection
             //重置临时坐标
             EndPosition = PointF.Empty;
             _LineColor = SystemColor.Black;//恢复正常颜色
+            p.Dispose();
         }
 
         public override bool PointIsInsection(PointF location, Graphics g)
