@@ -12,6 +12,7 @@ public class RenvoRaTests
     {
         public void Key(Keys key) => OnKeyDown(new KeyEventArgs(key));
         public void LeftDown(int x, int y) => OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+        public void Hover(int x, int y) => OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, x, y, 0));
     }
 
     private static (InputPanel, DrawInfoManager) NewPanel()
@@ -50,6 +51,17 @@ public class RenvoRaTests
         Assert.Empty(info.AllSections);
         Assert.Contains(pipe, info.AllDeletedSections);
         Assert.Null(info.CurrentSection);
+    }
+
+    [Fact]
+    public void HoveringSelectsSectionThatDeleteRemoves()
+    {
+        var (panel, info) = NewPanel();
+        var (pipe, _) = TaggedPipe(info);
+        panel.Hover(110, 100);
+        Assert.Same(pipe, info.CurrentSection);
+        panel.Key(Keys.Delete);
+        Assert.Empty(info.AllSections);
     }
 
     [Fact]

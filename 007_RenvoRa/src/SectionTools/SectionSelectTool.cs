@@ -112,7 +112,7 @@ namespace SectionTools
 
         public override void OnMouseMove(MouseEventArgs e)
         {
-            if (e.Button != MouseButtons.Left) return;
+            if (IsDragging ? e.Button != MouseButtons.Left : e.Button != MouseButtons.None) return;
 
             Point point = ScreenToDesign(e.Location);
             //鼠标左键按下并拖动
