@@ -216,7 +216,7 @@ namespace Autodesk.Revit.DB
     public enum TextAlignFlags { TEF_ALIGN_LEFT = 64, TEF_ALIGN_RIGHT = 128, TEF_ALIGN_CENTER = 256, TEF_ALIGN_TOP = 512, TEF_ALIGN_BOTTOM = 1024, TEF_ALIGN_MIDDLE = 2048 }
     public enum HorizontalTextAlignment { Left = 0, Center = 1, Right = 2 }
     public enum VerticalTextAlignment { Top = 0, Middle = 1, Bottom = 2 }
-    public enum ElementTypeGroup { TextNoteType = 0, DuctType = 1, PipeType = 2, WallType = 3, LevelType = 4, DimensionType = 5 }
+    public enum ElementTypeGroup { TextNoteType = 0, DuctType = 1, PipeType = 2, WallType = 3, LevelType = 4, DimensionType = 5, LinearDimensionType = 6 }
     public enum TransactionStatus { Uninitialized = 0, Started = 1, RolledBack = 2, Committed = 3, Pending = 4, Error = 5, Proceed = 6 }
     public enum WallLocationLine { WallCenterline = 0, CoreCenterline = 1, FinishFaceExterior = 2, FinishFaceInterior = 3, CoreExterior = 4, CoreInterior = 5 }
     public enum ViewDetailLevel { Undefined = 0, Coarse = 1, Medium = 2, Fine = 3 }

@@ -510,6 +510,10 @@ namespace WELROREN.Utils.FamilyHelp
             if (angleTolerance == 0.1)
             {
                 dimType = GetDimensionType();
+                if (dimType == null)
+                {
+                    dimType = doc.GetElement(doc.GetDefaultElementTypeId(ElementTypeGroup.LinearDimensionType)) as DimensionType;
+                }
             }
 
             //设置标注类型     
@@ -531,7 +535,10 @@ namespace WELROREN.Utils.FamilyHelp
                     {
                         foreach (Reference item4 in item3)
                         {
-                            refs.Add(item4);
+                            if (!refs.Any(r => IsSameDimPosition(r, item4)))
+                            {
+                                refs.Add(item4);
+                            }
                         }
                     }
                 }
@@ -612,6 +619,21 @@ namespace WELROREN.Utils.FamilyHelp
         private List<Reference> ReviserRefList(List<Reference> rectRefs, Document xyyDoc)
         {
             return rectRefs;
+        }
+
+        private bool IsSameDimPosition(Reference a, Reference b)
+        {
+            DetailLine la = doc.GetElement(a) as DetailLine;
+            DetailLine lb = doc.GetElement(b) as DetailLine;
+            return la != null && lb != null && la.GeometryCurve.GetEndPoint(0).IsAlmostEqualTo(lb.GeometryCurve.GetEndPoint(0));
+        }
+
+        private void AppendDimRef(ReferenceArray refers, Reference refer)
+        {
+            if (refer != null)
+            {
+                refers.Append(refer);
+            }
         }
 
         /// <summary>  
@@ -918,7 +940,7 @@ namespace WELROREN.Utils.FamilyHelp
                     {
                         addGrid = false;
                     }
-                    refers.Append(GetLineDimRef(item, dimLine, uIDoc.ActiveView));
+                    AppendDimRef(refers, GetLineDimRef(item, dimLine, uIDoc.ActiveView));
                     pointList.Add((item.Location as LocationPoint).Point);
                 }
             }
@@ -1009,7 +1031,7 @@ namespace WELROREN.Utils.FamilyHelp
                                 addPreGrid = false;
                             }
                             pointList.Add((item.Location as LocationPoint).Point);
-                            refers.Append(GetLineDimRef(item, dimLine, uIDoc.ActiveView));
+                            AppendDimRef(refers, GetLineDimRef(item, dimLine, uIDoc.ActiveView));
                         }
                     }
                     continue;
@@ -1027,7 +1049,7 @@ namespace WELROREN.Utils.FamilyHelp
                             addPreGrid = false;
                         }
                         pointList.Add((item.Location as LocationPoint).Point);
-                        refers.Append(GetLineDimRef(item, dimLine, uIDoc.ActiveView));
+                        AppendDimRef(refers, GetLineDimRef(item, dimLine, uIDoc.ActiveView));
                     }
                 }
             }
@@ -1084,7 +1106,7 @@ namespace WELROREN.Utils.FamilyHelp
                     {
                         addGrid = false;
                     }
-                    refers.Append(GetLineDimRef(item, dimLine, uIDoc.ActiveView));
+                    AppendDimRef(refers, GetLineDimRef(item, dimLine, uIDoc.ActiveView));
                     pointList.Add((item.Location as LocationPoint).Point);
                 }
             }
@@ -1135,7 +1157,7 @@ namespace WELROREN.Utils.FamilyHelp
                         pointList.Add((item.Location as LocationPoint).Point);
                         continue;
                     }
-                    refers.Append(GetLineDimRef(item, dimLine, uIDoc.ActiveView));
+                    AppendDimRef(refers, GetLineDimRef(item, dimLine, uIDoc.ActiveView));
                     pointList.Add((item.Location as LocationPoint).Point);
                 }
             }
@@ -1192,7 +1214,7 @@ namespace WELROREN.Utils.FamilyHelp
                     {
                         if (projectPt.X < ((wallPt.X > preWallPt.X) ? (wallPt.X) : (preWallPt.X)))
                         {
-                            refers.Append(GetLineDimRef(item, dimLine, uIDoc.ActiveView));
+                            AppendDimRef(refers, GetLineDimRef(item, dimLine, uIDoc.ActiveView));
                             pointList.Add((item.Location as LocationPoint).Point);
                         }
                     }
@@ -1202,7 +1224,7 @@ namespace WELROREN.Utils.FamilyHelp
                 {
                     if (projectPt.Y < ((wallPt.Y > preWallPt.Y) ? (wallPt.Y) : (preWallPt.Y)))
                     {
-                        refers.Append(GetLineDimRef(item, dimLine, uIDoc.ActiveView));
+                        AppendDimRef(refers, GetLineDimRef(item, dimLine, uIDoc.ActiveView));
                         pointList.Add((item.Location as LocationPoint).Point);
                     }
                 }
@@ -1253,7 +1275,7 @@ namespace WELROREN.Utils.FamilyHelp
                         pointList.Add((item.Location as LocationPoint).Point);
                         continue;
                     }
-                    refers.Append(GetLineDimRef(item, dimLine, uIDoc.ActiveView));
+                    AppendDimRef(refers, GetLineDimRef(item, dimLine, uIDoc.ActiveView));
                     addPoints.Add((item.Location as LocationPoint).Point);
                 }
             }
