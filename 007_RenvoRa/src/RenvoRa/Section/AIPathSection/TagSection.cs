@@ -40,17 +40,6 @@ namespace RenvoRa.Section.AIPathSection
             // CreateTab.
             color = SystemColor.FromArgb(23, 125, 127);
             Location = new PointF((float)(location1.X * designScale), (float)(location1.Y * designScale));
-
-            y = location1.Y * designScale;
-            y2 = location2.Y * designScale;
-            x = location1.X * designScale;
-            x2 = location2.X * designScale;
-
-            if (Math.Abs(y - y2) > 0.01)
-            {
-                isHorizontal = false;
-            }
-
             CreateTab(location1, location2, designScale, color);
         }
 
@@ -72,21 +61,6 @@ namespace RenvoRa.Section.AIPathSection
             Location = new PointF((float)(location1.X * designScale), (float)(location1.Y * designScale));
             TagGuid = Guid.NewGuid().ToString();
             color = SystemColor.FromArgb(23, 125, 127);
-
-            // The scaled end points are kept in fields because PointIsInsection tests against this
-            // segment later.
-            y = location1.Y * designScale;
-            y2 = location2.Y * designScale;
-            x = location1.X * designScale;
-            x2 = location2.X * designScale;
-
-            // A tag counts as horizontal only when both ends share Y within 0.01 after scaling;
-            // otherwise it is drawn vertically.
-            if (Math.Abs(y - y2) > 0.01)
-            {
-                isHorizontal = false;
-            }
-
 
             // The tag lines start black; the fixed tag colour goes only to the text.
             CreateTab(location1, location2, designScale, SystemColor.Black);
@@ -117,17 +91,6 @@ namespace RenvoRa.Section.AIPathSection
             TagGuid = Guid.NewGuid().ToString();
             color = SystemColor.FromArgb(23, 125, 127);
 
-            y = location1.Y * designScale;
-            y2 = location2.Y * designScale;
-            x = location1.X * designScale;
-            x2 = location2.X * designScale;
-
-            if (Math.Abs(y - y2) > 0.01)
-            {
-                isHorizontal = false;
-            }
-
-
             CreateTab(location1, location2, designScale, SystemColor.Black);
 
             PointF point = new PointF((float)((x + x2) / 2), (float)((y + y2) / 2));
@@ -144,11 +107,20 @@ namespace RenvoRa.Section.AIPathSection
 
             _LineColor = color;
 
-            double y = a.Y * designScale;
-            double y2 = b.Y * designScale;
+            // The scaled end points are kept in fields because PointIsInsection tests against this
+            // segment later, and the text constructors centre the text on them.
+            y = a.Y * designScale;
+            y2 = b.Y * designScale;
 
-            double x = a.X * designScale;
-            double x2 = b.X * designScale;
+            x = a.X * designScale;
+            x2 = b.X * designScale;
+
+            // A tag counts as horizontal only when both ends share Y within 0.01 after scaling;
+            // otherwise it is drawn vertically.
+            if (Math.Abs(y - y2) > 0.01)
+            {
+                isHorizontal = false;
+            }
 
             if (isHorizontal)
             {
