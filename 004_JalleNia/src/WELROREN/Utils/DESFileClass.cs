@@ -34,7 +34,6 @@ namespace WELROREN.Utils
                 {
                     System.Security.Cryptography.MD5 md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
                     retVal = md5.ComputeHash(file);
-                    file.Close();
                 }
 
                 StringBuilder sb = new StringBuilder();
