@@ -1,4 +1,4 @@
-// Start for FormIntersectingSurface, which nothing in the first commit opens (issue 9): a command like
+// Start for FormIntersectingSurface, which nothing in the first commit opens: a command like
 // its neighbours (behind the same licence check), with a manifest entry.
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;

@@ -1,4 +1,4 @@
-// Start for LJLogic/LinkDWGToRevit, which nothing in the first commit runs (issue 9): a command like
+// Start for LJLogic/LinkDWGToRevit, which nothing in the first commit runs: a command like
 // its neighbour cmdLinkRevit (behind the same licence check), with a manifest entry.
 using System.Windows.Forms;
 using Autodesk.Revit.Attributes;

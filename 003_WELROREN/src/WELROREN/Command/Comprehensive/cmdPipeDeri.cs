@@ -1,5 +1,5 @@
 // Start for LJLogic/LogicPipeDeri (with FormPipeDeriDraw and DrawPipeFromExistJig), which nothing in
-// the first commit runs (issue 9): a command like its neighbours (behind the same licence check), with a manifest entry.
+// the first commit runs: a command like its neighbours (behind the same licence check), with a manifest entry.
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
