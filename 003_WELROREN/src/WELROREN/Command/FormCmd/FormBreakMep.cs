@@ -340,7 +340,7 @@ namespace WELROREN.Command.FormCmd
             // 
             // pictureBox4
             // 
-            pictureBox4.Image = Properties.Resources.XR6KTEpMYA();
+            pictureBox4.Image = Properties.Resources.RightButtonImage();
             pictureBox4.Location = new Point(277, 2);
             pictureBox4.Margin = new Padding(2);
             pictureBox4.Name = "pictureBox4";
@@ -353,7 +353,7 @@ namespace WELROREN.Command.FormCmd
             // 
             // pictureBox3
             // 
-            pictureBox3.Image = Properties.Resources.iyGKXbeJ4O();
+            pictureBox3.Image = Properties.Resources.LeftButtonImage();
             pictureBox3.Location = new Point(248, 2);
             pictureBox3.Margin = new Padding(2);
             pictureBox3.Name = "pictureBox3";

@@ -104,7 +104,7 @@ namespace WELROREN.Command.FormCmd
 			// 
 			// pictureBox3
 			// 
-			pictureBox3.Image = Properties.Resources.XR6KTEpMYA();
+			pictureBox3.Image = Properties.Resources.RightButtonImage();
 			pictureBox3.Location = new Point(275, 9);
 			pictureBox3.Margin = new Padding(2);
 			pictureBox3.Name = "pictureBox3";
@@ -117,7 +117,7 @@ namespace WELROREN.Command.FormCmd
 			// 
 			// pictureBox1
 			// 
-			pictureBox1.Image = Properties.Resources.iyGKXbeJ4O();
+			pictureBox1.Image = Properties.Resources.LeftButtonImage();
 			pictureBox1.Location = new Point(248, 9);
 			pictureBox1.Margin = new Padding(2);
 			pictureBox1.Name = "pictureBox1";

@@ -151,7 +151,7 @@ namespace WELROREN.Command.FormCmd
             // 
             // pictureBox3
             // 
-            pictureBox3.Image = Resources.XR6KTEpMYA();
+            pictureBox3.Image = Resources.RightButtonImage();
             pictureBox3.Location = new System.Drawing.Point(344, 3);
             pictureBox3.Margin = new Padding(2);
             pictureBox3.Name = "pictureBox3";
@@ -164,7 +164,7 @@ namespace WELROREN.Command.FormCmd
             // 
             // pictureBox1
             // 
-            pictureBox1.Image = Resources.iyGKXbeJ4O();
+            pictureBox1.Image = Resources.LeftButtonImage();
             pictureBox1.Location = new System.Drawing.Point(312, 3);
             pictureBox1.Margin = new Padding(2);
             pictureBox1.Name = "pictureBox1";

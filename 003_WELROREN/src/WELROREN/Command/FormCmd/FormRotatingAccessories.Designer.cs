@@ -97,7 +97,7 @@ namespace WELROREN.Command.FormCmd
             this.radioButton30.TabIndex = 0;
             this.radioButton30.Text = NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(8362);
             this.radioButton30.UseVisualStyleBackColor = true;
-            this.pictureBoxRight.Image = global::WELROREN.Command.Properties.Resources.XR6KTEpMYA();
+            this.pictureBoxRight.Image = global::WELROREN.Command.Properties.Resources.RightButtonImage();
             this.pictureBoxRight.Location = new System.Drawing.Point(276, 9);
             this.pictureBoxRight.Margin = new System.Windows.Forms.Padding(2);
             this.pictureBoxRight.Name = NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(12526);
@@ -107,7 +107,7 @@ namespace WELROREN.Command.FormCmd
             this.pictureBoxRight.TabStop = false;
             this.toolTip.SetToolTip(this.pictureBoxRight, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(12544));
             this.pictureBoxRight.Click += new System.EventHandler(pictureBoxRight_Click);
-            this.pictureBoxLeft.Image = global::WELROREN.Command.Properties.Resources.iyGKXbeJ4O();
+            this.pictureBoxLeft.Image = global::WELROREN.Command.Properties.Resources.LeftButtonImage();
             this.pictureBoxLeft.Location = new System.Drawing.Point(247, 9);
             this.pictureBoxLeft.Margin = new System.Windows.Forms.Padding(2);
             this.pictureBoxLeft.Name = NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(12490);

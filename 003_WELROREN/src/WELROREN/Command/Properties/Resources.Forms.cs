@@ -12,9 +12,9 @@ namespace WELROREN.Command.Properties
             return new Bitmap(16, 16);
         }
 
-        /// <summary>The up and down arrows of the tool windows (methods in the first commit's calls).</summary>
-        internal static Image XR6KTEpMYA() { return Blank(); }
-        internal static Image iyGKXbeJ4O() { return Blank(); }
+        /// <summary>The pictures of the right and left of the two small buttons at the top of the tool windows (methods in the first commit's calls).</summary>
+        internal static Image RightButtonImage() { return Blank(); }
+        internal static Image LeftButtonImage() { return Blank(); }
 
         internal static Bitmap ButtonImage1 { get { return Blank(); } }
         internal static Bitmap ButtonImage2 { get { return Blank(); } }
