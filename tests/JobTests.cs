@@ -1,4 +1,4 @@
-// Jobs of 003's ______.cs behind their licence checks: the family library form (cmdFamilyManager) and
+// Jobs of 003's ComprehensiveCommands.cs behind their licence checks: the family library form (cmdFamilyManager) and
 // the location history rows (cmdHistoryLocation, cmdAddsHistoryLocation) in the shipped user database.
 using System.IO;
 using System.Linq;
