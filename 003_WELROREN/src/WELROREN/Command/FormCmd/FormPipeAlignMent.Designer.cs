@@ -56,11 +56,11 @@ namespace WELROREN.Command.FormCmd
             checkBox2 = new CheckBox();
             checkBox1 = new CheckBox();
             groupBox3 = new GroupBox();
-            rbtnw = new RadioButton();
-            rbtne = new RadioButton();
-            rbtns = new RadioButton();
-            rbtnn = new RadioButton();
-            rbtnbitch = new RadioButton();
+            rbtnTop = new RadioButton();
+            rbtnMiddle = new RadioButton();
+            rbtnMidOffset = new RadioButton();
+            rbtnBottom = new RadioButton();
+            rbtnAutoAdjust = new RadioButton();
             groupBox5 = new GroupBox();
             txtTopEle = new TextBox();
             label4 = new Label();
@@ -72,10 +72,10 @@ namespace WELROREN.Command.FormCmd
             label11 = new Label();
             comboLevels = new ComboBox();
             label12 = new Label();
-            rbtnBitch = new RadioButton();
+            rbtnManualAdjust = new RadioButton();
             groupBox4 = new GroupBox();
-            rbtnNotBitch = new RadioButton();
-            rbtnBitches = new RadioButton();
+            rbtnSinglePipe = new RadioButton();
+            rbtnPipeGroup = new RadioButton();
             tip = new ToolTip(components);
             groupBox1.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)pictureBox3).BeginInit();
@@ -256,10 +256,10 @@ namespace WELROREN.Command.FormCmd
             // 
             // groupBox3
             // 
-            groupBox3.Controls.Add(rbtnw);
-            groupBox3.Controls.Add(rbtne);
-            groupBox3.Controls.Add(rbtns);
-            groupBox3.Controls.Add(rbtnn);
+            groupBox3.Controls.Add(rbtnTop);
+            groupBox3.Controls.Add(rbtnMiddle);
+            groupBox3.Controls.Add(rbtnMidOffset);
+            groupBox3.Controls.Add(rbtnBottom);
             groupBox3.Font = new System.Drawing.Font("Microsoft YaHei UI", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 134);
             groupBox3.Location = new System.Drawing.Point(4, 90);
             groupBox3.Margin = new Padding(2);
@@ -269,70 +269,70 @@ namespace WELROREN.Command.FormCmd
             groupBox3.TabIndex = 14;
             groupBox3.TabStop = false;
             // 
-            // rbtnw
+            // rbtnTop
             // 
-            rbtnw.AutoSize = true;
-            rbtnw.Location = new System.Drawing.Point(272, 25);
-            rbtnw.Margin = new Padding(2);
-            rbtnw.Name = "rbtnw";
-            rbtnw.Size = new System.Drawing.Size(74, 21);
-            rbtnw.TabIndex = 15;
-            rbtnw.Text = "居顶";
-            rbtnw.UseVisualStyleBackColor = true;
-            rbtnw.CheckedChanged += rbtnw_CheckedChanged;
+            rbtnTop.AutoSize = true;
+            rbtnTop.Location = new System.Drawing.Point(272, 25);
+            rbtnTop.Margin = new Padding(2);
+            rbtnTop.Name = "rbtnTop";
+            rbtnTop.Size = new System.Drawing.Size(74, 21);
+            rbtnTop.TabIndex = 15;
+            rbtnTop.Text = "居顶";
+            rbtnTop.UseVisualStyleBackColor = true;
+            rbtnTop.CheckedChanged += rbtnTop_CheckedChanged;
             // 
-            // rbtne
+            // rbtnMiddle
             // 
-            rbtne.AutoSize = true;
-            rbtne.Checked = true;
-            rbtne.Location = new System.Drawing.Point(183, 25);
-            rbtne.Margin = new Padding(2);
-            rbtne.Name = "rbtne";
-            rbtne.Size = new System.Drawing.Size(74, 21);
-            rbtne.TabIndex = 5;
-            rbtne.TabStop = true;
-            rbtne.Text = "居中";
-            rbtne.UseVisualStyleBackColor = true;
-            rbtne.CheckedChanged += rbtne_CheckedChanged;
+            rbtnMiddle.AutoSize = true;
+            rbtnMiddle.Checked = true;
+            rbtnMiddle.Location = new System.Drawing.Point(183, 25);
+            rbtnMiddle.Margin = new Padding(2);
+            rbtnMiddle.Name = "rbtnMiddle";
+            rbtnMiddle.Size = new System.Drawing.Size(74, 21);
+            rbtnMiddle.TabIndex = 5;
+            rbtnMiddle.TabStop = true;
+            rbtnMiddle.Text = "居中";
+            rbtnMiddle.UseVisualStyleBackColor = true;
+            rbtnMiddle.CheckedChanged += rbtnMiddle_CheckedChanged;
             // 
-            // rbtns
+            // rbtnMidOffset
             // 
-            rbtns.AutoSize = true;
-            rbtns.Location = new System.Drawing.Point(104, 25);
-            rbtns.Margin = new Padding(2);
-            rbtns.Name = "rbtns";
-            rbtns.Size = new System.Drawing.Size(62, 21);
-            rbtns.TabIndex = 1;
-            rbtns.Text = "居中偏移";
-            rbtns.UseVisualStyleBackColor = true;
-            rbtns.CheckedChanged += rbtns_CheckedChanged;
+            rbtnMidOffset.AutoSize = true;
+            rbtnMidOffset.Location = new System.Drawing.Point(104, 25);
+            rbtnMidOffset.Margin = new Padding(2);
+            rbtnMidOffset.Name = "rbtnMidOffset";
+            rbtnMidOffset.Size = new System.Drawing.Size(62, 21);
+            rbtnMidOffset.TabIndex = 1;
+            rbtnMidOffset.Text = "居中偏移";
+            rbtnMidOffset.UseVisualStyleBackColor = true;
+            rbtnMidOffset.CheckedChanged += rbtnMidOffset_CheckedChanged;
             // 
-            // rbtnn
+            // rbtnBottom
             // 
-            rbtnn.AutoSize = true;
-            rbtnn.Location = new System.Drawing.Point(31, 25);
-            rbtnn.Margin = new Padding(2);
-            rbtnn.Name = "rbtnn";
-            rbtnn.Size = new System.Drawing.Size(62, 21);
-            rbtnn.TabIndex = 0;
-            rbtnn.Text = "居底";
-            rbtnn.UseVisualStyleBackColor = true;
-            rbtnn.CheckedChanged += rbtnn_CheckedChanged;
+            rbtnBottom.AutoSize = true;
+            rbtnBottom.Location = new System.Drawing.Point(31, 25);
+            rbtnBottom.Margin = new Padding(2);
+            rbtnBottom.Name = "rbtnBottom";
+            rbtnBottom.Size = new System.Drawing.Size(62, 21);
+            rbtnBottom.TabIndex = 0;
+            rbtnBottom.Text = "居底";
+            rbtnBottom.UseVisualStyleBackColor = true;
+            rbtnBottom.CheckedChanged += rbtnBottom_CheckedChanged;
             // 
-            // rbtnbitch
+            // rbtnAutoAdjust
             // 
-            rbtnbitch.AutoSize = true;
-            rbtnbitch.Checked = true;
-            rbtnbitch.Font = new System.Drawing.Font("Microsoft YaHei UI", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 134);
-            rbtnbitch.Location = new System.Drawing.Point(144, 198);
-            rbtnbitch.Margin = new Padding(2);
-            rbtnbitch.Name = "rbtnbitch";
-            rbtnbitch.Size = new System.Drawing.Size(74, 21);
-            rbtnbitch.TabIndex = 16;
-            rbtnbitch.TabStop = true;
-            rbtnbitch.Text = "自动调整";
-            rbtnbitch.UseVisualStyleBackColor = true;
-            rbtnbitch.CheckedChanged += rbtnbitch_CheckedChanged;
+            rbtnAutoAdjust.AutoSize = true;
+            rbtnAutoAdjust.Checked = true;
+            rbtnAutoAdjust.Font = new System.Drawing.Font("Microsoft YaHei UI", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 134);
+            rbtnAutoAdjust.Location = new System.Drawing.Point(144, 198);
+            rbtnAutoAdjust.Margin = new Padding(2);
+            rbtnAutoAdjust.Name = "rbtnAutoAdjust";
+            rbtnAutoAdjust.Size = new System.Drawing.Size(74, 21);
+            rbtnAutoAdjust.TabIndex = 16;
+            rbtnAutoAdjust.TabStop = true;
+            rbtnAutoAdjust.Text = "自动调整";
+            rbtnAutoAdjust.UseVisualStyleBackColor = true;
+            rbtnAutoAdjust.CheckedChanged += rbtnAutoAdjust_CheckedChanged;
             // 
             // groupBox5
             // 
@@ -453,24 +453,24 @@ namespace WELROREN.Command.FormCmd
             label12.TabIndex = 5;
             label12.Text = "对齐标高值";
             // 
-            // rbtnBitch
+            // rbtnManualAdjust
             // 
-            rbtnBitch.AutoSize = true;
-            rbtnBitch.Font = new System.Drawing.Font("Microsoft YaHei UI", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 134);
-            rbtnBitch.Location = new System.Drawing.Point(12, 198);
-            rbtnBitch.Margin = new Padding(2);
-            rbtnBitch.Name = "rbtnBitch";
-            rbtnBitch.Size = new System.Drawing.Size(74, 21);
-            rbtnBitch.TabIndex = 10;
-            rbtnBitch.TabStop = true;
-            rbtnBitch.Text = "单独调整";
-            rbtnBitch.UseVisualStyleBackColor = true;
-            rbtnBitch.CheckedChanged += rbtnBitch_CheckedChanged;
+            rbtnManualAdjust.AutoSize = true;
+            rbtnManualAdjust.Font = new System.Drawing.Font("Microsoft YaHei UI", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 134);
+            rbtnManualAdjust.Location = new System.Drawing.Point(12, 198);
+            rbtnManualAdjust.Margin = new Padding(2);
+            rbtnManualAdjust.Name = "rbtnManualAdjust";
+            rbtnManualAdjust.Size = new System.Drawing.Size(74, 21);
+            rbtnManualAdjust.TabIndex = 10;
+            rbtnManualAdjust.TabStop = true;
+            rbtnManualAdjust.Text = "单独调整";
+            rbtnManualAdjust.UseVisualStyleBackColor = true;
+            rbtnManualAdjust.CheckedChanged += rbtnManualAdjust_CheckedChanged;
             // 
             // groupBox4
             // 
-            groupBox4.Controls.Add(rbtnNotBitch);
-            groupBox4.Controls.Add(rbtnBitches);
+            groupBox4.Controls.Add(rbtnSinglePipe);
+            groupBox4.Controls.Add(rbtnPipeGroup);
             groupBox4.Font = new System.Drawing.Font("Microsoft YaHei UI", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 134);
             groupBox4.Location = new System.Drawing.Point(5, 30);
             groupBox4.Margin = new Padding(2);
@@ -481,31 +481,31 @@ namespace WELROREN.Command.FormCmd
             groupBox4.TabStop = false;
             groupBox4.Text = "系统调整";
             // 
-            // rbtnNotBitch
+            // rbtnSinglePipe
             // 
-            rbtnNotBitch.AutoSize = true;
-            rbtnNotBitch.Location = new System.Drawing.Point(231, 21);
-            rbtnNotBitch.Margin = new Padding(2);
-            rbtnNotBitch.Name = "rbtnNotBitch";
-            rbtnNotBitch.Size = new System.Drawing.Size(74, 21);
-            rbtnNotBitch.TabIndex = 1;
-            rbtnNotBitch.Text = "单个管道";
-            rbtnNotBitch.UseVisualStyleBackColor = true;
-            rbtnNotBitch.CheckedChanged += rbtnNotBitch_CheckedChanged;
+            rbtnSinglePipe.AutoSize = true;
+            rbtnSinglePipe.Location = new System.Drawing.Point(231, 21);
+            rbtnSinglePipe.Margin = new Padding(2);
+            rbtnSinglePipe.Name = "rbtnSinglePipe";
+            rbtnSinglePipe.Size = new System.Drawing.Size(74, 21);
+            rbtnSinglePipe.TabIndex = 1;
+            rbtnSinglePipe.Text = "单个管道";
+            rbtnSinglePipe.UseVisualStyleBackColor = true;
+            rbtnSinglePipe.CheckedChanged += rbtnSinglePipe_CheckedChanged;
             // 
-            // rbtnBitches
+            // rbtnPipeGroup
             // 
-            rbtnBitches.AutoSize = true;
-            rbtnBitches.Checked = true;
-            rbtnBitches.Location = new System.Drawing.Point(57, 21);
-            rbtnBitches.Margin = new Padding(2);
-            rbtnBitches.Name = "rbtnBitches";
-            rbtnBitches.Size = new System.Drawing.Size(74, 21);
-            rbtnBitches.TabIndex = 0;
-            rbtnBitches.TabStop = true;
-            rbtnBitches.Text = "群组管道";
-            rbtnBitches.UseVisualStyleBackColor = true;
-            rbtnBitches.CheckedChanged += rbtnBitches_CheckedChanged;
+            rbtnPipeGroup.AutoSize = true;
+            rbtnPipeGroup.Checked = true;
+            rbtnPipeGroup.Location = new System.Drawing.Point(57, 21);
+            rbtnPipeGroup.Margin = new Padding(2);
+            rbtnPipeGroup.Name = "rbtnPipeGroup";
+            rbtnPipeGroup.Size = new System.Drawing.Size(74, 21);
+            rbtnPipeGroup.TabIndex = 0;
+            rbtnPipeGroup.TabStop = true;
+            rbtnPipeGroup.Text = "群组管道";
+            rbtnPipeGroup.UseVisualStyleBackColor = true;
+            rbtnPipeGroup.CheckedChanged += rbtnPipeGroup_CheckedChanged;
             // 
             // FormPipeAlignMent
             // 
@@ -513,8 +513,8 @@ namespace WELROREN.Command.FormCmd
             AutoScaleMode = AutoScaleMode.Font;
             BackColor = System.Drawing.Color.White;
             ClientSize = new System.Drawing.Size(377, 157);
-            Controls.Add(rbtnbitch);
-            Controls.Add(rbtnBitch);
+            Controls.Add(rbtnAutoAdjust);
+            Controls.Add(rbtnManualAdjust);
             Controls.Add(groupBox4);
             Controls.Add(groupBox5);
             Controls.Add(groupBox3);
@@ -565,11 +565,11 @@ namespace WELROREN.Command.FormCmd
         private CheckBox checkBox2;
         private CheckBox checkBox1;
         private GroupBox groupBox3;
-        private RadioButton rbtnw;
-        private RadioButton rbtne;
-        private RadioButton rbtns;
-        private RadioButton rbtnn;
-        private RadioButton rbtnbitch;
+        private RadioButton rbtnTop;
+        private RadioButton rbtnMiddle;
+        private RadioButton rbtnMidOffset;
+        private RadioButton rbtnBottom;
+        private RadioButton rbtnAutoAdjust;
         private GroupBox groupBox5;
         private TextBox txtTopEle;
         private Label label4;
@@ -581,10 +581,10 @@ namespace WELROREN.Command.FormCmd
         private Label label11;
         private ComboBox comboLevels;
         private Label label12;
-        private RadioButton rbtnBitch;
+        private RadioButton rbtnManualAdjust;
         private GroupBox groupBox4;
-        private RadioButton rbtnNotBitch;
-        private RadioButton rbtnBitches;
+        private RadioButton rbtnSinglePipe;
+        private RadioButton rbtnPipeGroup;
 		private ToolTip tip;
 	}
 }

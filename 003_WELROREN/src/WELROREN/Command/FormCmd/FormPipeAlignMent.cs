@@ -56,7 +56,7 @@ namespace WELROREN.Command.FormCmd
             groupBox5.Enabled = false;
 
             this.comboBox3.SelectedIndex = 0;
-            this.rbtnBitches.Checked = true;
+            this.rbtnPipeGroup.Checked = true;
 
             this.txtEndEle.Enabled = false;
             this.txtTopEle.Enabled = false;
@@ -67,30 +67,30 @@ namespace WELROREN.Command.FormCmd
             List<string> history = SqlLiteHelp.GetHistory(this.Text);
             if (history.Count() == 6)
             {
-                if (history[0] == "是") this.rbtnBitches.Checked = true;
-                else this.rbtnNotBitch.Checked = true;
+                if (history[0] == "是") this.rbtnPipeGroup.Checked = true;
+                else this.rbtnSinglePipe.Checked = true;
 
                 // Sets the group enable state directly because the muted handlers will not.
                 if (history[1] == "是")
                 {
-                    this.rbtnbitch.Checked = true;
-                    this.rbtnBitch.Checked = false;
+                    this.rbtnAutoAdjust.Checked = true;
+                    this.rbtnManualAdjust.Checked = false;
                     this.groupBox3.Enabled = true;
                     this.groupBox5.Enabled = false;
                 }
                 else
                 {
-                    this.rbtnBitch.Checked = true;
-                    this.rbtnbitch.Checked = false;
+                    this.rbtnManualAdjust.Checked = true;
+                    this.rbtnAutoAdjust.Checked = false;
                     this.groupBox3.Enabled = false;
                     this.groupBox5.Enabled = true;
                 }
 
                 // These four strings must match the ones written on close.
-                if (history[2] == "是") this.rbtnn.Checked = true;
-                if (history[2] == "否") this.rbtns.Checked = true;
-                if (history[2] == "中心") this.rbtne.Checked = true;
-                if (history[2] == "居顶") this.rbtnw.Checked = true;
+                if (history[2] == "是") this.rbtnBottom.Checked = true;
+                if (history[2] == "否") this.rbtnMidOffset.Checked = true;
+                if (history[2] == "中心") this.rbtnMiddle.Checked = true;
+                if (history[2] == "居顶") this.rbtnTop.Checked = true;
                 this.txtOffset.Text = history[3];
                 this.txtEndEle.Text = history[4];
                 this.txtTopEle.Text = history[5];
@@ -114,12 +114,12 @@ namespace WELROREN.Command.FormCmd
             // switches on: 居底 LowAlign, 居中 MidAlign, 居中偏移 (the sideways move) AlignSide,
             // 居顶 TopAlign, in comboBox1's item order.
             string[] types = { "LowAlign", "MidAlign", "AlignSide", "TopAlign" };
-            if (rbtnbitch.Checked)
+            if (rbtnAutoAdjust.Checked)
             {
-                if (rbtnn.Checked) return types[0];
-                if (rbtns.Checked) return types[2];
-                if (rbtne.Checked) return types[1];
-                if (rbtnw.Checked) return types[3];
+                if (rbtnBottom.Checked) return types[0];
+                if (rbtnMidOffset.Checked) return types[2];
+                if (rbtnMiddle.Checked) return types[1];
+                if (rbtnTop.Checked) return types[3];
             }
             else
             {
@@ -184,16 +184,16 @@ namespace WELROREN.Command.FormCmd
             // Exactly one position button is always checked, so six entries are written, which the
             // constructor requires to reload them.
             List<string> list = new List<string>();
-            if (rbtnBitches.Checked) list.Add("是");
+            if (rbtnPipeGroup.Checked) list.Add("是");
             else list.Add("否");
 
-            if (rbtnbitch.Checked) list.Add("是");
+            if (rbtnAutoAdjust.Checked) list.Add("是");
             else list.Add("否");
 
-            if (rbtnn.Checked) list.Add("是");
-            if (rbtns.Checked) list.Add("否");
-            if (rbtne.Checked) list.Add("中心");
-            if (rbtnw.Checked) list.Add("居顶");
+            if (rbtnBottom.Checked) list.Add("是");
+            if (rbtnMidOffset.Checked) list.Add("否");
+            if (rbtnMiddle.Checked) list.Add("中心");
+            if (rbtnTop.Checked) list.Add("居顶");
             list.Add(this.txtOffset.Text);
             list.Add(this.txtEndEle.Text);
             list.Add(this.txtTopEle.Text);
@@ -203,23 +203,23 @@ namespace WELROREN.Command.FormCmd
             SendKey();
         }
 
-        private void rbtnBitch_CheckedChanged(object sender, EventArgs e)
+        private void rbtnManualAdjust_CheckedChanged(object sender, EventArgs e)
         {
             // Both buttons sit directly on the form; the handler also swaps which settings group
             // is enabled.
-            if (rbtnBitch.Checked && boss)
+            if (rbtnManualAdjust.Checked && boss)
             {
-                 rbtnbitch.Checked = false;
+                 rbtnAutoAdjust.Checked = false;
                 this.groupBox3.Enabled = false;
                 this.groupBox5.Enabled = true;
             }
         }
 
-        private void rbtnbitch_CheckedChanged(object sender, EventArgs e)
+        private void rbtnAutoAdjust_CheckedChanged(object sender, EventArgs e)
         {
-            if (rbtnbitch.Checked && boss)
+            if (rbtnAutoAdjust.Checked && boss)
             {
-                rbtnBitch.Checked = false;
+                rbtnManualAdjust.Checked = false;
                 this.groupBox3.Enabled = true;
                 this.groupBox5.Enabled = false;
             }
@@ -249,7 +249,7 @@ namespace WELROREN.Command.FormCmd
             FormInfo info = new FormInfo();
 
             //系统调整类型
-            if (rbtnBitches.Checked)
+            if (rbtnPipeGroup.Checked)
             {
                 info.IsH = true;
 
@@ -260,7 +260,7 @@ namespace WELROREN.Command.FormCmd
 
             }
 
-            if (rbtnBitch.Checked) info.IsAuto = false;
+            if (rbtnManualAdjust.Checked) info.IsAuto = false;
             else info.IsAuto = true;
 
             if (checkBox1.Checked) info.IsDuct = true;
@@ -275,13 +275,13 @@ namespace WELROREN.Command.FormCmd
             if (checkBox4.Checked) info.IsConduit = true;
             else info.IsConduit = false;
 
-            if (rbtnn.Checked)
+            if (rbtnBottom.Checked)
                 info.nLocation = 1;
-            else if (rbtns.Checked)
+            else if (rbtnMidOffset.Checked)
                 info.nLocation = 2;
-            else if (rbtne.Checked)
+            else if (rbtnMiddle.Checked)
                 info.nLocation = 3;
-            else if (rbtnw.Checked)
+            else if (rbtnTop.Checked)
                 info.nLocation = 4;
 
             info.strAlign = comboBox1.Text;
@@ -321,13 +321,13 @@ namespace WELROREN.Command.FormCmd
             return 0;
         }
 
-        private void rbtnNotBitch_CheckedChanged(object sender, EventArgs e)
+        private void rbtnSinglePipe_CheckedChanged(object sender, EventArgs e)
         {
-            if (rbtnNotBitch.Checked && boss)
+            if (rbtnSinglePipe.Checked && boss)
             {
-                // Single-run mode forces auto mode, which also fires rbtnbitch_CheckedChanged and
+                // Single-run mode forces auto mode, which also fires rbtnAutoAdjust_CheckedChanged and
                 // swaps the groups, and unlocks the two elevation boxes.
-                rbtnbitch.Checked = true;
+                rbtnAutoAdjust.Checked = true;
 
                 this.txtEndEle.Enabled = true;
                 this.txtTopEle.Enabled = true;
@@ -337,12 +337,12 @@ namespace WELROREN.Command.FormCmd
             }
         }
 
-        private void rbtnBitches_CheckedChanged(object sender, EventArgs e)
+        private void rbtnPipeGroup_CheckedChanged(object sender, EventArgs e)
         {
-            if (rbtnBitches.Checked && boss)
+            if (rbtnPipeGroup.Checked && boss)
             {
                 // Group mode forces manual mode and locks the elevation boxes.
-                rbtnBitch.Checked = true;
+                rbtnManualAdjust.Checked = true;
 
                 this.txtEndEle.Enabled = false;
                 this.txtTopEle.Enabled = false;
@@ -352,36 +352,36 @@ namespace WELROREN.Command.FormCmd
             }
         }
 
-        private void rbtnn_CheckedChanged(object sender, EventArgs e)
+        private void rbtnBottom_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.rbtnn.Checked && boss)
+            if (this.rbtnBottom.Checked && boss)
             {
                 this.status = 3;
                 SendKey();
             }
         }
 
-        private void rbtns_CheckedChanged(object sender, EventArgs e)
+        private void rbtnMidOffset_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.rbtns.Checked && boss)
+            if (this.rbtnMidOffset.Checked && boss)
             {
                 this.status = 3;
                 SendKey();
             }
         }
 
-        private void rbtne_CheckedChanged(object sender, EventArgs e)
+        private void rbtnMiddle_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.rbtne.Checked && boss)
+            if (this.rbtnMiddle.Checked && boss)
             {
                 this.status = 3;
                 SendKey();
             }
         }
 
-        private void rbtnw_CheckedChanged(object sender, EventArgs e)
+        private void rbtnTop_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.rbtnw.Checked && boss)
+            if (this.rbtnTop.Checked && boss)
             {
                 this.status = 3;
                 SendKey();
