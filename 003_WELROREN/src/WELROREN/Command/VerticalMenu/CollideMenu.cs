@@ -293,8 +293,8 @@ namespace WELROREN.Command.VerticalMenu
             // runs.
             if (filteredElementCollector.Count() == 0)
             {
-                string ccsss = GetCollisType(vFirstElem, false);
-                if (string.IsNullOrEmpty(ccsss))
+                string collidType = GetCollisType(vFirstElem, false);
+                if (string.IsNullOrEmpty(collidType))
                 {
                     return null;
                 }
@@ -305,7 +305,7 @@ namespace WELROREN.Command.VerticalMenu
                 // across refreshes. Rows are matched on it rather than on Id because the same
                 // element can appear as a child under several parents.
                 pInfo.IdIndex = iIndex++;
-                pInfo.strCollidType = ccsss;
+                pInfo.strCollidType = collidType;
                 pInfo.IsSub = false;
                 collisInfoDatas.Add(pInfo);
                 return null;
@@ -359,16 +359,16 @@ namespace WELROREN.Command.VerticalMenu
                 bool blag = false;
                 // A modified element that is already listed, as parent or child, only gets its
                 // height refreshed. Its clash and rule result is not worked out again.
-                foreach (var aaaa in ResultCollis)
+                foreach (var listedRow in ResultCollis)
                 {
-                    if (aaaa.Id == t.Id.ToString())
+                    if (listedRow.Id == t.Id.ToString())
                     {
-                        aaaa.dHeight = GetElementHeight(t);
+                        listedRow.dHeight = GetElementHeight(t);
                         blag = true;
                         break;
                     }
 
-                    foreach (var s in aaaa.Subordinates)
+                    foreach (var s in listedRow.Subordinates)
                     {
                         if (s.Id == t.Id.ToString())
                         {
