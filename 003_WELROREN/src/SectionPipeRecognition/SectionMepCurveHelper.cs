@@ -530,15 +530,15 @@ namespace SectionPipeRecognition
             // on the moved element, so a later element may find its fittings already gone.
             foreach (var item in info.lstDuct)
             {
-                MoveElementToSection(doc, line, item.elem, (int)item.nDuctLeft, (int)item.nDuctTop, item.Level, distance);
+                MoveElementToSection(doc, line, item.elem, item.nDuctLeft, item.nDuctTop, item.Level, distance);
             }
             foreach (var item in info.lstPipe)
             {
-                MoveElementToSection(doc, line, item.elem, (int)item.nPipeLeft, (int)item.nPipeTop, item.Level, distance);
+                MoveElementToSection(doc, line, item.elem, item.nPipeLeft, item.nPipeTop, item.Level, distance);
             }
             foreach (var item in info.lstCableTray)
             {
-                MoveElementToSection(doc, line, item.elem, (int)item.nCableTrayLeft, (int)item.nCableTrayTop, item.Level, distance);
+                MoveElementToSection(doc, line, item.elem, item.nCableTrayLeft, item.nCableTrayTop, item.Level, distance);
             }
 
 

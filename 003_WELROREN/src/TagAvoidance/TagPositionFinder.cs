@@ -1226,7 +1226,7 @@ namespace TagAvoidance
                 // Tags in the static list can be deleted after CollectTags ran, so IsValidObject
                 // screens them out before any property is read; a tag with empty text has no box
                 // and is skipped too.
-                if (!(elem is IndependentTag ip && ((Element)ip).IsValidObject) || string.IsNullOrEmpty(ip.TagText))
+                if (!(elem is IndependentTag ip && ip.IsValidObject) || string.IsNullOrEmpty(ip.TagText))
                 {
                     continue;
                 }

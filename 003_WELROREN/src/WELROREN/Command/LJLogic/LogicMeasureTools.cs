@@ -82,15 +82,15 @@ namespace WELROREN.Command.LJLogic {
                                 num3 = num3 + 1;
                                 // Feet to metres, with each segment rounded before summing; for
                                 // example, a 10 ft segment adds 3.048.
-                                num += System.Math.Round((((Element)detailLine).Location as LocationCurve).Curve.Length * 0.3048, 3);
+                                num += System.Math.Round((detailLine.Location as LocationCurve).Curve.Length * 0.3048, 3);
                                 // line holds the latest even-numbered segment and line2 the latest
                                 // odd one, so both are set from the second segment on and the area
                                 // is only computed from then.
                                 if (num3 % 2 == 0) {
-                                    line = (((Element)detailLine).Location as LocationCurve).Curve as Line;
+                                    line = (detailLine.Location as LocationCurve).Curve as Line;
                                 }
                                 else if (num3 % 2 == 1) {
-                                    line2 = (((Element)detailLine).Location as LocationCurve).Curve as Line;
+                                    line2 = (detailLine.Location as LocationCurve).Curve as Line;
                                 }
 
                                 if (num3 >= 2) {
