@@ -524,8 +524,7 @@ namespace Command
             var oldCurve = lineLocation.Curve;
             var p = oldCurve.GetEndPoint(0) - oldCurve.GetEndPoint(1);
 
-            var dir = p.Normalize();
-            return dir;
+            return p.Normalize();
         }
     }
 }

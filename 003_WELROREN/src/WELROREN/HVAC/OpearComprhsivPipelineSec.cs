@@ -261,8 +261,7 @@ namespace WELROREN.HVAC
             {
                 return null;
             }
-            LineExtend CurrentLineExtend = new LineExtend(locationCurve.Curve.GetEndPoint(0), locationCurve.Curve.GetEndPoint(1));
-            return CurrentLineExtend;
+            return new LineExtend(locationCurve.Curve.GetEndPoint(0), locationCurve.Curve.GetEndPoint(1));
         }
 
         /// <summary>

@@ -23,8 +23,7 @@ namespace WELROREN.Command.LJLogic
         {
             // One foot is exactly 304.8 mm, and Revit stores lengths in feet. For example, 1000 mm
             // gives 3.2808 ft.
-            double re = val / 304.8;
-            return re;
+            return val / 304.8;
         }
 
         /// <summary>
@@ -36,8 +35,7 @@ namespace WELROREN.Command.LJLogic
         public static double feetToMM(double val)
         {
             // For example, 2 ft gives 609.6 mm.
-            double re = val * 304.8;
-            return re;
+            return val * 304.8;
         }
 
         /// <summary>

@@ -471,8 +471,7 @@ namespace WELROREN.Command.LJLogic
             {
                 // At 90° the segment runs straight from p to the other element's height.
                 XYZ p2 = CommonHelp.SetZValue(p, lineExtend2.StartPoint.Z);
-                Line autoLine1 = Line.CreateBound(p, p2);
-                return autoLine1;
+                return Line.CreateBound(p, p2);
             }
             // Horizontal run of the slope segment is the height difference over the tangent of the
             // angle. For example, dDis 0.5 ft at 45° gives 0.5 ft, and at 30° gives about 0.866
@@ -486,8 +485,7 @@ namespace WELROREN.Command.LJLogic
             // of that line's near end.
             XYZ newPoint = p + dir * length;
             newPoint = CommonHelp.SetZValue(newPoint, pNear.Z);
-            Line autoLine = Line.CreateBound(p, newPoint);
-            return autoLine;
+            return Line.CreateBound(p, newPoint);
         }
         /// <summary>
         /// 获取管道集合通过同水平面拆分集合
