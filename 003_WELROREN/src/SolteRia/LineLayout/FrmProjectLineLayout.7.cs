@@ -1,8 +1,0 @@
-using System.Windows.Forms;
-
-namespace SolteRia.LineLayout
-{
-	public partial class FrmProjectLineLayout : Form
-	{
-	}
-}
