@@ -1,4 +1,4 @@
-// Written from its callers (FrmProjectLineLayout.4.cs); the first commit names PublicInfo but has it nowhere.
+// Written from its callers (FrmProjectLineLayout.DuctsAndPipes.cs); the first commit names PublicInfo but has it nowhere.
 using System.Drawing;
 
 namespace SolteRia.LineLayout
