@@ -43,17 +43,17 @@ namespace SolteRia.LineLayout
 
                 // Convert.ToInt32 rounds a double to the nearest integer, with ties going to the
                 // even one, so 2.5 becomes 2 and 3.5 becomes 4. An item that is not HAlign gets
-                // its X measured from gVdNIdTy0a backwards: with gVdNIdTy0a 5000 and a scaled X of
+                // its X measured from passageWidth backwards: with passageWidth 5000 and a scaled X of
                 // 1200, Xlocation is 3800.
                 EquipmentData temp = new EquipmentData()
                 {
                     ProjectGuid = item.Id,
                     LineType = "102",
-                    Height = Convert.ToInt32(item.height / SADNUYCYs2),
-                    Width = Convert.ToInt32(item.width / SADNUYCYs2),
+                    Height = Convert.ToInt32(item.height / showScale),
+                    Width = Convert.ToInt32(item.width / showScale),
                     HAlign = Convert.ToBoolean(item.IsHAlign),
-                    Xlocation = Convert.ToBoolean(item.IsHAlign) ? Convert.ToInt32(item.Location.X / SADNUYCYs2) : Convert.ToInt32(gVdNIdTy0a - item.Location.X / SADNUYCYs2),
-                    Ylocation = Convert.ToInt32(item.Location.Y / SADNUYCYs2),
+                    Xlocation = Convert.ToBoolean(item.IsHAlign) ? Convert.ToInt32(item.Location.X / showScale) : Convert.ToInt32(passageWidth - item.Location.X / showScale),
+                    Ylocation = Convert.ToInt32(item.Location.Y / showScale),
                     LineSystemName = item.SystemName,
                     projectID = 1,
                     SectionLevel = item.GetLevel(),
@@ -101,14 +101,14 @@ namespace SolteRia.LineLayout
                 {
                     ProjectGuid = item.Id,
                     LineType = "101",
-                    Height = Convert.ToInt32(item.height / SADNUYCYs2),
-                    Width = Convert.ToInt32(item.width / SADNUYCYs2),
+                    Height = Convert.ToInt32(item.height / showScale),
+                    Width = Convert.ToInt32(item.width / showScale),
                     HAlign = Convert.ToBoolean(item.IsHAlign),
-                    Xlocation = Convert.ToBoolean(item.IsHAlign) ? Convert.ToInt32(item.Location.X / SADNUYCYs2) : Convert.ToInt32(gVdNIdTy0a - item.Location.X / SADNUYCYs2),
-                    Ylocation = Convert.ToInt32(item.Location.Y / SADNUYCYs2),
+                    Xlocation = Convert.ToBoolean(item.IsHAlign) ? Convert.ToInt32(item.Location.X / showScale) : Convert.ToInt32(passageWidth - item.Location.X / showScale),
+                    Ylocation = Convert.ToInt32(item.Location.Y / showScale),
                     LineSystemName = item.SystemName,
                     projectID = 1,
-                    HeatPreservation = Convert.ToInt32(item.HeatPreservation / SADNUYCYs2),
+                    HeatPreservation = Convert.ToInt32(item.HeatPreservation / showScale),
                     SectionLevel = item.GetLevel(),
                     
                 };
@@ -150,42 +150,42 @@ namespace SolteRia.LineLayout
             BaseSection.FourthLevel = 0;
             BaseSection.LevelList = new List<double>();
 
-            // The DrawInfoManager is created and passed to MnaNO9kXhD only once, and later calls
+            // The DrawInfoManager is created and passed to designPanel only once, and later calls
             // reuse it.
-            if (mBJNY8iG3m == null)
+            if (drawMana == null)
             {
-                mBJNY8iG3m = new DrawInfoManager();
-                mBJNY8iG3m.blMove = true;
-                MnaNO9kXhD.InitUI(mBJNY8iG3m);
+                drawMana = new DrawInfoManager();
+                drawMana.blMove = true;
+                designPanel.InitUI(drawMana);
             }
             // The scale is read again on every layout. All sizes and positions are divided by
-            // SADNUYCYs2, so it must not be zero.
-            SADNUYCYs2 = getScale();
+            // showScale, so it must not be zero.
+            showScale = getScale();
 
 
-            // The room heights, name, code and the gVdNIdTy0a and uG3NRxYM2k values are listed as
+            // The room heights, name, code and the passageWidth and frameHeight values are listed as
             // strings for the property grid.
             List<LinePropertyData> dataSource = new List<LinePropertyData>() {
-                    new LinePropertyData(){PropertyName="处长·米",PropertyValue=Ct6NPoeTEb.OpX+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.OpX"},
-                    new LinePropertyData(){PropertyName="处长·毫米",PropertyValue=Ct6NPoeTEb.OpY+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.OpY"  },
-                    new LinePropertyData(){PropertyName="层底·米",PropertyValue=Ct6NPoeTEb.MinZ+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.MinZ"},
-                    new LinePropertyData(){PropertyName="层底·毫米",PropertyValue=Ct6NPoeTEb.BottomElevMm+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.BottomElevMm"  },
-                    new LinePropertyData(){PropertyName="净高·米",PropertyValue=Ct6NPoeTEb.Height+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.Height"},
-                    new LinePropertyData(){PropertyName="净高·毫米",PropertyValue=Ct6NPoeTEb.ClearHeightMm+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.ClearHeightMm"  },
-                    new LinePropertyData(){PropertyName="建筑净高·米",PropertyValue=Ct6NPoeTEb.BuildingClearHeight+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.BuildingClearHeight"},
-                    new LinePropertyData(){PropertyName="建筑净高·毫米",PropertyValue=Ct6NPoeTEb.BuildingClearHeightMm+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.BuildingClearHeightMm"},
-                    new LinePropertyData(){PropertyName="结构净高·米",PropertyValue=Ct6NPoeTEb.StructClearHeightM+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.StructClearHeightM"},
-                    new LinePropertyData(){PropertyName="结构净高·毫米",PropertyValue=Ct6NPoeTEb.StructClearHeightMm+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.Height"},
-                    new LinePropertyData(){PropertyName="机房名称",PropertyValue=Ct6NPoeTEb.RoomName.ToString(),codeValue="RoomInfoLinkEntity.DBRoomInfo.RoomName"},
-                    new LinePropertyData(){PropertyName="机房编码",PropertyValue=Ct6NPoeTEb.RoomCode+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.RoomCode"  },
-                    new LinePropertyData(){PropertyName="长度",PropertyValue=this.gVdNIdTy0a+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.RoomCode"},
-                    new LinePropertyData(){PropertyName="宽度",PropertyValue=this.uG3NRxYM2k+"",codeValue="true"},
+                    new LinePropertyData(){PropertyName="处长·米",PropertyValue=_layoutLoaction.OpX+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.OpX"},
+                    new LinePropertyData(){PropertyName="处长·毫米",PropertyValue=_layoutLoaction.OpY+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.OpY"  },
+                    new LinePropertyData(){PropertyName="层底·米",PropertyValue=_layoutLoaction.MinZ+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.MinZ"},
+                    new LinePropertyData(){PropertyName="层底·毫米",PropertyValue=_layoutLoaction.BottomElevMm+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.BottomElevMm"  },
+                    new LinePropertyData(){PropertyName="净高·米",PropertyValue=_layoutLoaction.Height+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.Height"},
+                    new LinePropertyData(){PropertyName="净高·毫米",PropertyValue=_layoutLoaction.ClearHeightMm+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.ClearHeightMm"  },
+                    new LinePropertyData(){PropertyName="建筑净高·米",PropertyValue=_layoutLoaction.BuildingClearHeight+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.BuildingClearHeight"},
+                    new LinePropertyData(){PropertyName="建筑净高·毫米",PropertyValue=_layoutLoaction.BuildingClearHeightMm+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.BuildingClearHeightMm"},
+                    new LinePropertyData(){PropertyName="结构净高·米",PropertyValue=_layoutLoaction.StructClearHeightM+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.StructClearHeightM"},
+                    new LinePropertyData(){PropertyName="结构净高·毫米",PropertyValue=_layoutLoaction.StructClearHeightMm+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.Height"},
+                    new LinePropertyData(){PropertyName="机房名称",PropertyValue=_layoutLoaction.RoomName.ToString(),codeValue="RoomInfoLinkEntity.DBRoomInfo.RoomName"},
+                    new LinePropertyData(){PropertyName="机房编码",PropertyValue=_layoutLoaction.RoomCode+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.RoomCode"  },
+                    new LinePropertyData(){PropertyName="长度",PropertyValue=this.passageWidth+"",codeValue="RoomInfoLinkEntity.DBRoomInfo.RoomCode"},
+                    new LinePropertyData(){PropertyName="宽度",PropertyValue=this.frameHeight+"",codeValue="true"},
 
 
 
                 };
 
-            I6PNAkN7ip.DataSource = dataSource;
+            dataGridView1.DataSource = dataSource;
 
             OtherDataInitGrid();
 
@@ -252,8 +252,8 @@ namespace SolteRia.LineLayout
 
             var Path = IsPipeOrductOrBracket(roomInfo);
 
-            // Without Ct6NPoeTEb or with isAutoLay false, only the sorting above is applied.
-            if (this.Ct6NPoeTEb != null && isAutoLay)
+            // Without _layoutLoaction or with isAutoLay false, only the sorting above is applied.
+            if (this._layoutLoaction != null && isAutoLay)
             {
 
 
@@ -262,16 +262,16 @@ namespace SolteRia.LineLayout
                 List<BaseSection> secs = new List<BaseSection>();
 
 
-                if (MnaNO9kXhD._DrawInfoOperator != null)
+                if (designPanel._DrawInfoOperator != null)
                 {
-                    if (MnaNO9kXhD._DrawInfoOperator.AllSections != null)
+                    if (designPanel._DrawInfoOperator.AllSections != null)
                     {
                         // The loop runs over a copy, so AllSections can change during Refresh
                         // without breaking the enumeration.
-                        secs.AddRange(MnaNO9kXhD._DrawInfoOperator.AllSections);
+                        secs.AddRange(designPanel._DrawInfoOperator.AllSections);
                         foreach (BaseSection item in secs)
                         {
-                            MnaNO9kXhD._DrawInfoOperator.Refresh(item);
+                            designPanel._DrawInfoOperator.Refresh(item);
                         }
                     }
                 }
@@ -287,7 +287,7 @@ namespace SolteRia.LineLayout
                 // For Path 1 the base comes from the cable tray helper. Otherwise it is the
                 // minimum duct height + BottomElevMm + half of ClearHeightMm. For example, 400 +
                 // 3000 + 600 / 2 = 3700.
-                double FirstAssistCableTrayHeight = Path != 1 ? FirstAssistDuctHeight + this.Ct6NPoeTEb.BottomElevMm + this.Ct6NPoeTEb.ClearHeightMm / 2 : GetMinAssistOrCableTrayHeight(roomInfo, ref minAssistCableTray) + this.Ct6NPoeTEb.ClearHeightMm / 2;
+                double FirstAssistCableTrayHeight = Path != 1 ? FirstAssistDuctHeight + this._layoutLoaction.BottomElevMm + this._layoutLoaction.ClearHeightMm / 2 : GetMinAssistOrCableTrayHeight(roomInfo, ref minAssistCableTray) + this._layoutLoaction.ClearHeightMm / 2;
 
 
 
@@ -344,7 +344,7 @@ namespace SolteRia.LineLayout
                                 // ClearHeightMm. With 400, 3000, 3700 and 600 this gives 7700. The
                                 // loop relies on this value carrying over, so groups must be
                                 // handled in list order.
-                                LastAssistCableTrayHeight = GetMinAssistOrDuctHeight(room1.lstDuct, ref minAssistDuct) + this.Ct6NPoeTEb.BottomElevMm + LastAssistCableTrayHeight + this.Ct6NPoeTEb.ClearHeightMm;
+                                LastAssistCableTrayHeight = GetMinAssistOrDuctHeight(room1.lstDuct, ref minAssistDuct) + this._layoutLoaction.BottomElevMm + LastAssistCableTrayHeight + this._layoutLoaction.ClearHeightMm;
                             }
 
 
@@ -353,7 +353,7 @@ namespace SolteRia.LineLayout
                             .OrderByDescending(a => a.nDuctHeight).ThenByDescending(a => a.nDuctDimmerOrWidth).ToList();
                             // After the first group the start height is the previous level plus
                             // half of ClearHeightMm.
-                            AutoLayoutRedProjectLine(null, newListDuct, index == 1 ? 0 : secondLastDuctHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, LastAssistCableTrayHeight, minAssistDuct, 0, index);
+                            AutoLayoutRedProjectLine(null, newListDuct, index == 1 ? 0 : secondLastDuctHeight + this._layoutLoaction.ClearHeightMm / 2, LastAssistCableTrayHeight, minAssistDuct, 0, index);
 
                         }
                         else
@@ -364,7 +364,7 @@ namespace SolteRia.LineLayout
                             // group's lower bound. The new level adds this group's height and
                             // ClearHeightMm on top. In the first mixed group the previous level is
                             // still 0, not FirstAssistCableTrayHeight.
-                            LastAssistCableTrayHeight = GetAssistCableTrayHeight(room1, ref minAssistCableTray2) + LastAssistCableTrayHeight + this.Ct6NPoeTEb.ClearHeightMm;
+                            LastAssistCableTrayHeight = GetAssistCableTrayHeight(room1, ref minAssistCableTray2) + LastAssistCableTrayHeight + this._layoutLoaction.ClearHeightMm;
                             double section110 = 0;
                             double section220 = 0;
                             section110 = AutoLayoutRedProjectLine(LastAssistCableTrayHeight2, LastAssistCableTrayHeight, room1, 9, section110, index);
@@ -457,35 +457,35 @@ namespace SolteRia.LineLayout
                 if (PipeObjList.Count > 0)
                 {
                     // Pipes start at the previous level plus half of ClearHeightMm.
-                    pipeObj = InitNewPipeSection(PipeObjList, lastHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, assist, "", LocationX, index);
-                    ductObj = AutoLayoutRedProjectLine(pipeObj, DuctObjList, index == 1 ? 0 : lastHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, assist, "", LocationX, index);
+                    pipeObj = InitNewPipeSection(PipeObjList, lastHeight + this._layoutLoaction.ClearHeightMm / 2, assist, "", LocationX, index);
+                    ductObj = AutoLayoutRedProjectLine(pipeObj, DuctObjList, index == 1 ? 0 : lastHeight + this._layoutLoaction.ClearHeightMm / 2, assist, "", LocationX, index);
                     if (CableTrayObjList.Count > 0)
-                        cableTrayObj = AutoLayoutRedProjectLine(ductObj, CableTrayObjList, lastHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, assist, "", LocationX, index, 9);
+                        cableTrayObj = AutoLayoutRedProjectLine(ductObj, CableTrayObjList, lastHeight + this._layoutLoaction.ClearHeightMm / 2, assist, "", LocationX, index, 9);
                 }
                 else if (CableTrayObjList.Count > 0)
                 {
-                    ductObj = AutoLayoutRedProjectLine(null, DuctObjList, index == 1 ? 0 : lastHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, assist, "", LocationX, index);
-                    cableTrayObj = AutoLayoutRedProjectLine(ductObj, CableTrayObjList, lastHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, assist, "", LocationX, index, 9);
+                    ductObj = AutoLayoutRedProjectLine(null, DuctObjList, index == 1 ? 0 : lastHeight + this._layoutLoaction.ClearHeightMm / 2, assist, "", LocationX, index);
+                    cableTrayObj = AutoLayoutRedProjectLine(ductObj, CableTrayObjList, lastHeight + this._layoutLoaction.ClearHeightMm / 2, assist, "", LocationX, index, 9);
                 }
                 else
                 {
-                    ductObj = AutoLayoutRedProjectLine(null, DuctObjList, index == 1 ? 0 : lastHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, assist, "", LocationX, index);
+                    ductObj = AutoLayoutRedProjectLine(null, DuctObjList, index == 1 ? 0 : lastHeight + this._layoutLoaction.ClearHeightMm / 2, assist, "", LocationX, index);
                 }
             }
 
             else if (PipeObjList.Count > 0)
             {
-                pipeObj = InitNewPipeSection(PipeObjList, lastHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, assist, "", LocationX, index);
+                pipeObj = InitNewPipeSection(PipeObjList, lastHeight + this._layoutLoaction.ClearHeightMm / 2, assist, "", LocationX, index);
                 if (CableTrayObjList.Count > 0)
                 {
                     // A tray that follows a pipe here is given 0 as its X, not LocationX.
-                    cableTrayObj = AutoLayoutRedProjectLine(pipeObj, CableTrayObjList, lastHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, assist, "", 0, index, 9);
+                    cableTrayObj = AutoLayoutRedProjectLine(pipeObj, CableTrayObjList, lastHeight + this._layoutLoaction.ClearHeightMm / 2, assist, "", 0, index, 9);
                 }
 
             }
             else if (CableTrayObjList.Count > 0)
             {
-                cableTrayObj = AutoLayoutRedProjectLine(null, CableTrayObjList, lastHeight + this.Ct6NPoeTEb.ClearHeightMm / 2, assist, "", LocationX, index, 9);
+                cableTrayObj = AutoLayoutRedProjectLine(null, CableTrayObjList, lastHeight + this._layoutLoaction.ClearHeightMm / 2, assist, "", LocationX, index, 9);
             }
 
             // The tray is checked first, then the pipe, then the duct. GetEquipmentPipeWidth
@@ -495,15 +495,15 @@ namespace SolteRia.LineLayout
                 // The returned X is the left edge of the last item placed, taking Location.X as
                 // its centre. With X 2400, width 300 and scale 2, this gives 1200 - 75 = 1125.
                 // Pipes and ducts also subtract their scaled insulation, but trays do not.
-                LocationX = (cableTrayObj.Location.X / SADNUYCYs2) - ((cableTrayObj.width / SADNUYCYs2) / 2);
+                LocationX = (cableTrayObj.Location.X / showScale) - ((cableTrayObj.width / showScale) / 2);
             }
             else if (pipeObj != null)
             {
-                LocationX = (pipeObj.Location.X / SADNUYCYs2) - ((pipeObj.WDiameter / SADNUYCYs2) / 2) - (pipeObj.HeatPreservation / SADNUYCYs2);
+                LocationX = (pipeObj.Location.X / showScale) - ((pipeObj.WDiameter / showScale) / 2) - (pipeObj.HeatPreservation / showScale);
             }
             else if (ductObj != null)
             {
-                LocationX = (ductObj.Location.X / SADNUYCYs2) - ((ductObj.width / SADNUYCYs2) / 2) - (ductObj.HeatPreservation / SADNUYCYs2);
+                LocationX = (ductObj.Location.X / showScale) - ((ductObj.width / showScale) / 2) - (ductObj.HeatPreservation / showScale);
             }
 
             return LocationX;
@@ -528,15 +528,15 @@ namespace SolteRia.LineLayout
             }
             if (cableTrayObj != null)
             {
-                LocationX = (cableTrayObj.Location.X / SADNUYCYs2) - ((cableTrayObj.width / SADNUYCYs2) / 2);
+                LocationX = (cableTrayObj.Location.X / showScale) - ((cableTrayObj.width / showScale) / 2);
             }
             else if (ductObj != null)
             {
-                LocationX = (ductObj.Location.X / SADNUYCYs2) - ((ductObj.width / SADNUYCYs2) / 2) - (ductObj.HeatPreservation / SADNUYCYs2);
+                LocationX = (ductObj.Location.X / showScale) - ((ductObj.width / showScale) / 2) - (ductObj.HeatPreservation / showScale);
             }
             else if (pipeObj != null)
             {
-                LocationX = (pipeObj.Location.X / SADNUYCYs2) - ((pipeObj.WDiameter / SADNUYCYs2) / 2) - (pipeObj.HeatPreservation / SADNUYCYs2);
+                LocationX = (pipeObj.Location.X / showScale) - ((pipeObj.WDiameter / showScale) / 2) - (pipeObj.HeatPreservation / showScale);
 
             }
 

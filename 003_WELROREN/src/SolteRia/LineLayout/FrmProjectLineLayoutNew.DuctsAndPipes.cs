@@ -35,29 +35,29 @@ namespace SolteRia.LineLayout
             bool isFirst = true;
             RenvoRa.Section.AIPathSection.TagSection tagSection = null;
             // A posX of exactly 0 means "no start given", so a row can never be asked to begin at
-            // x = 0. It then starts Ct6NPoeTEb.b in from the left, or Ct6NPoeTEb.b in from
-            // gVdNIdTy0a on the right when direction is 4 or more.
+            // x = 0. It then starts _layoutLoaction.b in from the left, or _layoutLoaction.b in from
+            // passageWidth on the right when direction is 4 or more.
             if (posX == 0.0)
             {
-                posX = ((direction >= 4) ? (this.gVdNIdTy0a - (double)this.Ct6NPoeTEb.b) : ((double)this.Ct6NPoeTEb.b));
+                posX = ((direction >= 4) ? (this.passageWidth - (double)this._layoutLoaction.b) : ((double)this._layoutLoaction.b));
             }
             else
             {
-                posX = ((direction >= 4) ? (posX - (double)this.Ct6NPoeTEb.b) : (posX + (double)this.Ct6NPoeTEb.b));
+                posX = ((direction >= 4) ? (posX - (double)this._layoutLoaction.b) : (posX + (double)this._layoutLoaction.b));
             }
             // A pipe overrides any start worked out above, and the row begins beside the pipe's
-            // insulated edge. Location and pipe sizes are divided by SADNUYCYs2 before being mixed
+            // insulated edge. Location and pipe sizes are divided by showScale before being mixed
             // with posX. Example for direction 4 or more: scaled centre 5000, scaled diameter 200,
             // scaled insulation 50 and k of 100 give 5000 − 100 − 50 − 100 = 4750.
             if (pipe != null)
             {
                 if (direction >= 4)
                 {
-                    posX = pipe.Location.X / this.SADNUYCYs2 - (double)pipe.WDiameter / this.SADNUYCYs2 / 2.0 - (double)pipe.HeatPreservation / this.SADNUYCYs2 - (double)this.Ct6NPoeTEb.k;
+                    posX = pipe.Location.X / this.showScale - (double)pipe.WDiameter / this.showScale / 2.0 - (double)pipe.HeatPreservation / this.showScale - (double)this._layoutLoaction.k;
                 }
                 else
                 {
-                    posX = pipe.Location.X / this.SADNUYCYs2 + (double)pipe.WDiameter / this.SADNUYCYs2 / 2.0 + (double)pipe.HeatPreservation / this.SADNUYCYs2 + (double)this.Ct6NPoeTEb.k;
+                    posX = pipe.Location.X / this.showScale + (double)pipe.WDiameter / this.showScale / 2.0 + (double)pipe.HeatPreservation / this.showScale + (double)this._layoutLoaction.k;
                 }
             }
             // The forward stack is tracked in forwardX. posX is what the backward branch moves.
@@ -65,16 +65,16 @@ namespace SolteRia.LineLayout
             foreach (FormDuct formDuct in ducts)
             {
                 // Only the first duct gets the horizontal leader, drawn at its own height, from
-                // the pipe edge (or from gVdNIdTy0a) to the row start.
+                // the pipe edge (or from passageWidth) to the row start.
                 if (isFirst)
                 {
                     if (pipe != null)
                     {
-                        tagSection = this.guBisobKK(pipe.Location.X / this.SADNUYCYs2 - (double)pipe.HeatPreservation / this.SADNUYCYs2 - (double)pipe.WDiameter / this.SADNUYCYs2 / 2.0, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this.Ct6NPoeTEb.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this.Ct6NPoeTEb.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1144));
+                        tagSection = this.guBisobKK(pipe.Location.X / this.showScale - (double)pipe.HeatPreservation / this.showScale - (double)pipe.WDiameter / this.showScale / 2.0, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1144));
                     }
                     else
                     {
-                        tagSection = this.guBisobKK(this.gVdNIdTy0a, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this.Ct6NPoeTEb.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this.Ct6NPoeTEb.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(780));
+                        tagSection = this.guBisobKK(this.passageWidth, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(780));
                     }
                     isFirst = false;
                 }
@@ -84,12 +84,12 @@ namespace SolteRia.LineLayout
                 if (formDuct.nDirection < 4 && formDuct.nDirection > 0)
                 {
                     forwardX += (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation);
-                    RenvoRa.Section.AIPathSection.RecDuctSection ductSection = this.GfMaiKRdu(forwardX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this.Ct6NPoeTEb.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
+                    RenvoRa.Section.AIPathSection.RecDuctSection ductSection = this.GfMaiKRdu(forwardX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
                     // Convert.ToInt16 rounds to the nearest whole number, with halves to even. It
                     // throws OverflowException outside −32768..32767, so stored positions must
                     // stay in that range.
                     formDuct.nDuctLeft = (int)Convert.ToInt16(forwardX);
-                    formDuct.nDuctTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this.Ct6NPoeTEb.c, formDuct.nHeatPreservation));
+                    formDuct.nDuctTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation));
                     // A level of 0 means none was given, and the item gets level 1.
                     if (level != 0)
                     {
@@ -111,7 +111,7 @@ namespace SolteRia.LineLayout
                     // insulated edge toward larger x. Both sections record it.
                     if (result != null)
                     {
-                        tagSection = this.guBisobKK(result.Location.X / this.SADNUYCYs2 - (double)result.width / this.SADNUYCYs2 / 2.0 - (double)result.HeatPreservation / this.SADNUYCYs2, result.Location.Y / this.SADNUYCYs2, forwardX + (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation), result.Location.Y / this.SADNUYCYs2, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
+                        tagSection = this.guBisobKK(result.Location.X / this.showScale - (double)result.width / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, forwardX + (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
                         if (tagSection != null)
                         {
                             ductSection.tagGuids.Add(tagSection.TagGuid);
@@ -126,17 +126,17 @@ namespace SolteRia.LineLayout
                     // their insulation to tagY at the duct's centre x.
                     if (formDuct.strDuctSystemType == tagSystemType)
                     {
-                        tagSection = this.guBisobKK(forwardX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this.Ct6NPoeTEb.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, forwardX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                        tagSection = this.guBisobKK(forwardX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, forwardX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                         if (tagSection != null)
                         {
                             ductSection.tagGuids.Add(tagSection.TagGuid);
                         }
                     }
-                    // Steps past the far half and the gap Ct6NPoeTEb.j. Example from forwardX 1000
+                    // Steps past the far half and the gap _layoutLoaction.j. Example from forwardX 1000
                     // with width 400, insulation 50 and j 100: the centre is at 1250 and the next
                     // duct starts at 1600.
                     forwardX += (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation);
-                    forwardX += (double)this.Ct6NPoeTEb.j;
+                    forwardX += (double)this._layoutLoaction.j;
                     // posX follows the forward stack. A later backward duct therefore continues
                     // from the end of the forward stack, not from the original start.
                     posX = forwardX;
@@ -146,9 +146,9 @@ namespace SolteRia.LineLayout
                     // Mirrors the forward branch toward smaller x. forwardX is left unchanged
                     // here.
                     posX -= (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation);
-                    RenvoRa.Section.AIPathSection.RecDuctSection ductSection2 = this.GfMaiKRdu(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this.Ct6NPoeTEb.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
+                    RenvoRa.Section.AIPathSection.RecDuctSection ductSection2 = this.GfMaiKRdu(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
                     formDuct.nDuctLeft = (int)Convert.ToInt16(posX);
-                    formDuct.nDuctTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this.Ct6NPoeTEb.c, formDuct.nHeatPreservation));
+                    formDuct.nDuctTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation));
                     if (level != 0)
                     {
                         ((FormBase)formDuct).Level = level;
@@ -164,7 +164,7 @@ namespace SolteRia.LineLayout
                     // posX plus the half width and insulation is this duct's edge toward larger x.
                     if (result != null)
                     {
-                        tagSection = this.guBisobKK(result.Location.X / this.SADNUYCYs2 - (double)result.width / this.SADNUYCYs2 / 2.0 - (double)result.HeatPreservation / this.SADNUYCYs2, result.Location.Y / this.SADNUYCYs2, posX + (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation), result.Location.Y / this.SADNUYCYs2, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
+                        tagSection = this.guBisobKK(result.Location.X / this.showScale - (double)result.width / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, posX + (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
                         if (tagSection != null)
                         {
                             ductSection2.tagGuids.Add(tagSection.TagGuid);
@@ -177,14 +177,14 @@ namespace SolteRia.LineLayout
                     result = ductSection2;
                     if (formDuct.strDuctSystemType == tagSystemType)
                     {
-                        tagSection = this.guBisobKK(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this.Ct6NPoeTEb.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                        tagSection = this.guBisobKK(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                         if (tagSection != null)
                         {
                             ductSection2.tagGuids.Add(tagSection.TagGuid);
                         }
                     }
                     posX -= (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation);
-                    posX -= (double)this.Ct6NPoeTEb.j;
+                    posX -= (double)this._layoutLoaction.j;
                 }
             }
             return result;
@@ -194,7 +194,7 @@ namespace SolteRia.LineLayout
         /// Lays out every duct toward smaller x regardless of nDirection. It returns the last
         /// section, or null for an empty list. posX is taken by value, so the caller does not get
         /// back the end position. A posX of 0 again means no start given, and the row then begins
-        /// at gVdNIdTy0a − Ct6NPoeTEb.b.
+        /// at passageWidth − _layoutLoaction.b.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private RenvoRa.Section.AIPathSection.RecDuctSection OeljOQ95H(RenvoRa.Section.AIPathSection.PipeSection pipe, List<FormDuct> ducts, double tagY, double baseY, string tagSystemType, double posX = 0.0, int level = 0)
@@ -204,17 +204,17 @@ namespace SolteRia.LineLayout
             RenvoRa.Section.AIPathSection.TagSection tagSection = null;
             if (posX == 0.0)
             {
-                posX = this.gVdNIdTy0a - (double)this.Ct6NPoeTEb.b;
+                posX = this.passageWidth - (double)this._layoutLoaction.b;
             }
             else
             {
-                posX -= (double)this.Ct6NPoeTEb.b;
+                posX -= (double)this._layoutLoaction.b;
             }
             // With a pipe, the row starts left of the pipe's scaled insulated edge less
-            // Ct6NPoeTEb.k, whatever posX was.
+            // _layoutLoaction.k, whatever posX was.
             if (pipe != null)
             {
-                posX = pipe.Location.X / this.SADNUYCYs2 - (double)pipe.WDiameter / this.SADNUYCYs2 / 2.0 - (double)pipe.HeatPreservation / this.SADNUYCYs2 - (double)this.Ct6NPoeTEb.k;
+                posX = pipe.Location.X / this.showScale - (double)pipe.WDiameter / this.showScale / 2.0 - (double)pipe.HeatPreservation / this.showScale - (double)this._layoutLoaction.k;
             }
             foreach (FormDuct formDuct in ducts)
             {
@@ -222,20 +222,20 @@ namespace SolteRia.LineLayout
                 {
                     if (pipe != null)
                     {
-                        tagSection = this.guBisobKK(pipe.Location.X / this.SADNUYCYs2 - (double)pipe.HeatPreservation / this.SADNUYCYs2 - (double)pipe.WDiameter / this.SADNUYCYs2 / 2.0, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this.Ct6NPoeTEb.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this.Ct6NPoeTEb.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1144));
+                        tagSection = this.guBisobKK(pipe.Location.X / this.showScale - (double)pipe.HeatPreservation / this.showScale - (double)pipe.WDiameter / this.showScale / 2.0, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1144));
                     }
                     else
                     {
-                        tagSection = this.guBisobKK(this.gVdNIdTy0a, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this.Ct6NPoeTEb.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this.Ct6NPoeTEb.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(780));
+                        tagSection = this.guBisobKK(this.passageWidth, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(780));
                     }
                     isFirst = false;
                 }
                 // Each duct moves posX to its centre, then past its far half and the gap
-                // Ct6NPoeTEb.j. Half widths use integer division.
+                // _layoutLoaction.j. Half widths use integer division.
                 posX -= (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation);
-                RenvoRa.Section.AIPathSection.RecDuctSection ductSection = this.GfMaiKRdu(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this.Ct6NPoeTEb.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
+                RenvoRa.Section.AIPathSection.RecDuctSection ductSection = this.GfMaiKRdu(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
                 formDuct.nDuctLeft = (int)Convert.ToInt16(posX);
-                formDuct.nDuctTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this.Ct6NPoeTEb.c, formDuct.nHeatPreservation));
+                formDuct.nDuctTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation));
                 if (level != 0)
                 {
                     ((FormBase)formDuct).Level = level;
@@ -252,7 +252,7 @@ namespace SolteRia.LineLayout
                 }
                 if (result != null)
                 {
-                    tagSection = this.guBisobKK(result.Location.X / this.SADNUYCYs2 - (double)result.width / this.SADNUYCYs2 / 2.0 - (double)result.HeatPreservation / this.SADNUYCYs2, result.Location.Y / this.SADNUYCYs2, posX + (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation), result.Location.Y / this.SADNUYCYs2, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
+                    tagSection = this.guBisobKK(result.Location.X / this.showScale - (double)result.width / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, posX + (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
                     if (tagSection != null)
                     {
                         ductSection.tagGuids.Add(tagSection.TagGuid);
@@ -265,22 +265,22 @@ namespace SolteRia.LineLayout
                 result = ductSection;
                 if (formDuct.strDuctSystemType == tagSystemType)
                 {
-                    tagSection = this.guBisobKK(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this.Ct6NPoeTEb.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                    tagSection = this.guBisobKK(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                     if (tagSection != null)
                     {
                         ductSection.tagGuids.Add(tagSection.TagGuid);
                     }
                 }
                 posX -= (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation);
-                posX -= (double)this.Ct6NPoeTEb.j;
+                posX -= (double)this._layoutLoaction.j;
             }
             return result;
         }
 
         /// <summary>
         /// Lays out pipes toward smaller x and returns the last pipe section. It returns null when
-        /// the list is empty or every diameter is 0. The start offset is Ct6NPoeTEb.d and the gap
-        /// between pipes is Ct6NPoeTEb.e, not the duct values.
+        /// the list is empty or every diameter is 0. The start offset is _layoutLoaction.d and the gap
+        /// between pipes is _layoutLoaction.e, not the duct values.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private RenvoRa.Section.AIPathSection.PipeSection dra79m3Bo(List<FormPipe> pipes, double tagY, double baseY, string tagSystemType, double posX = 0.0, int level = 0)
@@ -290,11 +290,11 @@ namespace SolteRia.LineLayout
             RenvoRa.Section.AIPathSection.TagSection tagSection = null;
             if (posX == 0.0)
             {
-                posX = this.gVdNIdTy0a - (double)this.Ct6NPoeTEb.d;
+                posX = this.passageWidth - (double)this._layoutLoaction.d;
             }
             else
             {
-                posX -= (double)this.Ct6NPoeTEb.d;
+                posX -= (double)this._layoutLoaction.d;
             }
             foreach (FormPipe formPipe in pipes)
             {
@@ -304,15 +304,15 @@ namespace SolteRia.LineLayout
                 {
                     if (isFirst)
                     {
-                        tagSection = this.guBisobKK(this.gVdNIdTy0a, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this.Ct6NPoeTEb.c, formPipe.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this.Ct6NPoeTEb.c, formPipe.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(816));
+                        tagSection = this.guBisobKK(this.passageWidth, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(816));
                         isFirst = false;
                     }
                     posX -= (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation);
                     // The diameter is passed as both size arguments, so the section is as tall as
                     // it is wide.
-                    RenvoRa.Section.AIPathSection.PipeSection pipeSection = this.bn3v33yrP(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this.Ct6NPoeTEb.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
+                    RenvoRa.Section.AIPathSection.PipeSection pipeSection = this.bn3v33yrP(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
                     formPipe.nPipeLeft = (int)Convert.ToInt16(posX);
-                    formPipe.nPipeTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this.Ct6NPoeTEb.c, formPipe.nHeatPreservation));
+                    formPipe.nPipeTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation));
                     if (level == 0)
                     {
                         ((FormBase)formPipe).Level = 1;
@@ -329,7 +329,7 @@ namespace SolteRia.LineLayout
                     // x, using WDiameter where ducts use width.
                     if (result != null)
                     {
-                        tagSection = this.guBisobKK(result.Location.X / this.SADNUYCYs2 - (double)result.WDiameter / this.SADNUYCYs2 / 2.0 - (double)result.HeatPreservation / this.SADNUYCYs2, result.Location.Y / this.SADNUYCYs2, posX + (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation), result.Location.Y / this.SADNUYCYs2, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
+                        tagSection = this.guBisobKK(result.Location.X / this.showScale - (double)result.WDiameter / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, posX + (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
                         if (tagSection != null)
                         {
                             pipeSection.tagGuids.Add(tagSection.TagGuid);
@@ -342,14 +342,14 @@ namespace SolteRia.LineLayout
                     result = pipeSection;
                     if (formPipe.strPipeSystemType == tagSystemType)
                     {
-                        tagSection = this.guBisobKK(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this.Ct6NPoeTEb.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                        tagSection = this.guBisobKK(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                         if (tagSection != null)
                         {
                             pipeSection.tagGuids.Add(tagSection.TagGuid);
                         }
                     }
                     posX -= (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation);
-                    posX -= (double)this.Ct6NPoeTEb.e;
+                    posX -= (double)this._layoutLoaction.e;
                 }
             }
             return result;
@@ -367,11 +367,11 @@ namespace SolteRia.LineLayout
             RenvoRa.Section.AIPathSection.TagSection tagSection = null;
             if (posX == 0.0)
             {
-                posX = ((direction < 4) ? ((double)this.Ct6NPoeTEb.b) : (this.gVdNIdTy0a - (double)this.Ct6NPoeTEb.b));
+                posX = ((direction < 4) ? ((double)this._layoutLoaction.b) : (this.passageWidth - (double)this._layoutLoaction.b));
             }
             else
             {
-                posX = ((direction < 4) ? (posX + (double)this.Ct6NPoeTEb.b) : (posX - (double)this.Ct6NPoeTEb.b));
+                posX = ((direction < 4) ? (posX + (double)this._layoutLoaction.b) : (posX - (double)this._layoutLoaction.b));
             }
             double forwardX = posX;
             foreach (FormPipe formPipe in pipes)
@@ -380,15 +380,15 @@ namespace SolteRia.LineLayout
                 {
                     if (isFirst)
                     {
-                        tagSection = this.guBisobKK(this.gVdNIdTy0a, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this.Ct6NPoeTEb.c, formPipe.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this.Ct6NPoeTEb.c, formPipe.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(816));
+                        tagSection = this.guBisobKK(this.passageWidth, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(816));
                         isFirst = false;
                     }
                     if (formPipe.nDirection < 4 && formPipe.nDirection > 0)
                     {
                         forwardX += (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation);
-                        RenvoRa.Section.AIPathSection.PipeSection pipeSection = this.bn3v33yrP(forwardX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this.Ct6NPoeTEb.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
+                        RenvoRa.Section.AIPathSection.PipeSection pipeSection = this.bn3v33yrP(forwardX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
                         formPipe.nPipeLeft = (int)Convert.ToInt16(forwardX);
-                        formPipe.nPipeTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this.Ct6NPoeTEb.c, formPipe.nHeatPreservation));
+                        formPipe.nPipeTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation));
                         if (level == 0)
                         {
                             ((FormBase)formPipe).Level = 1;
@@ -403,7 +403,7 @@ namespace SolteRia.LineLayout
                         }
                         if (result != null)
                         {
-                            tagSection = this.guBisobKK(result.Location.X / this.SADNUYCYs2 - (double)result.WDiameter / this.SADNUYCYs2 / 2.0 - (double)result.HeatPreservation / this.SADNUYCYs2, result.Location.Y / this.SADNUYCYs2, posX + (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation), result.Location.Y / this.SADNUYCYs2, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
+                            tagSection = this.guBisobKK(result.Location.X / this.showScale - (double)result.WDiameter / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, posX + (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
                             if (tagSection != null)
                             {
                                 pipeSection.tagGuids.Add(tagSection.TagGuid);
@@ -416,14 +416,14 @@ namespace SolteRia.LineLayout
                         result = pipeSection;
                         if (formPipe.strPipeSystemType == tagSystemType)
                         {
-                            tagSection = this.guBisobKK(forwardX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this.Ct6NPoeTEb.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, forwardX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                            tagSection = this.guBisobKK(forwardX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, forwardX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                             if (tagSection != null)
                             {
                                 pipeSection.tagGuids.Add(tagSection.TagGuid);
                             }
                         }
                         forwardX += (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation);
-                        forwardX += (double)this.Ct6NPoeTEb.e;
+                        forwardX += (double)this._layoutLoaction.e;
                         // After a forward pipe, posX jumps to the end of the forward stack, and a
                         // later backward pipe starts from there.
                         posX = forwardX;
@@ -431,9 +431,9 @@ namespace SolteRia.LineLayout
                     else
                     {
                         posX -= (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation);
-                        RenvoRa.Section.AIPathSection.PipeSection pipeSection2 = this.bn3v33yrP(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this.Ct6NPoeTEb.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
+                        RenvoRa.Section.AIPathSection.PipeSection pipeSection2 = this.bn3v33yrP(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
                         formPipe.nPipeLeft = (int)Convert.ToInt16(posX);
-                        formPipe.nPipeTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this.Ct6NPoeTEb.c, formPipe.nHeatPreservation));
+                        formPipe.nPipeTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation));
                         if (level == 0)
                         {
                             ((FormBase)formPipe).Level = 1;
@@ -448,7 +448,7 @@ namespace SolteRia.LineLayout
                         }
                         if (result != null)
                         {
-                            tagSection = this.guBisobKK(result.Location.X / this.SADNUYCYs2 - (double)result.WDiameter / this.SADNUYCYs2 / 2.0 - (double)result.HeatPreservation / this.SADNUYCYs2, result.Location.Y / this.SADNUYCYs2, posX + (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation), result.Location.Y / this.SADNUYCYs2, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
+                            tagSection = this.guBisobKK(result.Location.X / this.showScale - (double)result.WDiameter / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, posX + (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
                             if (tagSection != null)
                             {
                                 pipeSection2.tagGuids.Add(tagSection.TagGuid);
@@ -461,14 +461,14 @@ namespace SolteRia.LineLayout
                         result = pipeSection2;
                         if (formPipe.strPipeSystemType == tagSystemType)
                         {
-                            tagSection = this.guBisobKK(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this.Ct6NPoeTEb.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                            tagSection = this.guBisobKK(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                             if (tagSection != null)
                             {
                                 pipeSection2.tagGuids.Add(tagSection.TagGuid);
                             }
                         }
                         posX -= (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation);
-                        posX -= (double)this.Ct6NPoeTEb.e;
+                        posX -= (double)this._layoutLoaction.e;
                     }
                 }
             }
@@ -477,7 +477,7 @@ namespace SolteRia.LineLayout
 
         /// <summary>
         /// Splits a room's ducts, pipes and cable trays into sections, each holding what fits
-        /// across a row no wider than gVdNIdTy0a. The list holds full duct rows first, then the
+        /// across a row no wider than passageWidth. The list holds full duct rows first, then the
         /// first row, then the second row. Last comes one section with every tray that fit nowhere.
         /// Rows left empty are not returned.
         /// </summary>
@@ -493,25 +493,25 @@ namespace SolteRia.LineLayout
             secondSection.init();
             overflowSection.init();
             currentSection.init();
-            // Each duct adds its width plus Ct6NPoeTEb.j on top of a starting Ct6NPoeTEb.b.
-            // Example with gVdNIdTy0a 3000, b 100, j 200 and three 800 ducts: the widths run 1100,
+            // Each duct adds its width plus _layoutLoaction.j on top of a starting _layoutLoaction.b.
+            // Example with passageWidth 3000, b 100, j 200 and three 800 ducts: the widths run 1100,
             // 2100, then 3100. That is not below 3000, so the third duct opens a new section at
             // 100 + 800 + 200 = 1100.
-            double ductRowWidth = (double)this.Ct6NPoeTEb.b;
+            double ductRowWidth = (double)this._layoutLoaction.b;
             foreach (FormDuct formDuct in room.lstDuct)
             {
-                // A duct wider than gVdNIdTy0a goes into no section.
-                if ((double)formDuct.nDuctDimmerOrWidth <= this.gVdNIdTy0a)
+                // A duct wider than passageWidth goes into no section.
+                if ((double)formDuct.nDuctDimmerOrWidth <= this.passageWidth)
                 {
-                    ductRowWidth += (double)(formDuct.nDuctDimmerOrWidth + this.Ct6NPoeTEb.j);
-                    if (this.gVdNIdTy0a > ductRowWidth)
+                    ductRowWidth += (double)(formDuct.nDuctDimmerOrWidth + this._layoutLoaction.j);
+                    if (this.passageWidth > ductRowWidth)
                     {
                         currentSection.lstDuct.Add(formDuct);
                     }
                     else
                     {
                         list.Add(currentSection);
-                        ductRowWidth = (double)this.Ct6NPoeTEb.b + (double)formDuct.nDuctDimmerOrWidth + (double)this.Ct6NPoeTEb.j;
+                        ductRowWidth = (double)this._layoutLoaction.b + (double)formDuct.nDuctDimmerOrWidth + (double)this._layoutLoaction.j;
                         currentSection = new RoomInfoSeciton();
                         currentSection.init();
                         currentSection.lstDuct.Add(formDuct);
@@ -526,12 +526,12 @@ namespace SolteRia.LineLayout
             // checked here, and the rest are sized below.
             if (currentSection.lstDuct.Count > 0)
             {
-                if (room.lstPipe.Count > 0 && room.lstCableTray.Count == 0 && ductRowWidth + (double)System.Linq.Enumerable.First<FormPipe>(room.lstPipe).nPipeDimmer + (double)this.Ct6NPoeTEb.e < this.gVdNIdTy0a)
+                if (room.lstPipe.Count > 0 && room.lstCableTray.Count == 0 && ductRowWidth + (double)System.Linq.Enumerable.First<FormPipe>(room.lstPipe).nPipeDimmer + (double)this._layoutLoaction.e < this.passageWidth)
                 {
                     firstRowWidth = ductRowWidth;
                     firstSection = currentSection;
                 }
-                else if (room.lstPipe.Count == 0 && room.lstCableTray.Count > 0 && ductRowWidth + (double)System.Linq.Enumerable.First<FormCableTray>(room.lstCableTray).nCableTrayWidth + (double)this.Ct6NPoeTEb.i < this.gVdNIdTy0a)
+                else if (room.lstPipe.Count == 0 && room.lstCableTray.Count > 0 && ductRowWidth + (double)System.Linq.Enumerable.First<FormCableTray>(room.lstCableTray).nCableTrayWidth + (double)this._layoutLoaction.i < this.passageWidth)
                 {
                     firstRowWidth = ductRowWidth;
                     firstSection = currentSection;
@@ -547,15 +547,15 @@ namespace SolteRia.LineLayout
             foreach (FormPipe formPipe in room.lstPipe)
             {
                 pipeIndex++;
-                // A width of 0 means the row holds nothing yet, so it starts at Ct6NPoeTEb.d. When
+                // A width of 0 means the row holds nothing yet, so it starts at _layoutLoaction.d. When
                 // the duct row was kept, pipes continue from its width instead.
                 if (firstRowWidth == 0.0)
                 {
-                    firstRowWidth += (double)this.Ct6NPoeTEb.d;
+                    firstRowWidth += (double)this._layoutLoaction.d;
                 }
                 // The fit test always includes the gap e. The room's last pipe adds only its
                 // diameter, so no gap trails it. pipeIndex counts the room's list, not the row.
-                if (firstRowWidth + (double)formPipe.nPipeDimmer + (double)this.Ct6NPoeTEb.e < this.gVdNIdTy0a)
+                if (firstRowWidth + (double)formPipe.nPipeDimmer + (double)this._layoutLoaction.e < this.passageWidth)
                 {
                     if (pipeIndex == room.lstPipe.Count)
                     {
@@ -563,7 +563,7 @@ namespace SolteRia.LineLayout
                     }
                     else
                     {
-                        firstRowWidth += (double)(formPipe.nPipeDimmer + this.Ct6NPoeTEb.e);
+                        firstRowWidth += (double)(formPipe.nPipeDimmer + this._layoutLoaction.e);
                     }
                     firstSection.lstPipe.Add(formPipe);
                 }
@@ -574,9 +574,9 @@ namespace SolteRia.LineLayout
                     // row is in no section.
                     if (secondRowWidth == 0.0)
                     {
-                        secondRowWidth += (double)this.Ct6NPoeTEb.d;
+                        secondRowWidth += (double)this._layoutLoaction.d;
                     }
-                    if (secondRowWidth + (double)formPipe.nPipeDimmer + (double)this.Ct6NPoeTEb.e < this.gVdNIdTy0a)
+                    if (secondRowWidth + (double)formPipe.nPipeDimmer + (double)this._layoutLoaction.e < this.passageWidth)
                     {
                         if (pipeIndex == room.lstPipe.Count)
                         {
@@ -584,7 +584,7 @@ namespace SolteRia.LineLayout
                         }
                         else
                         {
-                            secondRowWidth += (double)(formPipe.nPipeDimmer + this.Ct6NPoeTEb.e);
+                            secondRowWidth += (double)(formPipe.nPipeDimmer + this._layoutLoaction.e);
                         }
                         secondSection.lstPipe.Add(formPipe);
                     }
@@ -593,54 +593,54 @@ namespace SolteRia.LineLayout
             bool hasOverflowTrays = false;
             if (room.lstCableTray.Count > 0)
             {
-                // On a row that already holds something, trays start after Ct6NPoeTEb.i. Every row
-                // also adds Ct6NPoeTEb.g, so an empty second row starts at g.
+                // On a row that already holds something, trays start after _layoutLoaction.i. Every row
+                // also adds _layoutLoaction.g, so an empty second row starts at g.
                 if (firstRowWidth > 0.0)
                 {
-                    firstRowWidth += (double)this.Ct6NPoeTEb.i;
+                    firstRowWidth += (double)this._layoutLoaction.i;
                 }
                 if (secondRowWidth > 0.0)
                 {
-                    secondRowWidth += (double)this.Ct6NPoeTEb.i;
+                    secondRowWidth += (double)this._layoutLoaction.i;
                 }
-                firstRowWidth += (double)this.Ct6NPoeTEb.g;
-                secondRowWidth += (double)this.Ct6NPoeTEb.g;
+                firstRowWidth += (double)this._layoutLoaction.g;
+                secondRowWidth += (double)this._layoutLoaction.g;
                 int firstRowTrayCount = 0;
                 int secondRowTrayCount = 0;
                 foreach (FormCableTray formCableTray in room.lstCableTray)
                 {
-                    // The first tray on a row needs no gap, and later ones add Ct6NPoeTEb.h. The
+                    // The first tray on a row needs no gap, and later ones add _layoutLoaction.h. The
                     // counts cover trays only, so ducts or pipes already in the row do not bring
                     // in h. Trays use <=, so unlike ducts and pipes a tray may fill the row
                     // exactly.
-                    if (firstRowTrayCount == 0 && firstRowWidth + (double)formCableTray.nCableTrayWidth <= this.gVdNIdTy0a)
+                    if (firstRowTrayCount == 0 && firstRowWidth + (double)formCableTray.nCableTrayWidth <= this.passageWidth)
                     {
                         firstRowWidth += (double)formCableTray.nCableTrayWidth;
                         firstSection.lstCableTray.Add(formCableTray);
                         firstRowTrayCount++;
                     }
-                    else if (firstRowTrayCount != 0 && firstRowWidth + (double)formCableTray.nCableTrayWidth + (double)this.Ct6NPoeTEb.h <= this.gVdNIdTy0a)
+                    else if (firstRowTrayCount != 0 && firstRowWidth + (double)formCableTray.nCableTrayWidth + (double)this._layoutLoaction.h <= this.passageWidth)
                     {
-                        firstRowWidth += (double)(formCableTray.nCableTrayWidth + this.Ct6NPoeTEb.h);
+                        firstRowWidth += (double)(formCableTray.nCableTrayWidth + this._layoutLoaction.h);
                         firstSection.lstCableTray.Add(formCableTray);
                         firstRowTrayCount++;
                     }
-                    else if (secondRowTrayCount == 0 && secondRowWidth + (double)formCableTray.nCableTrayWidth <= this.gVdNIdTy0a)
+                    else if (secondRowTrayCount == 0 && secondRowWidth + (double)formCableTray.nCableTrayWidth <= this.passageWidth)
                     {
                         secondRowWidth += (double)formCableTray.nCableTrayWidth;
                         secondSection.lstCableTray.Add(formCableTray);
                         secondRowTrayCount++;
                     }
-                    else if (secondRowTrayCount != 0 && secondRowWidth + (double)formCableTray.nCableTrayWidth + (double)this.Ct6NPoeTEb.h <= this.gVdNIdTy0a)
+                    else if (secondRowTrayCount != 0 && secondRowWidth + (double)formCableTray.nCableTrayWidth + (double)this._layoutLoaction.h <= this.passageWidth)
                     {
-                        secondRowWidth += (double)(formCableTray.nCableTrayWidth + this.Ct6NPoeTEb.h);
+                        secondRowWidth += (double)(formCableTray.nCableTrayWidth + this._layoutLoaction.h);
                         secondSection.lstCableTray.Add(formCableTray);
                         secondRowTrayCount++;
                     }
                     else
                     {
                         // Overflow trays are collected without any width check, so this section
-                        // can be wider than gVdNIdTy0a.
+                        // can be wider than passageWidth.
                         overflowSection.lstCableTray.Add(formCableTray);
                         hasOverflowTrays = true;
                     }

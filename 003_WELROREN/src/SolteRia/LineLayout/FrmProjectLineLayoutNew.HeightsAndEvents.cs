@@ -20,7 +20,7 @@ namespace SolteRia.LineLayout
 
         /// <summary>
         /// Splits one section's services into two rooms and always returns exactly two, room_1
-        /// first. Ducts fill room_1 while the running width stays under gVdNIdTy0a. Cable trays
+        /// first. Ducts fill room_1 while the running width stays under passageWidth. Cable trays
         /// always go to room_2. Pipes are split by system type.
         /// </summary>
         private List<WELROREN.DataModel.RoomInfoSeciton> seprarteRoom(WELROREN.DataModel.RoomInfoSeciton r)
@@ -36,11 +36,11 @@ namespace SolteRia.LineLayout
             // total is 600, so that duct goes to room_1. The second total is 1200, which is not
             // under the limit, so that duct goes to room_2. With non-negative widths, once a duct
             // lands in room_2 every later one does too.
-            double DuctLayoutDimension = Ct6NPoeTEb.DuctInterval;
+            double DuctLayoutDimension = _layoutLoaction.DuctInterval;
             foreach (FormDuct duct in r.lstDuct)
             {
-                DuctLayoutDimension += duct.nDuctDimmerOrWidth + Ct6NPoeTEb.DuctInterval;
-                if (gVdNIdTy0a > DuctLayoutDimension)
+                DuctLayoutDimension += duct.nDuctDimmerOrWidth + _layoutLoaction.DuctInterval;
+                if (passageWidth > DuctLayoutDimension)
                 {
                     room_1.lstDuct.Add(duct);
                 }
@@ -114,13 +114,13 @@ namespace SolteRia.LineLayout
             // Here pipes are measured over all system types by outside width. mostSSS instead
             // filters by type through GetMaxHeightPipe. Each nonzero maximum gets its layer
             // spacing added, and an empty group contributes nothing.
-            double pipeMax = GetMaxWidthPipe(room.lstPipe, ref str1)>0?GetMaxWidthPipe(room.lstPipe, ref str1)+Ct6NPoeTEb.LayerInterval:0;
+            double pipeMax = GetMaxWidthPipe(room.lstPipe, ref str1)>0?GetMaxWidthPipe(room.lstPipe, ref str1)+_layoutLoaction.LayerInterval:0;
             string str3 = "";
-            double ductMax = GetMaxHeightDuct(room.lstDuct, ref str3) > 0 ? GetMaxHeightDuct(room.lstDuct, ref str3) + Ct6NPoeTEb.LayerInterval : 0;
+            double ductMax = GetMaxHeightDuct(room.lstDuct, ref str3) > 0 ? GetMaxHeightDuct(room.lstDuct, ref str3) + _layoutLoaction.LayerInterval : 0;
             string str2 = "";
-            double cableTrayMax = GetMaxHeightCabletray(room.lstCableTray, ref str2) > 0 ? GetMaxHeightCabletray(room.lstCableTray, ref str2) + Ct6NPoeTEb.CableLayerInterval : 0;
+            double cableTrayMax = GetMaxHeightCabletray(room.lstCableTray, ref str2) > 0 ? GetMaxHeightCabletray(room.lstCableTray, ref str2) + _layoutLoaction.CableLayerInterval : 0;
             string str4 = "";
-            double multiMax = GetMaxHeightMultiCabletray(room.lstCableTray, ref str4) > 0 ? GetMaxHeightMultiCabletray(room.lstCableTray, ref str4) + Ct6NPoeTEb.MultiCableInterval: 0;
+            double multiMax = GetMaxHeightMultiCabletray(room.lstCableTray, ref str4) > 0 ? GetMaxHeightMultiCabletray(room.lstCableTray, ref str4) + _layoutLoaction.MultiCableInterval: 0;
             // Keyed by system type. If the tallest items of two groups share a type string,
             // Dic.Add throws ArgumentException.
             Dictionary<string, double> Dic = new Dictionary<string, double>();
@@ -155,13 +155,13 @@ namespace SolteRia.LineLayout
             double max = 0;
             string str1 = "";
             // Pipes here get CableLayerInterval added, not LayerInterval as in mostSS.
-            double pipeMax = GetMaxHeightPipe(room.lstPipe, ref str1) > 0 ? GetMaxHeightPipe(room.lstPipe, ref str1) + Ct6NPoeTEb.CableLayerInterval : 0;
+            double pipeMax = GetMaxHeightPipe(room.lstPipe, ref str1) > 0 ? GetMaxHeightPipe(room.lstPipe, ref str1) + _layoutLoaction.CableLayerInterval : 0;
             string str2 = "";
-            double cableTrayMax = GetMaxHeightCabletray(room.lstCableTray, ref str2) > 0 ? GetMaxHeightCabletray(room.lstCableTray, ref str2) + Ct6NPoeTEb.CableLayerInterval : 0;
+            double cableTrayMax = GetMaxHeightCabletray(room.lstCableTray, ref str2) > 0 ? GetMaxHeightCabletray(room.lstCableTray, ref str2) + _layoutLoaction.CableLayerInterval : 0;
             string str3 = "";
-            double multiMax = GetMaxHeightMultiCabletray(room.lstCableTray, ref str3) > 0 ? GetMaxHeightMultiCabletray(room.lstCableTray, ref str3) + Ct6NPoeTEb.MultiCableInterval : 0;
+            double multiMax = GetMaxHeightMultiCabletray(room.lstCableTray, ref str3) > 0 ? GetMaxHeightMultiCabletray(room.lstCableTray, ref str3) + _layoutLoaction.MultiCableInterval : 0;
             string str4 = "";
-            double ductMax = GetMaxHeightDuct(room.lstDuct, ref str4) > 0 ? GetMaxHeightDuct(room.lstDuct, ref str4) + Ct6NPoeTEb.LayerInterval : 0;
+            double ductMax = GetMaxHeightDuct(room.lstDuct, ref str4) > 0 ? GetMaxHeightDuct(room.lstDuct, ref str4) + _layoutLoaction.LayerInterval : 0;
             Dictionary<string, double> Dic = new Dictionary<string, double>();
             if (!string.IsNullOrEmpty(str1))
             {
@@ -307,7 +307,7 @@ namespace SolteRia.LineLayout
 
         /// <summary>
         /// Estimates layers as 1, 2 or 3, never more. Needed space is width plus heighorigin. At or
-        /// under gVdNIdTy0a it is 1 layer, at or under twice that it is 2, and above that it is 3.
+        /// under passageWidth it is 1 layer, at or under twice that it is 2, and above that it is 3.
         /// Example: limit 2000 and a total of 3500 give 2.
         /// </summary>
         private int GetLJ(RoomInfoSeciton room)
@@ -317,14 +317,14 @@ namespace SolteRia.LineLayout
             // Extra clearance applies only when a room holds both pipes and ducts.
             if (room.lstPipe.Count>0 &&room.lstDuct.Count>0)
             {
-                spaceheight += Ct6NPoeTEb.spaceheight;
+                spaceheight += _layoutLoaction.spaceheight;
             }
-            double heighorigin = Ct6NPoeTEb.PlumbColumn + Ct6NPoeTEb.DuctColumn + spaceheight + Ct6NPoeTEb.Heightorigin;
+            double heighorigin = _layoutLoaction.PlumbColumn + _layoutLoaction.DuctColumn + spaceheight + _layoutLoaction.Heightorigin;
             // A room with only ducts drops the pipe and duct column allowances and keeps just
             // Heightorigin.
             if (room.lstDuct.Count > 0 && room.lstPipe.Count == 0&&room.lstCableTray.Count==0)
             {
-                heighorigin = Ct6NPoeTEb.Heightorigin;
+                heighorigin = _layoutLoaction.Heightorigin;
             }
 
             double width = 0;
@@ -337,7 +337,7 @@ namespace SolteRia.LineLayout
                         // Pipe width uses bare diameter without insulation.
                         width += pipe.nPipeDimmer;
                     }
-                    width += room.lstPipe.Count > 0 ? (room.lstPipe.Count - 1) * Ct6NPoeTEb.PipeInterval : 0;
+                    width += room.lstPipe.Count > 0 ? (room.lstPipe.Count - 1) * _layoutLoaction.PipeInterval : 0;
                 }
             }
 
@@ -349,7 +349,7 @@ namespace SolteRia.LineLayout
                     {
                         width += room_1.nDuctDimmerOrWidth;
                     }
-                    width += room.lstDuct.Count > 0 ? (room.lstDuct.Count - 1) * Ct6NPoeTEb.DuctInterval : 0;
+                    width += room.lstDuct.Count > 0 ? (room.lstDuct.Count - 1) * _layoutLoaction.DuctInterval : 0;
                 }
             }
             if (room.lstCableTray != null)
@@ -362,14 +362,14 @@ namespace SolteRia.LineLayout
                     }
                     // Trays add one CableInterval per tray, while pipes and ducts add one fewer
                     // interval than their count.
-                    width += room.lstCableTray.Count * Ct6NPoeTEb.CableInterval;
+                    width += room.lstCableTray.Count * _layoutLoaction.CableInterval;
                 }
             }
-            if (((width + heighorigin) > gVdNIdTy0a) && (width + heighorigin) <= gVdNIdTy0a * 2)
+            if (((width + heighorigin) > passageWidth) && (width + heighorigin) <= passageWidth * 2)
             {
                 result = 2;
             }
-            else if ((width + heighorigin) > gVdNIdTy0a * 2)
+            else if ((width + heighorigin) > passageWidth * 2)
             {
                 result = 3;
             }
@@ -379,8 +379,8 @@ namespace SolteRia.LineLayout
         private void dataGrid_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
  
-            string str = Convert.ToString(I6PNAkN7ip.Rows[e.RowIndex].Cells["Column3"].Value);
-            string str2 = Convert.ToString(I6PNAkN7ip.Rows[e.RowIndex].Cells["Column4"].Value);
+            string str = Convert.ToString(dataGridView1.Rows[e.RowIndex].Cells["Column3"].Value);
+            string str2 = Convert.ToString(dataGridView1.Rows[e.RowIndex].Cells["Column4"].Value);
             if (!string.IsNullOrEmpty(str)&&!string.IsNullOrEmpty(str2))
             {
                 try
@@ -388,23 +388,23 @@ namespace SolteRia.LineLayout
                     // "BYT" only stores the value and returns before the redraw below.
                     if (str2 == "BYT")
                     {
-                        uG3NRxYM2k = Convert.ToDouble(str);
+                        frameHeight = Convert.ToDouble(str);
                         return;
                     }
                     if (str2!= "BHX")
                     {
-                        // Any other key names an int property of Ct6NPoeTEb. A missing name, a
+                        // Any other key names an int property of _layoutLoaction. A missing name, a
                         // non-int property or non-integer text throws and lands in the catch.
-                        Type type = Ct6NPoeTEb.GetType();
+                        Type type = _layoutLoaction.GetType();
                         PropertyInfo pro = type.GetProperty(str2);
-                        pro.SetValue(Ct6NPoeTEb, Convert.ToInt32(str), null);
+                        pro.SetValue(_layoutLoaction, Convert.ToInt32(str), null);
                     }
                     else
                     {
                         // The scale is recomputed right after the width changes and before the
                         // redraw uses it.
-                        gVdNIdTy0a = Convert.ToDouble(str);
-                        SADNUYCYs2 = EachHeight(); 
+                        passageWidth = Convert.ToDouble(str);
+                        showScale = EachHeight(); 
                     }
 
                     // Redraws only after a setting was applied without error.
@@ -431,9 +431,9 @@ namespace SolteRia.LineLayout
             Point point = new Point(0, 0);
             // Zoom centres on the selected section, rounded to whole pixels, or on the origin when
             // nothing is selected.
-            if (MnaNO9kXhD._DrawInfoOperator.CurrentSection != null)
+            if (designPanel._DrawInfoOperator.CurrentSection != null)
             {
-                PointF pointSource = MnaNO9kXhD._DrawInfoOperator.CurrentSection.Location;
+                PointF pointSource = designPanel._DrawInfoOperator.CurrentSection.Location;
                 point = new Point(Convert.ToInt32(pointSource.X), Convert.ToInt32(pointSource.Y));
             }
             return point;
@@ -441,32 +441,32 @@ namespace SolteRia.LineLayout
 
         private void CmdScaleCut_Click(object sender, EventArgs e)
         {
-            MnaNO9kXhD.OnScaling(-0.1, getPoint());
+            designPanel.OnScaling(-0.1, getPoint());
         }
 
         private void CmdScaleBig_Click(object sender, EventArgs e)
         {
-            MnaNO9kXhD.OnScaling(0.1, getPoint());
+            designPanel.OnScaling(0.1, getPoint());
         }
 
 
         private void btn_choosePipe_Click(object sender, EventArgs e)
         {
-            // The dialog is kept in PNnNk5ub12 because the draw-completed handler later reads its
+            // The dialog is kept in frmTag because the draw-completed handler later reads its
             // checkbox and textBox1.
-            PNnNk5ub12 = new FrmTag();
-            if (PNnNk5ub12.ShowDialog() == DialogResult.OK)
+            frmTag = new FrmTag();
+            if (frmTag.ShowDialog() == DialogResult.OK)
             {
                 // Pick mode is enabled only after OK, so a cancelled dialog leaves the panel
                 // unchanged.
-                MnaNO9kXhD.Cursor = Cursors.Cross;
+                designPanel.Cursor = Cursors.Cross;
                 ZHIJj();
             }
         }
 
         private bool ZHIJj()
         {
-            MnaNO9kXhD.isPick = true;
+            designPanel.isPick = true;
             return true;
 
         }
@@ -478,11 +478,11 @@ namespace SolteRia.LineLayout
                 // With the checkbox set, two picked sections reuse a tag and one picked section
                 // gets a new tag. Unreadable text in textBox1 throws, and the catch below swallows
                 // it.
-                if (PNnNk5ub12 != null&& PNnNk5ub12.checkBox1.Checked)
+                if (frmTag != null&& frmTag.checkBox1.Checked)
                 {
                     if (sectionSource!=null&&sectionTarget!=null)
                     {
-                        UseOldTag(sectionSource, sectionTarget, Convert.ToDouble(PNnNk5ub12.textBox1.Text));
+                        UseOldTag(sectionSource, sectionTarget, Convert.ToDouble(frmTag.textBox1.Text));
                     }
                     else if (sectionSource == null && sectionTarget == null)
                     {
@@ -505,7 +505,7 @@ namespace SolteRia.LineLayout
                             section = sectionTarget;
                             pointf = pointSource;
                         }
-                        CreateNewTag(section, pointf, Convert.ToDouble(PNnNk5ub12.textBox1.Text));
+                        CreateNewTag(section, pointf, Convert.ToDouble(frmTag.textBox1.Text));
                     }
                 }
                 else
@@ -608,9 +608,9 @@ namespace SolteRia.LineLayout
                     
                 }
                 // The cursor is reset only when the handler gets here without an exception.
-                if (MnaNO9kXhD.Cursor != Cursors.Default)
+                if (designPanel.Cursor != Cursors.Default)
                 {
-                    MnaNO9kXhD.Cursor = Cursors.Default;
+                    designPanel.Cursor = Cursors.Default;
                 }
             }
             catch (Exception ex)
@@ -679,16 +679,16 @@ namespace SolteRia.LineLayout
                 if (section.Location.Y > BaseSection.FirstLevel)
                 {
                     // Shifts second-level sections so this section's centre lands at FirstLevel +
-                    // (TagHeight/2 + textsite) * SADNUYCYs2 + y. Example: FirstLevel 500,
+                    // (TagHeight/2 + textsite) * showScale + y. Example: FirstLevel 500,
                     // TagHeight 40, textsite 10, scale 2 and y 60 give Mid 620. At Location.Y 700,
                     // diffOne is -80.
-                    double Mid = BaseSection.FirstLevel + (Ct6NPoeTEb.TagHeight / 2+ textsite) * SADNUYCYs2 + y;
+                    double Mid = BaseSection.FirstLevel + (_layoutLoaction.TagHeight / 2+ textsite) * showScale + y;
                     double diffOne = Mid - section.Location.Y;
-                    MnaNO9kXhD._DrawInfoOperator.MoveSecondLevelSection(0, diffOne);
-                    MnaNO9kXhD._DrawInfoOperator.DeleteSecondLevelTagSection();
+                    designPanel._DrawInfoOperator.MoveSecondLevelSection(0, diffOne);
+                    designPanel._DrawInfoOperator.DeleteSecondLevelTagSection();
                     // This is built after the move, so Location is read at its shifted value.
-                    // Coordinates are divided by SADNUYCYs2 to leave drawing scale.
-                    tag = CreateTagSection(section.Location.X / SADNUYCYs2, BaseSection.FirstLevel / SADNUYCYs2 + Ct6NPoeTEb.TagHeight / 2, section.Location.X / SADNUYCYs2, (section.Location.Y - y) / SADNUYCYs2);
+                    // Coordinates are divided by showScale to leave drawing scale.
+                    tag = CreateTagSection(section.Location.X / showScale, BaseSection.FirstLevel / showScale + _layoutLoaction.TagHeight / 2, section.Location.X / showScale, (section.Location.Y - y) / showScale);
               
                     // SecondLevel moves with the sections it bounds, so later tags measure from
                     // the shifted band.
@@ -698,13 +698,13 @@ namespace SolteRia.LineLayout
                 else
                 {
                     // A section above FirstLevel moves everything so its centre sits textsite *
-                    // SADNUYCYs2 + y from zero. All tags are rebuilt and both levels shift by the
+                    // showScale + y from zero. All tags are rebuilt and both levels shift by the
                     // same amount.
-                    double allMid = textsite * SADNUYCYs2 + y;
+                    double allMid = textsite * showScale + y;
                     double diffAll = allMid - section.Location.Y;
-                    MnaNO9kXhD._DrawInfoOperator.MoveAllSection(0, diffAll);
-                    MnaNO9kXhD._DrawInfoOperator.DeleteAllTagSection();
-                    tag = CreateTagSection(section.Location.X / SADNUYCYs2, 0, section.Location.X / SADNUYCYs2, (section.Location.Y - y) / SADNUYCYs2);
+                    designPanel._DrawInfoOperator.MoveAllSection(0, diffAll);
+                    designPanel._DrawInfoOperator.DeleteAllTagSection();
+                    tag = CreateTagSection(section.Location.X / showScale, 0, section.Location.X / showScale, (section.Location.Y - y) / showScale);
                     BaseSection.FirstLevel += diffAll;
                     BaseSection.SecondLevel += diffAll;
                     section.tagGuids.Add(tag.TagGuid);
@@ -718,18 +718,18 @@ namespace SolteRia.LineLayout
                 float oldsx = section.Location.X;
                 if (pointf.X < section.Location.X)
                 {
-                    xxx = textsite * SADNUYCYs2 + y1;
+                    xxx = textsite * showScale + y1;
                 }
                 else
                 {
                     // A click right of the centre puts the section the same inset from the right
                     // edge. Example: limit 2000, scale 0.5, textsite 20 and y1 50 give 1000 - (10
                     // + 50) = 940.
-                    xxx = gVdNIdTy0a * SADNUYCYs2 - (textsite * SADNUYCYs2 + y1);
+                    xxx = passageWidth * showScale - (textsite * showScale + y1);
                 }
 
                 double XMid = xxx - section.Location.X;
-                MnaNO9kXhD._DrawInfoOperator.MoveSection(section, XMid, 0, "", false);
+                designPanel._DrawInfoOperator.MoveSection(section, XMid, 0, "", false);
                 section.EndMove();
                 string str = "";
                 CreateLeaveTag(pointf, section, section.Location.Y, oldsx, y1, ref str);

@@ -54,24 +54,24 @@ namespace SolteRia.LineLayout
             var systemFloors = IQUDSa2iQ(roomInfo); //堆叠层
 
 
-            // Layout runs only with Ct6NPoeTEb set and isRefreshLayout true. Otherwise the lists
+            // Layout runs only with _layoutLoaction set and isRefreshLayout true. Otherwise the lists
             // are still rebuilt and the panel refreshed.
-            if (Ct6NPoeTEb != null && isRefreshLayout)
+            if (_layoutLoaction != null && isRefreshLayout)
             {
                 List<BaseSection> allDesignSection = new List<BaseSection>();
 
 
-                if (MnaNO9kXhD._DrawInfoOperator != null)
+                if (designPanel._DrawInfoOperator != null)
                 {
-                    if (MnaNO9kXhD._DrawInfoOperator.AllSections != null)
+                    if (designPanel._DrawInfoOperator.AllSections != null)
                     {
-                        allDesignSection.AddRange(MnaNO9kXhD._DrawInfoOperator.AllSections);
+                        allDesignSection.AddRange(designPanel._DrawInfoOperator.AllSections);
 
                         // Runs over a copy of AllSections, so a Refresh that changes that list
                         // cannot disturb this loop.
                         foreach (var s in allDesignSection)
                         {
-                            MnaNO9kXhD._DrawInfoOperator.Refresh(s);
+                            designPanel._DrawInfoOperator.Refresh(s);
                         }
                     }
                 }
@@ -81,25 +81,25 @@ namespace SolteRia.LineLayout
 
                 var firstSectionType = sectionType;
 
-                // With one floor, the height is ETTHZOioR plus half of Ct6NPoeTEb.c. With several,
-                // it is the duct height from YtllSdfb0 plus Ct6NPoeTEb.a plus half of c, e.g. 300
+                // With one floor, the height is ETTHZOioR plus half of _layoutLoaction.c. With several,
+                // it is the duct height from YtllSdfb0 plus _layoutLoaction.a plus half of c, e.g. 300
                 // + 100 + 50/2 = 425. firstSectionType starts as the duct type, and ETTHZOioR may
                 // overwrite it.
-                double firstLayerHigh = systemFloors == 1 ? ETTHZOioR(roomInfo, ref firstSectionType) + Ct6NPoeTEb.c / 2 : floorFloor + Ct6NPoeTEb.a + Ct6NPoeTEb.c / 2;
+                double firstLayerHigh = systemFloors == 1 ? ETTHZOioR(roomInfo, ref firstSectionType) + _layoutLoaction.c / 2 : floorFloor + _layoutLoaction.a + _layoutLoaction.c / 2;
                 BaseSection.RefreshLevel();
                 BaseSection.LevelList.Clear();
-                // Layout heights are multiplied by SADNUYCYs2 for BaseSection levels; section
+                // Layout heights are multiplied by showScale for BaseSection levels; section
                 // coordinates are divided by it when read back.
-                BaseSection.FirstLevel = firstLayerHigh * SADNUYCYs2;
+                BaseSection.FirstLevel = firstLayerHigh * showScale;
                 if(systemFloors==1)
                 {
-                    var suppSect = IEnUnWeP8(firstLayerHigh, Ct6NPoeTEb.c); //绘制第一层系统
+                    var suppSect = IEnUnWeP8(firstLayerHigh, _layoutLoaction.c); //绘制第一层系统
                     // With one floor, the support goes to EZpIoKOFx before any run is drawn.
                     EZpIoKOFx(suppSect);
                     var pipSect = dra79m3Bo(roomInfo.lstPipe, 0d, firstLayerHigh, firstSectionType); 
                     var ductSect = OeljOQ95H(pipSect, roomInfo.lstDuct, 0d, firstLayerHigh, firstSectionType);
                     // Trays follow the ducts when any were drawn, else the pipes. If both are
-                    // null, DrawCableTrays starts from gVdNIdTy0a.
+                    // null, DrawCableTrays starts from passageWidth.
                     if(ductSect!=null)
                     {
                         DrawCableTrays(ductSect, roomInfo.lstCableTray, 0d, firstLayerHigh, firstSectionType);
@@ -137,18 +137,18 @@ namespace SolteRia.LineLayout
                             {
                                 lastitemheight = itemHeight;
                                 // A duct-only floor above the first stacks on the one below: duct
-                                // height plus Ct6NPoeTEb.a plus the previous height plus c, e.g.
+                                // height plus _layoutLoaction.a plus the previous height plus c, e.g.
                                 // 300 + 100 + 425 + 50 = 875. The call also overwrites
                                 // sectionType, which later floors pass on to their ducts.
-                                itemHeight = YtllSdfb0(item.lstDuct, ref sectionType) + Ct6NPoeTEb.a + itemHeight + Ct6NPoeTEb.c;
+                                itemHeight = YtllSdfb0(item.lstDuct, ref sectionType) + _layoutLoaction.a + itemHeight + _layoutLoaction.c;
                             }
 
                             // Overwritten on every floor; only the last floor's section reaches
                             // EZpIoKOFx after the loop.
-                            supSect= IEnUnWeP8(itemHeight, Ct6NPoeTEb.c);
+                            supSect= IEnUnWeP8(itemHeight, _layoutLoaction.c);
                             // Ducts on the first floor start from 0; higher floors start half of c
                             // above the floor below.
-                            OeljOQ95H(null, item.lstDuct, itemLevel == 1 ? 0 : lastitemheight + Ct6NPoeTEb.c / 2, itemHeight, sectionType); //绘制主风管
+                            OeljOQ95H(null, item.lstDuct, itemLevel == 1 ? 0 : lastitemheight + _layoutLoaction.c / 2, itemHeight, sectionType); //绘制主风管
                         }
                         else
                         {
@@ -156,33 +156,33 @@ namespace SolteRia.LineLayout
                             var previousHeight = itemHeight;
                             // itemHeight is 0 before the first floor, so there previousHeight is
                             // 0: pipes and trays start at c/2 while ducts still start at 0.
-                            itemHeight = fOCxg74yX(item, ref floorSectionType) + itemHeight + Ct6NPoeTEb.c;
-                            supSect= IEnUnWeP8(itemHeight, Ct6NPoeTEb.c);
+                            itemHeight = fOCxg74yX(item, ref floorSectionType) + itemHeight + _layoutLoaction.c;
+                            supSect= IEnUnWeP8(itemHeight, _layoutLoaction.c);
                             //绘制个专业系统 风管主风管
                             if (item.lstDuct.Count > 0)
                             {
                                 if (item.lstPipe.Count > 0)
                                 {
-                                    var pipeSect = dra79m3Bo(item.lstPipe, previousHeight + Ct6NPoeTEb.c / 2, itemHeight, floorSectionType);
+                                    var pipeSect = dra79m3Bo(item.lstPipe, previousHeight + _layoutLoaction.c / 2, itemHeight, floorSectionType);
                                     // Ducts are placed after the last pipe section and trays after
                                     // the last duct section, so each run begins beside the one
                                     // drawn before it.
-                                    var ductSect = OeljOQ95H(pipeSect, item.lstDuct, itemLevel == 1 ? 0 : previousHeight + Ct6NPoeTEb.c / 2, itemHeight, sectionType);
+                                    var ductSect = OeljOQ95H(pipeSect, item.lstDuct, itemLevel == 1 ? 0 : previousHeight + _layoutLoaction.c / 2, itemHeight, sectionType);
                                     if(item.lstCableTray.Count > 0)
                                     {
-                                        DrawCableTrays(ductSect, item.lstCableTray, previousHeight + Ct6NPoeTEb.c / 2, itemHeight, floorSectionType);
+                                        DrawCableTrays(ductSect, item.lstCableTray, previousHeight + _layoutLoaction.c / 2, itemHeight, floorSectionType);
                                     }
                                 }
                                 else
                                 {
                                     if (item.lstCableTray.Count > 0)
                                     {
-                                        var ductSect = OeljOQ95H(null, item.lstDuct, itemLevel == 1 ? 0 : previousHeight + Ct6NPoeTEb.c / 2, itemHeight, sectionType);
-                                        DrawCableTrays(ductSect, item.lstCableTray, previousHeight + Ct6NPoeTEb.c / 2, itemHeight, floorSectionType);
+                                        var ductSect = OeljOQ95H(null, item.lstDuct, itemLevel == 1 ? 0 : previousHeight + _layoutLoaction.c / 2, itemHeight, sectionType);
+                                        DrawCableTrays(ductSect, item.lstCableTray, previousHeight + _layoutLoaction.c / 2, itemHeight, floorSectionType);
                                     }
                                     else
                                     {
-                                        var ductSect = OeljOQ95H(null, item.lstDuct, itemLevel == 1 ? 0 : previousHeight + Ct6NPoeTEb.c / 2, itemHeight, sectionType);
+                                        var ductSect = OeljOQ95H(null, item.lstDuct, itemLevel == 1 ? 0 : previousHeight + _layoutLoaction.c / 2, itemHeight, sectionType);
                                     }
 
                                 }
@@ -191,17 +191,17 @@ namespace SolteRia.LineLayout
                             {
                                 if (item.lstPipe.Count > 0)
                                 {
-                                    var pipeSect = dra79m3Bo(item.lstPipe, previousHeight + Ct6NPoeTEb.c / 2, itemHeight, floorSectionType);
+                                    var pipeSect = dra79m3Bo(item.lstPipe, previousHeight + _layoutLoaction.c / 2, itemHeight, floorSectionType);
                                     if (item.lstCableTray.Count > 0)
                                     {
-                                        DrawCableTrays(pipeSect, item.lstCableTray, previousHeight + Ct6NPoeTEb.c / 2, itemHeight, floorSectionType);
+                                        DrawCableTrays(pipeSect, item.lstCableTray, previousHeight + _layoutLoaction.c / 2, itemHeight, floorSectionType);
                                     }
                                 }
                                 else
                                 {
                                     if (item.lstCableTray.Count > 0)
                                     {
-                                        DrawCableTrays(null, item.lstCableTray, previousHeight + Ct6NPoeTEb.c / 2, itemHeight, floorSectionType);
+                                        DrawCableTrays(null, item.lstCableTray, previousHeight + _layoutLoaction.c / 2, itemHeight, floorSectionType);
                                     }
                                 }
                             }
@@ -213,19 +213,19 @@ namespace SolteRia.LineLayout
                         // to zero leaves its slot open for the next floor.
                         if(BaseSection.FirstLevel==0)
                         {
-                            BaseSection.FirstLevel =  itemHeight* SADNUYCYs2;
+                            BaseSection.FirstLevel =  itemHeight* showScale;
                         }
                         else if(BaseSection.SecondLevel == 0)
                         {
-                            BaseSection.SecondLevel = itemHeight * SADNUYCYs2;
+                            BaseSection.SecondLevel = itemHeight * showScale;
                         }
                         else if(BaseSection.ThirdLevel == 0)
                         {
-                            BaseSection.ThirdLevel = itemHeight * SADNUYCYs2;
+                            BaseSection.ThirdLevel = itemHeight * showScale;
                         }
                         else if(BaseSection.FourthLevel == 0)
                         {
-                            BaseSection.FourthLevel = itemHeight * SADNUYCYs2;
+                            BaseSection.FourthLevel = itemHeight * showScale;
                         }
 
                         itemLevel++;
@@ -243,8 +243,8 @@ namespace SolteRia.LineLayout
 
             }
 
-            MnaNO9kXhD.Refresh();
-            MnaNO9kXhD.Invalidate();
+            designPanel.Refresh();
+            designPanel.Invalidate();
             return roomInfo;
         }
 
@@ -261,33 +261,33 @@ namespace SolteRia.LineLayout
             TagSection tempTag = null;
             var istrayFirst = true;
             // Zero means no start given, so a real start at x = 0 cannot be passed. A dir above 4
-            // starts Ct6NPoeTEb.b in from gVdNIdTy0a; other values start b from the left.
+            // starts _layoutLoaction.b in from passageWidth; other values start b from the left.
             if (init_X == 0)
             {
                 if (dir > 4)
                 {
-                    init_X = gVdNIdTy0a - Ct6NPoeTEb.b;
+                    init_X = passageWidth - _layoutLoaction.b;
                 }
                 else
                 {
-                    init_X = Ct6NPoeTEb.b;
+                    init_X = _layoutLoaction.b;
                 }
             }
             else
             {
                 if (dir > 4)
                 {
-                    init_X = init_X - Ct6NPoeTEb.b;
+                    init_X = init_X - _layoutLoaction.b;
                 }
                 else
                 {
-                    init_X = init_X + Ct6NPoeTEb.b;
+                    init_X = init_X + _layoutLoaction.b;
                 }
             }
 
             // A pipe or rectangular duct before the trays overrides the start above: its outer
-            // edge, insulation included, plus Ct6NPoeTEb.i. For dir above 4, X 6000, diameter
-            // 1000, insulation 300, SADNUYCYs2 10 and i 20 give 600 - 50 - 30 - 20 = 500. Other
+            // edge, insulation included, plus _layoutLoaction.i. For dir above 4, X 6000, diameter
+            // 1000, insulation 300, showScale 10 and i 20 give 600 - 50 - 30 - 20 = 500. Other
             // section types keep the edge start.
             if (cableLastSection != null)
             {
@@ -295,26 +295,26 @@ namespace SolteRia.LineLayout
                 {
                     if (dir > 4)
                     {
-                        init_X = (((PipeSection)cableLastSection).Location.X / SADNUYCYs2) - (((PipeSection)cableLastSection).WDiameter / SADNUYCYs2)/2d - (((PipeSection)cableLastSection).HeatPreservation / SADNUYCYs2) -
-                           Ct6NPoeTEb.i;
+                        init_X = (((PipeSection)cableLastSection).Location.X / showScale) - (((PipeSection)cableLastSection).WDiameter / showScale)/2d - (((PipeSection)cableLastSection).HeatPreservation / showScale) -
+                           _layoutLoaction.i;
                     }
                     else
                     {
-                        init_X = (((PipeSection)cableLastSection).Location.X / SADNUYCYs2) + (((PipeSection)cableLastSection).WDiameter / SADNUYCYs2) / 2d + (((PipeSection)cableLastSection).HeatPreservation / SADNUYCYs2) +
-                           Ct6NPoeTEb.i;
+                        init_X = (((PipeSection)cableLastSection).Location.X / showScale) + (((PipeSection)cableLastSection).WDiameter / showScale) / 2d + (((PipeSection)cableLastSection).HeatPreservation / showScale) +
+                           _layoutLoaction.i;
                     }
                 }
                 else if (cableLastSection is RecDuctSection)
                 {
                     if (dir > 4)
                     {
-                        init_X = (((RecDuctSection)cableLastSection).Location.X / SADNUYCYs2) - (((RecDuctSection)cableLastSection).width / SADNUYCYs2) / 2d - (((RecDuctSection)cableLastSection).HeatPreservation / SADNUYCYs2) -
-                           Ct6NPoeTEb.i;
+                        init_X = (((RecDuctSection)cableLastSection).Location.X / showScale) - (((RecDuctSection)cableLastSection).width / showScale) / 2d - (((RecDuctSection)cableLastSection).HeatPreservation / showScale) -
+                           _layoutLoaction.i;
                     }
                     else
                     {
-                        init_X = (((RecDuctSection)cableLastSection).Location.X / SADNUYCYs2) + (((RecDuctSection)cableLastSection).width / SADNUYCYs2) / 2d + (((RecDuctSection)cableLastSection).HeatPreservation / SADNUYCYs2) +
-                           Ct6NPoeTEb.i;
+                        init_X = (((RecDuctSection)cableLastSection).Location.X / showScale) + (((RecDuctSection)cableLastSection).width / showScale) / 2d + (((RecDuctSection)cableLastSection).HeatPreservation / showScale) +
+                           _layoutLoaction.i;
                     }
                 }
             }
@@ -330,25 +330,25 @@ namespace SolteRia.LineLayout
 
 
                     // Only the first tray gets this leader. It runs from the previous section's
-                    // left outer edge, or from gVdNIdTy0a when there is none, across to init_X at
+                    // left outer edge, or from passageWidth when there is none, across to init_X at
                     // the tray's height.
                     if (cableLastSection != null )
                     {
                         if (cableLastSection is PipeSection)
                         {
-                            tempTag = guBisobKK((((PipeSection)cableLastSection).Location.X / SADNUYCYs2) - (((PipeSection)cableLastSection).HeatPreservation / SADNUYCYs2) - (((PipeSection)cableLastSection).WDiameter / SADNUYCYs2) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c),
+                            tempTag = guBisobKK((((PipeSection)cableLastSection).Location.X / showScale) - (((PipeSection)cableLastSection).HeatPreservation / showScale) - (((PipeSection)cableLastSection).WDiameter / showScale) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                                 NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(960));
                         }
                         else if (cableLastSection is RecDuctSection)
                         {
-                            tempTag = guBisobKK((((RecDuctSection)cableLastSection).Location.X / SADNUYCYs2) - (((RecDuctSection)cableLastSection).HeatPreservation / SADNUYCYs2) - (((RecDuctSection)cableLastSection).width / SADNUYCYs2) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c),
+                            tempTag = guBisobKK((((RecDuctSection)cableLastSection).Location.X / showScale) - (((RecDuctSection)cableLastSection).HeatPreservation / showScale) - (((RecDuctSection)cableLastSection).width / showScale) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                                 NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(960));
                         }
                     }
                     else
                     {
                         
-                            tempTag = guBisobKK(gVdNIdTy0a, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c),
+                            tempTag = guBisobKK(passageWidth, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                                NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(852));
                         
                     }
@@ -358,11 +358,11 @@ namespace SolteRia.LineLayout
                 if (item.nDirection < 4 && item.nDirection > 0)
                 {
                     currentX = currentX + item.nCableTrayWidth / 2;
-                    var currentTray = OLJYZZZnB(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    var currentTray = OLJYZZZnB(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
                     // Convert.ToInt16 rounds half to even and throws OverflowException outside
                     // -32768 to 32767.
                     item.nCableTrayLeft = Convert.ToInt16(currentX);
-                    item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c));
+                    item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c));
                     // Level 0 means none given, so items are stored as level 1.
                     if (level == 0)
                     {
@@ -382,8 +382,8 @@ namespace SolteRia.LineLayout
                     // its left edge to this tray's far edge.
                     if (tempTray != null) // 标注转折线
                     {
-                        tempTag = guBisobKK((((RectangleBaseSection)tempTray).Location.X / SADNUYCYs2) - ((RectangleBaseSection)tempTray).width / SADNUYCYs2 / 2d,
-                            ((RectangleBaseSection)tempTray).Location.Y / SADNUYCYs2, currentX + item.nCableTrayWidth / 2, ((RectangleBaseSection)tempTray).Location.Y / SADNUYCYs2,NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(926));
+                        tempTag = guBisobKK((((RectangleBaseSection)tempTray).Location.X / showScale) - ((RectangleBaseSection)tempTray).width / showScale / 2d,
+                            ((RectangleBaseSection)tempTray).Location.Y / showScale, currentX + item.nCableTrayWidth / 2, ((RectangleBaseSection)tempTray).Location.Y / showScale,NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(926));
                         if (tempTag != null)
                         {
                             currentTray.tagGuids.Add(tempTag.TagGuid);
@@ -400,7 +400,7 @@ namespace SolteRia.LineLayout
                     // tray height to trayCircleLimit.
                     if (item.strCableTraySystemType == currentType)
                     {
-                        tempTag = guBisobKK(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c) - item.nCableTrayHeight / 2, currentX, trayCircleLimit,NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
+                        tempTag = guBisobKK(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, currentX, trayCircleLimit,NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
 
                         if (tempTag != null)
                         {
@@ -408,17 +408,17 @@ namespace SolteRia.LineLayout
                         }
                     }
                     currentX = currentX + item.nCableTrayWidth / 2;
-                    currentX = currentX + Ct6NPoeTEb.h;
+                    currentX = currentX + _layoutLoaction.h;
                 }
                 else
                 {
-                    // For example, init_X 500, width 200 and Ct6NPoeTEb.h 50 put the centre at 400
+                    // For example, init_X 500, width 200 and _layoutLoaction.h 50 put the centre at 400
                     // and the next start at 250.
                     init_X = init_X - item.nCableTrayWidth / 2;
-                    var currentTray = OLJYZZZnB(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    var currentTray = OLJYZZZnB(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
 
                     item.nCableTrayLeft = Convert.ToInt16(init_X);
-                    item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c));
+                    item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c));
                     if (level == 0)
                     {
                         item.Level = 1;
@@ -434,8 +434,8 @@ namespace SolteRia.LineLayout
 
                     if (tempTray != null) // 标注转折线
                     {
-                        tempTag = guBisobKK((((RectangleBaseSection)tempTray).Location.X / SADNUYCYs2) - ((RectangleBaseSection)tempTray).width / SADNUYCYs2 / 2d,
-                            ((RectangleBaseSection)tempTray).Location.Y / SADNUYCYs2, init_X + item.nCableTrayWidth / 2, ((RectangleBaseSection)tempTray).Location.Y / SADNUYCYs2, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(926));
+                        tempTag = guBisobKK((((RectangleBaseSection)tempTray).Location.X / showScale) - ((RectangleBaseSection)tempTray).width / showScale / 2d,
+                            ((RectangleBaseSection)tempTray).Location.Y / showScale, init_X + item.nCableTrayWidth / 2, ((RectangleBaseSection)tempTray).Location.Y / showScale, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(926));
                         if (tempTag != null)
                         {
                             currentTray.tagGuids.Add(tempTag.TagGuid);
@@ -450,7 +450,7 @@ namespace SolteRia.LineLayout
                     tempTray = currentTray;
                     if (item.strCableTraySystemType == currentType)
                     {
-                        tempTag = guBisobKK(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c) - item.nCableTrayHeight / 2, init_X, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
+                        tempTag = guBisobKK(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, init_X, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
 
                         if (tempTag != null)
                         {
@@ -458,7 +458,7 @@ namespace SolteRia.LineLayout
                         }
                     }
                     init_X = init_X - item.nCableTrayWidth / 2;
-                    init_X = init_X - Ct6NPoeTEb.h;
+                    init_X = init_X - _layoutLoaction.h;
                 }
 
 
@@ -474,7 +474,7 @@ namespace SolteRia.LineLayout
 
         /// <summary>
         /// Same placement and tagging as DrawCableTraysByDirection, but the leftward start is
-        /// always Ct6NPoeTEb.g in from gVdNIdTy0a, or the previous section's left outer edge, never
+        /// always _layoutLoaction.g in from passageWidth, or the previous section's left outer edge, never
         /// its right.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -486,30 +486,30 @@ namespace SolteRia.LineLayout
             var istrayFirst = true;
             if (init_X == 0)
             {
-                init_X = gVdNIdTy0a - Ct6NPoeTEb.g;
+                init_X = passageWidth - _layoutLoaction.g;
             }
             else
             {
-                init_X = init_X - Ct6NPoeTEb.g;
+                init_X = init_X - _layoutLoaction.g;
             }
             // A pipe or rectangular duct moves the start to its left outer edge, insulation
-            // included, less Ct6NPoeTEb.i; other section types keep the edge start.
+            // included, less _layoutLoaction.i; other section types keep the edge start.
             if (pipeLastSection != null)
             {
                 if (pipeLastSection is PipeSection)
                 {
-                    init_X = (((PipeSection)pipeLastSection).Location.X / SADNUYCYs2) - (((PipeSection)pipeLastSection).WDiameter / SADNUYCYs2) / 2d - (((PipeSection)pipeLastSection).HeatPreservation / SADNUYCYs2) -
-                        Ct6NPoeTEb.i;
+                    init_X = (((PipeSection)pipeLastSection).Location.X / showScale) - (((PipeSection)pipeLastSection).WDiameter / showScale) / 2d - (((PipeSection)pipeLastSection).HeatPreservation / showScale) -
+                        _layoutLoaction.i;
                 }
                 else if (pipeLastSection is RecDuctSection)
                 {
-                    init_X = (((RecDuctSection)pipeLastSection).Location.X / SADNUYCYs2) - (((RecDuctSection)pipeLastSection).width / SADNUYCYs2) / 2d - (((RecDuctSection)pipeLastSection).HeatPreservation / SADNUYCYs2) -
-                            Ct6NPoeTEb.i;
+                    init_X = (((RecDuctSection)pipeLastSection).Location.X / showScale) - (((RecDuctSection)pipeLastSection).width / showScale) / 2d - (((RecDuctSection)pipeLastSection).HeatPreservation / showScale) -
+                            _layoutLoaction.i;
                 }
             }
-            // The rightward cursor starts at Ct6NPoeTEb.g whatever init_X holds, so trays of
+            // The rightward cursor starts at _layoutLoaction.g whatever init_X holds, so trays of
             // directions 1 to 3 do not start from the previous section.
-            double currentX = Ct6NPoeTEb.g;
+            double currentX = _layoutLoaction.g;
             foreach (var item in tempTrayList)
             {
                 if (istrayFirst)
@@ -518,18 +518,18 @@ namespace SolteRia.LineLayout
                     {
                         if (pipeLastSection is PipeSection)
                         {
-                            tempTag = guBisobKK((((PipeSection)pipeLastSection).Location.X / SADNUYCYs2) - (((PipeSection)pipeLastSection).HeatPreservation / SADNUYCYs2) - (((PipeSection)pipeLastSection).WDiameter / SADNUYCYs2) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c),
+                            tempTag = guBisobKK((((PipeSection)pipeLastSection).Location.X / showScale) - (((PipeSection)pipeLastSection).HeatPreservation / showScale) - (((PipeSection)pipeLastSection).WDiameter / showScale) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                                 NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(960));
                         }
                         else if (pipeLastSection is RecDuctSection)
                         {
-                            tempTag = guBisobKK((((RecDuctSection)pipeLastSection).Location.X / SADNUYCYs2) - (((RecDuctSection)pipeLastSection).HeatPreservation / SADNUYCYs2) - (((RecDuctSection)pipeLastSection).width / SADNUYCYs2) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c),
+                            tempTag = guBisobKK((((RecDuctSection)pipeLastSection).Location.X / showScale) - (((RecDuctSection)pipeLastSection).HeatPreservation / showScale) - (((RecDuctSection)pipeLastSection).width / showScale) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                                 NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(960));
                         }
                     }
                     else
                     {
-                        tempTag = guBisobKK(gVdNIdTy0a, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c),
+                        tempTag = guBisobKK(passageWidth, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                             NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(852));
                     }
 
@@ -538,9 +538,9 @@ namespace SolteRia.LineLayout
                 if (item.nDirection < 4 && item.nDirection > 0)
                 {
                     currentX = currentX + item.nCableTrayWidth / 2;
-                    var currentTray = OLJYZZZnB(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    var currentTray = OLJYZZZnB(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
                     item.nCableTrayLeft = Convert.ToInt16(currentX);
-                    item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c));
+                    item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c));
                     if (level == 0)
                     {
                         item.Level = 1;
@@ -556,8 +556,8 @@ namespace SolteRia.LineLayout
 
                     if (tempTray != null) // 标注转折线
                     {
-                        tempTag = guBisobKK((((RectangleBaseSection)tempTray).Location.X / SADNUYCYs2) - ((RectangleBaseSection)tempTray).width / SADNUYCYs2 / 2d,
-                            ((RectangleBaseSection)tempTray).Location.Y / SADNUYCYs2, currentX + item.nCableTrayWidth / 2, ((RectangleBaseSection)tempTray).Location.Y / SADNUYCYs2, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(926));
+                        tempTag = guBisobKK((((RectangleBaseSection)tempTray).Location.X / showScale) - ((RectangleBaseSection)tempTray).width / showScale / 2d,
+                            ((RectangleBaseSection)tempTray).Location.Y / showScale, currentX + item.nCableTrayWidth / 2, ((RectangleBaseSection)tempTray).Location.Y / showScale, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(926));
                         if (tempTag != null)
                         {
                             currentTray.tagGuids.Add(tempTag.TagGuid);
@@ -572,7 +572,7 @@ namespace SolteRia.LineLayout
                     tempTray = currentTray;
                     if (item.strCableTraySystemType == currentType)
                     {
-                        tempTag = guBisobKK(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c) - item.nCableTrayHeight / 2, currentX, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
+                        tempTag = guBisobKK(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, currentX, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
 
                         if (tempTag != null)
                         {
@@ -580,15 +580,15 @@ namespace SolteRia.LineLayout
                         }
                     }
                     currentX = currentX + item.nCableTrayWidth / 2;
-                    currentX = currentX + Ct6NPoeTEb.h;
+                    currentX = currentX + _layoutLoaction.h;
                 }
                 else
                 {
                     init_X = init_X - item.nCableTrayWidth / 2;
-                    var currentTray = OLJYZZZnB(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    var currentTray = OLJYZZZnB(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
 
                     item.nCableTrayLeft = Convert.ToInt16(init_X);
-                    item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c));
+                    item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c));
                     if (level == 0)
                     {
                         item.Level = 1;
@@ -604,8 +604,8 @@ namespace SolteRia.LineLayout
 
                     if (tempTray != null) // 标注转折线
                     {
-                        tempTag = guBisobKK((((RectangleBaseSection)tempTray).Location.X / SADNUYCYs2) - ((RectangleBaseSection)tempTray).width / SADNUYCYs2 / 2d,
-                            ((RectangleBaseSection)tempTray).Location.Y / SADNUYCYs2, init_X + item.nCableTrayWidth / 2, ((RectangleBaseSection)tempTray).Location.Y / SADNUYCYs2, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(926));
+                        tempTag = guBisobKK((((RectangleBaseSection)tempTray).Location.X / showScale) - ((RectangleBaseSection)tempTray).width / showScale / 2d,
+                            ((RectangleBaseSection)tempTray).Location.Y / showScale, init_X + item.nCableTrayWidth / 2, ((RectangleBaseSection)tempTray).Location.Y / showScale, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(926));
                         if (tempTag != null)
                         {
                             currentTray.tagGuids.Add(tempTag.TagGuid);
@@ -620,7 +620,7 @@ namespace SolteRia.LineLayout
                     tempTray = currentTray;
                     if (item.strCableTraySystemType == currentType)
                     {
-                        tempTag = guBisobKK(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, Ct6NPoeTEb.c) - item.nCableTrayHeight / 2, init_X, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
+                        tempTag = guBisobKK(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, init_X, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
 
                         if (tempTag != null)
                         {
@@ -628,7 +628,7 @@ namespace SolteRia.LineLayout
                         }
                     }
                     init_X = init_X - item.nCableTrayWidth / 2;
-                    init_X = init_X - Ct6NPoeTEb.h;
+                    init_X = init_X - _layoutLoaction.h;
                 }
 
 

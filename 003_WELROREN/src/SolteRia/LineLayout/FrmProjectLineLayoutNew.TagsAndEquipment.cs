@@ -37,8 +37,8 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 		double anchorHalfWidth = 0.0;
 		double movedHalfWidth = 0.0;
 		double targetX = 0.0;
-		// Scaled to match Location, which the tag calls divide back by SADNUYCYs2.
-		spacing *= SADNUYCYs2;
+		// Scaled to match Location, which the tag calls divide back by showScale.
+		spacing *= showScale;
 		switch (anchorSection)
 		{
 		case RectangleBaseSection rectangleBaseSection:
@@ -77,14 +77,14 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 		// MoveSection takes a relative offset, so the new absolute X becomes a delta. Y is left
 		// unchanged.
 		double offsetX = targetX - ((BaseSection)movedSection).Location.X;
-		MnaNO9kXhD._DrawInfoOperator.MoveSection(movedSection, offsetX, 0.0, empty, false);
+		designPanel._DrawInfoOperator.MoveSection(movedSection, offsetX, 0.0, empty, false);
 		movedSection.EndMove();
 	}
 
 	/// <summary>
 	/// Adds a dimension tag from the section to a reference chosen by where point lies. A point
 	/// under the bottom edge gives a vertical tag. A point left of the centre gives a tag from x =
-	/// 0, and any other point gives a tag to gVdNIdTy0a - 2. Returns result unchanged.
+	/// 0, and any other point gives a tag to passageWidth - 2. Returns result unchanged.
 	/// </summary>
 	[MethodImp(MethodImplOptions.NoInlining)]
 	private double CreateSectionTag(PointF point, AIPathBaseSection section, double offset, ref string tagGuid, double result = 0.0)
@@ -103,17 +103,17 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 		if ((double)point.Y < ((BaseSection)section).Location.Y - halfHeight)
 		{
 			// Sections under FirstLevel are measured from 0. Others are measured from the level
-			// below plus Ct6NPoeTEb.c / 2.
-			tagSection = ((((BaseSection)section).Location.Y < BaseSection.FirstLevel) ? tyyR6K7SY(((BaseSection)section).Location.X / SADNUYCYs2, 0.0, ((BaseSection)section).Location.X / SADNUYCYs2, (((BaseSection)section).Location.Y - halfHeight) / SADNUYCYs2) : tyyR6K7SY(((BaseSection)section).Location.X / SADNUYCYs2, GetLevelBelow(((BaseSection)section).Location.Y) / SADNUYCYs2 + Ct6NPoeTEb.c / 2, ((BaseSection)section).Location.X / SADNUYCYs2, (((BaseSection)section).Location.Y - halfHeight) / SADNUYCYs2));
+			// below plus _layoutLoaction.c / 2.
+			tagSection = ((((BaseSection)section).Location.Y < BaseSection.FirstLevel) ? tyyR6K7SY(((BaseSection)section).Location.X / showScale, 0.0, ((BaseSection)section).Location.X / showScale, (((BaseSection)section).Location.Y - halfHeight) / showScale) : tyyR6K7SY(((BaseSection)section).Location.X / showScale, GetLevelBelow(((BaseSection)section).Location.Y) / showScale + _layoutLoaction.c / 2, ((BaseSection)section).Location.X / showScale, (((BaseSection)section).Location.Y - halfHeight) / showScale));
 		}
 		else if ((double)point.X < section.Location.X)
 		{
-			tagSection = tyyR6K7SY(0.0, section.Location.Y / SADNUYCYs2, (section.Location.X - offset) / SADNUYCYs2, section.Location.Y / SADNUYCYs2);
+			tagSection = tyyR6K7SY(0.0, section.Location.Y / showScale, (section.Location.X - offset) / showScale, section.Location.Y / showScale);
 		}
 		else
 		{
 			// Convert.ToInt32 rounds halves to even, so a distance of 2.5 passes 2.
-			tagSection = GQgPFlQdL(gVdNIdTy0a - 2.0, section.Location.Y / SADNUYCYs2, (section.Location.X + offset) / SADNUYCYs2, section.Location.Y / SADNUYCYs2, Convert.ToInt32(gVdNIdTy0a - (section.Location.X + offset) / SADNUYCYs2));
+			tagSection = GQgPFlQdL(passageWidth - 2.0, section.Location.Y / showScale, (section.Location.X + offset) / showScale, section.Location.Y / showScale, Convert.ToInt32(passageWidth - (section.Location.X + offset) / showScale));
 		}
 		if (tagSection != null)
 		{
@@ -169,11 +169,11 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 		}
 		else if ((double)point.X < splitX)
 		{
-			tagSection = tyyR6K7SY(0.0, ((BaseSection)section).Location.Y / SADNUYCYs2, (((BaseSection)section).Location.X - offset) / SADNUYCYs2, ((BaseSection)section).Location.Y / SADNUYCYs2);
+			tagSection = tyyR6K7SY(0.0, ((BaseSection)section).Location.Y / showScale, (((BaseSection)section).Location.X - offset) / showScale, ((BaseSection)section).Location.Y / showScale);
 		}
 		else
 		{
-			tagSection = GQgPFlQdL(gVdNIdTy0a - 2.0, ((BaseSection)section).Location.Y / SADNUYCYs2, (((BaseSection)section).Location.X + offset) / SADNUYCYs2, ((BaseSection)section).Location.Y / SADNUYCYs2, Convert.ToInt32(gVdNIdTy0a - (((BaseSection)section).Location.X + offset) / SADNUYCYs2));
+			tagSection = GQgPFlQdL(passageWidth - 2.0, ((BaseSection)section).Location.Y / showScale, (((BaseSection)section).Location.X + offset) / showScale, ((BaseSection)section).Location.Y / showScale, Convert.ToInt32(passageWidth - (((BaseSection)section).Location.X + offset) / showScale));
 		}
 		if (tagSection != null)
 		{
@@ -197,7 +197,7 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 			{
 				targetX = ((BaseSection)anchorSection).Location.X - (spacing + anchorHalfWidth + movedHalfWidth);
 			}
-			tagSection = tyyR6K7SY((((BaseSection)anchorSection).Location.X - anchorHalfWidth) / SADNUYCYs2, ((BaseSection)anchorSection).Location.Y / SADNUYCYs2, (targetX + movedHalfWidth) / SADNUYCYs2, ((BaseSection)anchorSection).Location.Y / SADNUYCYs2);
+			tagSection = tyyR6K7SY((((BaseSection)anchorSection).Location.X - anchorHalfWidth) / showScale, ((BaseSection)anchorSection).Location.Y / showScale, (targetX + movedHalfWidth) / showScale, ((BaseSection)anchorSection).Location.Y / showScale);
 		}
 		else
 		{
@@ -205,7 +205,7 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 			{
 				targetX = ((BaseSection)anchorSection).Location.X + (spacing + anchorHalfWidth + movedHalfWidth);
 			}
-			tagSection = tyyR6K7SY((((BaseSection)anchorSection).Location.X + anchorHalfWidth) / SADNUYCYs2, ((BaseSection)anchorSection).Location.Y / SADNUYCYs2, (targetX - movedHalfWidth) / SADNUYCYs2, ((BaseSection)anchorSection).Location.Y / SADNUYCYs2);
+			tagSection = tyyR6K7SY((((BaseSection)anchorSection).Location.X + anchorHalfWidth) / showScale, ((BaseSection)anchorSection).Location.Y / showScale, (targetX - movedHalfWidth) / showScale, ((BaseSection)anchorSection).Location.Y / showScale);
 		}
 		if (tagSection != null)
 		{
@@ -225,46 +225,46 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 			string sectionType = "";
 			string guid = string.Empty;
 			// A section picked on the canvas takes precedence over the grid selection.
-			if (MnaNO9kXhD._DrawInfoOperator.CurrentSection != null && (MnaNO9kXhD._DrawInfoOperator.CurrentSection is PipeSection || MnaNO9kXhD._DrawInfoOperator.CurrentSection is RecDuctSection || MnaNO9kXhD._DrawInfoOperator.CurrentSection is CableTraySection))
+			if (designPanel._DrawInfoOperator.CurrentSection != null && (designPanel._DrawInfoOperator.CurrentSection is PipeSection || designPanel._DrawInfoOperator.CurrentSection is RecDuctSection || designPanel._DrawInfoOperator.CurrentSection is CableTraySection))
 			{
-				guid = ((AIPathBaseSection)MnaNO9kXhD._DrawInfoOperator.CurrentSection).Id;
-				if (MnaNO9kXhD._DrawInfoOperator.CurrentSection is PipeSection)
+				guid = ((AIPathBaseSection)designPanel._DrawInfoOperator.CurrentSection).Id;
+				if (designPanel._DrawInfoOperator.CurrentSection is PipeSection)
 				{
 					sectionType = NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(566);
 				}
-				else if (MnaNO9kXhD._DrawInfoOperator.CurrentSection is RecDuctSection)
+				else if (designPanel._DrawInfoOperator.CurrentSection is RecDuctSection)
 				{
 					sectionType = NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(558);
 				}
-				else if (MnaNO9kXhD._DrawInfoOperator.CurrentSection is CableTraySection)
+				else if (designPanel._DrawInfoOperator.CurrentSection is CableTraySection)
 				{
 					sectionType = NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(574);
 				}
 			}
 			else
 			{
-				if (OwwNxu6PtU.SelectedRows != null && OwwNxu6PtU.SelectedRows.Count > 0)
+				if (dgv_CostSearch.SelectedRows != null && dgv_CostSearch.SelectedRows.Count > 0)
 				{
-					DataGridViewRow dataGridViewRow = OwwNxu6PtU.SelectedRows[0];
+					DataGridViewRow dataGridViewRow = dgv_CostSearch.SelectedRows[0];
 					// In this grid, column 4 holds the guid and column 0 the type text.
 					guid = dataGridViewRow.Cells[4].Value.ToString();
 					sectionType = dataGridViewRow.Cells[0].Value.ToString();
 				}
-				else if (OwwNxu6PtU.SelectedCells != null && OwwNxu6PtU.SelectedCells.Count > 0)
+				else if (dgv_CostSearch.SelectedCells != null && dgv_CostSearch.SelectedCells.Count > 0)
 				{
-					DataGridViewCell dataGridViewCell = OwwNxu6PtU.SelectedCells[0];
+					DataGridViewCell dataGridViewCell = dgv_CostSearch.SelectedCells[0];
 					int rowIndex = dataGridViewCell.RowIndex;
-					guid = OwwNxu6PtU.Rows[rowIndex].Cells[4].Value.ToString();
-					sectionType = OwwNxu6PtU.Rows[rowIndex].Cells[0].Value.ToString();
+					guid = dgv_CostSearch.Rows[rowIndex].Cells[4].Value.ToString();
+					sectionType = dgv_CostSearch.Rows[rowIndex].Cells[0].Value.ToString();
 				}
 			}
 			if (!string.IsNullOrEmpty(guid))
 			{
 				// The drawing, the equipment grid and both element lists are each updated. Only
 				// the first entry with that guid is removed from each list.
-				MnaNO9kXhD.DeleteSectionByGuid(guid);
-				MnaNO9kXhD.Refresh();
-				MnaNO9kXhD.Invalidate();
+				designPanel.DeleteSectionByGuid(guid);
+				designPanel.Refresh();
+				designPanel.Invalidate();
 				RemoveEquipmentByGuid(guid);
 				if (sectionType == NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(566))
 				{
@@ -334,7 +334,7 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 	private void RemoveEquipmentByGuid(string guid)
 	{
 		List<EquipmentInfo> list = new List<EquipmentInfo>();
-		list.AddRange((List<EquipmentInfo>)OwwNxu6PtU.DataSource);
+		list.AddRange((List<EquipmentInfo>)dgv_CostSearch.DataSource);
 		if (list != null && list.Count > 0)
 		{
 			foreach (EquipmentInfo item in list)
@@ -349,7 +349,7 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 			}
 		}
 		// Assigning a new list makes the grid rebind and show the removal.
-		OwwNxu6PtU.DataSource = list;
+		dgv_CostSearch.DataSource = list;
 	}
 
 	[MethodImp(MethodImplOptions.NoInlining)]
@@ -357,7 +357,7 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 	{
 		try
 		{
-			WELROREN.Command.FormCmd.FrmElementDetail frmElementDetail = new WELROREN.Command.FormCmd.FrmElementDetail(BE9Na1164u);
+			WELROREN.Command.FormCmd.FrmElementDetail frmElementDetail = new WELROREN.Command.FormCmd.FrmElementDetail(doc);
 			// Non-numeric size text throws FormatException, and an empty combo selection throws
 			// NullReferenceException. Both land in the catch before anything is added to the
 			// lists.
@@ -423,28 +423,28 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 	[MethodImp(MethodImplOptions.NoInlining)]
 	private void DrawAddedElement(object element)
 	{
-		// FirstLevel is stored scaled by SADNUYCYs2 and is unscaled here.
-		double firstLevel = BaseSection.FirstLevel / SADNUYCYs2;
+		// FirstLevel is stored scaled by showScale and is unscaled here.
+		double firstLevel = BaseSection.FirstLevel / showScale;
 		if (element is FormPipe)
 		{
 			FormPipe formPipe = (FormPipe)element;
 			if (firstLevel == 0.0)
 			{
 				// With no first level yet, one is derived from the element's height plus
-				// insulation on both sides. Pipe 100, insulation 10 gives 120 + Ct6NPoeTEb.a +
-				// Ct6NPoeTEb.c / 2.
-				firstLevel = formPipe.nPipeDimmer + formPipe.nHeatPreservation * 2 + Ct6NPoeTEb.a + Ct6NPoeTEb.c / 2;
+				// insulation on both sides. Pipe 100, insulation 10 gives 120 + _layoutLoaction.a +
+				// _layoutLoaction.c / 2.
+				firstLevel = formPipe.nPipeDimmer + formPipe.nHeatPreservation * 2 + _layoutLoaction.a + _layoutLoaction.c / 2;
 			}
-			bn3v33yrP(50 + formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation, lHwT9lxb0(firstLevel, formPipe.nPipeDimmer, Ct6NPoeTEb.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, formPipe.strGuid, formPipe.strPipeSystemType);
+			bn3v33yrP(50 + formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation, lHwT9lxb0(firstLevel, formPipe.nPipeDimmer, _layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, formPipe.strGuid, formPipe.strPipeSystemType);
 		}
 		else if (element is FormDuct)
 		{
 			FormDuct formDuct = (FormDuct)element;
 			if (firstLevel == 0.0)
 			{
-				firstLevel = formDuct.nDuctHeight + formDuct.nHeatPreservation * 2 + Ct6NPoeTEb.a + Ct6NPoeTEb.c / 2;
+				firstLevel = formDuct.nDuctHeight + formDuct.nHeatPreservation * 2 + _layoutLoaction.a + _layoutLoaction.c / 2;
 			}
-			GfMaiKRdu(50 + formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation, lHwT9lxb0(firstLevel, formDuct.nDuctHeight, Ct6NPoeTEb.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, formDuct.strGuid, formDuct.strDuctSystemType);
+			GfMaiKRdu(50 + formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation, lHwT9lxb0(firstLevel, formDuct.nDuctHeight, _layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, formDuct.strGuid, formDuct.strDuctSystemType);
 		}
 		else if (element is FormCableTray)
 		{
@@ -453,25 +453,25 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 			{
 				if (formCableTray.strCableTraySystemType.Contains(NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1218)))
 				{
-					firstLevel = formCableTray.nCableTrayHeight + Ct6NPoeTEb.rf + Ct6NPoeTEb.c / 2;
+					firstLevel = formCableTray.nCableTrayHeight + _layoutLoaction.rf + _layoutLoaction.c / 2;
 				}
 				else
 				{
-					firstLevel = formCableTray.nCableTrayHeight + Ct6NPoeTEb.qf + Ct6NPoeTEb.c / 2;
+					firstLevel = formCableTray.nCableTrayHeight + _layoutLoaction.qf + _layoutLoaction.c / 2;
 				}
 			}
-			OLJYZZZnB(50 + formCableTray.nCableTrayWidth / 2, n8FfKpYOq(firstLevel, formCableTray.nCableTrayHeight, Ct6NPoeTEb.c), formCableTray.nCableTrayWidth, formCableTray.nCableTrayHeight, formCableTray.strGuid, formCableTray.strCableTraySystemType);
+			OLJYZZZnB(50 + formCableTray.nCableTrayWidth / 2, n8FfKpYOq(firstLevel, formCableTray.nCableTrayHeight, _layoutLoaction.c), formCableTray.nCableTrayWidth, formCableTray.nCableTrayHeight, formCableTray.strGuid, formCableTray.strCableTraySystemType);
 		}
 		// Only the first element drawn with no level set stores FirstLevel and adds the support
 		// section. After that FirstLevel is non-zero and this block is skipped.
 		if (BaseSection.FirstLevel == 0.0 && firstLevel > 0.0)
 		{
-			BaseSection.FirstLevel = firstLevel * SADNUYCYs2;
-			SupportSection supportSection = IEnUnWeP8(firstLevel, Ct6NPoeTEb.c);
+			BaseSection.FirstLevel = firstLevel * showScale;
+			SupportSection supportSection = IEnUnWeP8(firstLevel, _layoutLoaction.c);
 			EZpIoKOFx(supportSection);
 		}
-		MnaNO9kXhD.Refresh();
-		MnaNO9kXhD.Invalidate();
+		designPanel.Refresh();
+		designPanel.Invalidate();
 	}
 
 	[MethodImp(MethodImplOptions.NoInlining)]
@@ -482,13 +482,13 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 		{
 			return;
 		}
-		DataGridViewRow dataGridViewRow = OwwNxu6PtU.Rows[rowIndex];
+		DataGridViewRow dataGridViewRow = dgv_CostSearch.Rows[rowIndex];
 		string category = dataGridViewRow.Cells[0].Value.ToString();
 		string systemName = dataGridViewRow.Cells[1].Value.ToString();
 		string info = dataGridViewRow.Cells[3].Value.ToString();
 		List<Autodesk.Revit.DB.Element> elements = new List<Autodesk.Revit.DB.Element>();
 		// Only elements visible in the active view are searched.
-		Autodesk.Revit.DB.FilteredElementCollector filteredElementCollector = new Autodesk.Revit.DB.FilteredElementCollector(BE9Na1164u, BE9Na1164u.ActiveView.Id);
+		Autodesk.Revit.DB.FilteredElementCollector filteredElementCollector = new Autodesk.Revit.DB.FilteredElementCollector(doc, doc.ActiveView.Id);
 		if (category.Equals(NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(558)))
 		{
 			elements = (from n in filteredElementCollector.OfCategory(BuiltInCategory.OST_DuctCurves).ToElements()
@@ -511,7 +511,7 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 			// system name in column 1.
 			Autodesk.Revit.DB.Parameter parameter = item.GetParameter(NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1328));
 			Autodesk.Revit.DB.ElementId id = parameter.AsElementId();
-			string name = BE9Na1164u.GetElement(id).Name;
+			string name = doc.GetElement(id).Name;
 			if (name.Equals(systemName))
 			{
 				lstTw.Add(item.Id);
@@ -530,13 +530,13 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 	[MethodImp(MethodImplOptions.NoInlining)]
 	private void OnEquipmentSelectionChanged(object sender, EventArgs e)
 	{
-		if (OwwNxu6PtU.SelectedCells != null && OwwNxu6PtU.SelectedCells.Count > 0)
+		if (dgv_CostSearch.SelectedCells != null && dgv_CostSearch.SelectedCells.Count > 0)
 		{
-			DataGridViewCell dataGridViewCell = OwwNxu6PtU.SelectedCells[0];
+			DataGridViewCell dataGridViewCell = dgv_CostSearch.SelectedCells[0];
 			int rowIndex = dataGridViewCell.RowIndex;
-			DataGridViewRow dataGridViewRow = OwwNxu6PtU.Rows[rowIndex];
+			DataGridViewRow dataGridViewRow = dgv_CostSearch.Rows[rowIndex];
 			string text = dataGridViewRow.Cells[4].Value.ToString();
-			MnaNO9kXhD.OnSectionSelectedByGuid(text);
+			designPanel.OnSectionSelectedByGuid(text);
 		}
 	}
 
@@ -553,14 +553,14 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 	private void OnSectionSelectionChanged(object sender, EventArgs e)
 	{
 		// The section grid keeps its guid in column 2, not column 4. Nothing is selected on the
-		// canvas while U4vNMntoDG is set.
-		if (I6PNAkN7ip.SelectedCells != null && I6PNAkN7ip.SelectedCells.Count > 0 && !U4vNMntoDG)
+		// canvas while isRefreshMode is set.
+		if (dataGridView1.SelectedCells != null && dataGridView1.SelectedCells.Count > 0 && !isRefreshMode)
 		{
-			DataGridViewCell dataGridViewCell = I6PNAkN7ip.SelectedCells[0];
+			DataGridViewCell dataGridViewCell = dataGridView1.SelectedCells[0];
 			int rowIndex = dataGridViewCell.RowIndex;
-			DataGridViewRow dataGridViewRow = I6PNAkN7ip.Rows[rowIndex];
+			DataGridViewRow dataGridViewRow = dataGridView1.Rows[rowIndex];
 			string text = dataGridViewRow.Cells[2].Value.ToString();
-			MnaNO9kXhD.OnSectionSelectedByGuid(text);
+			designPanel.OnSectionSelectedByGuid(text);
 		}
 	}
 
@@ -583,9 +583,9 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 	[MethodImp(MethodImplOptions.NoInlining)]
 	protected override void Dispose(bool disposing)
 	{
-		if (disposing && ypEN1A5bAa != null)
+		if (disposing && components != null)
 		{
-			ypEN1A5bAa.Dispose();
+			components.Dispose();
 		}
 		base.Dispose(disposing);
 	}
