@@ -29,7 +29,7 @@ namespace SolteRia.LineLayout
         /// where the group ended.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private RenvoRa.Section.AIPathSection.RecDuctSection A5AFYOJ7B(int direction, RenvoRa.Section.AIPathSection.PipeSection pipe, List<FormDuct> ducts, double tagY, double baseY, string tagSystemType, ref double posX, int level = 0)
+        private RenvoRa.Section.AIPathSection.RecDuctSection SetRecDuctSection(int direction, RenvoRa.Section.AIPathSection.PipeSection pipe, List<FormDuct> ducts, double tagY, double baseY, string tagSystemType, ref double posX, int level = 0)
         {
             RenvoRa.Section.AIPathSection.RecDuctSection result = null;
             bool isFirst = true;
@@ -70,11 +70,11 @@ namespace SolteRia.LineLayout
                 {
                     if (pipe != null)
                     {
-                        tagSection = this.guBisobKK(pipe.Location.X / this.showScale - (double)pipe.HeatPreservation / this.showScale - (double)pipe.WDiameter / this.showScale / 2.0, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1144));
+                        tagSection = this.GetTagSection(pipe.Location.X / this.showScale - (double)pipe.HeatPreservation / this.showScale - (double)pipe.WDiameter / this.showScale / 2.0, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1144));
                     }
                     else
                     {
-                        tagSection = this.guBisobKK(this.passageWidth, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(780));
+                        tagSection = this.GetTagSection(this.passageWidth, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(780));
                     }
                     isFirst = false;
                 }
@@ -84,7 +84,7 @@ namespace SolteRia.LineLayout
                 if (formDuct.nDirection < 4 && formDuct.nDirection > 0)
                 {
                     forwardX += (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation);
-                    RenvoRa.Section.AIPathSection.RecDuctSection ductSection = this.GfMaiKRdu(forwardX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
+                    RenvoRa.Section.AIPathSection.RecDuctSection ductSection = this.CreateDuct(forwardX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
                     // Convert.ToInt16 rounds to the nearest whole number, with halves to even. It
                     // throws OverflowException outside −32768..32767, so stored positions must
                     // stay in that range.
@@ -111,7 +111,7 @@ namespace SolteRia.LineLayout
                     // insulated edge toward larger x. Both sections record it.
                     if (result != null)
                     {
-                        tagSection = this.guBisobKK(result.Location.X / this.showScale - (double)result.width / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, forwardX + (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
+                        tagSection = this.GetTagSection(result.Location.X / this.showScale - (double)result.width / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, forwardX + (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
                         if (tagSection != null)
                         {
                             ductSection.tagGuids.Add(tagSection.TagGuid);
@@ -126,7 +126,7 @@ namespace SolteRia.LineLayout
                     // their insulation to tagY at the duct's centre x.
                     if (formDuct.strDuctSystemType == tagSystemType)
                     {
-                        tagSection = this.guBisobKK(forwardX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, forwardX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                        tagSection = this.GetTagSection(forwardX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, forwardX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                         if (tagSection != null)
                         {
                             ductSection.tagGuids.Add(tagSection.TagGuid);
@@ -146,7 +146,7 @@ namespace SolteRia.LineLayout
                     // Mirrors the forward branch toward smaller x. forwardX is left unchanged
                     // here.
                     posX -= (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation);
-                    RenvoRa.Section.AIPathSection.RecDuctSection ductSection2 = this.GfMaiKRdu(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
+                    RenvoRa.Section.AIPathSection.RecDuctSection ductSection2 = this.CreateDuct(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
                     formDuct.nDuctLeft = (int)Convert.ToInt16(posX);
                     formDuct.nDuctTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation));
                     if (level != 0)
@@ -164,7 +164,7 @@ namespace SolteRia.LineLayout
                     // posX plus the half width and insulation is this duct's edge toward larger x.
                     if (result != null)
                     {
-                        tagSection = this.guBisobKK(result.Location.X / this.showScale - (double)result.width / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, posX + (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
+                        tagSection = this.GetTagSection(result.Location.X / this.showScale - (double)result.width / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, posX + (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
                         if (tagSection != null)
                         {
                             ductSection2.tagGuids.Add(tagSection.TagGuid);
@@ -177,7 +177,7 @@ namespace SolteRia.LineLayout
                     result = ductSection2;
                     if (formDuct.strDuctSystemType == tagSystemType)
                     {
-                        tagSection = this.guBisobKK(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                        tagSection = this.GetTagSection(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                         if (tagSection != null)
                         {
                             ductSection2.tagGuids.Add(tagSection.TagGuid);
@@ -197,7 +197,7 @@ namespace SolteRia.LineLayout
         /// at passageWidth − _layoutLoaction.b.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private RenvoRa.Section.AIPathSection.RecDuctSection OeljOQ95H(RenvoRa.Section.AIPathSection.PipeSection pipe, List<FormDuct> ducts, double tagY, double baseY, string tagSystemType, double posX = 0.0, int level = 0)
+        private RenvoRa.Section.AIPathSection.RecDuctSection SetRecDuctSection(RenvoRa.Section.AIPathSection.PipeSection pipe, List<FormDuct> ducts, double tagY, double baseY, string tagSystemType, double posX = 0.0, int level = 0)
         {
             RenvoRa.Section.AIPathSection.RecDuctSection result = null;
             bool isFirst = true;
@@ -222,18 +222,18 @@ namespace SolteRia.LineLayout
                 {
                     if (pipe != null)
                     {
-                        tagSection = this.guBisobKK(pipe.Location.X / this.showScale - (double)pipe.HeatPreservation / this.showScale - (double)pipe.WDiameter / this.showScale / 2.0, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1144));
+                        tagSection = this.GetTagSection(pipe.Location.X / this.showScale - (double)pipe.HeatPreservation / this.showScale - (double)pipe.WDiameter / this.showScale / 2.0, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1144));
                     }
                     else
                     {
-                        tagSection = this.guBisobKK(this.passageWidth, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(780));
+                        tagSection = this.GetTagSection(this.passageWidth, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(780));
                     }
                     isFirst = false;
                 }
                 // Each duct moves posX to its centre, then past its far half and the gap
                 // _layoutLoaction.j. Half widths use integer division.
                 posX -= (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation);
-                RenvoRa.Section.AIPathSection.RecDuctSection ductSection = this.GfMaiKRdu(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
+                RenvoRa.Section.AIPathSection.RecDuctSection ductSection = this.CreateDuct(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
                 formDuct.nDuctLeft = (int)Convert.ToInt16(posX);
                 formDuct.nDuctTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation));
                 if (level != 0)
@@ -252,7 +252,7 @@ namespace SolteRia.LineLayout
                 }
                 if (result != null)
                 {
-                    tagSection = this.guBisobKK(result.Location.X / this.showScale - (double)result.width / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, posX + (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
+                    tagSection = this.GetTagSection(result.Location.X / this.showScale - (double)result.width / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, posX + (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
                     if (tagSection != null)
                     {
                         ductSection.tagGuids.Add(tagSection.TagGuid);
@@ -265,7 +265,7 @@ namespace SolteRia.LineLayout
                 result = ductSection;
                 if (formDuct.strDuctSystemType == tagSystemType)
                 {
-                    tagSection = this.guBisobKK(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                    tagSection = this.GetTagSection(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                     if (tagSection != null)
                     {
                         ductSection.tagGuids.Add(tagSection.TagGuid);
@@ -283,7 +283,7 @@ namespace SolteRia.LineLayout
         /// between pipes is _layoutLoaction.e, not the duct values.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private RenvoRa.Section.AIPathSection.PipeSection dra79m3Bo(List<FormPipe> pipes, double tagY, double baseY, string tagSystemType, double posX = 0.0, int level = 0)
+        private RenvoRa.Section.AIPathSection.PipeSection SetPipeSection(List<FormPipe> pipes, double tagY, double baseY, string tagSystemType, double posX = 0.0, int level = 0)
         {
             RenvoRa.Section.AIPathSection.PipeSection result = null;
             bool isFirst = true;
@@ -304,13 +304,13 @@ namespace SolteRia.LineLayout
                 {
                     if (isFirst)
                     {
-                        tagSection = this.guBisobKK(this.passageWidth, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(816));
+                        tagSection = this.GetTagSection(this.passageWidth, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(816));
                         isFirst = false;
                     }
                     posX -= (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation);
                     // The diameter is passed as both size arguments, so the section is as tall as
                     // it is wide.
-                    RenvoRa.Section.AIPathSection.PipeSection pipeSection = this.bn3v33yrP(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
+                    RenvoRa.Section.AIPathSection.PipeSection pipeSection = this.CreatePipe(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
                     formPipe.nPipeLeft = (int)Convert.ToInt16(posX);
                     formPipe.nPipeTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation));
                     if (level == 0)
@@ -329,7 +329,7 @@ namespace SolteRia.LineLayout
                     // x, using WDiameter where ducts use width.
                     if (result != null)
                     {
-                        tagSection = this.guBisobKK(result.Location.X / this.showScale - (double)result.WDiameter / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, posX + (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
+                        tagSection = this.GetTagSection(result.Location.X / this.showScale - (double)result.WDiameter / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, posX + (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
                         if (tagSection != null)
                         {
                             pipeSection.tagGuids.Add(tagSection.TagGuid);
@@ -342,7 +342,7 @@ namespace SolteRia.LineLayout
                     result = pipeSection;
                     if (formPipe.strPipeSystemType == tagSystemType)
                     {
-                        tagSection = this.guBisobKK(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                        tagSection = this.GetTagSection(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                         if (tagSection != null)
                         {
                             pipeSection.tagGuids.Add(tagSection.TagGuid);
@@ -360,7 +360,7 @@ namespace SolteRia.LineLayout
         /// toward smaller x. Zero-diameter pipes are skipped and get no Level.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private RenvoRa.Section.AIPathSection.PipeSection wCMswBaZ0(int direction, List<FormPipe> pipes, double tagY, double baseY, string tagSystemType, ref double posX, int level = 0)
+        private RenvoRa.Section.AIPathSection.PipeSection SetPipeSection(int direction, List<FormPipe> pipes, double tagY, double baseY, string tagSystemType, ref double posX, int level = 0)
         {
             RenvoRa.Section.AIPathSection.PipeSection result = null;
             bool isFirst = true;
@@ -380,13 +380,13 @@ namespace SolteRia.LineLayout
                 {
                     if (isFirst)
                     {
-                        tagSection = this.guBisobKK(this.passageWidth, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(816));
+                        tagSection = this.GetTagSection(this.passageWidth, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(816));
                         isFirst = false;
                     }
                     if (formPipe.nDirection < 4 && formPipe.nDirection > 0)
                     {
                         forwardX += (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation);
-                        RenvoRa.Section.AIPathSection.PipeSection pipeSection = this.bn3v33yrP(forwardX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
+                        RenvoRa.Section.AIPathSection.PipeSection pipeSection = this.CreatePipe(forwardX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
                         formPipe.nPipeLeft = (int)Convert.ToInt16(forwardX);
                         formPipe.nPipeTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation));
                         if (level == 0)
@@ -403,7 +403,7 @@ namespace SolteRia.LineLayout
                         }
                         if (result != null)
                         {
-                            tagSection = this.guBisobKK(result.Location.X / this.showScale - (double)result.WDiameter / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, posX + (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
+                            tagSection = this.GetTagSection(result.Location.X / this.showScale - (double)result.WDiameter / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, posX + (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
                             if (tagSection != null)
                             {
                                 pipeSection.tagGuids.Add(tagSection.TagGuid);
@@ -416,7 +416,7 @@ namespace SolteRia.LineLayout
                         result = pipeSection;
                         if (formPipe.strPipeSystemType == tagSystemType)
                         {
-                            tagSection = this.guBisobKK(forwardX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, forwardX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                            tagSection = this.GetTagSection(forwardX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, forwardX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                             if (tagSection != null)
                             {
                                 pipeSection.tagGuids.Add(tagSection.TagGuid);
@@ -431,7 +431,7 @@ namespace SolteRia.LineLayout
                     else
                     {
                         posX -= (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation);
-                        RenvoRa.Section.AIPathSection.PipeSection pipeSection2 = this.bn3v33yrP(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
+                        RenvoRa.Section.AIPathSection.PipeSection pipeSection2 = this.CreatePipe(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
                         formPipe.nPipeLeft = (int)Convert.ToInt16(posX);
                         formPipe.nPipeTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation));
                         if (level == 0)
@@ -448,7 +448,7 @@ namespace SolteRia.LineLayout
                         }
                         if (result != null)
                         {
-                            tagSection = this.guBisobKK(result.Location.X / this.showScale - (double)result.WDiameter / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, posX + (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
+                            tagSection = this.GetTagSection(result.Location.X / this.showScale - (double)result.WDiameter / this.showScale / 2.0 - (double)result.HeatPreservation / this.showScale, result.Location.Y / this.showScale, posX + (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation), result.Location.Y / this.showScale, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1110));
                             if (tagSection != null)
                             {
                                 pipeSection2.tagGuids.Add(tagSection.TagGuid);
@@ -461,7 +461,7 @@ namespace SolteRia.LineLayout
                         result = pipeSection2;
                         if (formPipe.strPipeSystemType == tagSystemType)
                         {
-                            tagSection = this.guBisobKK(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                            tagSection = this.GetTagSection(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                             if (tagSection != null)
                             {
                                 pipeSection2.tagGuids.Add(tagSection.TagGuid);
@@ -482,7 +482,7 @@ namespace SolteRia.LineLayout
         /// Rows left empty are not returned.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private List<RoomInfoSeciton> cA3ByFQ8X(RoomInfoSeciton room)
+        private List<RoomInfoSeciton> CutListData(RoomInfoSeciton room)
         {
             List<RoomInfoSeciton> list = new List<RoomInfoSeciton>();
             RoomInfoSeciton currentSection = new RoomInfoSeciton();

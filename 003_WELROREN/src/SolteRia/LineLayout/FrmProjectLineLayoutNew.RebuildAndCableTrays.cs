@@ -51,7 +51,7 @@ namespace SolteRia.LineLayout
             }
 
 
-            var systemFloors = IQUDSa2iQ(roomInfo); //堆叠层
+            var systemFloors = GetLJ(roomInfo); //堆叠层
 
 
             // Layout runs only with _layoutLoaction set and isRefreshLayout true. Otherwise the lists
@@ -77,12 +77,12 @@ namespace SolteRia.LineLayout
                 }
 
                 var sectionType = "";
-                var floorFloor = YtllSdfb0(roomInfo.lstDuct, ref sectionType);
+                var floorFloor = GetMaxHeightDuct(roomInfo.lstDuct, ref sectionType);
 
                 var firstSectionType = sectionType;
 
                 // With one floor, the height is ETTHZOioR plus half of _layoutLoaction.c. With several,
-                // it is the duct height from YtllSdfb0 plus _layoutLoaction.a plus half of c, e.g. 300
+                // it is the duct height from GetMaxHeightDuct plus _layoutLoaction.a plus half of c, e.g. 300
                 // + 100 + 50/2 = 425. firstSectionType starts as the duct type, and ETTHZOioR may
                 // overwrite it.
                 double firstLayerHigh = systemFloors == 1 ? ETTHZOioR(roomInfo, ref firstSectionType) + _layoutLoaction.c / 2 : floorFloor + _layoutLoaction.a + _layoutLoaction.c / 2;
@@ -93,11 +93,11 @@ namespace SolteRia.LineLayout
                 BaseSection.FirstLevel = firstLayerHigh * showScale;
                 if(systemFloors==1)
                 {
-                    var suppSect = IEnUnWeP8(firstLayerHigh, _layoutLoaction.c); //绘制第一层系统
-                    // With one floor, the support goes to EZpIoKOFx before any run is drawn.
-                    EZpIoKOFx(suppSect);
-                    var pipSect = dra79m3Bo(roomInfo.lstPipe, 0d, firstLayerHigh, firstSectionType); 
-                    var ductSect = OeljOQ95H(pipSect, roomInfo.lstDuct, 0d, firstLayerHigh, firstSectionType);
+                    var suppSect = IDrawSupportTrunk(firstLayerHigh, _layoutLoaction.c); //绘制第一层系统
+                    // With one floor, the support goes to SupportStandDim before any run is drawn.
+                    SupportStandDim(suppSect);
+                    var pipSect = SetPipeSection(roomInfo.lstPipe, 0d, firstLayerHigh, firstSectionType); 
+                    var ductSect = SetRecDuctSection(pipSect, roomInfo.lstDuct, 0d, firstLayerHigh, firstSectionType);
                     // Trays follow the ducts when any were drawn, else the pipes. If both are
                     // null, DrawCableTrays starts from passageWidth.
                     if(ductSect!=null)
@@ -123,7 +123,7 @@ namespace SolteRia.LineLayout
                     SupportSection supSect = null;
 
 
-                    List<RoomInfoSeciton> floorRoomInfoList = cA3ByFQ8X(roomInfo);
+                    List<RoomInfoSeciton> floorRoomInfoList = CutListData(roomInfo);
                     foreach (var item in floorRoomInfoList)
                     {
                         if (item.lstDuct.Count > 0 && item.lstCableTray.Count == 0 && item.lstPipe.Count == 0)
@@ -140,15 +140,15 @@ namespace SolteRia.LineLayout
                                 // height plus _layoutLoaction.a plus the previous height plus c, e.g.
                                 // 300 + 100 + 425 + 50 = 875. The call also overwrites
                                 // sectionType, which later floors pass on to their ducts.
-                                itemHeight = YtllSdfb0(item.lstDuct, ref sectionType) + _layoutLoaction.a + itemHeight + _layoutLoaction.c;
+                                itemHeight = GetMaxHeightDuct(item.lstDuct, ref sectionType) + _layoutLoaction.a + itemHeight + _layoutLoaction.c;
                             }
 
                             // Overwritten on every floor; only the last floor's section reaches
-                            // EZpIoKOFx after the loop.
-                            supSect= IEnUnWeP8(itemHeight, _layoutLoaction.c);
+                            // SupportStandDim after the loop.
+                            supSect= IDrawSupportTrunk(itemHeight, _layoutLoaction.c);
                             // Ducts on the first floor start from 0; higher floors start half of c
                             // above the floor below.
-                            OeljOQ95H(null, item.lstDuct, itemLevel == 1 ? 0 : lastitemheight + _layoutLoaction.c / 2, itemHeight, sectionType); //绘制主风管
+                            SetRecDuctSection(null, item.lstDuct, itemLevel == 1 ? 0 : lastitemheight + _layoutLoaction.c / 2, itemHeight, sectionType); //绘制主风管
                         }
                         else
                         {
@@ -157,17 +157,17 @@ namespace SolteRia.LineLayout
                             // itemHeight is 0 before the first floor, so there previousHeight is
                             // 0: pipes and trays start at c/2 while ducts still start at 0.
                             itemHeight = fOCxg74yX(item, ref floorSectionType) + itemHeight + _layoutLoaction.c;
-                            supSect= IEnUnWeP8(itemHeight, _layoutLoaction.c);
+                            supSect= IDrawSupportTrunk(itemHeight, _layoutLoaction.c);
                             //绘制个专业系统 风管主风管
                             if (item.lstDuct.Count > 0)
                             {
                                 if (item.lstPipe.Count > 0)
                                 {
-                                    var pipeSect = dra79m3Bo(item.lstPipe, previousHeight + _layoutLoaction.c / 2, itemHeight, floorSectionType);
+                                    var pipeSect = SetPipeSection(item.lstPipe, previousHeight + _layoutLoaction.c / 2, itemHeight, floorSectionType);
                                     // Ducts are placed after the last pipe section and trays after
                                     // the last duct section, so each run begins beside the one
                                     // drawn before it.
-                                    var ductSect = OeljOQ95H(pipeSect, item.lstDuct, itemLevel == 1 ? 0 : previousHeight + _layoutLoaction.c / 2, itemHeight, sectionType);
+                                    var ductSect = SetRecDuctSection(pipeSect, item.lstDuct, itemLevel == 1 ? 0 : previousHeight + _layoutLoaction.c / 2, itemHeight, sectionType);
                                     if(item.lstCableTray.Count > 0)
                                     {
                                         DrawCableTrays(ductSect, item.lstCableTray, previousHeight + _layoutLoaction.c / 2, itemHeight, floorSectionType);
@@ -177,12 +177,12 @@ namespace SolteRia.LineLayout
                                 {
                                     if (item.lstCableTray.Count > 0)
                                     {
-                                        var ductSect = OeljOQ95H(null, item.lstDuct, itemLevel == 1 ? 0 : previousHeight + _layoutLoaction.c / 2, itemHeight, sectionType);
+                                        var ductSect = SetRecDuctSection(null, item.lstDuct, itemLevel == 1 ? 0 : previousHeight + _layoutLoaction.c / 2, itemHeight, sectionType);
                                         DrawCableTrays(ductSect, item.lstCableTray, previousHeight + _layoutLoaction.c / 2, itemHeight, floorSectionType);
                                     }
                                     else
                                     {
-                                        var ductSect = OeljOQ95H(null, item.lstDuct, itemLevel == 1 ? 0 : previousHeight + _layoutLoaction.c / 2, itemHeight, sectionType);
+                                        var ductSect = SetRecDuctSection(null, item.lstDuct, itemLevel == 1 ? 0 : previousHeight + _layoutLoaction.c / 2, itemHeight, sectionType);
                                     }
 
                                 }
@@ -191,7 +191,7 @@ namespace SolteRia.LineLayout
                             {
                                 if (item.lstPipe.Count > 0)
                                 {
-                                    var pipeSect = dra79m3Bo(item.lstPipe, previousHeight + _layoutLoaction.c / 2, itemHeight, floorSectionType);
+                                    var pipeSect = SetPipeSection(item.lstPipe, previousHeight + _layoutLoaction.c / 2, itemHeight, floorSectionType);
                                     if (item.lstCableTray.Count > 0)
                                     {
                                         DrawCableTrays(pipeSect, item.lstCableTray, previousHeight + _layoutLoaction.c / 2, itemHeight, floorSectionType);
@@ -234,7 +234,7 @@ namespace SolteRia.LineLayout
 
                     if(supSect!=null)
                     {
-                        EZpIoKOFx(supSect); //绘制最上层支架
+                        SupportStandDim(supSect); //绘制最上层支架
                     }
 
 
@@ -336,19 +336,19 @@ namespace SolteRia.LineLayout
                     {
                         if (cableLastSection is PipeSection)
                         {
-                            tempTag = guBisobKK((((PipeSection)cableLastSection).Location.X / showScale) - (((PipeSection)cableLastSection).HeatPreservation / showScale) - (((PipeSection)cableLastSection).WDiameter / showScale) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
+                            tempTag = GetTagSection((((PipeSection)cableLastSection).Location.X / showScale) - (((PipeSection)cableLastSection).HeatPreservation / showScale) - (((PipeSection)cableLastSection).WDiameter / showScale) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                                 NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(960));
                         }
                         else if (cableLastSection is RecDuctSection)
                         {
-                            tempTag = guBisobKK((((RecDuctSection)cableLastSection).Location.X / showScale) - (((RecDuctSection)cableLastSection).HeatPreservation / showScale) - (((RecDuctSection)cableLastSection).width / showScale) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
+                            tempTag = GetTagSection((((RecDuctSection)cableLastSection).Location.X / showScale) - (((RecDuctSection)cableLastSection).HeatPreservation / showScale) - (((RecDuctSection)cableLastSection).width / showScale) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                                 NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(960));
                         }
                     }
                     else
                     {
                         
-                            tempTag = guBisobKK(passageWidth, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
+                            tempTag = GetTagSection(passageWidth, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                                NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(852));
                         
                     }
@@ -358,7 +358,7 @@ namespace SolteRia.LineLayout
                 if (item.nDirection < 4 && item.nDirection > 0)
                 {
                     currentX = currentX + item.nCableTrayWidth / 2;
-                    var currentTray = OLJYZZZnB(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    var currentTray = CreateCableTray(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
                     // Convert.ToInt16 rounds half to even and throws OverflowException outside
                     // -32768 to 32767.
                     item.nCableTrayLeft = Convert.ToInt16(currentX);
@@ -382,7 +382,7 @@ namespace SolteRia.LineLayout
                     // its left edge to this tray's far edge.
                     if (tempTray != null) // 标注转折线
                     {
-                        tempTag = guBisobKK((((RectangleBaseSection)tempTray).Location.X / showScale) - ((RectangleBaseSection)tempTray).width / showScale / 2d,
+                        tempTag = GetTagSection((((RectangleBaseSection)tempTray).Location.X / showScale) - ((RectangleBaseSection)tempTray).width / showScale / 2d,
                             ((RectangleBaseSection)tempTray).Location.Y / showScale, currentX + item.nCableTrayWidth / 2, ((RectangleBaseSection)tempTray).Location.Y / showScale,NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(926));
                         if (tempTag != null)
                         {
@@ -400,7 +400,7 @@ namespace SolteRia.LineLayout
                     // tray height to trayCircleLimit.
                     if (item.strCableTraySystemType == currentType)
                     {
-                        tempTag = guBisobKK(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, currentX, trayCircleLimit,NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
+                        tempTag = GetTagSection(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, currentX, trayCircleLimit,NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
 
                         if (tempTag != null)
                         {
@@ -415,7 +415,7 @@ namespace SolteRia.LineLayout
                     // For example, init_X 500, width 200 and _layoutLoaction.h 50 put the centre at 400
                     // and the next start at 250.
                     init_X = init_X - item.nCableTrayWidth / 2;
-                    var currentTray = OLJYZZZnB(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    var currentTray = CreateCableTray(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
 
                     item.nCableTrayLeft = Convert.ToInt16(init_X);
                     item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c));
@@ -434,7 +434,7 @@ namespace SolteRia.LineLayout
 
                     if (tempTray != null) // 标注转折线
                     {
-                        tempTag = guBisobKK((((RectangleBaseSection)tempTray).Location.X / showScale) - ((RectangleBaseSection)tempTray).width / showScale / 2d,
+                        tempTag = GetTagSection((((RectangleBaseSection)tempTray).Location.X / showScale) - ((RectangleBaseSection)tempTray).width / showScale / 2d,
                             ((RectangleBaseSection)tempTray).Location.Y / showScale, init_X + item.nCableTrayWidth / 2, ((RectangleBaseSection)tempTray).Location.Y / showScale, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(926));
                         if (tempTag != null)
                         {
@@ -450,7 +450,7 @@ namespace SolteRia.LineLayout
                     tempTray = currentTray;
                     if (item.strCableTraySystemType == currentType)
                     {
-                        tempTag = guBisobKK(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, init_X, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
+                        tempTag = GetTagSection(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, init_X, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
 
                         if (tempTag != null)
                         {
@@ -518,18 +518,18 @@ namespace SolteRia.LineLayout
                     {
                         if (pipeLastSection is PipeSection)
                         {
-                            tempTag = guBisobKK((((PipeSection)pipeLastSection).Location.X / showScale) - (((PipeSection)pipeLastSection).HeatPreservation / showScale) - (((PipeSection)pipeLastSection).WDiameter / showScale) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
+                            tempTag = GetTagSection((((PipeSection)pipeLastSection).Location.X / showScale) - (((PipeSection)pipeLastSection).HeatPreservation / showScale) - (((PipeSection)pipeLastSection).WDiameter / showScale) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                                 NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(960));
                         }
                         else if (pipeLastSection is RecDuctSection)
                         {
-                            tempTag = guBisobKK((((RecDuctSection)pipeLastSection).Location.X / showScale) - (((RecDuctSection)pipeLastSection).HeatPreservation / showScale) - (((RecDuctSection)pipeLastSection).width / showScale) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
+                            tempTag = GetTagSection((((RecDuctSection)pipeLastSection).Location.X / showScale) - (((RecDuctSection)pipeLastSection).HeatPreservation / showScale) - (((RecDuctSection)pipeLastSection).width / showScale) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                                 NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(960));
                         }
                     }
                     else
                     {
-                        tempTag = guBisobKK(passageWidth, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
+                        tempTag = GetTagSection(passageWidth, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                             NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(852));
                     }
 
@@ -538,7 +538,7 @@ namespace SolteRia.LineLayout
                 if (item.nDirection < 4 && item.nDirection > 0)
                 {
                     currentX = currentX + item.nCableTrayWidth / 2;
-                    var currentTray = OLJYZZZnB(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    var currentTray = CreateCableTray(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
                     item.nCableTrayLeft = Convert.ToInt16(currentX);
                     item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c));
                     if (level == 0)
@@ -556,7 +556,7 @@ namespace SolteRia.LineLayout
 
                     if (tempTray != null) // 标注转折线
                     {
-                        tempTag = guBisobKK((((RectangleBaseSection)tempTray).Location.X / showScale) - ((RectangleBaseSection)tempTray).width / showScale / 2d,
+                        tempTag = GetTagSection((((RectangleBaseSection)tempTray).Location.X / showScale) - ((RectangleBaseSection)tempTray).width / showScale / 2d,
                             ((RectangleBaseSection)tempTray).Location.Y / showScale, currentX + item.nCableTrayWidth / 2, ((RectangleBaseSection)tempTray).Location.Y / showScale, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(926));
                         if (tempTag != null)
                         {
@@ -572,7 +572,7 @@ namespace SolteRia.LineLayout
                     tempTray = currentTray;
                     if (item.strCableTraySystemType == currentType)
                     {
-                        tempTag = guBisobKK(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, currentX, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
+                        tempTag = GetTagSection(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, currentX, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
 
                         if (tempTag != null)
                         {
@@ -585,7 +585,7 @@ namespace SolteRia.LineLayout
                 else
                 {
                     init_X = init_X - item.nCableTrayWidth / 2;
-                    var currentTray = OLJYZZZnB(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    var currentTray = CreateCableTray(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
 
                     item.nCableTrayLeft = Convert.ToInt16(init_X);
                     item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c));
@@ -604,7 +604,7 @@ namespace SolteRia.LineLayout
 
                     if (tempTray != null) // 标注转折线
                     {
-                        tempTag = guBisobKK((((RectangleBaseSection)tempTray).Location.X / showScale) - ((RectangleBaseSection)tempTray).width / showScale / 2d,
+                        tempTag = GetTagSection((((RectangleBaseSection)tempTray).Location.X / showScale) - ((RectangleBaseSection)tempTray).width / showScale / 2d,
                             ((RectangleBaseSection)tempTray).Location.Y / showScale, init_X + item.nCableTrayWidth / 2, ((RectangleBaseSection)tempTray).Location.Y / showScale, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(926));
                         if (tempTag != null)
                         {
@@ -620,7 +620,7 @@ namespace SolteRia.LineLayout
                     tempTray = currentTray;
                     if (item.strCableTraySystemType == currentType)
                     {
-                        tempTag = guBisobKK(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, init_X, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
+                        tempTag = GetTagSection(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, init_X, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
 
                         if (tempTag != null)
                         {

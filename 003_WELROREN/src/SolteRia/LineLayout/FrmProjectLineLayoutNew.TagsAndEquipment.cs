@@ -104,16 +104,16 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 		{
 			// Sections under FirstLevel are measured from 0. Others are measured from the level
 			// below plus _layoutLoaction.c / 2.
-			tagSection = ((((BaseSection)section).Location.Y < BaseSection.FirstLevel) ? tyyR6K7SY(((BaseSection)section).Location.X / showScale, 0.0, ((BaseSection)section).Location.X / showScale, (((BaseSection)section).Location.Y - halfHeight) / showScale) : tyyR6K7SY(((BaseSection)section).Location.X / showScale, GetLevelBelow(((BaseSection)section).Location.Y) / showScale + _layoutLoaction.c / 2, ((BaseSection)section).Location.X / showScale, (((BaseSection)section).Location.Y - halfHeight) / showScale));
+			tagSection = ((((BaseSection)section).Location.Y < BaseSection.FirstLevel) ? DrawTextLine(((BaseSection)section).Location.X / showScale, 0.0, ((BaseSection)section).Location.X / showScale, (((BaseSection)section).Location.Y - halfHeight) / showScale) : DrawTextLine(((BaseSection)section).Location.X / showScale, GetLevelBelow(((BaseSection)section).Location.Y) / showScale + _layoutLoaction.c / 2, ((BaseSection)section).Location.X / showScale, (((BaseSection)section).Location.Y - halfHeight) / showScale));
 		}
 		else if ((double)point.X < section.Location.X)
 		{
-			tagSection = tyyR6K7SY(0.0, section.Location.Y / showScale, (section.Location.X - offset) / showScale, section.Location.Y / showScale);
+			tagSection = DrawTextLine(0.0, section.Location.Y / showScale, (section.Location.X - offset) / showScale, section.Location.Y / showScale);
 		}
 		else
 		{
 			// Convert.ToInt32 rounds halves to even, so a distance of 2.5 passes 2.
-			tagSection = GQgPFlQdL(passageWidth - 2.0, section.Location.Y / showScale, (section.Location.X + offset) / showScale, section.Location.Y / showScale, Convert.ToInt32(passageWidth - (section.Location.X + offset) / showScale));
+			tagSection = DrawMTextLine(passageWidth - 2.0, section.Location.Y / showScale, (section.Location.X + offset) / showScale, section.Location.Y / showScale, Convert.ToInt32(passageWidth - (section.Location.X + offset) / showScale));
 		}
 		if (tagSection != null)
 		{
@@ -169,11 +169,11 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 		}
 		else if ((double)point.X < splitX)
 		{
-			tagSection = tyyR6K7SY(0.0, ((BaseSection)section).Location.Y / showScale, (((BaseSection)section).Location.X - offset) / showScale, ((BaseSection)section).Location.Y / showScale);
+			tagSection = DrawTextLine(0.0, ((BaseSection)section).Location.Y / showScale, (((BaseSection)section).Location.X - offset) / showScale, ((BaseSection)section).Location.Y / showScale);
 		}
 		else
 		{
-			tagSection = GQgPFlQdL(passageWidth - 2.0, ((BaseSection)section).Location.Y / showScale, (((BaseSection)section).Location.X + offset) / showScale, ((BaseSection)section).Location.Y / showScale, Convert.ToInt32(passageWidth - (((BaseSection)section).Location.X + offset) / showScale));
+			tagSection = DrawMTextLine(passageWidth - 2.0, ((BaseSection)section).Location.Y / showScale, (((BaseSection)section).Location.X + offset) / showScale, ((BaseSection)section).Location.Y / showScale, Convert.ToInt32(passageWidth - (((BaseSection)section).Location.X + offset) / showScale));
 		}
 		if (tagSection != null)
 		{
@@ -197,7 +197,7 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 			{
 				targetX = ((BaseSection)anchorSection).Location.X - (spacing + anchorHalfWidth + movedHalfWidth);
 			}
-			tagSection = tyyR6K7SY((((BaseSection)anchorSection).Location.X - anchorHalfWidth) / showScale, ((BaseSection)anchorSection).Location.Y / showScale, (targetX + movedHalfWidth) / showScale, ((BaseSection)anchorSection).Location.Y / showScale);
+			tagSection = DrawTextLine((((BaseSection)anchorSection).Location.X - anchorHalfWidth) / showScale, ((BaseSection)anchorSection).Location.Y / showScale, (targetX + movedHalfWidth) / showScale, ((BaseSection)anchorSection).Location.Y / showScale);
 		}
 		else
 		{
@@ -205,7 +205,7 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 			{
 				targetX = ((BaseSection)anchorSection).Location.X + (spacing + anchorHalfWidth + movedHalfWidth);
 			}
-			tagSection = tyyR6K7SY((((BaseSection)anchorSection).Location.X + anchorHalfWidth) / showScale, ((BaseSection)anchorSection).Location.Y / showScale, (targetX - movedHalfWidth) / showScale, ((BaseSection)anchorSection).Location.Y / showScale);
+			tagSection = DrawTextLine((((BaseSection)anchorSection).Location.X + anchorHalfWidth) / showScale, ((BaseSection)anchorSection).Location.Y / showScale, (targetX - movedHalfWidth) / showScale, ((BaseSection)anchorSection).Location.Y / showScale);
 		}
 		if (tagSection != null)
 		{
@@ -406,7 +406,7 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 					tempCableTrays.Add((FormCableTray)newElement);
 				}
 				List<EquipmentInfo> equipmentList = new List<EquipmentInfo>();
-				gKHGciskU(equipmentList, false);
+				GetBaseLineInfo(equipmentList, false);
 				DrawAddedElement(newElement);
 			}
 		}
@@ -435,7 +435,7 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 				// _layoutLoaction.c / 2.
 				firstLevel = formPipe.nPipeDimmer + formPipe.nHeatPreservation * 2 + _layoutLoaction.a + _layoutLoaction.c / 2;
 			}
-			bn3v33yrP(50 + formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation, lHwT9lxb0(firstLevel, formPipe.nPipeDimmer, _layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, formPipe.strGuid, formPipe.strPipeSystemType);
+			CreatePipe(50 + formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation, lHwT9lxb0(firstLevel, formPipe.nPipeDimmer, _layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, formPipe.strGuid, formPipe.strPipeSystemType);
 		}
 		else if (element is FormDuct)
 		{
@@ -444,7 +444,7 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 			{
 				firstLevel = formDuct.nDuctHeight + formDuct.nHeatPreservation * 2 + _layoutLoaction.a + _layoutLoaction.c / 2;
 			}
-			GfMaiKRdu(50 + formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation, lHwT9lxb0(firstLevel, formDuct.nDuctHeight, _layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, formDuct.strGuid, formDuct.strDuctSystemType);
+			CreateDuct(50 + formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation, lHwT9lxb0(firstLevel, formDuct.nDuctHeight, _layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, formDuct.strGuid, formDuct.strDuctSystemType);
 		}
 		else if (element is FormCableTray)
 		{
@@ -460,15 +460,15 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 					firstLevel = formCableTray.nCableTrayHeight + _layoutLoaction.qf + _layoutLoaction.c / 2;
 				}
 			}
-			OLJYZZZnB(50 + formCableTray.nCableTrayWidth / 2, n8FfKpYOq(firstLevel, formCableTray.nCableTrayHeight, _layoutLoaction.c), formCableTray.nCableTrayWidth, formCableTray.nCableTrayHeight, formCableTray.strGuid, formCableTray.strCableTraySystemType);
+			CreateCableTray(50 + formCableTray.nCableTrayWidth / 2, n8FfKpYOq(firstLevel, formCableTray.nCableTrayHeight, _layoutLoaction.c), formCableTray.nCableTrayWidth, formCableTray.nCableTrayHeight, formCableTray.strGuid, formCableTray.strCableTraySystemType);
 		}
 		// Only the first element drawn with no level set stores FirstLevel and adds the support
 		// section. After that FirstLevel is non-zero and this block is skipped.
 		if (BaseSection.FirstLevel == 0.0 && firstLevel > 0.0)
 		{
 			BaseSection.FirstLevel = firstLevel * showScale;
-			SupportSection supportSection = IEnUnWeP8(firstLevel, _layoutLoaction.c);
-			EZpIoKOFx(supportSection);
+			SupportSection supportSection = IDrawSupportTrunk(firstLevel, _layoutLoaction.c);
+			SupportStandDim(supportSection);
 		}
 		designPanel.Refresh();
 		designPanel.Invalidate();
@@ -545,7 +545,7 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 	{
 		if (MessageBox.Show(NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1340), "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
 		{
-			kfDes4ad0(true);
+			RefreshRoomInfoSection(true);
 		}
 	}
 
