@@ -70,11 +70,11 @@ namespace SolteRia.LineLayout
                 {
                     if (pipe != null)
                     {
-                        tagSection = this.GetTagSection(pipe.Location.X / this.showScale - (double)pipe.HeatPreservation / this.showScale - (double)pipe.WDiameter / this.showScale / 2.0, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1144));
+                        tagSection = this.GetTagSection(pipe.Location.X / this.showScale - (double)pipe.HeatPreservation / this.showScale - (double)pipe.WDiameter / this.showScale / 2.0, this.GetPercent(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.GetPercent(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1144));
                     }
                     else
                     {
-                        tagSection = this.GetTagSection(this.passageWidth, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(780));
+                        tagSection = this.GetTagSection(this.passageWidth, this.GetPercent(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.GetPercent(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(780));
                     }
                     isFirst = false;
                 }
@@ -84,12 +84,12 @@ namespace SolteRia.LineLayout
                 if (formDuct.nDirection < 4 && formDuct.nDirection > 0)
                 {
                     forwardX += (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation);
-                    RenvoRa.Section.AIPathSection.RecDuctSection ductSection = this.CreateDuct(forwardX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
+                    RenvoRa.Section.AIPathSection.RecDuctSection ductSection = this.CreateDuct(forwardX, this.GetPercent(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
                     // Convert.ToInt16 rounds to the nearest whole number, with halves to even. It
                     // throws OverflowException outside −32768..32767, so stored positions must
                     // stay in that range.
                     formDuct.nDuctLeft = (int)Convert.ToInt16(forwardX);
-                    formDuct.nDuctTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation));
+                    formDuct.nDuctTop = (int)Convert.ToInt16(this.GetPercent(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation));
                     // A level of 0 means none was given, and the item gets level 1.
                     if (level != 0)
                     {
@@ -126,7 +126,7 @@ namespace SolteRia.LineLayout
                     // their insulation to tagY at the duct's centre x.
                     if (formDuct.strDuctSystemType == tagSystemType)
                     {
-                        tagSection = this.GetTagSection(forwardX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, forwardX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                        tagSection = this.GetTagSection(forwardX, this.GetPercent(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, forwardX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                         if (tagSection != null)
                         {
                             ductSection.tagGuids.Add(tagSection.TagGuid);
@@ -146,9 +146,9 @@ namespace SolteRia.LineLayout
                     // Mirrors the forward branch toward smaller x. forwardX is left unchanged
                     // here.
                     posX -= (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation);
-                    RenvoRa.Section.AIPathSection.RecDuctSection ductSection2 = this.CreateDuct(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
+                    RenvoRa.Section.AIPathSection.RecDuctSection ductSection2 = this.CreateDuct(posX, this.GetPercent(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
                     formDuct.nDuctLeft = (int)Convert.ToInt16(posX);
-                    formDuct.nDuctTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation));
+                    formDuct.nDuctTop = (int)Convert.ToInt16(this.GetPercent(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation));
                     if (level != 0)
                     {
                         ((FormBase)formDuct).Level = level;
@@ -177,7 +177,7 @@ namespace SolteRia.LineLayout
                     result = ductSection2;
                     if (formDuct.strDuctSystemType == tagSystemType)
                     {
-                        tagSection = this.GetTagSection(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                        tagSection = this.GetTagSection(posX, this.GetPercent(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                         if (tagSection != null)
                         {
                             ductSection2.tagGuids.Add(tagSection.TagGuid);
@@ -222,20 +222,20 @@ namespace SolteRia.LineLayout
                 {
                     if (pipe != null)
                     {
-                        tagSection = this.GetTagSection(pipe.Location.X / this.showScale - (double)pipe.HeatPreservation / this.showScale - (double)pipe.WDiameter / this.showScale / 2.0, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1144));
+                        tagSection = this.GetTagSection(pipe.Location.X / this.showScale - (double)pipe.HeatPreservation / this.showScale - (double)pipe.WDiameter / this.showScale / 2.0, this.GetPercent(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.GetPercent(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1144));
                     }
                     else
                     {
-                        tagSection = this.GetTagSection(this.passageWidth, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(780));
+                        tagSection = this.GetTagSection(this.passageWidth, this.GetPercent(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), posX, this.GetPercent(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(780));
                     }
                     isFirst = false;
                 }
                 // Each duct moves posX to its centre, then past its far half and the gap
                 // _layoutLoaction.j. Half widths use integer division.
                 posX -= (double)(formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation);
-                RenvoRa.Section.AIPathSection.RecDuctSection ductSection = this.CreateDuct(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
+                RenvoRa.Section.AIPathSection.RecDuctSection ductSection = this.CreateDuct(posX, this.GetPercent(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, ((FormBase)formDuct).strGuid, formDuct.strDuctSystemType);
                 formDuct.nDuctLeft = (int)Convert.ToInt16(posX);
-                formDuct.nDuctTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation));
+                formDuct.nDuctTop = (int)Convert.ToInt16(this.GetPercent(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation));
                 if (level != 0)
                 {
                     ((FormBase)formDuct).Level = level;
@@ -265,7 +265,7 @@ namespace SolteRia.LineLayout
                 result = ductSection;
                 if (formDuct.strDuctSystemType == tagSystemType)
                 {
-                    tagSection = this.GetTagSection(posX, this.lHwT9lxb0(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                    tagSection = this.GetTagSection(posX, this.GetPercent(baseY, formDuct.nDuctHeight, this._layoutLoaction.c, formDuct.nHeatPreservation) - formDuct.nDuctHeight / 2 - formDuct.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                     if (tagSection != null)
                     {
                         ductSection.tagGuids.Add(tagSection.TagGuid);
@@ -304,15 +304,15 @@ namespace SolteRia.LineLayout
                 {
                     if (isFirst)
                     {
-                        tagSection = this.GetTagSection(this.passageWidth, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(816));
+                        tagSection = this.GetTagSection(this.passageWidth, this.GetPercent(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), posX, this.GetPercent(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(816));
                         isFirst = false;
                     }
                     posX -= (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation);
                     // The diameter is passed as both size arguments, so the section is as tall as
                     // it is wide.
-                    RenvoRa.Section.AIPathSection.PipeSection pipeSection = this.CreatePipe(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
+                    RenvoRa.Section.AIPathSection.PipeSection pipeSection = this.CreatePipe(posX, this.GetPercent(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
                     formPipe.nPipeLeft = (int)Convert.ToInt16(posX);
-                    formPipe.nPipeTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation));
+                    formPipe.nPipeTop = (int)Convert.ToInt16(this.GetPercent(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation));
                     if (level == 0)
                     {
                         ((FormBase)formPipe).Level = 1;
@@ -342,7 +342,7 @@ namespace SolteRia.LineLayout
                     result = pipeSection;
                     if (formPipe.strPipeSystemType == tagSystemType)
                     {
-                        tagSection = this.GetTagSection(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                        tagSection = this.GetTagSection(posX, this.GetPercent(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                         if (tagSection != null)
                         {
                             pipeSection.tagGuids.Add(tagSection.TagGuid);
@@ -380,15 +380,15 @@ namespace SolteRia.LineLayout
                 {
                     if (isFirst)
                     {
-                        tagSection = this.GetTagSection(this.passageWidth, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(816));
+                        tagSection = this.GetTagSection(this.passageWidth, this.GetPercent(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), posX, this.GetPercent(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(816));
                         isFirst = false;
                     }
                     if (formPipe.nDirection < 4 && formPipe.nDirection > 0)
                     {
                         forwardX += (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation);
-                        RenvoRa.Section.AIPathSection.PipeSection pipeSection = this.CreatePipe(forwardX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
+                        RenvoRa.Section.AIPathSection.PipeSection pipeSection = this.CreatePipe(forwardX, this.GetPercent(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
                         formPipe.nPipeLeft = (int)Convert.ToInt16(forwardX);
-                        formPipe.nPipeTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation));
+                        formPipe.nPipeTop = (int)Convert.ToInt16(this.GetPercent(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation));
                         if (level == 0)
                         {
                             ((FormBase)formPipe).Level = 1;
@@ -416,7 +416,7 @@ namespace SolteRia.LineLayout
                         result = pipeSection;
                         if (formPipe.strPipeSystemType == tagSystemType)
                         {
-                            tagSection = this.GetTagSection(forwardX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, forwardX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                            tagSection = this.GetTagSection(forwardX, this.GetPercent(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, forwardX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                             if (tagSection != null)
                             {
                                 pipeSection.tagGuids.Add(tagSection.TagGuid);
@@ -431,9 +431,9 @@ namespace SolteRia.LineLayout
                     else
                     {
                         posX -= (double)(formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation);
-                        RenvoRa.Section.AIPathSection.PipeSection pipeSection2 = this.CreatePipe(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
+                        RenvoRa.Section.AIPathSection.PipeSection pipeSection2 = this.CreatePipe(posX, this.GetPercent(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, ((FormBase)formPipe).strGuid, formPipe.strPipeSystemType);
                         formPipe.nPipeLeft = (int)Convert.ToInt16(posX);
-                        formPipe.nPipeTop = (int)Convert.ToInt16(this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation));
+                        formPipe.nPipeTop = (int)Convert.ToInt16(this.GetPercent(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation));
                         if (level == 0)
                         {
                             ((FormBase)formPipe).Level = 1;
@@ -461,7 +461,7 @@ namespace SolteRia.LineLayout
                         result = pipeSection2;
                         if (formPipe.strPipeSystemType == tagSystemType)
                         {
-                            tagSection = this.GetTagSection(posX, this.lHwT9lxb0(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
+                            tagSection = this.GetTagSection(posX, this.GetPercent(baseY, formPipe.nPipeDimmer, this._layoutLoaction.c, formPipe.nHeatPreservation) - formPipe.nPipeDimmer / 2 - formPipe.nHeatPreservation, posX, tagY, global::NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(744));
                             if (tagSection != null)
                             {
                                 pipeSection2.tagGuids.Add(tagSection.TagGuid);

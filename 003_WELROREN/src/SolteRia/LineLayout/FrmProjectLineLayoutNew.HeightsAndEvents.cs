@@ -96,22 +96,22 @@ namespace SolteRia.LineLayout
             return result;
         }
 
-        private double Bug(double roomheight,double lay, double pipeheight, double cableheight)
+        private double GetPercent(double roomheight,double lay, double pipeheight, double cableheight)
         {
             return  roomheight - lay/2- pipeheight/2- cableheight;
         }
 
-        private double Bug1(double roomheight, double pipeheight, double cableheight)
+        private double TopLocation(double roomheight, double pipeheight, double cableheight)
         {
             return  roomheight - pipeheight / 2 - cableheight/2;
         }
 
 
-        private double mostSS(RoomInfoSeciton room, ref string str)
+        private double GetCableTrayStandHeight(RoomInfoSeciton room, ref string str)
         {
             double max = 0;
             string str1 = "";
-            // Here pipes are measured over all system types by outside width. mostSSS instead
+            // Here pipes are measured over all system types by outside width. GetPipeStandHeight instead
             // filters by type through GetMaxHeightPipe. Each nonzero maximum gets its layer
             // spacing added, and an empty group contributes nothing.
             double pipeMax = GetMaxWidthPipe(room.lstPipe, ref str1)>0?GetMaxWidthPipe(room.lstPipe, ref str1)+_layoutLoaction.LayerInterval:0;
@@ -144,17 +144,17 @@ namespace SolteRia.LineLayout
 
             Dic = Dic.OrderByDescending(p => p.Value).ToDictionary(p => p.Key, o => o.Value);
             // If every list is empty, Dic is empty and First() throws InvalidOperationException.
-            // mostSSS returns 0 in that case instead.
+            // GetPipeStandHeight returns 0 in that case instead.
             max = Dic.First().Value;
             str = Dic.First().Key;
             return max;
         }
 
-        private double mostSSS(RoomInfoSeciton room, ref string str)
+        private double GetPipeStandHeight(RoomInfoSeciton room, ref string str)
         {
             double max = 0;
             string str1 = "";
-            // Pipes here get CableLayerInterval added, not LayerInterval as in mostSS.
+            // Pipes here get CableLayerInterval added, not LayerInterval as in GetCableTrayStandHeight.
             double pipeMax = GetMaxHeightPipe(room.lstPipe, ref str1) > 0 ? GetMaxHeightPipe(room.lstPipe, ref str1) + _layoutLoaction.CableLayerInterval : 0;
             string str2 = "";
             double cableTrayMax = GetMaxHeightCabletray(room.lstCableTray, ref str2) > 0 ? GetMaxHeightCabletray(room.lstCableTray, ref str2) + _layoutLoaction.CableLayerInterval : 0;

@@ -81,11 +81,11 @@ namespace SolteRia.LineLayout
 
                 var firstSectionType = sectionType;
 
-                // With one floor, the height is ETTHZOioR plus half of _layoutLoaction.c. With several,
+                // With one floor, the height is GetCableTrayStandHeight plus half of _layoutLoaction.c. With several,
                 // it is the duct height from GetMaxHeightDuct plus _layoutLoaction.a plus half of c, e.g. 300
-                // + 100 + 50/2 = 425. firstSectionType starts as the duct type, and ETTHZOioR may
+                // + 100 + 50/2 = 425. firstSectionType starts as the duct type, and GetCableTrayStandHeight may
                 // overwrite it.
-                double firstLayerHigh = systemFloors == 1 ? ETTHZOioR(roomInfo, ref firstSectionType) + _layoutLoaction.c / 2 : floorFloor + _layoutLoaction.a + _layoutLoaction.c / 2;
+                double firstLayerHigh = systemFloors == 1 ? GetCableTrayStandHeight(roomInfo, ref firstSectionType) + _layoutLoaction.c / 2 : floorFloor + _layoutLoaction.a + _layoutLoaction.c / 2;
                 BaseSection.RefreshLevel();
                 BaseSection.LevelList.Clear();
                 // Layout heights are multiplied by showScale for BaseSection levels; section
@@ -156,7 +156,7 @@ namespace SolteRia.LineLayout
                             var previousHeight = itemHeight;
                             // itemHeight is 0 before the first floor, so there previousHeight is
                             // 0: pipes and trays start at c/2 while ducts still start at 0.
-                            itemHeight = fOCxg74yX(item, ref floorSectionType) + itemHeight + _layoutLoaction.c;
+                            itemHeight = GetPipeStandHeight(item, ref floorSectionType) + itemHeight + _layoutLoaction.c;
                             supSect= IDrawSupportTrunk(itemHeight, _layoutLoaction.c);
                             //绘制个专业系统 风管主风管
                             if (item.lstDuct.Count > 0)
@@ -336,19 +336,19 @@ namespace SolteRia.LineLayout
                     {
                         if (cableLastSection is PipeSection)
                         {
-                            tempTag = GetTagSection((((PipeSection)cableLastSection).Location.X / showScale) - (((PipeSection)cableLastSection).HeatPreservation / showScale) - (((PipeSection)cableLastSection).WDiameter / showScale) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
+                            tempTag = GetTagSection((((PipeSection)cableLastSection).Location.X / showScale) - (((PipeSection)cableLastSection).HeatPreservation / showScale) - (((PipeSection)cableLastSection).WDiameter / showScale) / 2d, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                                 NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(960));
                         }
                         else if (cableLastSection is RecDuctSection)
                         {
-                            tempTag = GetTagSection((((RecDuctSection)cableLastSection).Location.X / showScale) - (((RecDuctSection)cableLastSection).HeatPreservation / showScale) - (((RecDuctSection)cableLastSection).width / showScale) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
+                            tempTag = GetTagSection((((RecDuctSection)cableLastSection).Location.X / showScale) - (((RecDuctSection)cableLastSection).HeatPreservation / showScale) - (((RecDuctSection)cableLastSection).width / showScale) / 2d, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                                 NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(960));
                         }
                     }
                     else
                     {
                         
-                            tempTag = GetTagSection(passageWidth, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
+                            tempTag = GetTagSection(passageWidth, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                                NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(852));
                         
                     }
@@ -358,11 +358,11 @@ namespace SolteRia.LineLayout
                 if (item.nDirection < 4 && item.nDirection > 0)
                 {
                     currentX = currentX + item.nCableTrayWidth / 2;
-                    var currentTray = CreateCableTray(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    var currentTray = CreateCableTray(currentX, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
                     // Convert.ToInt16 rounds half to even and throws OverflowException outside
                     // -32768 to 32767.
                     item.nCableTrayLeft = Convert.ToInt16(currentX);
-                    item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c));
+                    item.nCableTrayTop = Convert.ToInt16(TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c));
                     // Level 0 means none given, so items are stored as level 1.
                     if (level == 0)
                     {
@@ -400,7 +400,7 @@ namespace SolteRia.LineLayout
                     // tray height to trayCircleLimit.
                     if (item.strCableTraySystemType == currentType)
                     {
-                        tempTag = GetTagSection(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, currentX, trayCircleLimit,NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
+                        tempTag = GetTagSection(currentX, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, currentX, trayCircleLimit,NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
 
                         if (tempTag != null)
                         {
@@ -415,10 +415,10 @@ namespace SolteRia.LineLayout
                     // For example, init_X 500, width 200 and _layoutLoaction.h 50 put the centre at 400
                     // and the next start at 250.
                     init_X = init_X - item.nCableTrayWidth / 2;
-                    var currentTray = CreateCableTray(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    var currentTray = CreateCableTray(init_X, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
 
                     item.nCableTrayLeft = Convert.ToInt16(init_X);
-                    item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c));
+                    item.nCableTrayTop = Convert.ToInt16(TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c));
                     if (level == 0)
                     {
                         item.Level = 1;
@@ -450,7 +450,7 @@ namespace SolteRia.LineLayout
                     tempTray = currentTray;
                     if (item.strCableTraySystemType == currentType)
                     {
-                        tempTag = GetTagSection(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, init_X, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
+                        tempTag = GetTagSection(init_X, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, init_X, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
 
                         if (tempTag != null)
                         {
@@ -518,18 +518,18 @@ namespace SolteRia.LineLayout
                     {
                         if (pipeLastSection is PipeSection)
                         {
-                            tempTag = GetTagSection((((PipeSection)pipeLastSection).Location.X / showScale) - (((PipeSection)pipeLastSection).HeatPreservation / showScale) - (((PipeSection)pipeLastSection).WDiameter / showScale) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
+                            tempTag = GetTagSection((((PipeSection)pipeLastSection).Location.X / showScale) - (((PipeSection)pipeLastSection).HeatPreservation / showScale) - (((PipeSection)pipeLastSection).WDiameter / showScale) / 2d, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                                 NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(960));
                         }
                         else if (pipeLastSection is RecDuctSection)
                         {
-                            tempTag = GetTagSection((((RecDuctSection)pipeLastSection).Location.X / showScale) - (((RecDuctSection)pipeLastSection).HeatPreservation / showScale) - (((RecDuctSection)pipeLastSection).width / showScale) / 2d, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
+                            tempTag = GetTagSection((((RecDuctSection)pipeLastSection).Location.X / showScale) - (((RecDuctSection)pipeLastSection).HeatPreservation / showScale) - (((RecDuctSection)pipeLastSection).width / showScale) / 2d, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                                 NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(960));
                         }
                     }
                     else
                     {
-                        tempTag = GetTagSection(passageWidth, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
+                        tempTag = GetTagSection(passageWidth, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), init_X, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c),
                             NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(852));
                     }
 
@@ -538,9 +538,9 @@ namespace SolteRia.LineLayout
                 if (item.nDirection < 4 && item.nDirection > 0)
                 {
                     currentX = currentX + item.nCableTrayWidth / 2;
-                    var currentTray = CreateCableTray(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    var currentTray = CreateCableTray(currentX, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
                     item.nCableTrayLeft = Convert.ToInt16(currentX);
-                    item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c));
+                    item.nCableTrayTop = Convert.ToInt16(TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c));
                     if (level == 0)
                     {
                         item.Level = 1;
@@ -572,7 +572,7 @@ namespace SolteRia.LineLayout
                     tempTray = currentTray;
                     if (item.strCableTraySystemType == currentType)
                     {
-                        tempTag = GetTagSection(currentX, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, currentX, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
+                        tempTag = GetTagSection(currentX, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, currentX, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
 
                         if (tempTag != null)
                         {
@@ -585,10 +585,10 @@ namespace SolteRia.LineLayout
                 else
                 {
                     init_X = init_X - item.nCableTrayWidth / 2;
-                    var currentTray = CreateCableTray(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
+                    var currentTray = CreateCableTray(init_X, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c), item.nCableTrayWidth, item.nCableTrayHeight, item.strGuid, item.strCableTraySystemType);
 
                     item.nCableTrayLeft = Convert.ToInt16(init_X);
-                    item.nCableTrayTop = Convert.ToInt16(n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c));
+                    item.nCableTrayTop = Convert.ToInt16(TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c));
                     if (level == 0)
                     {
                         item.Level = 1;
@@ -620,7 +620,7 @@ namespace SolteRia.LineLayout
                     tempTray = currentTray;
                     if (item.strCableTraySystemType == currentType)
                     {
-                        tempTag = GetTagSection(init_X, n8FfKpYOq(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, init_X, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
+                        tempTag = GetTagSection(init_X, TopLocation(trayCircleTop, item.nCableTrayHeight, _layoutLoaction.c) - item.nCableTrayHeight / 2, init_X, trayCircleLimit, NjqB612NifCWy6mWyX.l91wDKBs2EP5LpEAAP.ksoCFb8qXy(1182));
 
                         if (tempTag != null)
                         {

@@ -435,7 +435,7 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 				// _layoutLoaction.c / 2.
 				firstLevel = formPipe.nPipeDimmer + formPipe.nHeatPreservation * 2 + _layoutLoaction.a + _layoutLoaction.c / 2;
 			}
-			CreatePipe(50 + formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation, lHwT9lxb0(firstLevel, formPipe.nPipeDimmer, _layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, formPipe.strGuid, formPipe.strPipeSystemType);
+			CreatePipe(50 + formPipe.nPipeDimmer / 2 + formPipe.nHeatPreservation, GetPercent(firstLevel, formPipe.nPipeDimmer, _layoutLoaction.c, formPipe.nHeatPreservation), formPipe.nPipeDimmer, formPipe.nPipeDimmer, formPipe.nHeatPreservation, formPipe.strGuid, formPipe.strPipeSystemType);
 		}
 		else if (element is FormDuct)
 		{
@@ -444,7 +444,7 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 			{
 				firstLevel = formDuct.nDuctHeight + formDuct.nHeatPreservation * 2 + _layoutLoaction.a + _layoutLoaction.c / 2;
 			}
-			CreateDuct(50 + formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation, lHwT9lxb0(firstLevel, formDuct.nDuctHeight, _layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, formDuct.strGuid, formDuct.strDuctSystemType);
+			CreateDuct(50 + formDuct.nDuctDimmerOrWidth / 2 + formDuct.nHeatPreservation, GetPercent(firstLevel, formDuct.nDuctHeight, _layoutLoaction.c, formDuct.nHeatPreservation), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, formDuct.nHeatPreservation, formDuct.strGuid, formDuct.strDuctSystemType);
 		}
 		else if (element is FormCableTray)
 		{
@@ -460,7 +460,7 @@ public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
 					firstLevel = formCableTray.nCableTrayHeight + _layoutLoaction.qf + _layoutLoaction.c / 2;
 				}
 			}
-			CreateCableTray(50 + formCableTray.nCableTrayWidth / 2, n8FfKpYOq(firstLevel, formCableTray.nCableTrayHeight, _layoutLoaction.c), formCableTray.nCableTrayWidth, formCableTray.nCableTrayHeight, formCableTray.strGuid, formCableTray.strCableTraySystemType);
+			CreateCableTray(50 + formCableTray.nCableTrayWidth / 2, TopLocation(firstLevel, formCableTray.nCableTrayHeight, _layoutLoaction.c), formCableTray.nCableTrayWidth, formCableTray.nCableTrayHeight, formCableTray.strGuid, formCableTray.strCableTraySystemType);
 		}
 		// Only the first element drawn with no level set stores FirstLevel and adds the support
 		// section. After that FirstLevel is non-zero and this block is skipped.
