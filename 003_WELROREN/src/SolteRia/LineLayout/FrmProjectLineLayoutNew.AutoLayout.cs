@@ -196,7 +196,7 @@ namespace SolteRia.LineLayout
         /// This only assigns a new GUID to pipes, ducts and trays whose strGuid is null or empty;
         /// existing ids stay as they are.
         /// </summary>
-        private void SortRoomInfo(RoomInfoSeciton roomInfo)
+        private void EnsureUniqueGuids(RoomInfoSeciton roomInfo)
         {
             foreach (var pipe in roomInfo.lstPipe)
             {
@@ -235,7 +235,7 @@ namespace SolteRia.LineLayout
 
             // Ids are filled before sorting and grouping, so every item already has a strGuid when
             // it is placed.
-            SortRoomInfo(roomInfo);
+            EnsureUniqueGuids(roomInfo);
             // Largest first: pipes by nBendSmall then diameter, ducts and trays by height then
             // width. OrderBy is stable, so equal items keep their earlier order.
             roomInfo.lstPipe = roomInfo.lstPipe.OrderByDescending(a => a.nBendSmall)

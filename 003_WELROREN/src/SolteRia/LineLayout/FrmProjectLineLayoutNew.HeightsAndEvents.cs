@@ -460,11 +460,11 @@ namespace SolteRia.LineLayout
                 // Pick mode is enabled only after OK, so a cancelled dialog leaves the panel
                 // unchanged.
                 designPanel.Cursor = Cursors.Cross;
-                ZHIJj();
+                onPickPoint();
             }
         }
 
-        private bool ZHIJj()
+        private bool onPickPoint()
         {
             designPanel.isPick = true;
             return true;

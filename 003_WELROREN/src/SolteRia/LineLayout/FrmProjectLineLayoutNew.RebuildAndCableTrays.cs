@@ -12,9 +12,9 @@ namespace SolteRia.LineLayout
     public partial class FrmProjectLineLayoutNew : System.Windows.Forms.Form
     {
         /// <summary>
-        /// Rebuilds the room's runs from allRoomInfo, SSVwUuOR3 and the temp lists, then lays them
-        /// out floor by floor. The returned section holds the merged, sorted lists even when no
-        /// layout runs.
+        /// Rebuilds the room's runs from allRoomInfo (missing ids filled by EnsureUniqueGuids) and the
+        /// temp lists, then lays them out floor by floor. The returned section holds the merged,
+        /// sorted lists even when no layout runs.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private RoomInfoSeciton RefreshRoomInfoSection(bool isRefreshLayout = true)
@@ -29,7 +29,7 @@ namespace SolteRia.LineLayout
                 roomInfo.lstPipe.AddRange(allRoomInfo.lstPipe);
             }
 
-            SSVwUuOR3(roomInfo);
+            EnsureUniqueGuids(roomInfo);
 
             // Temp runs go after the room's own, and OrderByDescending below is stable, so among
             // equal Level the room's runs stay ahead.
