@@ -693,7 +693,7 @@ namespace SolteRia.LineLayout
             this.picExtra.TabIndex = 15;
             this.picExtra.TabStop = false;
             this.picExtra.Visible = false;
-            this.picExtra.Click += new System.EventHandler(this.TbuN9C7xXI);
+            this.picExtra.Click += new System.EventHandler(this.Extra_Click);
             // 
             // picAlignRight
             // 
@@ -717,7 +717,7 @@ namespace SolteRia.LineLayout
             this.picAlign.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
             this.picAlign.TabIndex = 10;
             this.picAlign.TabStop = false;
-            this.picAlign.Click += new System.EventHandler(this.liJQS8f0V);
+            this.picAlign.Click += new System.EventHandler(this.Align_Click);
             // 
             // lblAlignLeft
             // 
@@ -740,7 +740,7 @@ namespace SolteRia.LineLayout
             this.picOption.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
             this.picOption.TabIndex = 7;
             this.picOption.TabStop = false;
-            this.picOption.Click += new System.EventHandler(this.TKVgcXVBO);
+            this.picOption.Click += new System.EventHandler(this.Option_Click);
             // 
             // lblAlignRight
             // 
@@ -762,7 +762,7 @@ namespace SolteRia.LineLayout
             this.lblAlign.Size = new System.Drawing.Size(37, 15);
             this.lblAlign.TabIndex = 5;
             this.lblAlign.Text = "";
-            this.lblAlign.Click += new System.EventHandler(this.liJQS8f0V);
+            this.lblAlign.Click += new System.EventHandler(this.Align_Click);
             // 
             // lblExtra
             // 
@@ -774,7 +774,7 @@ namespace SolteRia.LineLayout
             this.lblExtra.TabIndex = 4;
             this.lblExtra.Text = "";
             this.lblExtra.Visible = false;
-            this.lblExtra.Click += new System.EventHandler(this.TbuN9C7xXI);
+            this.lblExtra.Click += new System.EventHandler(this.Extra_Click);
             // 
             // lblOption
             // 
@@ -785,7 +785,7 @@ namespace SolteRia.LineLayout
             this.lblOption.Size = new System.Drawing.Size(37, 15);
             this.lblOption.TabIndex = 2;
             this.lblOption.Text = "";
-            this.lblOption.Click += new System.EventHandler(this.TKVgcXVBO);
+            this.lblOption.Click += new System.EventHandler(this.Option_Click);
             // 
             // lblAdd
             // 
