@@ -392,7 +392,7 @@ namespace SolteRia.LineLayout
         #endregion
 
         #region 事件
-        private void dataGridView1_CellEndEdit(object sender, DataGridViewCellEventArgs e)
+        private void DgvSection_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
             // The 名称 column supplies the number and the 值 column names what it applies to.
             string cellValue = Convert.ToString(dgvLines.Rows[e.RowIndex].Cells["名称"].Value);
@@ -454,13 +454,13 @@ namespace SolteRia.LineLayout
             return _point;
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void BtnZoomOut_Click(object sender, EventArgs e)
         {
             designPanel.OnScaling(-0.1, GetSectionLocation());
 
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void BtnZoomIn_Click(object sender, EventArgs e)
         {
             designPanel.OnScaling(0.1, GetSectionLocation());
         }

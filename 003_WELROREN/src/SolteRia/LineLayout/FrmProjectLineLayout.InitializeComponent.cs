@@ -74,17 +74,17 @@ namespace SolteRia.LineLayout
             this.dgvLines.Location = new Point(720, 40);
             this.dgvLines.Size = new Size(260, 420);
             this.dgvLines.Name = "dgvLines";
-            this.dgvLines.CellEndEdit += new DataGridViewCellEventHandler(this.dataGridView1_CellEndEdit);
+            this.dgvLines.CellEndEdit += new DataGridViewCellEventHandler(this.DgvSection_CellEndEdit);
             this.dgvLines.SelectionChanged += new System.EventHandler(this.DgvSection_SelectionChanged);
 
-            InitButton(this.btnZoomIn, "放大", 320, this.button1_Click);
-            InitButton(this.btnZoomOut, "缩小", 400, this.button2_Click);
+            InitButton(this.btnZoomIn, "放大", 320, this.BtnZoomIn_Click);
+            InitButton(this.btnZoomOut, "缩小", 400, this.BtnZoomOut_Click);
             InitButton(this.btnPick, "标注", 480, this.pickButton_Click);
             InitButton(this.btnAddElement, "添加", 720, this.BtnAddElement_Click);
             InitButton(this.btnDeleteSelected, "删除", 800, this.BtnDeleteSelected_Click);
             InitButton(this.btnClearEquipment, "清空", 880, this.BtnClearEquipment_Click);
             InitButton(this.btnOk, "确定", 720, this.Confirm_Click);
-            InitButton(this.btnCancel, "取消", 800, this.Form1_Click);
+            InitButton(this.btnCancel, "取消", 800, this.Cancel_Click);
             this.btnOk.Top = this.btnCancel.Top = 590;
 
             this.ClientSize = new Size(992, 630);

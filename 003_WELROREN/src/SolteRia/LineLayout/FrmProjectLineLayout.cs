@@ -528,7 +528,7 @@ namespace SolteRia.LineLayout
             return ttS;
         }
 
-        private void Form1_Click(object sender, EventArgs e)
+        private void Cancel_Click(object sender, EventArgs e)
         {
             // projectState becomes 0 only when the prompt is answered with OK.
             if (MessageBox.Show("确定要取消绘制结果？", "", System.Windows.Forms.MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == (DialogResult.OK))
