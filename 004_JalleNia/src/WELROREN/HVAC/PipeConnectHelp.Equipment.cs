@@ -1,5 +1,5 @@
-// Members PipeConnectHelp.20 calls but the decompiled pieces do not hold, written from their
-// callers; they stand beside .20 because they reach members of .20 and .22.
+// Members PipeConnectHelp.ParallelPipes calls but the decompiled pieces do not hold, written from their
+// callers; they stand beside ParallelPipes because they reach members of ParallelPipes and EquipmentToPipes.
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;

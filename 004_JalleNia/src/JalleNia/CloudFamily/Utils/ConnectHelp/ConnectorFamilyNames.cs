@@ -1,5 +1,5 @@
 // Stands in for RoundConnectorHelp, RectangleConnectorHelp, ConnectDuctsName, MepTypeName,
-// SystemCategoryNames and PublicInformation, which the decompiled code calls (DuctConnectHelp.26, .28)
+// SystemCategoryNames and PublicInformation, which the decompiled code calls (DuctConnectHelp.TerminalCrossDucts, .AirTerminalCrossExtend)
 // but does not hold: the fitting family names it looks up, the duct shape names it compares with
 // RevitToolsHelp.GetConnectorSharpName, and the message it throws, in their plainest form.
 namespace JalleNia.CloudFamily.Utils.ConnectHelp
@@ -30,7 +30,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         public const string Fitting_Tee = "Fitting_Tee";
     }
 
-    // The tee parameter DuctConnectHelp.8 sets by the largest duct size (族接管类型).
+    // The tee parameter DuctConnectHelp.TeeFittingHF sets by the largest duct size (族接管类型).
     public static class DuctFittingParameterNames
     {
         public const string DuctType = "接管类型";

@@ -1,4 +1,4 @@
-// Stands in for ConnectorHelp, which the decompiled code calls (DuctConnectHelp.29) but does not hold:
+// Stands in for ConnectorHelp, which the decompiled code calls (DuctConnectHelp.DuctEquipment) but does not hold:
 // only the test whether an equipment connector and a duct end can be joined.
 using Autodesk.Revit.DB;
 

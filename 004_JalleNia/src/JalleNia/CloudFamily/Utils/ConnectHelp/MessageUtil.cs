@@ -1,4 +1,4 @@
-// Stands in for WELROREN.JM.MessageUtil, the message table DuctConnectHelp.11 reads by number: it is
+// Stands in for WELROREN.JM.MessageUtil, the message table DuctConnectHelp.CrossFittingY reads by number: it is
 // the product's table that RevitMessages already stands in for, where a message is its number.
 using JalleNia.CloudFamily.Utils;
 

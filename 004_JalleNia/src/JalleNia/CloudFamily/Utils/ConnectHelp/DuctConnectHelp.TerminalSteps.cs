@@ -1,4 +1,4 @@
-// Members pieces .8, .16 and .17 call but do not hold, written from their callers. Most are the
+// Members pieces TeeFittingHF, AirTerminalElbow and VerticalTerminal call but do not hold, written from their callers. Most are the
 // same steps the other pieces already hold under other names, and forward to them.
 using System.Collections.Generic;
 using Autodesk.Revit.DB;

@@ -542,7 +542,7 @@ namespace WELROREN.HVAC
         }
     }
 
-    /// <summary>The product's message table keyed by number (RevitMessages), by the name PipeConnectHelp.21 uses.</summary>
+    /// <summary>The product's message table keyed by number (RevitMessages), by the name PipeConnectHelp.MainBranchConnection uses.</summary>
     internal static class Lib
     {
         internal static string GetNewStrByID(int id, string group)
