@@ -63,9 +63,9 @@ namespace WELROREN.HVAC
                             distance = GetDistanceSystemTypeSet(i.PipeSystemType);
                         }
 
-                        XYZ newend = uLJa90KPfQ(i, distance);//另一侧水管端点
+                        XYZ newend = ConnectorEndPoint(i, distance);//另一侧水管端点
                         Pipe createnewpipe = RevitToolsHelp.NewPipe(pipe.Piping, newend, origin);
-                        lDQauXhy3u(i, createnewpipe);
+                        SetPipeSize(i, createnewpipe);
                         // Regenerate so the new pipe's connector positions are current before they
                         // are matched by position.
                         document.Regenerate();

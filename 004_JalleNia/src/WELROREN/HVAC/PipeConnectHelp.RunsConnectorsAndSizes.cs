@@ -331,17 +331,6 @@ namespace WELROREN.HVAC
             }
         }
 
-        /// <summary>The point the given distance out of the connector, where a pipe to it starts.</summary>
-        private XYZ uLJa90KPfQ(Connector connector, double distance)
-        {
-            return ConnectorEndPoint(connector, distance);
-        }
-
-        private void lDQauXhy3u(Connector connector, Pipe pipe)
-        {
-            SetPipeSize(connector, pipe);
-        }
-    
         private void GetMainDirection(FamilyInstance fitting, PipeExtend<Pipe> runPipe, PipeExtend<Pipe> branchPipe, int n)
         {
             SetCrossBranchParameters(fitting, runPipe, branchPipe, n);

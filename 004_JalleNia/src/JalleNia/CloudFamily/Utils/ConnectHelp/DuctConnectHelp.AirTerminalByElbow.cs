@@ -36,10 +36,10 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 PipeExtend<Duct> pipe = new PipeExtend<Duct>(duct);
                 IList<XYZ> pts = new List<XYZ>();
                 pts.Add(conn.Origin);
-                pts.Add(b4vU5xKGrQ(conn));
+                pts.Add(GetAirTerminalEdgePoint(conn));
                 Curve c1 = Line.CreateBound(pts[0], pts[1]);
                 Curve newc1 = Line.CreateBound(pipe.StartConnector.Origin, pipe.EndConnector.Origin);
-                XYZ p = MdiUQNp78j(newc1, c1, 0.01);
+                XYZ p = GetHorIntersectPtBy2Line(newc1, c1, 0.01);
                 //找管道开口连接点
                 XYZ pipeDir = null;
                 //设置入口风管与出口竖直风管成三维弯曲
@@ -65,12 +65,12 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         return result;
                     }
                     var interduct = RevitToolsHelp.NewDuct(pipe.Piping, p, conn.Origin);
-                    PZWUwIv0Cx(conn, interduct, false);
+                    QuotePipingSize(conn, interduct, false);
                     // The model is regenerated so the new duct's connectors are current before the
                     // nearest connectors to p are looked up.
                     doc.Regenerate();
                     //设置两个设备是否在一个高度
-                    gnRUK1x2uJ(conn, interduct);
+                    IndicateMechanicalRotation(conn, interduct);
                     var interductPipe = new PipeExtend<Duct>(interduct);
                     Connector mainCon = pipe.GetCloseConnector(p, false);
                     Connector camcon2 = interductPipe.GetCloseConnector(p, false);
@@ -122,7 +122,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         // The straight duct alone makes the link, so no elbow or regeneration
                         // follows in this case.
                         var inDuct = RevitToolsHelp.NewDuct(pipe.Piping, conn.Origin, camInterCon.Origin);
-                        PZWUwIv0Cx(conn, inDuct, false);
+                        QuotePipingSize(conn, inDuct, false);
                         result = true;
                         return result;
                     }
@@ -134,10 +134,10 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                         return result;
                     }
                     var tempduct = RevitToolsHelp.NewDuct(pipe.Piping, p, conn.Origin);
-                    PZWUwIv0Cx(conn, tempduct, false);
+                    QuotePipingSize(conn, tempduct, false);
                     doc.Regenerate();
                     //设置两个设备是否在一个高度
-                    gnRUK1x2uJ(conn, tempduct);
+                    IndicateMechanicalRotation(conn, tempduct);
                     PipeExtend<Duct> tempductpipe = new PipeExtend<Duct>(tempduct);
                     Connector tempcon = pipe.GetCloseConnector(p, false);
                     Connector tempcon2 = tempductpipe.GetCloseConnector(p, false);
@@ -208,9 +208,9 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             {
                 interduct = RevitToolsHelp.NewDuct(pipe.Piping, p, downPoint);
             }
-            PZWUwIv0Cx(conn, interduct, false);
+            QuotePipingSize(conn, interduct, false);
             var ipipe = new PipeExtend<Duct>(interduct);
-            // isRotate records the 90 degree turn so that eZtXvNXouP receives the same orientation
+            // isRotate records the 90 degree turn so that NewDuctSize receives the same orientation
             // for the flex duct.
             if (ipipe.BeRotateDuct(conn.Owner as FamilyInstance))
             {
@@ -225,7 +225,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             points.Add(downPoint);
             // 创建软管
             var flexduct = doc.Create.NewFlexDuct(points, flexType);
-            eZtXvNXouP(conn, flexduct, isRotate);
+            NewDuctSize(conn, flexduct, isRotate);
             var fpipe = new PipeExtend<FlexDuct>(flexduct);
             doc.Regenerate();
             Connector ipipeconn = ipipe.GetCloseConnector(conn.Origin, false);
@@ -290,7 +290,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
                 }
                 doc.Regenerate();
 
-                PZWUwIv0Cx(conn, interduct, false);
+                QuotePipingSize(conn, interduct, false);
                 var ipipe = new PipeExtend<Duct>(interduct);
                 if (!pipe.IsYAxis())
                 {

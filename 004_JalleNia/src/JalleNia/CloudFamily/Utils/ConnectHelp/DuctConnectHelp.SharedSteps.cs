@@ -228,7 +228,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             fitting.Document.Regenerate();
         }
 
-        // The vertical-to-horizontal tee (.6) names the steps of NewTeeFittingT (.5) otherwise.
+        // The vertical-to-horizontal tee (TeeFittingHT) names the steps of NewTeeFittingT (TeeFittingT) otherwise.
         private IList<Duct> UpdateDuctListSP(IList<Duct> pieces, XYZ point) => GetPipeInOrder(pieces, point);
 
         private int CheckFamilyConnLocation(FamilyInstance fitting, Duct duct, int index, bool isRiser, bool isRectPT) => SetDuctParFromHpp(fitting, duct, index, isRiser, isRectPT);
@@ -245,7 +245,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
 
         private void SetOutSetPosByRissterFitting(FamilyInstance fitting, double offset, int index) => SetDuctOffset(fitting, offset, index);
 
-        // The cross placed by family name (.10) names the tee's steps otherwise.
+        // The cross placed by family name (CrossFittingByName) names the tee's steps otherwise.
         private int SetPipSize(FamilyInstance fitting, Duct duct, int index, bool isRiser, bool isRectPT) => SetDuctParFromHpp(fitting, duct, index, isRiser, isRectPT);
 
         private bool CCIsConn(Connector end, Connector other) => CheckDuctEquals(end, other);
@@ -411,19 +411,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             branch.ChangeTypeId(main.GetTypeId());
         }
 
-        // Obfuscated names the fan-coil pieces (.20) call, the same steps as above.
-        private XYZ b4vU5xKGrQ(Connector conn) => GetAirTerminalEdgePoint(conn);
-
-        private XYZ MdiUQNp78j(Curve line, Curve other, double tolerance) => GetHorIntersectPtBy2Line(line, other, tolerance);
-
-        private void PZWUwIv0Cx(Connector conn, Duct duct, bool swap) => QuotePipingSize(conn, duct, swap);
-
-        private void gnRUK1x2uJ(Connector conn, Duct duct) => IndicateMechanicalRotation(conn, duct);
-
-        /// <summary>The flex duct takes the connector's section, turned with the duct before it.</summary>
-        private void eZtXvNXouP(Connector conn, FlexDuct flexDuct, bool isRotate) => NewDuctSize(conn, flexDuct, isRotate);
-
-        // The slanted cross (.11) names the cross steps otherwise.
+        // The slanted cross (CrossFittingY) names the cross steps otherwise.
         private int ConnectPipePointSupport(FamilyInstance fitting, Duct duct, int index, bool isRiser, bool isRectPT) => SetDuctParFromHpp(fitting, duct, index, isRiser, isRectPT);
 
         private int RotateFitting(FamilyInstance fitting, double angle, int way, int direction) => SetCrossFittingAngleParameter(fitting, angle, way, direction);
@@ -436,7 +424,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
 
         private void SetPara(FamilyInstance fitting, double offset, int index) => SetDuctOffset(fitting, offset, index);
 
-        // The round-branch tee (.7) names the tee steps otherwise.
+        // The round-branch tee (TeeFittingF) names the tee steps otherwise.
         private int CheckFittingConnector(FamilyInstance fitting, Duct duct, int index, bool isRiser, bool isRectPT) => SetDuctParFromHpp(fitting, duct, index, isRiser, isRectPT);
 
         private List<Connector> Rotateafamilyinstance(Connector main, Connector outEnd, Connector branchEnd, ref FamilyInstance fitting) => AdjustConnLocation(main, outEnd, branchEnd, ref fitting);
@@ -453,7 +441,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
 
         private void SetConnectorRadius(FamilyInstance fitting, double offset, int index) => SetDuctOffset(fitting, offset, index);
 
-        // Side and end terminals (.21, .22) name the terminal steps otherwise.
+        // Side and end terminals (TerminalTakeOff, SideFaceTerminal) name the terminal steps otherwise.
         private XYZ GetConnectorEndPoint(Connector conn) => GetAirTerminalEdgePoint(conn);
 
         private XYZ GetOppositeConnectorPoint(Connector conn) => GetAirTerminalEdgePoint(conn);
@@ -505,7 +493,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         }
 
         private Duct ConnDuctTerminalElbow(Document doc, XYZ corner, Connector conn, PipeExtend<Duct> main) => ConnDuctTerminalTakeOff(doc, corner, conn, main);
-        // Two terminals on one main duct (.25) name the terminal steps otherwise.
+        // Two terminals on one main duct (AirTerminalCross) name the terminal steps otherwise.
         private XYZ GetLinesIntersectPoint(Curve line, Curve other) => GetIntersectBy2Line(line, other);
 
         private IList<XYZ> GetTestRTemps(XYZ axisStart, XYZ axisEnd, PipeExtend<Duct> main, ref int type) => GetPipeProjectAndIntersectPoint(axisStart, axisEnd, main, ref type);
@@ -543,7 +531,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
 
         /// <summary>A round duct's diameter, else its height.</summary>
         private static double SectionHeight(Duct duct) => (duct.GetParameter(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM) ?? duct.GetParameter(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM)).AsDouble();
-        // Terminals taken one after another along a main duct (.24) name the terminal steps otherwise.
+        // Terminals taken one after another along a main duct (TerminalTeeDucts) name the terminal steps otherwise.
         private XYZ GetValidConnectorDirectionePoint(Connector conn) => GetAirTerminalEdgePoint(conn);
 
         private XYZ GetVerticalPoint(Curve line, Curve other) => GetIntersectBy2Line(line, other);
@@ -576,7 +564,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         }
 
         private Duct JoinPipe(PipeExtend<Duct> main, ref XYZ endPoint) => main.Piping;
-        // Equipment joined to ducts (.29): family names in their plainest form, and the steps above under other names.
+        // Equipment joined to ducts (DuctEquipment): family names in their plainest form, and the steps above under other names.
         private const string DefaultSquareTo90ElbowName = "矩形风管-弯头 - 常规";
         private const string DefaultCircleTo90ElbowName = "圆风管-弯头 - 常规";
         private const string DefaultTransferName = "Transfer";
@@ -612,7 +600,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             List<FamilySymbol> symbols = new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>().Where(s => s.Name == name).ToList();
             return symbols.FirstOrDefault(s => s.FamilyName == packageName) ?? symbols.FirstOrDefault();
         }
-        // Two terminals on a main duct with the project's cross and tee families (.28) name the steps otherwise.
+        // Two terminals on a main duct with the project's cross and tee families (AirTerminalCrossExtend) name the steps otherwise.
         private XYZ GetCurveProject(Curve axis, Curve main) => GetIntersectBy2Line(axis, main);
 
         private IList<XYZ> GetCurveSplitPnt(XYZ axisStart, XYZ axisEnd, PipeExtend<Duct> main, ref int type) => GetPipeProjectAndIntersectPoint(axisStart, axisEnd, main, ref type);
@@ -629,7 +617,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
         private Duct MovePiping(PipeExtend<Duct> piece, PipeExtend<Duct> otherPiece, ref XYZ endPoint) => JoinPipe(piece, otherPiece, ref endPoint);
 
         private Duct KRollPoint(PipeExtend<Duct> main, ref XYZ endPoint) => JoinPipe(main, ref endPoint);
-        // Two terminals joined through a shared run (.26) name the terminal steps otherwise.
+        // Two terminals joined through a shared run (TerminalCrossDucts) name the terminal steps otherwise.
         private XYZ GetTerminalCPointInView(Connector conn) => GetAirTerminalEdgePoint(conn);
 
         private XYZ GetCurveIntersection(Curve line, Curve other) => GetIntersectBy2Line(line, other);

@@ -10,7 +10,7 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
 {
     public partial class DuctConnectHelp
     {
-        // The third tee family (.8) names the steps of the round-branch tee (.7) otherwise.
+        // The third tee family (TeeFittingHF) names the steps of the round-branch tee (TeeFittingF) otherwise.
         private List<Connector> GenFamilyInstance(Connector main, Connector outEnd, Connector branchEnd, ref FamilyInstance fitting) => AdjustConnLocation(main, outEnd, branchEnd, ref fitting);
 
         private bool IsSameConnectorSize(Connector end, Connector other) => CheckDuctEquals(end, other);
@@ -27,8 +27,8 @@ namespace JalleNia.CloudFamily.Utils.ConnectHelp
             SetWritable(fitting.GetParameter(DuctFittingParameterNames.DuctType), maxDiameter);
         }
 
-        // Terminals in one shaft (.16, .17): the ducts, midpoints and tee family FittingsPathNameT
-        // (.18) collects, and the terminal steps above under other names.
+        // Terminals in one shaft (AirTerminalElbow, VerticalTerminal): the ducts, midpoints and tee family FittingsPathNameT
+        // (VerticalTerminalPaths) collects, and the terminal steps above under other names.
         private void CollectConnectorInfo(Duct duct, Duct duct1, Duct duct2, ref IList<Duct> pipings, ref IList<XYZ> points, ref string fittingName, int isSingle) => FittingsPathNameT(duct, duct1, duct2, ref pipings, ref points, ref fittingName, isSingle);
 
         private void CollectConnectorInfo(Duct duct, Duct duct1, Duct duct2, Duct duct3, ref IList<Duct> pipings, ref IList<XYZ> points, ref string fittingName, int isSingle) => FittingsPathNameT(duct, duct1, duct2, duct3, ref pipings, ref points, ref fittingName, isSingle);
