@@ -8,7 +8,7 @@ using Xunit;
 using static TestSupport;
 
 /// <summary>
-/// Issue 7: PipeAlignmentEx refuses without a login; the logic behind its check, LogicAlignment, is run on
+/// PipeAlignmentEx refuses without a login; the logic behind its check, LogicAlignment, is run on
 /// Data/Align/pipes.txt (DN200 pipe 1001 at 3000 mm and DN100 pipe 1002 at 2000 mm, parallel along X).
 /// </summary>
 [Collection("RevitHost")]

@@ -10,7 +10,7 @@ using Xunit;
 using static TestSupport;
 
 /// <summary>
-/// Issue 8: the CloudFamily sample commands, the login commands, the modeless dialog's request handler and the clash
+/// The CloudFamily sample commands, the login commands, the modeless dialog's request handler and the clash
 /// pane's command and request handler, each run by the host stand-in on Data/CloudFamily/samples.txt (levels 标高 1 /
 /// 标高 2, grids 1 and 2 along Y crossed by grid A at y = 2000 mm, wall 1001 from (0,-3000) to (3000,-3000) mm with
 /// door 1002, and the families the samples look for).

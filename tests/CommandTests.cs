@@ -13,7 +13,7 @@ using Xunit;
 using static TestSupport;
 
 /// <summary>
-/// Issue 7: the Comprehensive commands refuse at their licence check, and the logic behind each check is run on
+/// The Comprehensive commands refuse at their licence check, and the logic behind each check is run on
 /// Data/Commands/pipes.txt (Level 1 with its plan view, pipes 1001 and 1002 along X, 1000 mm apart, at 1000 mm;
 /// valve 1010 on a riser at (8000,0) between pipes 1003 and 1004; pipes 1006 along X and 1005 along Y meeting at (6500,12000); chair 1020 at (0,5000), table 1021 at (3000,5000); room 1040 from (0,-4500) to (4000,-1500)).
 /// </summary>

@@ -11,7 +11,7 @@ using Xunit;
 using static TestSupport;
 
 /// <summary>
-/// Issue 7: cmdAutoRoundBeam and cmdOffMepCurve refuse without a login; the logic behind their checks is run on
+/// cmdAutoRoundBeam and cmdOffMepCurve refuse without a login; the logic behind their checks is run on
 /// Data/Detour/beam.txt (pipe 1002, tray 1003, duct 1004, conduit 1005 along X at 3500 mm, through the 800x400 duct 1001).
 /// The window (FormRoundBeamUseHand, FormAutoRoungBeam) opens on its history: model, angle (0 22°, 1 45°, 2 60°,
 /// 3 custom), custom angle, direction (0 up, 1 down, 2 and 3 sideways), height and width in mm, shape.

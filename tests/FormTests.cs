@@ -11,7 +11,7 @@ using Xunit;
 using static TestSupport;
 
 /// <summary>
-/// Issue 7 (forms and their folders): the extended filter on Data/Forms/filter.txt (pipes 4001/4002 of type
+/// Forms and their folders: the extended filter on Data/Forms/filter.txt (pipes 4001/4002 of type
 /// PVC, 4003 of type Steel, duct 4004; 4001 and 4003 carry 系统类型 = 给水), and the tag position finder on its
 /// pipe 5001 (along X at y = 20000 mm) crossed by pipe 5002 at x = 1000 mm.
 /// </summary>

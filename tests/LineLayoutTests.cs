@@ -18,7 +18,7 @@ using Xunit;
 using static TestSupport;
 
 /// <summary>
-/// Issue 9's jobs on the host stand-in, in Data/LineLayout/section.txt (pipes 3001/3002, duct 3003 and
+/// The line-layout jobs on the host stand-in, in Data/LineLayout/section.txt (pipes 3001/3002, duct 3003 and
 /// cable tray 3004 along X, below Level 2 at 3000 mm).
 /// </summary>
 [Collection("RevitHost")]

@@ -15,7 +15,7 @@ using Xunit;
 using static TestSupport;
 
 /// <summary>
-/// Issue 7: the work behind the licence checks of cmdMark, cmdHistoryLocation/cmdAddsHistoryLocation and
+/// The work behind the licence checks of cmdMark, cmdHistoryLocation/cmdAddsHistoryLocation and
 /// cmdUpdateFamily/cmdFamilyUpdate, on Data/Mark/MarkSection.txt (walls 901, 902 along Y at x 0 and 6000 mm, slabs
 /// under 0 and over 4000 mm; pipes 1001, 1002, duct 1003 and tray 1004 along Y crossing the section 剖面 1 at y 0; pipe 1005 along X).
 /// </summary>

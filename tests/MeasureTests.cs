@@ -11,7 +11,7 @@ using Xunit;
 using static TestSupport;
 
 /// <summary>
-/// Issue 7: cmdMeasureTools, cmdLocalThreeD and CommandMepCurveExtend on Data/Measure/pipes.txt (plans "Level 1" at 0,
+/// cmdMeasureTools, cmdLocalThreeD and CommandMepCurveExtend on Data/Measure/pipes.txt (plans "Level 1" at 0,
 /// active, and "B1" at -3000 mm; DN100 pipes from x 0 to 6000 along X: 1001 at y 0 and 1002 at y 5000 on Level 1 at
 /// 1000 mm, 1003 at y 0 on B1 at -2000 mm).
 /// </summary>

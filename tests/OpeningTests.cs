@@ -14,7 +14,7 @@ using Xunit;
 using static TestSupport;
 
 /// <summary>
-/// Issue 7: cmdCreateOpening and cmdQuickSign refuse at their licence check (CommandTests); the logic behind them
+/// cmdCreateOpening and cmdQuickSign refuse at their licence check (CommandTests); the logic behind them
 /// runs here on Data/Openings: wall.txt (wall 1030 along Y at x = 3000, crossed by DN100 pipe 1001 at 1000 mm and
 /// the 400x300 duct 1002 at 2000 mm; sleeve families 圆形套管:圆形 and 矩形套管:矩形, opening tags 生产结构标记:标签
 /// and 贯管标记:标签, beam type 梁:300x600), pair.txt (DN100 pipes 1001 and 1002 300 mm apart through wall 1030) and

@@ -12,7 +12,7 @@ using static TestSupport;
 using ComboBox = System.Windows.Forms.ComboBox;
 
 /// <summary>
-/// Issue 8's Preview forms on the host stand-in, in Data/Preview/model.txt (family 喷头 with type 标准, placed once as
+/// The Preview forms on the host stand-in, in Data/Preview/model.txt (family 喷头 with type 标准, placed once as
 /// 1001). No login is stored, and nothing answers at the setting's server address.
 /// </summary>
 [Collection("RevitHost")]
