@@ -1,4 +1,4 @@
-namespace NFsQfOoaJCRx8E1A0c
+namespace SectionTools
 {
     /// <summary>
     /// What a left drag in SectionSelectTool acts on: the whole section, a line's endpoint, or the

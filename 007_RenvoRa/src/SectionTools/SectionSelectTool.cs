@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System;
 using ToolBase;
 using ArrowSections;
-using NFsQfOoaJCRx8E1A0c;
 using RenvoRa.Types;
 using RenvoRa.Section;
 
