@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using WindowsFormsApplication1;
 using System.IO;
 using WordMLHelperUtil.Entity;
 using System.Windows;

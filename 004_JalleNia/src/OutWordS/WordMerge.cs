@@ -11,7 +11,7 @@ using DocumentFormat.OpenXml.Wordprocessing;
 using A = DocumentFormat.OpenXml.Drawing;
 using DW = DocumentFormat.OpenXml.Drawing.Wordprocessing;
 
-namespace WindowsFormsApplication1
+namespace OutWordS
 {
     public class WordMerge
     {
