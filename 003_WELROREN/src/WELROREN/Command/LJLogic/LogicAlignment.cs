@@ -503,7 +503,7 @@ namespace WELROREN.Command.LJLogic
             else
             {
                 // Vertical ducts: the duct picked here is moved to the reference by AlignElementV.
-                ISelectionFilter f1 = new MepCurveSelectionFilterHelp1();
+                ISelectionFilter f1 = new DuctOnlySelectionFilterHelp();
                 var s = "请选择对齐的风管";
 
                 r1 = sel1.PickObject(Autodesk.Revit.UI.Selection.ObjectType.Element, f1, s);

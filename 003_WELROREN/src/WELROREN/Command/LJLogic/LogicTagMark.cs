@@ -70,9 +70,9 @@ namespace WELROREN.Command.LJLogic
 
                 try
                 {
-                    ISelectionFilter filter = new MepCurveSelectionFilterHelp1();
-                    ISelectionFilter filter2 = new MepCurveSelectionFilterHelp2();
-                    ISelectionFilter filter3 = new MepCurveSelectionFilterHelp3();
+                    ISelectionFilter filter = new DuctOnlySelectionFilterHelp();
+                    ISelectionFilter filter2 = new PipeOnlySelectionFilterHelp();
+                    ISelectionFilter filter3 = new CableTrayOnlySelectionFilterHelp();
 
                     IList<Autodesk.Revit.DB.Element> selectionElements = new List<Autodesk.Revit.DB.Element>();
                     // In whole-view mode no pick is made, and selectionElements stays empty. The

@@ -4,7 +4,7 @@ namespace JalleNia.CloudFamily.Utils.FilterElement
     /// <summary>
     /// Lets only pipes be picked, as whole elements: 004's pipe filter under the name LogicPipeDeri uses.
     /// </summary>
-    public class PipeFilter : MepCurveSelectionFilterHelp2
+    public class PipeFilter : PipeOnlySelectionFilterHelp
     {
     }
 }

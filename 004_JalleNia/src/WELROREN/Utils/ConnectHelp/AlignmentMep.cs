@@ -14,7 +14,7 @@ using JalleNia.CloudFamily.Utils;
 using JalleNia.CloudFamily.Utils.ConnectHelp;
 using JalleNia.CloudFamily.Utils.FamilyHelp;
 using JalleNia.CloudFamily.Utils.MepCurveHelp;
-using DuctFilter = JalleNia.CloudFamily.Utils.FilterElement.MepCurveSelectionFilterHelp1;
+using DuctFilter = JalleNia.CloudFamily.Utils.FilterElement.DuctOnlySelectionFilterHelp;
 
 namespace WELROREN.Utils.ConnectHelp
 {

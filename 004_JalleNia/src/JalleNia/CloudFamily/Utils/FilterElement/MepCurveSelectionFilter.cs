@@ -27,10 +27,10 @@ namespace JalleNia.CloudFamily.Utils.FilterElement
         }
     }
     /// <summary>
-    /// Each numbered variant accepts one run type: 1 ducts, 2 pipes, 3 cable trays. No numbered
-    /// variant in this file accepts conduits.
+    /// Each of the three filters below accepts one run type: ducts, pipes or cable trays. None of
+    /// them accepts conduits.
     /// </summary>
-    public class MepCurveSelectionFilterHelp1 : ISelectionFilter
+    public class DuctOnlySelectionFilterHelp : ISelectionFilter
     {
         public bool AllowElement(Autodesk.Revit.DB.Element elem)
         {
@@ -45,7 +45,7 @@ namespace JalleNia.CloudFamily.Utils.FilterElement
             return false;
         }
     }
-    public class MepCurveSelectionFilterHelp2 : ISelectionFilter
+    public class PipeOnlySelectionFilterHelp : ISelectionFilter
     {
         public bool AllowElement(Autodesk.Revit.DB.Element elem)
         {
@@ -60,7 +60,7 @@ namespace JalleNia.CloudFamily.Utils.FilterElement
             return false;
         }
     }
-    public class MepCurveSelectionFilterHelp3 : ISelectionFilter
+    public class CableTrayOnlySelectionFilterHelp : ISelectionFilter
     {
         public bool AllowElement(Autodesk.Revit.DB.Element elem)
         {
