@@ -335,11 +335,11 @@ namespace WELROREN.HVAC
 		}
 		/// <summary>
 		/// Removes, in place, every wall that sits next to a grid in list order, scanning across
-		/// runs of consecutive walls on both sides. Delete2 below does the same with walls and
+		/// runs of consecutive walls on both sides. RemoveGridsNextToWalls below does the same with walls and
 		/// grids swapped.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static void Delete1(IList<FilterType> elements)
+		private static void RemoveWallsNextToGrids(IList<FilterType> elements)
 		{
 			if (elements == null)
 			{
@@ -392,7 +392,7 @@ namespace WELROREN.HVAC
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static void Delete2(IList<FilterType> elements)
+		private static void RemoveGridsNextToWalls(IList<FilterType> elements)
 		{
 			if (elements == null)
 			{
