@@ -110,7 +110,7 @@ namespace WELROREN.Revit
         /// <param name="searchPoint">搜素点</param>
         /// <param name="searchBoxLength">搜素框大小</param>
         /// <returns>构件</returns>
-        public static IEnumerable<Element> GetElements1(Document document, XYZ searchPoint, double searchBoxLength)
+        public static IEnumerable<Element> GetElementsOfAnyClass(Document document, XYZ searchPoint, double searchBoxLength)
         {
             var halfLength = searchBoxLength / 2.0;
             var min = new XYZ(searchPoint.X - halfLength, searchPoint.Y - halfLength, searchPoint.Z - halfLength);
@@ -135,7 +135,7 @@ namespace WELROREN.Revit
             selectedElement.SelectedPoint = point;
             // First() throws InvalidOperationException when nothing lies in the cube. Which
             // element comes first is left to the collector's order.
-            selectedElement.Element = GetElements1(this.Document, point, searchLength).First();
+            selectedElement.Element = GetElementsOfAnyClass(this.Document, point, searchLength).First();
             return selectedElement;
         }
 

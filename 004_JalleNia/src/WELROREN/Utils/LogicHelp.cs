@@ -187,7 +187,7 @@ namespace WELROREN.Utils
         /// <param name="document"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static IEnumerable<LinkedDocument> GetLinkedDocuments1(Document document)
+        public static IEnumerable<LinkedDocument> GetLinkedDocuments(Document document)
         {
             //get all LinkedDocument
             IEnumerable<LinkedDocument> docLinks = Enumerable.Empty<LinkedDocument>();
@@ -207,14 +207,14 @@ namespace WELROREN.Utils
             // Recursion lists direct links first, then links nested in them. Nothing is
             // deduplicated, so a model reached by two paths appears twice.
             linkedDocs.ToList().ForEach(
-                lnkDoc => linkedLnkDoc.AddRange(GetLinkedDocuments1(lnkDoc.Document)));
+                lnkDoc => linkedLnkDoc.AddRange(GetLinkedDocuments(lnkDoc.Document)));
             return docLinks.Concat(linkedLnkDoc);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static LinkedDocument GetLinkedDocument(Document document, ElementId elementIdInLinkDocument)
         {
-            IEnumerable<LinkedDocument> linkedDocs = GetLinkedDocuments1(document);
+            IEnumerable<LinkedDocument> linkedDocs = GetLinkedDocuments(document);
             // First throws when no loaded link contains the element.
             return linkedDocs.First(lnkDoc => lnkDoc.Document.GetElement(elementIdInLinkDocument) != null);
         }

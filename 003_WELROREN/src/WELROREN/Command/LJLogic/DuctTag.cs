@@ -637,7 +637,7 @@ namespace WELROREN.Command.LJLogic
 
             LineExtend lineExtend = new LineExtend(GetZ0Line(lineTo));
 
-            var linkInstances = WELROREN.Utils.LogicHelp.GetLinkedDocuments1(m_doc).Select(l => l.Document);
+            var linkInstances = WELROREN.Utils.LogicHelp.GetLinkedDocuments(m_doc).Select(l => l.Document);
 
             //提取墙
             if (DrawReferPlane == true)

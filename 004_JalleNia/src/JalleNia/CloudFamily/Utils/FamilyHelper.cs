@@ -370,7 +370,7 @@ namespace JalleNia.CloudFamily.Utils
             DataGridView dgv, DataGridView dgv1)
         {
             // Rows are added in order: version, then category, then family parameters. Only this
-            // method clears the grid, so calling GetFamilyParams1 alone appends to what is already
+            // method clears the grid, so calling AppendFamilyParams alone appends to what is already
             // there.
             dgv.Rows.Clear();
             var revitVersion = RevitFileUtils.GetVersion(familyFileName);
@@ -382,18 +382,18 @@ namespace JalleNia.CloudFamily.Utils
             var tran = new Transaction(doc);
             tran.Start("启动族");
             var fsmbol = GetFamilySymbol(doc, fSystemName, familyFileName);
-            // This is committed before GetFamilyParams1, which opens its own transaction on the
+            // This is committed before AppendFamilyParams, which opens its own transaction on the
             // active document. When doc is that same document, a second transaction cannot start
             // while this one is open.
             tran.Commit();
-            GetFamilyParams1(mUIApp, doc, familyFileName, dgv);
+            AppendFamilyParams(mUIApp, doc, familyFileName, dgv);
             // Throws when no type was found or loaded, since fsmbol is then null.
             var dt = ShowAllBuildinPara(fsmbol.Family);
             dgv1.DataSource = dt;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void GetFamilyParams1(UIApplication mUIApp, Document doc, string familyFileName, DataGridView dgv)
+        public static void AppendFamilyParams(UIApplication mUIApp, Document doc, string familyFileName, DataGridView dgv)
         {
             // This call sits outside the try, so a failure while placing the temporary instance
             // reaches the caller.
