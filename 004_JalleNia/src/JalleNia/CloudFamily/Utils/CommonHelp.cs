@@ -101,8 +101,7 @@ namespace JalleNia.CloudFamily.Utils
                 x += pt.X;
                 y += pt.Y;
             }
-            XYZ cent = new XYZ(x / pts.Count(), y / pts.Count(), 0);
-            return cent;
+            return new XYZ(x / pts.Count(), y / pts.Count(), 0);
         }
 
         /// <summary>
@@ -122,8 +121,7 @@ namespace JalleNia.CloudFamily.Utils
             //点旋转后新的坐标点
             double newx = (x - cx) * Math.Cos(hd) - (y - cy) * Math.Sin(hd) + cx;
             double newy = (x - cx) * Math.Sin(hd) + (y - cy) * Math.Cos(hd) + cy;
-            XYZ ptRotate = new XYZ(newx, newy, 0);
-            return ptRotate;
+            return new XYZ(newx, newy, 0);
 
         }
 

@@ -2810,8 +2810,7 @@ namespace JalleNia.CloudFamily.Utils
             XYZ xyz1 = (duct.Location as LocationCurve).Curve.GetEndPoint(0);
             XYZ xyz2 = (duct.Location as LocationCurve).Curve.GetEndPoint(1);
             // A chord between the location ends, so a curved location becomes a straight line.
-            Line line = Line.CreateBound(xyz1, xyz2);
-            return line;
+            return Line.CreateBound(xyz1, xyz2);
         }
         /// <summary>
         /// 得到管线的Line信息
@@ -2823,8 +2822,7 @@ namespace JalleNia.CloudFamily.Utils
         {
             XYZ xyz1 = (duct.Location as LocationCurve).Curve.GetEndPoint(0);
             XYZ xyz2 = (duct.Location as LocationCurve).Curve.GetEndPoint(1);
-            Line line = Line.CreateBound(xyz1, xyz2);
-            return line;
+            return Line.CreateBound(xyz1, xyz2);
         }
 
         /// <summary>
