@@ -1161,13 +1161,13 @@ namespace Model
             try
             {
                 Document doc = cableTray.Document;
-                IList<Connector> connnnn = new List<Connector>();
-                connnnn = GetAppropriateConnector(otherCableTray);
-                if (connnnn.Count > 1)
+                IList<Connector> closestEnds = new List<Connector>();
+                closestEnds = GetAppropriateConnector(otherCableTray);
+                if (closestEnds.Count > 1)
                 {
                     // Both of the closest ends must be free, otherwise they cannot be joined by
                     // the merge.
-                    if (connnnn[0].IsConnected || connnnn[1].IsConnected)
+                    if (closestEnds[0].IsConnected || closestEnds[1].IsConnected)
                     {
                         throw new Exception("无法组合连接件");
                     }
