@@ -28,7 +28,7 @@ namespace JalleNia.CloudFamily.RevitAPI
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ParameterFilterElement SetParameterFilterRules1(
+        public static ParameterFilterElement SetParameterFilterMatchingAllRules(
             ParameterFilterElement parameterFilterElement, List<FilterRule> ruleList)
         {
             // Here all the rules go into one ElementParameterFilter, which combines them with AND.
@@ -96,10 +96,10 @@ namespace JalleNia.CloudFamily.RevitAPI
         public static TextNote HYCreatTextNote(Document doc, string textFontName, string strTextNode, XYZ startPoint)
         {
             TextNote oTextNode = null;
-            // When no type name contains the font name, GetTextNoteType1 falls back to the first
+            // When no type name contains the font name, GetTextNoteTypeByFont falls back to the first
             // TextNoteType in the document, so the note can come out in a type that belongs to
             // another font.
-            TextNoteType noteType = GetTextNoteType1(doc, textFontName);
+            TextNoteType noteType = GetTextNoteTypeByFont(doc, textFontName);
 
             // The box visibility and font are written on the type itself, not on the note, so
             // every other note that uses this type changes as well.
@@ -166,7 +166,7 @@ namespace JalleNia.CloudFamily.RevitAPI
         /// <param name="fontName"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static TextNoteType GetTextNoteType1(Document doc, string fontName)
+        private static TextNoteType GetTextNoteTypeByFont(Document doc, string fontName)
         {
             FilteredElementCollector filter = new FilteredElementCollector(doc);
             filter.OfClass(typeof(TextNoteType));
