@@ -691,7 +691,7 @@ namespace RenvoRa
         /// <summary>
         /// OnMouseMove 转交OnMouseMove
         /// 有任何鼠标或者按键事件发生异常退出点线绘图事件的情况
-        /// 造成了闪烁（dPDSJapzH34nijpd0o[]初始化导致drawingPoints.Length为0）
+        /// 造成了闪烁（drawingPoints数组初始化导致drawingPoints.Length为0）
         /// </summary>
         /// <param name="e"></param>
         protected override void OnMouseMove(MouseEventArgs e)
