@@ -63,8 +63,7 @@ namespace TelviNex
             // The point is flattened onto the plane through ptOrigin first, so a pick at another
             // depth along the view direction still projects onto the line.
             XYZ ptPlane = PointToPlane(ptOrigin, view.ViewDirection, ptUser);
-            XYZ ptProject = line.Project(ptPlane).XYZPoint;
-            return ptProject;
+            return line.Project(ptPlane).XYZPoint;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static XYZ GetOrthoPoint(UIDocument UIDoc, XYZ ptUser, XYZ ptOrigin)
@@ -147,9 +146,7 @@ namespace TelviNex
             XYZ v2 = pt2 - ptOrigin;
             // AngleTo gives a value from 0 to π, so the angle does not depend on which side of the
             // axis the point lies.
-            double dAngle = v1.AngleTo(v2);
-
-            return dAngle;
+            return v1.AngleTo(v2);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -207,8 +204,7 @@ namespace TelviNex
             // onto it gives the point where that line meets the plane.
             Line line = Line.CreateUnbound(ptUser, vtPlane);
 
-            XYZ ptProject = line.Project(ptPlaneOrigin).XYZPoint;
-            return ptProject;
+            return line.Project(ptPlaneOrigin).XYZPoint;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -233,8 +229,7 @@ namespace TelviNex
         {
             // The high bit of GetKeyState means the key is held down at this moment; the toggle
             // bit is ignored.
-            bool converted = (NativeMethods.GetKeyState((int)keys) & 0x8000) != 0;
-            return converted;
+            return (NativeMethods.GetKeyState((int)keys) & 0x8000) != 0;
         }
 
     }

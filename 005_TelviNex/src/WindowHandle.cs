@@ -37,8 +37,7 @@ namespace TelviNex
             // MainWindowHandle is zero when the process has no visible main window, and that zero
             // is returned wrapped like any other handle.
             IntPtr h = p.MainWindowHandle;
-            WindowHandle ih = new WindowHandle(h);
-            return ih;
+            return new WindowHandle(h);
         }
 
         private IntPtr mHwnd = default(IntPtr);

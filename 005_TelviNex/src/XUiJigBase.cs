@@ -168,8 +168,7 @@ namespace TelviNex
         {
             int tX = System.Convert.ToInt32(nDistance * System.Math.Cos(dAngle));
             int tY = System.Convert.ToInt32(nDistance * System.Math.Sin(dAngle));
-            System.Drawing.Point recvPoint = new System.Drawing.Point(ptFrom.X + tX, ptFrom.Y - tY);
-            return recvPoint;
+            return new System.Drawing.Point(ptFrom.X + tX, ptFrom.Y - tY);
         }
         /// <summary>
         /// Orders the points by ascending X. When X is equal, the point with the larger Y comes
@@ -222,8 +221,7 @@ namespace TelviNex
             try
             {
                 JigFuncs.Client2Screen(JigForm.Handle, ref point);
-                XYZ ptRecv = this.Screen2Revit(point);
-                return ptRecv;
+                return this.Screen2Revit(point);
             }
             catch
             {

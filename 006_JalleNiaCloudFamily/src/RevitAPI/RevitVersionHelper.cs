@@ -262,8 +262,7 @@ namespace JalleNia.CloudFamily.RevitAPI
         {
             Units units = doc.GetUnits();
             FormatOptions formatOption = units.GetFormatOptions(unitType);
-            DisplayUnitType type = formatOption.DisplayUnits;
-            return type;
+            return formatOption.DisplayUnits;
         }
 
         /// <summary>
@@ -276,8 +275,7 @@ namespace JalleNia.CloudFamily.RevitAPI
         public static string GetFormatOptionsName(Document doc, UnitType unitType)
         {
             Units units = doc.GetUnits();
-            string type = units.GetFormatOptions(unitType).ToString();
-            return type;
+            return units.GetFormatOptions(unitType).ToString();
         }
 
         //获得族实例的四周边界

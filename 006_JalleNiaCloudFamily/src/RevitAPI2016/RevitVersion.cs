@@ -27,18 +27,14 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         {
             // VersionName is the full display name; GetVersionNumber returns only the number, such
             // as 2016.
-            string version = doc.Application.VersionName;
-
-            return version;
+            return doc.Application.VersionName;
         }
         /// <summary>
         /// 获取Revit 版本号，比如说2016
         /// </summary>
         public static string GetVersionNumber(Document doc)
         {
-            string version = doc.Application.VersionNumber;
-
-            return version;
+            return doc.Application.VersionNumber;
         }
     }
 }

@@ -1070,8 +1070,7 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         public static IndependentTag NewTag(Document document, View dbview, Reference referenceToTag, bool addLeader, TagMode tagMode, TagOrientation tagOrientation, XYZ pnt)
         {
             // The tag is created in dbview, which can differ from the active view.
-            IndependentTag tag = IndependentTag.Create(document, dbview.Id, referenceToTag, addLeader, tagMode, tagOrientation, pnt);
-            return tag;
+            return IndependentTag.Create(document, dbview.Id, referenceToTag, addLeader, tagMode, tagOrientation, pnt);
         }
 
         /// <summary>

@@ -130,8 +130,7 @@ namespace RenvoRa
         /// <returns>线对象</returns>
         public BaseSection CreateLineSection(int lineWidth, Color lineColor, int type)
         {
-            BaseSection section = new LineSection(lineWidth, lineColor, type);
-            return section;
+            return new LineSection(lineWidth, lineColor, type);
         }
 
         /// <summary>
@@ -144,8 +143,7 @@ namespace RenvoRa
         /// <returns>文本输入框对象</returns>
         public BaseSection CreateTextSection(string text, string fontName, Color fontColor, double fontSize)
         {
-            BaseSection section = new TextSection(text, fontName, fontColor, (float)fontSize);
-            return section;
+            return new TextSection(text, fontName, fontColor, (float)fontSize);
         }
 
         /// <summary>
@@ -157,13 +155,11 @@ namespace RenvoRa
         /// <returns>文本输入框对象</returns>
         public BaseSection CreateTextSection(string fontName, Color fontColor, double fontSize)
         {
-            BaseSection section = new TextSection(fontName, fontColor, (float)fontSize);
-            return section;
+            return new TextSection(fontName, fontColor, (float)fontSize);
         }
         public BaseSection CreateArrowSection(int lineWidth, Color lineColor, int type)
         {
-            BaseSection section = new ArrowSection(lineWidth, lineColor, type);
-            return section;
+            return new ArrowSection(lineWidth, lineColor, type);
         }
 
         /// <summary>

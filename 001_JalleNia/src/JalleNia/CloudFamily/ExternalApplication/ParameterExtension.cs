@@ -21,8 +21,7 @@ namespace JalleNia.CloudFamily.ExternalApplication
                 return false;
             }
             // Passes the raw pointer as the first argument of the static native method.
-            var result = NativeCore.InvokeMoudle("ParamDef.setUserVisible", new object[] { ptr, visible }, true);
-            return result;
+            return NativeCore.InvokeMoudle("ParamDef.setUserVisible", new object[] { ptr, visible }, true);
         }
 
         /// <summary>
