@@ -90,7 +90,7 @@ namespace TelviNex
             int nDX = pt1.X - pt2.X;
             int nDY = pt1.Y - pt2.Y;
 
-            double doubleDist = System.Math.Sqrt((double)(nDX * nDX + nDY * nDY));
+            double doubleDist = System.Math.Sqrt(nDX * nDX + nDY * nDY);
 
             return System.Convert.ToInt32(doubleDist);
         }
@@ -114,8 +114,8 @@ namespace TelviNex
                 return (nDX > 0) ? 0.0 : System.Math.PI;
             }
 
-            double doubleDX = (double)nDX;
-            double doubleDY = (double)nDY;
+            double doubleDX = nDX;
+            double doubleDY = nDY;
 
             double angle = 0.0;
             if (nDX > 0)
