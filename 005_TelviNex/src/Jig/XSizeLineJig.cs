@@ -361,9 +361,9 @@ namespace TelviNex
             XYZ ptCur = Client2Revit(m_ptCur);
             // In the location stage, the picked start–end line is previewed shifted so that it
             // passes through the cursor.
-            Line lineWithoutMove = GetAMoveLine(Line.CreateBound(StartPoint, EndPoint), ptCur);
-            XYZ s = lineWithoutMove.GetEndPoint(0);
-            XYZ ee = lineWithoutMove.GetEndPoint(1);
+            Line movedLine = GetAMoveLine(Line.CreateBound(StartPoint, EndPoint), ptCur);
+            XYZ s = movedLine.GetEndPoint(0);
+            XYZ ee = movedLine.GetEndPoint(1);
             XGraphics graphics = new XGraphics(e.Graphics, JigPen);
             XLine2D drawLine = new XLine2D(Revit2Client(s), Revit2Client(ee));
             drawLine.Draw(graphics);
