@@ -479,7 +479,7 @@ namespace WELROREN.HVAC
         /// <summary>
         /// 获取风管的宽度（圆形风管为直径）
         /// </summary>
-        private double GetDuctElevation1(Duct duct)
+        private double GetDuctWidth(Duct duct)
         {
             double elevation = 0;
             PipeExtend<Duct> hyDuct = new PipeExtend<Duct>(duct);

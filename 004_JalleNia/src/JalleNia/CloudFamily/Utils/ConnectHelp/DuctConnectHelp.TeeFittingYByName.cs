@@ -600,7 +600,7 @@ public partial class DuctConnectHelp
     /// tolerance, or null.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private Connector GetConnectorClosetTo1(FamilyInstance fitting, XYZ xyz)
+    private Connector GetConnectorAcross(FamilyInstance fitting, XYZ xyz)
     {
         Connector connTee = null;
         if (fitting != null)
