@@ -199,7 +199,7 @@ public partial class ElementNode
                     }
                     else if (m_iElementConnectorCount == 4)
                     {
-                        if (SpecialCompareConnector2(conn) && m_vConnectorOut == null)
+                        if (IsParallelToConnectorIn(conn) && m_vConnectorOut == null)
                         {
                             m_vConnectorOut = conn;
                             matched = true;
@@ -271,7 +271,7 @@ public partial class ElementNode
         return matched;
     }
 
-    private bool SpecialCompareConnector2(Connector conn)
+    private bool IsParallelToConnectorIn(Connector conn)
     {
         var matched = false;
         if (conn != null && m_vElement is FamilyInstance)
