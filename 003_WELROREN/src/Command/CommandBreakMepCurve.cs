@@ -237,7 +237,7 @@ namespace Command
             // form opposite corners of the search outline.
             CommonHelp.OffsetCurve(pts, dist / 2, out pt1, (lev.Elevation - elev) / 2);
             CommonHelp.OffsetCurve(pts, -dist / 2, out pt2, (lev.Elevation - elev) / 2);
-            var bdlist = RevitToolsHelp.GetViewRange2(_doc.ActiveView, true);
+            var bdlist = RevitToolsHelp.GetViewRangeToNextLevel(_doc.ActiveView, true);
             var outline = RevitToolsHelp.CreatOutLine(bdlist, pt1[0], pt2[1]);
             var filter = new BoundingBoxIntersectsFilter(outline);
             var collector = new FilteredElementCollector(_doc);

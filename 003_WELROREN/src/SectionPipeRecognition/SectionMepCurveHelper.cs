@@ -856,7 +856,7 @@ namespace SectionPipeRecognition
         public static List<Element> GetVerticalMepCurves(Document doc, BoundingBoxXYZ boundingBoxXYZ)
         {
             List<Element> lstElem = new List<Element>();
-            double[] dou = RevitToolsHelp.GetViewRange2(doc.ActiveView, true);
+            double[] dou = RevitToolsHelp.GetViewRangeToNextLevel(doc.ActiveView, true);
 
             Outline outLine = RevitToolsHelp.CreatOutLine(dou, boundingBoxXYZ.Min, boundingBoxXYZ.Max);
             BoundingBoxIntersectsFilter filterB = new BoundingBoxIntersectsFilter(outLine);
@@ -908,7 +908,7 @@ namespace SectionPipeRecognition
             CommonHelp.OffsetCurve(ptIntSta, dis / 2, out ptIntA, (upLevel.Elevation - currentLevelValue) / 2);
             CommonHelp.OffsetCurve(ptIntSta, -(dis / 2), out ptIntB, (upLevel.Elevation - currentLevelValue) / 2);
 
-            double[] dou = RevitToolsHelp.GetViewRange2(doc.ActiveView, true);
+            double[] dou = RevitToolsHelp.GetViewRangeToNextLevel(doc.ActiveView, true);
             Outline otL = RevitToolsHelp.CreatOutLine(dou, ptIntA[0], ptIntB[1]);
             BoundingBoxIntersectsFilter filterB = new BoundingBoxIntersectsFilter(otL);
             FilteredElementCollector colll = new FilteredElementCollector(doc);

@@ -374,7 +374,7 @@ namespace TagAvoidance
             FilteredElementCollector FirstFilterCollector = new FilteredElementCollector(document, document.ActiveView.Id);
             LogicalOrFilter CategoryFilter = new LogicalOrFilter(GetCategoryFilters());
 
-            double[] s_ViewRange = RevitToolsHelp.GetViewRange2(document.ActiveView, false);
+            double[] s_ViewRange = RevitToolsHelp.GetViewRangeToNextLevel(document.ActiveView, false);
             Outline outline = RevitToolsHelp.CreatOutLine(s_ViewRange, minRangePoint, maxRangePoint);
             // The bounding-box filter is only a coarse pass. FilterIntersectElements below does
             // the real outline test.
@@ -453,7 +453,7 @@ namespace TagAvoidance
             FilteredElementCollector FirstFilterCollector = new FilteredElementCollector(document, document.ActiveView.Id);
             LogicalOrFilter CategoryFilter = new LogicalOrFilter(GetCategoryFilters());
 
-            double[] s_ViewRange = RevitToolsHelp.GetViewRange2(document.ActiveView, false);
+            double[] s_ViewRange = RevitToolsHelp.GetViewRangeToNextLevel(document.ActiveView, false);
             Outline outline = RevitToolsHelp.CreatOutLine(s_ViewRange, minRangePoint, maxRangePoint);
             BoundingBoxIntersectsFilter boundFilter = new BoundingBoxIntersectsFilter(outline, 0.001);
 

@@ -622,7 +622,7 @@ namespace JalleNia.CloudFamily.Utils
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static double[] GetViewRange2(View view, bool beConnFixtures = false)
+        public static double[] GetViewRangeToNextLevel(View view, bool beConnFixtures = false)
         {
             // Returns [bottom, top] elevations in internal feet for plan views, and null for any
             // other view.

@@ -1,4 +1,4 @@
-// Written from its caller (RevitToolsHelp.GetViewRange2): collects a document's elements (not element types) of a
+// Written from its caller (RevitToolsHelp.GetViewRangeToNextLevel): collects a document's elements (not element types) of a
 // built-in category.
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
