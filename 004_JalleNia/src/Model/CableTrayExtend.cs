@@ -902,8 +902,7 @@ namespace Model
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Curve GetLocationCurve()
         {
-            Curve locationCurve = (cableTray.Location as LocationCurve).Curve;
-            return locationCurve;
+            return (cableTray.Location as LocationCurve).Curve;
         }
 
         /// <summary>

@@ -343,8 +343,7 @@ namespace Lj.ExtendElementSet
             XYZ vecReal = vecNormal.CrossProduct(vec);
 
             XYZ pt2 = midPoint.Add(vecReal);
-            LineExtend lineNormalVec = new LineExtend(midPoint, pt2);
-            return lineNormalVec;
+            return new LineExtend(midPoint, pt2);
         }
 
 

@@ -21,7 +21,6 @@ public class WindowHandle : IWin32Window
     {
         var currentProcess = Process.GetCurrentProcess();
         var hWnd = currentProcess.MainWindowHandle;
-        var ih = new WindowHandle(hWnd);
-        return ih;
+        return new WindowHandle(hWnd);
     }
 }

@@ -40,8 +40,7 @@ namespace WELROREN.Utils
             // (0,1,0). This holds only when Z is 0, as the summary requires.
             XYZ verticalDirection = new XYZ(-lineDirection.Y, lineDirection.X, lineDirection.Z).Normalize();
 
-            LineExtend vLine = new LineExtend(point, point + verticalDirection);
-            return vLine;
+            return new LineExtend(point, point + verticalDirection);
         }
 
         /// <summary>

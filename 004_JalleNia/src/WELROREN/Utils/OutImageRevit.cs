@@ -98,8 +98,7 @@ namespace WELROREN.Utils
             fillPatCollector.OfClass(typeof(FillPatternElement));
             // First throws InvalidOperationException when the document has no solid fill pattern.
             // With several solid patterns, the first one the collector yields is returned.
-            FillPatternElement fillpattern = fillPatCollector.First(f => (f as FillPatternElement).GetFillPattern().IsSolidFill) as FillPatternElement;
-            return fillpattern;
+            return fillPatCollector.First(f => (f as FillPatternElement).GetFillPattern().IsSolidFill) as FillPatternElement;
         }
 
         public static void SetUiView(Autodesk.Revit.UI.UIApplication uiApp, List<ElementId> elemIds)

@@ -48,8 +48,7 @@ namespace WELROREN.Utils
         public SQLiteConnection getConn()
         {
             // The connection is returned unopened. The caller opens it and disposes of it.
-            SQLiteConnection conn = new SQLiteConnection(connStr);
-            return conn;
+            return new SQLiteConnection(connStr);
         }
         /// <summary>
         /// 功能说明：执行sql语句返回数据集

@@ -83,8 +83,7 @@ namespace JalleNia.CloudFamily.Utils
             Curve ln3 = Autodesk.Revit.DB.Line.CreateBound(p3, p4);
             Curve ln4 = Autodesk.Revit.DB.Line.CreateBound(p4, p1);
 
-            List<Curve> lln = new List<Curve>() { ln1, ln2, ln3, ln4 };
-            return lln;
+            return new List<Curve>() { ln1, ln2, ln3, ln4 };
         }
 
         /// <summary>
@@ -471,8 +470,7 @@ namespace JalleNia.CloudFamily.Utils
             LineExtend ls = new LineExtend(lines.GetEndPoint(0), lines.GetEndPoint(1));
             XYZ p0 = SetZValue(ls.StartPoint);
             XYZ p1 = SetZValue(ls.EndPoint);
-            LineExtend newls = new LineExtend(p0, p1);
-            return newls;
+            return new LineExtend(p0, p1);
         }
 
         public static bool LeftOfLine(LineExtend line, XYZ p, bool bl)

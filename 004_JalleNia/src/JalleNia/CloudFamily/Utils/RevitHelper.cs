@@ -1027,8 +1027,7 @@ namespace JalleNia.CloudFamily.Utils
             {
                 locationCurve = Eachduct.Location as LocationCurve;
             }
-            Curve res = locationCurve.Curve;
-            return res;
+            return locationCurve.Curve;
         }
         //#################################################################
         /// <summary>

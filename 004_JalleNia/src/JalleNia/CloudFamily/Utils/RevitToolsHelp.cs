@@ -446,8 +446,7 @@ namespace JalleNia.CloudFamily.Utils
             Document doc = fi.Document;
             View curView = doc.ActiveView;
             BoundingBoxXYZ boundingBoxXYZ = fi.get_BoundingBox(curView);//获取要素最小包围盒
-            XYZ centerPoint = CommonHelp.SetZValue(boundingBoxXYZ.Max, 0).Add(CommonHelp.SetZValue(boundingBoxXYZ.Min, 0)) / 2;
-            return centerPoint;
+            return CommonHelp.SetZValue(boundingBoxXYZ.Max, 0).Add(CommonHelp.SetZValue(boundingBoxXYZ.Min, 0)) / 2;
         }
 
         /// <summary>
@@ -537,8 +536,7 @@ namespace JalleNia.CloudFamily.Utils
             // Zero offset puts the copy exactly on the original.
             ICollection<ElementId> copy = ElementTransformUtils.CopyElements(doc, span, new XYZ(0, 0, 0));
             // Only the first returned id is used.
-            FamilyInstance copyInstance = doc.GetElement(copy.First()) as FamilyInstance;
-            return copyInstance;
+            return doc.GetElement(copy.First()) as FamilyInstance;
         }
         #endregion
 
@@ -790,8 +788,7 @@ namespace JalleNia.CloudFamily.Utils
         public static IList<Element> GetElementsFormLinkedDoc(Document doc, ElementFilter filter)
         {
             FilteredElementCollector collector = new FilteredElementCollector(doc);
-            IList<Element> elements = collector.WherePasses(filter).ToElements();
-            return elements;
+            return collector.WherePasses(filter).ToElements();
         }
 
 

@@ -221,8 +221,7 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
                 return ResultsField;
             }
 
-            List<BaseLinkDocumentResultBean> resultBean = new List<BaseLinkDocumentResultBean>();
-            return resultBean;
+            return new List<BaseLinkDocumentResultBean>();
         }
 
         IEnumerator IEnumerable.GetEnumerator()

@@ -58,8 +58,7 @@ namespace WELROREN.Utils.ConnectHelp
             XYZ p1 = (a.Location as LocationCurve).Curve.GetEndPoint(0);
             XYZ p2 = (a.Location as LocationCurve).Curve.GetEndPoint(1);
 
-            XYZ p3 = new XYZ((p1.X + p2.X) / 2, (p1.Y + p2.Y) / 2, (p1.Z + p2.Z) / 2);
-            return p3;
+            return new XYZ((p1.X + p2.X) / 2, (p1.Y + p2.Y) / 2, (p1.Z + p2.Z) / 2);
         }
 
         public bool NewPipePIANYI(Duct pipe, XYZ xyz1,  double distance, double angle,string model,XYZ xyzDirection)

@@ -257,14 +257,12 @@ namespace WELROREN.Utils.ConnectHelp
         private PipeType GetExactPipeType(Document doc, string name)
         {
             ICollection<Element> collection = GetElementByClass(typeof(PipeType), doc);
-            PipeType PipeType = GetSameNameElement(collection, name) as PipeType;
-            return PipeType;
+            return GetSameNameElement(collection, name) as PipeType;
         }
         private PipingSystemType GetExactPipeSystemType(Document doc, string name)
         {
             ICollection<Element> collection = GetElementByClass(typeof(PipingSystemType), doc);
-            PipingSystemType PipingSystemType = GetSameNameElement(collection, name) as PipingSystemType;
-            return PipingSystemType;
+            return GetSameNameElement(collection, name) as PipingSystemType;
         }
         public void DrawRiserPipe(XYZ start, XYZ end, FormPipe pipeInfo, string lable)
         {

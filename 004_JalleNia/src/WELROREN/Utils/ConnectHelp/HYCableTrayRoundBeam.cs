@@ -36,16 +36,14 @@ namespace WELROREN.Utils.ConnectHelp
         {
             XYZ vXYZ = (ventBeam.Location as LocationCurve).Curve.GetEndPoint(0);
             XYZ cXYZ = (ventBeam.Location as LocationCurve).Curve.GetEndPoint(1);
-            XYZ centerXYZ = new XYZ((vXYZ.X + cXYZ.X) / 2, (vXYZ.Y + cXYZ.Y) / 2, (vXYZ.Z + cXYZ.Z) / 2);
-            return centerXYZ;
+            return new XYZ((vXYZ.X + cXYZ.X) / 2, (vXYZ.Y + cXYZ.Y) / 2, (vXYZ.Z + cXYZ.Z) / 2);
         }
 
         private XYZ GetCenter(Conduit ventBeam)
         {
             XYZ vXYZ = (ventBeam.Location as LocationCurve).Curve.GetEndPoint(0);
             XYZ cXYZ = (ventBeam.Location as LocationCurve).Curve.GetEndPoint(1);
-            XYZ centerXYZ = new XYZ((vXYZ.X + cXYZ.X) / 2, (vXYZ.Y + cXYZ.Y) / 2, (vXYZ.Z + cXYZ.Z) / 2);
-            return centerXYZ;
+            return new XYZ((vXYZ.X + cXYZ.X) / 2, (vXYZ.Y + cXYZ.Y) / 2, (vXYZ.Z + cXYZ.Z) / 2);
         }
 
         /// <summary>

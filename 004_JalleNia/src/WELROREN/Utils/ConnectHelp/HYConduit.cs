@@ -948,8 +948,7 @@ namespace WELROREN.Utils.ConnectHelp
         /// </summary>
         public Curve GetLocationCurve()
         {
-            var curve = (self.Location as LocationCurve).Curve;
-            return curve;
+            return (self.Location as LocationCurve).Curve;
         }
 
         /// <summary>

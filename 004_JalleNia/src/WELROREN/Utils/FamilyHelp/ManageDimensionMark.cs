@@ -1302,8 +1302,7 @@ namespace WELROREN.Utils.FamilyHelp
         /// <returns></returns>  
         public Line CreateDimLine(List<FamilyInstance> hasPicks)
         {
-            Line dimLine = CalculateMinDistanceLine(hasPicks);
-            return dimLine;
+            return CalculateMinDistanceLine(hasPicks);
         }
 
         private Line CreateDimLine()

@@ -1307,8 +1307,7 @@ namespace JalleNia.CloudFamily.Utils.MepCurveHelp
 
         public Curve GetLocationCurve()
         {
-            Curve c = (this.pipingMain.Location as LocationCurve).Curve;
-            return c;
+            return (this.pipingMain.Location as LocationCurve).Curve;
         }
 
         /// <summary>
