@@ -268,7 +268,7 @@ namespace WELROREN.Plumbing
         {
           if (keyValuePair1.Value == min)
           {
-            XYZ vector = -verticalVector * ((double) num * spacing - keyValuePair1.Value);
+            XYZ vector = -verticalVector * (num * spacing - keyValuePair1.Value);
             ElementTransformUtils.MoveElement(this.document, keyValuePair1.Key.Id, vector);
             keyValuePair = keyValuePair1;
             ++num;
@@ -303,7 +303,7 @@ namespace WELROREN.Plumbing
               num1 += this.PipeDiameter;
             if (num2 == 1 && beCalcInsulationThickness)
               num1 += this.insulationThickness / 2.0;
-            XYZ vector = -verticalVector * ((double) num2 * spacing + num1 - keyValuePair1.Value);
+            XYZ vector = -verticalVector * (num2 * spacing + num1 - keyValuePair1.Value);
             ElementTransformUtils.MoveElement(this.document, keyValuePair1.Key.Id, vector);
             keyValuePair = keyValuePair1;
             ++num2;

@@ -601,7 +601,7 @@ namespace JalleNia.CloudFamily.Utils
         public static double getPipeDiameter(Pipe pipe)
         {
             double diameter = 0;
-            diameter = RevitVersionExtension.GetParameter((Element)pipe, BuiltInParameter.RBS_PIPE_DIAMETER_PARAM).AsDouble();
+            diameter = RevitVersionExtension.GetParameter(pipe, BuiltInParameter.RBS_PIPE_DIAMETER_PARAM).AsDouble();
             return diameter;
         }
 

@@ -599,7 +599,7 @@ namespace JalleNia.CloudFamily.Utils.MepCurveHelp
             // requires an open transaction.
             rotateFamilyHelp.MoveElement(basisX, newDuct);
             rotateFamilyHelp.MoveElement(-1 * basisX, newDuct);
-            ((Element)this.Piping).Document.Regenerate();
+            this.Piping.Document.Regenerate();
 
             LineExtend lineExtendNew = this.RotateGetLine(newDuct, beWidth);
 
@@ -642,7 +642,7 @@ namespace JalleNia.CloudFamily.Utils.MepCurveHelp
             Duct pipingDuct = this.Piping as Duct;
             rotateFamilyHelp.MoveElement(basisX, pipingDuct);
             rotateFamilyHelp.MoveElement(-1 * basisX, pipingDuct);
-            ((Element)this.Piping).Document.Regenerate();
+            this.Piping.Document.Regenerate();
             LineExtend lineExtendNew = this.RotateGetLine(pipingDuct, beWidth);
 
             if (lineExtend == null || lineExtendNew == null)
@@ -684,7 +684,7 @@ namespace JalleNia.CloudFamily.Utils.MepCurveHelp
             Duct pipingDuct = this.Piping as Duct;
             rotateFamilyHelp.MoveElement(basisX, pipingDuct);
             rotateFamilyHelp.MoveElement(-1 * basisX, pipingDuct);
-            ((Element)this.Piping).Document.Regenerate();
+            this.Piping.Document.Regenerate();
             LineExtend lineExtendNew = this.RotateGetLine(pipingDuct, beWidth);
 
             if (lineExtend == null || lineExtendNew == null)
