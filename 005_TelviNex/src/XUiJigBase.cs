@@ -388,17 +388,17 @@ namespace TelviNex
             }
         }
         /// <summary>
-        /// Sends a synthetic Escape key press and release to end the pending PickPoint. wParam 2 is
+        /// Sends a synthetic Escape key press and release to end the pending PickPoint. Flag 2 is
         /// the key-up flag.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void EndCommand()
         {
-            byte num = 27;
-            int lParam = 0;
-            int wParam = 2;
-            NativeMethods.keybd_event(num, 0, lParam, 0);
-            NativeMethods.keybd_event(num, 0, wParam, 0);
+            byte escapeKey = 27;
+            int keyDownFlags = 0;
+            int keyUpFlags = 2;
+            NativeMethods.keybd_event(escapeKey, 0, keyDownFlags, 0);
+            NativeMethods.keybd_event(escapeKey, 0, keyUpFlags, 0);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void Draw(System.Windows.Forms.PaintEventArgs paintEventArgs)
