@@ -302,23 +302,23 @@ namespace RenvoRa.Section
             pen.LineJoin = LineJoin.Round;
             // _lineType is used directly as a DashStyle value, so 0 means Solid.
             pen.DashStyle = (DashStyle)_lineType;
-            int num = _pointArray.Count;
+            int pointCount = _pointArray.Count;
             // EndPosition adds a trailing point, for example a point that follows the mouse. It is
             // cleared after drawing, so it shows for this one draw only unless it is set again.
             if (EndPosition != PointF.Empty)
             {
-                num++;
+                pointCount++;
             }
             // DrawLines needs at least two points.
-            if (num <= 1) return;
-            PointF[] points = new PointF[num];
+            if (pointCount <= 1) return;
+            PointF[] points = new PointF[pointCount];
             for (int i = 0; i < _pointArray.Count; i++)
             {
                 points[i] = (PointF)_pointArray[i];
                 points[i].X += OffsetX;
                 points[i].Y += OffsetY;
             }
-            if (EndPosition != PointF.Empty && _pointArray.Count < num)
+            if (EndPosition != PointF.Empty && _pointArray.Count < pointCount)
             {
                 points[_pointArray.Count] = EndPosition;
                 points[_pointArray.Count].X += OffsetX;
