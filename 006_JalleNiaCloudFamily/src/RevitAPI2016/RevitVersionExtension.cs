@@ -2405,11 +2405,11 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         public static bool ContainsSystemName(this Element elem, string systemName)
         {
             // A null system name counts as a match, and so does an empty systemName.
-            bool flag = true;
+            bool containsName = true;
             string name = elem.GetSystemName();
             if (name != null)
-                flag = name.Contains(systemName);
-            return flag;
+                containsName = name.Contains(systemName);
+            return containsName;
         }
 
         /// <summary>
