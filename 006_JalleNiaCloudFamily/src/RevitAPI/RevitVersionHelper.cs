@@ -949,16 +949,16 @@ namespace JalleNia.CloudFamily.RevitAPI
         /// 清楚管段里面的构件
         /// </summary>
         /// <param name="pipeType"></param>
-        /// <param name="num"></param>
+        /// <param name="groupCode"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void ClearSegmentFitting(PipeType pipeType, int num)
+        public static void ClearSegmentFitting(PipeType pipeType, int groupCode)
         {
             RoutingPreferenceManager manager = pipeType.RoutingPreferenceManager;
 
             RoutingPreferenceRuleGroupType rprgt = RoutingPreferenceRuleGroupType.Undefined;
             // The group codes 0–5 and 10 are shared by the Clear and Set methods; any other value
             // leaves the group Undefined and changes nothing.
-            switch (num)
+            switch (groupCode)
             {
                 case 0:
                     rprgt = RoutingPreferenceRuleGroupType.Segments;
@@ -997,10 +997,10 @@ namespace JalleNia.CloudFamily.RevitAPI
         /// 获取管段中构件的集合
         /// </summary>
         /// <param name="pipeType"></param>
-        /// <param name="num"></param>
+        /// <param name="groupCode"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static IList<ElementId> GetSegmentFitting(PipeType pipeType, int num)
+        public static IList<ElementId> GetSegmentFitting(PipeType pipeType, int groupCode)
         {
             IList<ElementId> eids = new List<ElementId>();
             RoutingPreferenceManager manager = pipeType.RoutingPreferenceManager;
@@ -1008,7 +1008,7 @@ namespace JalleNia.CloudFamily.RevitAPI
 
             // This switch and the GetSegmentRuleFitting switch stop at code 4, so codes 5 and 10,
             // which the Set methods accept, return an empty list here.
-            switch (num)
+            switch (groupCode)
             {
                 case 0:
                     rprgt = RoutingPreferenceRuleGroupType.Segments;
@@ -1046,18 +1046,18 @@ namespace JalleNia.CloudFamily.RevitAPI
         /// 设置管段构件
         /// </summary>
         /// <param name="pipeType"></param>
-        /// <param name="num"></param>
+        /// <param name="groupCode"></param>
         /// <param name="elemId"></param>
         /// <param name="description"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool SetSegmentFitting(PipeType pipeType, int num, ElementId elemId, string description)
+        public static bool SetSegmentFitting(PipeType pipeType, int groupCode, ElementId elemId, string description)
         {
             bool suc = false;
             RoutingPreferenceManager manager = pipeType.RoutingPreferenceManager;
             RoutingPreferenceRuleGroupType rprgt = RoutingPreferenceRuleGroupType.Undefined;
 
-            switch (num)
+            switch (groupCode)
             {
                 case 0:
                     rprgt = RoutingPreferenceRuleGroupType.Segments;
@@ -1104,18 +1104,18 @@ namespace JalleNia.CloudFamily.RevitAPI
         /// 设置管段构件
         /// </summary>
         /// <param name="pipeType"></param>
-        /// <param name="num"></param>
+        /// <param name="groupCode"></param>
         /// <param name="elemId"></param>
         /// <param name="description"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool SetSegmentFittingNotFirst(PipeType pipeType, int num, ElementId elemId, string description)
+        public static bool SetSegmentFittingNotFirst(PipeType pipeType, int groupCode, ElementId elemId, string description)
         {
             bool suc = false;
             RoutingPreferenceManager manager = pipeType.RoutingPreferenceManager;
             RoutingPreferenceRuleGroupType rprgt = RoutingPreferenceRuleGroupType.Undefined;
 
-            switch (num)
+            switch (groupCode)
             {
                 case 0:
                     rprgt = RoutingPreferenceRuleGroupType.Segments;
@@ -1161,14 +1161,14 @@ namespace JalleNia.CloudFamily.RevitAPI
         /// 获取管线构件
         /// </summary>
         /// <param name="pipeType"></param>
-        /// <param name="num"></param>
+        /// <param name="groupCode"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static IList<RoutingPreferenceRule> GetSegmentRuleFitting(PipeType pipeType, int num)
+        public static IList<RoutingPreferenceRule> GetSegmentRuleFitting(PipeType pipeType, int groupCode)
         {
             RoutingPreferenceManager manager = pipeType.RoutingPreferenceManager;
             RoutingPreferenceRuleGroupType rprgt = RoutingPreferenceRuleGroupType.Undefined;
-            switch (num)
+            switch (groupCode)
             {
                 case 0:
                     rprgt = RoutingPreferenceRuleGroupType.Segments;
@@ -1199,11 +1199,11 @@ namespace JalleNia.CloudFamily.RevitAPI
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static IList<RoutingPreferenceRule> GetSegmentRuleFitting(DuctType pipeType, int num)
+        public static IList<RoutingPreferenceRule> GetSegmentRuleFitting(DuctType pipeType, int groupCode)
         {
             RoutingPreferenceManager manager = pipeType.RoutingPreferenceManager;
             RoutingPreferenceRuleGroupType rprgt = RoutingPreferenceRuleGroupType.Undefined;
-            switch (num)
+            switch (groupCode)
             {
                 case 0:
                     rprgt = RoutingPreferenceRuleGroupType.Segments;
@@ -1243,12 +1243,12 @@ namespace JalleNia.CloudFamily.RevitAPI
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool SetSegmentRuleFitting(
-            PipeType pipeType, int num, IList<RoutingPreferenceRule> ruleList)
+            PipeType pipeType, int groupCode, IList<RoutingPreferenceRule> ruleList)
         {
             RoutingPreferenceManager manager = pipeType.RoutingPreferenceManager;
             RoutingPreferenceRuleGroupType rprgt = RoutingPreferenceRuleGroupType.Undefined;
 
-            switch (num)
+            switch (groupCode)
             {
                 case 0:
                     rprgt = RoutingPreferenceRuleGroupType.Segments;
@@ -1282,12 +1282,12 @@ namespace JalleNia.CloudFamily.RevitAPI
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool SetSegmentRuleFitting(
-            DuctType ductType, int num, IList<RoutingPreferenceRule> ruleList)
+            DuctType ductType, int groupCode, IList<RoutingPreferenceRule> ruleList)
         {
             RoutingPreferenceManager manager = ductType.RoutingPreferenceManager;
             RoutingPreferenceRuleGroupType rprgt = RoutingPreferenceRuleGroupType.Undefined;
 
-            switch (num)
+            switch (groupCode)
             {
                 case 0:
                     rprgt = RoutingPreferenceRuleGroupType.Segments;

@@ -1395,19 +1395,19 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         /// 设置管道类型布管系统配置中某一分类下的管件设置，
         /// </summary>
         /// <param name="pipeType">管道类型</param>
-        /// <param name="num">0为管段，1为弯头，2为连接，3为四通，4为过渡件，5为活接头，10为管帽</param>
+        /// <param name="groupCode">0为管段，1为弯头，2为连接，3为四通，4为过渡件，5为活接头，10为管帽</param>
         /// <param name="elemId">元素Id</param>
         /// <param name="description">描述</param>
         /// <returns>是否成功</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool SetSegmentFittingNotFirst(PipeType pipeType, int num, ElementId elemId, string description)
+        public static bool SetSegmentFittingNotFirst(PipeType pipeType, int groupCode, ElementId elemId, string description)
         {
             bool bResult = false;
             RoutingPreferenceManager routPreManager = pipeType.RoutingPreferenceManager;
             RoutingPreferenceRuleGroupType rrgType = RoutingPreferenceRuleGroupType.Undefined;
             // The codes are 0 segments, 1 elbows, 2 junctions, 3 crosses, 4 transitions, 5 unions
             // and 10 caps. Any other value returns false and changes nothing.
-            switch (num)
+            switch (groupCode)
             {
                 case 0:
                     rrgType = RoutingPreferenceRuleGroupType.Segments;
@@ -1511,16 +1511,16 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         /// 获取管道类型布管系统配置中某一分类对应的族类型
         /// </summary>
         /// <param name="pipeType">管道类型</param>
-        /// <param name="num">0为管段，1为弯头，2为连接，3为四通，4为过渡件</param>
+        /// <param name="groupCode">0为管段，1为弯头，2为连接，3为四通，4为过渡件</param>
         /// <returns>返回符合条件的ElementId集合</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static IList<ElementId> GetSegmentFitting(PipeType pipeType, int num)
+        public static IList<ElementId> GetSegmentFitting(PipeType pipeType, int groupCode)
         {
             IList<ElementId> lstElemId = new List<ElementId>();
             RoutingPreferenceManager routPreManager = pipeType.RoutingPreferenceManager;
             RoutingPreferenceRuleGroupType rrgType = RoutingPreferenceRuleGroupType.Undefined;
             // Only codes 0 to 4 are recognised here. Unions and caps return an empty list.
-            switch (num)
+            switch (groupCode)
             {
                 case 0:
                     rrgType = RoutingPreferenceRuleGroupType.Segments;
