@@ -1160,8 +1160,7 @@ namespace Model
             try
             {
                 Document doc = cableTray.Document;
-                IList<Connector> closestEnds = new List<Connector>();
-                closestEnds = GetAppropriateConnector(otherCableTray);
+                IList<Connector> closestEnds = GetAppropriateConnector(otherCableTray);
                 if (closestEnds.Count > 1)
                 {
                     // Both of the closest ends must be free, otherwise they cannot be joined by

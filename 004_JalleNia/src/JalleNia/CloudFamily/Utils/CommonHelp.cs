@@ -600,9 +600,7 @@ namespace JalleNia.CloudFamily.Utils
         /// <returns></returns>
         public static double getPipeDiameter(Pipe pipe)
         {
-            double diameter = 0;
-            diameter = RevitVersionExtension.GetParameter(pipe, BuiltInParameter.RBS_PIPE_DIAMETER_PARAM).AsDouble();
-            return diameter;
+            return RevitVersionExtension.GetParameter(pipe, BuiltInParameter.RBS_PIPE_DIAMETER_PARAM).AsDouble();
         }
 
         /// <summary>
