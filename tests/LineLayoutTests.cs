@@ -93,6 +93,54 @@ public class LineLayoutTests
         Assert.True(Start(3001).IsAlmostEqualTo(new XYZ(0, 300, 2500) / 304.8));
     }
 
+    /// <summary>
+    /// The layout form's two tray-row builders, by group index and from the right, each laying two trays 200 and
+    /// 300 mm wide rightward (direction 1): the tag between them shows the spacing h (100 mm).
+    /// </summary>
+    [Fact]
+    public void LayoutFormTagsTheSpacingBetweenRightwardTrays()
+    {
+        List<string>[] tags = TrayRowTags(f => new[]
+        {
+            TagsMadeBy(f, () => Call(f, "CreateCableTraySection", new[] { typeof(int), typeof(AIPathBaseSection), typeof(List<WELROREN.DataModel.FormCableTray>), typeof(double), typeof(double), typeof(string), typeof(double), typeof(int) }, 1, null, Trays(), 0.0, 1000.0, "-", 0.0, 0)),
+            TagsMadeBy(f, () => Call(f, "CreateCableTraySection", new[] { typeof(AIPathBaseSection), typeof(List<WELROREN.DataModel.FormCableTray>), typeof(double), typeof(double), typeof(string), typeof(double), typeof(int), typeof(int) }, null, Trays(), 0.0, 2000.0, "-", 0.0, 0, 9)),
+        });
+        Assert.Equal("100", tags[0].Last());
+        Assert.Equal("100", tags[1].Last());
+    }
+
+    // Runs rows on the manual layout form (3000 mm wide) once it is up, then closes it.
+    private List<string>[] TrayRowTags(Func<Form, List<string>[]> rows)
+    {
+        var form = new FrmProjectLineLayout(host.UIApplication.ActiveUIDocument.Selection, doc, host.UIApplication, true, "切割", 3000, 3000);
+        List<string>[] tags = null;
+        using (OnOpenForms<FrmProjectLineLayout>(f =>
+        {
+            if (tags != null) return;
+            tags = rows(f);
+            f.Close();
+        }))
+            form.ShowDialog();
+        return tags;
+    }
+
+    private static List<WELROREN.DataModel.FormCableTray> Trays() => new List<WELROREN.DataModel.FormCableTray>
+    {
+        new WELROREN.DataModel.FormCableTray { nDirection = 1, nCableTrayWidth = 200, nCableTrayHeight = 100, strGuid = "t1", strCableTraySystemType = "" },
+        new WELROREN.DataModel.FormCableTray { nDirection = 1, nCableTrayWidth = 300, nCableTrayHeight = 100, strGuid = "t2", strCableTraySystemType = "" },
+    };
+
+    private static object Call(Form form, string method, Type[] types, params object[] args) =>
+        typeof(FrmProjectLineLayout).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, types, null).Invoke(form, args);
+
+    private static List<string> TagsMadeBy(Form form, Action act)
+    {
+        var panel = (DesignPanel)form.Controls.Find("designPanel", true).Single();
+        var before = panel._DrawInfoOperator.AllSections.OfType<TagSection>().ToList();
+        act();
+        return panel._DrawInfoOperator.AllSections.OfType<TagSection>().Except(before).Select(t => t.tagFontSecion.Text).ToList();
+    }
+
     [Fact]
     public void IntersectingSurfaceDrawsTheAddedRunsAndKeepsTheDraggedPipesPlace()
     {

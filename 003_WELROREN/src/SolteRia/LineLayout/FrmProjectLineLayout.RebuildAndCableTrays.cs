@@ -408,9 +408,9 @@ namespace SolteRia.LineLayout
 
                     if (fbase != null)
                     {
-                        // The tag spans from the previous tray's left edge to this tray's right
-                        // edge and is linked to both trays.
-                        tagSection = SetTag(fbase.Location.X / TdDrawingZoom - fbase.width / TdDrawingZoom / 2, fbase.Location.Y / TdDrawingZoom, historyCableTrayx + item.nCableTrayWidth / 2, fbase.Location.Y / TdDrawingZoom, "桥架");
+                        // The tag spans the gap from the previous tray's right edge to this
+                        // tray's left edge and is linked to both trays.
+                        tagSection = SetTag(fbase.Location.X / TdDrawingZoom + fbase.width / TdDrawingZoom / 2, fbase.Location.Y / TdDrawingZoom, historyCableTrayx - item.nCableTrayWidth / 2, fbase.Location.Y / TdDrawingZoom, "桥架");
                      
                         if (tagSection != null)
                         {
@@ -579,7 +579,7 @@ namespace SolteRia.LineLayout
 
                     if (fbase != null)
                     {
-                        tagSection = SetTag(fbase.Location.X / TdDrawingZoom - fbase.width / TdDrawingZoom / 2, fbase.Location.Y / TdDrawingZoom, historyCableTrayx + item.nCableTrayWidth / 2, fbase.Location.Y / TdDrawingZoom, "桥架");
+                        tagSection = SetTag(fbase.Location.X / TdDrawingZoom + fbase.width / TdDrawingZoom / 2, fbase.Location.Y / TdDrawingZoom, historyCableTrayx - item.nCableTrayWidth / 2, fbase.Location.Y / TdDrawingZoom, "桥架");
 
                         if (tagSection != null)
                         {
