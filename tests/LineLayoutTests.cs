@@ -109,6 +109,23 @@ public class LineLayoutTests
         Assert.Equal("100", tags[1].Last());
     }
 
+    /// <summary>
+    /// A group-1 tray row beside a 100 mm pipe or a 100 mm duct centred at 500 mm starts the gap i (350 mm) right of
+    /// it, and its first tag shows that gap.
+    /// </summary>
+    [Fact]
+    public void LayoutFormTagsTheGapFromTheSectionLeftOfAGroupOneTrayRow()
+    {
+        Type[] types = { typeof(double), typeof(double), typeof(double), typeof(double), typeof(double), typeof(string), typeof(string) };
+        List<string>[] tags = TrayRowTags(f => new[] { "CreatePipe", "CreateRecDuct" }.Select(create =>
+        {
+            object beside = Call(f, create, types, 500.0, 1000.0, 100.0, 100.0, 0.0, "p", "");
+            return TagsMadeBy(f, () => Call(f, "CreateCableTraySection", new[] { typeof(int), typeof(AIPathBaseSection), typeof(List<WELROREN.DataModel.FormCableTray>), typeof(double), typeof(double), typeof(string), typeof(double), typeof(int) }, 1, beside, Trays(), 0.0, 1000.0, "-", 0.0, 0));
+        }).ToArray());
+        Assert.Equal("350", tags[0].First());
+        Assert.Equal("350", tags[1].First());
+    }
+
     // Runs rows on the manual layout form (3000 mm wide) once it is up, then closes it.
     private List<string>[] TrayRowTags(Func<Form, List<string>[]> rows)
     {

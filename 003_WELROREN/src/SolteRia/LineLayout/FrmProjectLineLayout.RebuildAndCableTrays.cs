@@ -352,20 +352,21 @@ namespace SolteRia.LineLayout
             double historyCableTrayx = x;
             foreach (FormCableTray item in cabletraysol)
             {
-                // Only the first tray gets the spacing tag to the neighbouring section, or to the
-                // panel edge when there is none.
+                // Only the first tray gets the spacing tag to the neighbouring section's facing
+                // edge (its left edge above group 4, its right edge otherwise), or to the panel
+                // edge when there is none.
                 if (first)
                 {
                     if (sectionHistory != null)
                     {
                         if (sectionHistory is PipeSection)
                         {
-                            tagSection = SetTag(sectionHistory.Location.X / TdDrawingZoom - ((PipeSection)sectionHistory).HeatPreservation / TdDrawingZoom - ((PipeSection)sectionHistory).WDiameter / TdDrawingZoom / 2, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), x, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), "桥架");
+                            tagSection = SetTag(sectionHistory.Location.X / TdDrawingZoom + (index > 4 ? -1 : 1) * (((PipeSection)sectionHistory).HeatPreservation / TdDrawingZoom + ((PipeSection)sectionHistory).WDiameter / TdDrawingZoom / 2), TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), x, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), "桥架");
 
                         }
                         else if (sectionHistory is RecDuctSection)
                         {
-                            tagSection = SetTag(sectionHistory.Location.X / TdDrawingZoom - ((RecDuctSection)sectionHistory).HeatPreservation / TdDrawingZoom - ((RecDuctSection)sectionHistory).width / TdDrawingZoom / 2, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), x, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), "桥架");
+                            tagSection = SetTag(sectionHistory.Location.X / TdDrawingZoom + (index > 4 ? -1 : 1) * (((RecDuctSection)sectionHistory).HeatPreservation / TdDrawingZoom + ((RecDuctSection)sectionHistory).width / TdDrawingZoom / 2), TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), x, TopLocation(height, item.nCableTrayHeight, m_matchingValue.c), "桥架");
 
                         }
 
