@@ -872,7 +872,7 @@ namespace SolteRia.LineLayout
             this.AutoScaleDimensions = new System.Drawing.SizeF(8F, 15F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackColor = System.Drawing.Color.White;
-            this.ClientSize = new System.Drawing.Size(943, 640);
+            this.ClientSize = new System.Drawing.Size(1378, 752);
             this.Controls.Add(this.btnRebuild);
             this.Controls.Add(this.btnCreate);
             this.Controls.Add(this.grpTitle);
