@@ -153,4 +153,25 @@ public class OpeningTests
         Assert.Equal(100, merged.LookupParameter("宽度").AsDouble() * Mm, 3);
         Assert.Equal(1000, ((LocationPoint)merged.Location).Point.Z * Mm, 3);
     }
+
+    [Fact]
+    public void OneClickOpeningWithNoHostGoesBackToPicking()
+    {
+        // pipes.txt holds no wall, floor or beam: 批量开洞 collects no host, the next pass asks for a pick again and Esc
+        // (the empty queue) ends the session. Excute runs on its own thread, so a loop that never ends fails the test.
+        host.OpenModel(Data("Openings", "pipes.txt"));
+        bool clicked = false;
+        var run = new System.Threading.Thread(() =>
+        {
+            using (DatabasesKept(MaterialDb))
+            using (OnOpenForms<FormOpeningSet>(f => { if (!clicked) { clicked = true; f.Controls.Find("btnOK", true).OfType<System.Windows.Forms.Button>().Single().PerformClick(); } }))
+                new LogicOpening(host.UIApplication).Excute(null);
+        }) { IsBackground = true };
+        run.SetApartmentState(System.Threading.ApartmentState.STA);
+        run.Start();
+        bool ended = run.Join(TimeSpan.FromSeconds(20));
+        if (!ended) run.Abort();
+        Assert.True(clicked);
+        Assert.True(ended);
+    }
 }

@@ -126,6 +126,8 @@ namespace WELROREN.Command.LJLogic
                                 }
                             }
                         }
+                        // With no host found the loop below clears nothing, so status 10 is cleared here.
+                        if (lstWall.Count == 0) set.status = 0;
 
                     }
                     else
