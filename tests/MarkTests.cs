@@ -9,6 +9,7 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using JalleNia.CloudFamily.Utils;
 using WELROREN.Command.FormCmd;
+using WELROREN.Command.LJLogic;
 using WELROREN.HVAC;
 using WELROREN.Utils;
 using Xunit;
@@ -164,5 +165,27 @@ public class MarkTests
         Assert.Equal(new[] { "400x400" }, family.FamilyManager.Types.Cast<FamilyType>().Select(t => t.Name));
         family.Close(false);
         Directory.Delete(dir, true);
+    }
+
+    [Fact]
+    public void WholeViewTaggingThatFailsLeavesNoTransactionOpenInTheSession()
+    {
+        // cmdOneKeyAnnotation's LogicTagMark.Excute tags the whole view (当前视图) inside its session's group, then commits
+        // the group. The tray and duct tagging show a progress bar owned by the process's main window, which Mono
+        // reports as 0, so here they fail: the tagging's own transaction must be closed so that the group commits.
+        var logic = new LogicTagMark(host.UIApplication);
+        typeof(LogicTagMark).GetField("infoSet", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(logic, new InfoSet { nFontSize = 3 });
+        var tagging = new (string, object[])[]
+        {
+            ("TagCableOne", new object[] { new FrmCableTagStruct { nCurrentView = 1, nFontSize = 3 } }),
+            ("TagDuctOne", new object[] { host.UIApplication, new FrmDuctTagStruct { nCurrentView = 1, nFontSize = 3 } }),
+        };
+        foreach (var (method, args) in tagging)
+        {
+            var group = new TransactionGroup(doc);
+            group.Start();
+            Assert.False((bool)typeof(LogicTagMark).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(logic, args));
+            Assert.Equal(TransactionStatus.Committed, group.Commit());
+        }
     }
 }

@@ -335,6 +335,7 @@ namespace WELROREN.Command.LJLogic
             }
             catch (Exception)
             {
+                transFor.RollBack();
                 return false;
             }
             return true;
@@ -479,6 +480,7 @@ namespace WELROREN.Command.LJLogic
             }
             catch (Exception)
             {
+                transFor.RollBack();
                 return false;
             }
             return true;
