@@ -99,6 +99,21 @@ public class PreviewTests
     }
 
     [Fact]
+    public void UpdateRfaTakesAFamilyFileWithAnUpperCaseExtensionAndKeepsIt()
+    {
+        // The add dialog takes X.RFA as well: its preview is saved beside it as X.jpg, and the family file stays as it was.
+        string rfa = Path.Combine(dir, "upper", "风口.RFA");
+        Directory.CreateDirectory(Path.GetDirectoryName(rfa));
+        File.Copy(Data("Preview", "风口.rfa"), rfa, true);
+        File.Delete(Path.ChangeExtension(rfa, ".jpg"));
+        using var form = new FormUpdateRfa(new ExternalCommandData(host.UIApplication), host.UIApplication);
+        Assert.Null(ShowAndClick(form, "添加族", rfa));
+        Assert.Equal("风口", form.Controls.OfType<DataGridView>().Single().Rows[0].Cells[1].Value);
+        Assert.True(File.Exists(Path.ChangeExtension(rfa, ".jpg")));
+        Assert.Equal(File.ReadAllBytes(Data("Preview", "风口.rfa")), File.ReadAllBytes(rfa));
+    }
+
+    [Fact]
     public void MyProjectListsNothingWithoutAStoredLogin()
     {
         using var form = new FormMyProject(new ExternalCommandData(host.UIApplication), doc, 0);

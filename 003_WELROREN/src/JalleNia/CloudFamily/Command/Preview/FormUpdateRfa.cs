@@ -163,7 +163,7 @@ namespace JalleNia.CloudFamily.Command.Preview
                     }
                     else
                     {
-                        imgPath = s.Replace(".rfa", ".jpg");
+                        imgPath = Path.ChangeExtension(s, ".jpg");
                         // Without a readable embedded thumbnail, the family is loaded in a
                         // throwaway transaction and placed once to get a preview. The instance and
                         // then its family are deleted before commit, so the project keeps neither.
@@ -816,7 +816,7 @@ namespace JalleNia.CloudFamily.Command.Preview
                 ReadFamliyPara.Storage storage = new ReadFamliyPara.Storage(famPath);
                 if (storage.IsInitialized == false)
                 { return null; }
-                string path = famPath.Replace(".rfa", ".jpg");
+                string path = Path.ChangeExtension(famPath, ".jpg");
                 if (File.Exists(path) == true)
                 {
                     return path;
