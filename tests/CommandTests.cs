@@ -287,4 +287,14 @@ public class CommandTests
         // Pipes 1001 and 1002 pass through wall 1030; the riser pipes only touch the valve, which is no wall.
         Assert.Equal(new[] { "1001", "1002" }, pipes.Nodes.Cast<TreeNode>().Where(n => n.Nodes.Count == 1 && n.Nodes[0].Text.EndsWith("Id：1030")).Select(n => n.Text.Substring(n.Text.LastIndexOf('：') + 1)));
     }
+
+    [Fact]
+    public void BranchFromExistingPipesIsOneColumnWithALinePerPipe()
+    {
+        // cmdPipeDeri's route behind its licence check, from pipes 1001 and 1002 (serial numbers 0 and 1, 500 mm apart
+        // on the new route): one column of lines, one line for each pipe.
+        var mains = new[] { 1001, 1002 }.Select((id, i) => new ExistingPipeStruct { pipe = (Autodesk.Revit.DB.Plumbing.Pipe)doc.GetElement(new ElementId(id)), pipeDirection = XYZ.BasisX, verticalDirection = XYZ.BasisY, serialNumber = i }).ToList();
+        List<List<LineInfo>> lines = DrawMultiPipeUtility.DrawMutilFromExistingPipes(mains, new XYZ(3000 / Mm, 0, 1000 / Mm), new XYZ(3000 / Mm, 4000 / Mm, 1000 / Mm), DeriPipeOffSet.NewPipeOff, 500);
+        Assert.Equal(new[] { 1001, 1002 }, lines.Single().Select(l => l.pipe.Id.IntegerValue));
+    }
 }

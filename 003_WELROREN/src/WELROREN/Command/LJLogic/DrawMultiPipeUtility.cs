@@ -551,8 +551,8 @@ namespace WELROREN.Command.LJLogic
                 }
                 line.pipe = pipe.pipe;
                 newPipes.Add(line);
-                lines.Add(newPipes);
             }
+            lines.Add(newPipes);
             
             return lines;
         }
