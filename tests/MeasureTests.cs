@@ -93,4 +93,16 @@ public class MeasureTests
         Assert.True(End(1003).IsAlmostEqualTo(new XYZ(8000, 0, -2000)));
         Assert.True(End(1001).IsAlmostEqualTo(new XYZ(6000, 0, 1000)));
     }
+
+    [Fact]
+    public void MepCurveExtendStretchesABeamCaughtWithThePipe()
+    {
+        // Data/Extend/beam.txt: the box catches the x 6000 ends of pipe 1001 and beam 3001. The beam has no connectors;
+        // it used to throw there, which rolled the whole stretch back, the pipe's too.
+        Document model = host.OpenModel(Data("Extend", "beam.txt"));
+        host.Run(new CommandMepCurveExtend(), "5000,-500,0", "7000,2500,0", "6000,0,0", "8000,0,0");
+        Curve pipe = ((LocationCurve)model.GetElement(new ElementId(1001)).Location).Curve, beam = ((LocationCurve)model.GetElement(new ElementId(3001)).Location).Curve;
+        Assert.True(pipe.GetEndPoint(1).IsAlmostEqualTo(Mm(8000, 0, 1000)), (pipe.GetEndPoint(1) * 304.8).ToString());
+        Assert.Contains(new[] { beam.GetEndPoint(0), beam.GetEndPoint(1) }, p => p.IsAlmostEqualTo(Mm(8000, 2000, 1100)));
+    }
 }

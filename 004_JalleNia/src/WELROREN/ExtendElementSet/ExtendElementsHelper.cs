@@ -913,7 +913,9 @@ namespace WELROREN.ExtendElementSet
                 }
 
                 // 处理 墙
-                else if (item is Wall || item is CurveElement)
+                // Walls, lines and line-based family instances such as beams have no end
+                // connectors, so they are stretched by their curve's end points.
+                else if (item is Wall || item is CurveElement || item is FamilyInstance)
                 {
                     DealWithWallIntersect(item, vector);
                 }
