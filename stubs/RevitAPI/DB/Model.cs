@@ -92,15 +92,22 @@ namespace Autodesk.Revit.DB
             v.Origin = new XYZ(0, 0, lvl?.Elevation ?? 0);
             return v;
         }
-        public PlanViewRange GetViewRange() => new PlanViewRange(levelId);
+        PlanViewRange viewRange;
+        public PlanViewRange GetViewRange() => viewRange?.Copy() ?? new PlanViewRange(levelId);
+        public void SetViewRange(PlanViewRange range) { var o = viewRange; viewRange = range.Copy(); Changed("param", () => viewRange = o); }
     }
 
-    // Revit's default view range: every plane on the plan's own level; top 2300 mm, cut 1200 mm, bottom and depth 0
+    // Revit's default view range: every plane on the plan's own level; top 2300 mm, cut 1200 mm, bottom and depth 0.
+    // SetLevelId moves one plane to another level (or Unlimited, an id no element has); offsets stay the defaults.
     public class PlanViewRange
     {
         readonly ElementId level;
+        readonly Dictionary<PlanViewPlane, ElementId> levels = new Dictionary<PlanViewPlane, ElementId>();
         internal PlanViewRange(ElementId level) { this.level = level; }
-        public ElementId GetLevelId(PlanViewPlane p) => level;
+        public static ElementId Unlimited { get; } = new ElementId(-4);
+        public ElementId GetLevelId(PlanViewPlane p) => levels.TryGetValue(p, out var id) ? id : level;
+        public void SetLevelId(PlanViewPlane p, ElementId levelId) => levels[p] = levelId;
+        internal PlanViewRange Copy() { var r = new PlanViewRange(level); foreach (var kv in levels) r.levels[kv.Key] = kv.Value; return r; }
         public double GetOffset(PlanViewPlane p) => p == PlanViewPlane.TopClipPlane ? 2300 / 304.8 : p == PlanViewPlane.CutPlane ? 1200 / 304.8 : 0;
     }
     public enum PlanViewPlane { TopClipPlane = 0, CutPlane = 1, BottomClipPlane = 2, UnderlayBottom = 3, ViewDepthPlane = 4 }
