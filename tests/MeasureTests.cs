@@ -95,6 +95,23 @@ public class MeasureTests
     }
 
     [Fact]
+    public void MepCurveExtendStretchesInAPlanWhoseTopClipIsUnlimited()
+    {
+        // An unlimited top clip plane has no level; reading its elevation threw, which rolled the stretch back.
+        var plan = (ViewPlan)doc.ActiveView;
+        using (var transaction = new Transaction(doc, "view range"))
+        {
+            transaction.Start();
+            PlanViewRange range = plan.GetViewRange();
+            range.SetLevelId(PlanViewPlane.TopClipPlane, PlanViewRange.Unlimited);
+            plan.SetViewRange(range);
+            transaction.Commit();
+        }
+        host.Run(new CommandMepCurveExtend(), "5000,-500,0", "7000,500,0", "6000,0,0", "8000,0,0");
+        Assert.True(End(1001).IsAlmostEqualTo(new XYZ(8000, 0, 1000)), End(1001).ToString());
+    }
+
+    [Fact]
     public void MepCurveExtendStretchesABeamCaughtWithThePipe()
     {
         // Data/Extend/beam.txt: the box catches the x 6000 ends of pipe 1001 and beam 3001. The beam has no connectors;

@@ -550,7 +550,9 @@ namespace WELROREN.ExtendElementSet
             }
 
 
-            Level level_base = doc.GetElement(phId_base) as Level;
+            // A top clip plane set to unlimited has no level: the view's own level is the base then,
+            // and the top lies the default 30 ft above it.
+            Level level_base = (doc.GetElement(phId_base) as Level) ?? plan.GenLevel;
             double baseElevation = level_base.Elevation;
             // Returns [bottom, top] elevations, used as the outline's Z range by CreatOutLine.
             viewRanges[1] = baseElevation + baseHeight;
