@@ -6,7 +6,9 @@ using Autodesk.Revit.DB;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
 using OutWordS;
+using VelbeNex.ElementSearchUtility.LinkDocumentSuite;
 using VelbeNex.RevitTopologySuite;
+using WELROREN.Command.RevitLink;
 using Xunit;
 using ZalreNor.TopologySuite;
 using Document = DocumentFormat.OpenXml.Wordprocessing.Document;
@@ -49,6 +51,23 @@ public class TopologyTests
         Assert.True(new RevitPolygonBooleanOperater().TryGetBooleanResult(Square(0, 0, 1.5), Square(0.75, 0.75, 1.5), BooleanOperatorKindEnum.Union, out List<RevitPolygonDataBean> union));
         // The result bean rounds to the default three digits; rounding to whole feet gave 4.
         Assert.Equal(3.9375, union.Single().Area.Value, 6);
+    }
+
+    // Link document suite, on models in the stand-in's format: DN100 pipes along X, 1001 at y 0 and 1000 mm high.
+    private const string PipeModel = "pipe id=1001 start=0,0,1000 end=6000,0,1000 diameter=100\n";
+
+    [Fact]
+    public void LinkDocumentCollector_FindsTheLinksOwnElementsWhereTheLinkHasNoActiveView()
+    {
+        Autodesk.Revit.DB.Document doc = TestSupport.ModelFrom(PipeModel);
+        string linked = Path.GetTempFileName();
+        File.WriteAllText(linked, "pipe id=2001 start=0,5000,1000 end=6000,5000,1000 diameter=100\n");
+        Assert.True(new LinkRvtToRevit(doc, new List<string> { linked }).DoWork());
+        // A linked document has no active view, as in Revit.
+        new FilteredElementCollector(doc).OfClass(typeof(RevitLinkInstance)).Cast<RevitLinkInstance>().Single().GetLinkDocument().ActiveView = null;
+        List<BaseLinkDocumentResultBean> beans = new FilteredElementCollectorLinkDocument(doc).WherePassLinkDoc(new ElementClassFilter(typeof(Autodesk.Revit.DB.Plumbing.Pipe))).ToBeans();
+        // The host's own pipe came back a second time as the link's.
+        Assert.Equal(new[] { "1001 host", "2001 link" }, beans.Select(b => b.ElementId + (b.UseLinkeInstance == null ? " host" : " link")));
     }
 
     [Fact]

@@ -474,15 +474,15 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
             }
 
             FilteredElementCollector collector = null;
-            // A document here may have no active view. In that case the host document's active
-            // view id is used instead.
+            // A linked document has no active view. Its elements are then collected from the whole
+            // linked document.
             if (inputDoc.ActiveView != null)
             {
                 collector = new FilteredElementCollector(inputDoc, inputDoc.ActiveView.Id);
             }
             else
             {
-                collector = new FilteredElementCollector(DocField, DocField.ActiveView.Id);
+                collector = new FilteredElementCollector(inputDoc);
             }
 
             collector.WherePasses(filter);
