@@ -71,6 +71,14 @@ public class TopologyTests
     }
 
     [Fact]
+    public void LinkDocumentCollector_KeepsALevelLimitSetBeforeTheFirstFilter()
+    {
+        Autodesk.Revit.DB.Document doc = TestSupport.ModelFrom(PipeModel + "pipe id=1002 start=0,0,5000 end=6000,0,5000 diameter=100\n");
+        List<BaseLinkDocumentResultBean> beans = new FilteredElementCollectorLinkDocument(doc).SetLevelLimit(1000 / 304.8).OfCalss(typeof(Autodesk.Revit.DB.Plumbing.Pipe)).ToBeans();
+        Assert.Equal(new[] { 1001 }, beans.Select(b => b.ElementId));
+    }
+
+    [Fact]
     public void OutWordCollide_WritesEachRecordIntoTheMergedReport()
     {
         string dir = Path.Combine(Path.GetTempPath(), "TopologyTests_" + Guid.NewGuid().ToString("N"));

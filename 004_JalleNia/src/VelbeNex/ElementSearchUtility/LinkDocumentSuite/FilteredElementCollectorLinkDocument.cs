@@ -346,6 +346,11 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
             if (ResultsField == null)
             {
                 ResultsField = LinkDocumentUtility.GetAllChildElement(DocField, inputFilterPack4LinkDoc, CollectFromActiveView, false);
+                if (OpenLevelLimitField)
+                {
+                    ResultsField = FilterByLevelLimit(ResultsField, LevelLimitNumField, LevelLimitToleranceField);
+                }
+
                 return;
             }
 
@@ -406,6 +411,11 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
             {
                 ResultsField =
                     LinkDocumentUtility.GetAllChildElement(DocField, inputFilterPack4LinkDoc, CollectFromDocument, false);
+                if (OpenLevelLimitField)
+                {
+                    ResultsField = FilterByLevelLimit(ResultsField, LevelLimitNumField, LevelLimitToleranceField);
+                }
+
                 return;
             }
 
