@@ -79,6 +79,16 @@ public class TopologyTests
     }
 
     [Fact]
+    public void LinkDocumentUtility_GeometryPackerOfAnInstanceAwayFromTheOrigin()
+    {
+        Autodesk.Revit.DB.Document doc = TestSupport.ModelFrom("family name=Chair category=OST_Furniture\nsymbol name=A family=Chair\ninstance id=1001 symbol=\"Chair:A\" at=5000,2000,0\n");
+        ElementGeometryPacker packer = LinkDocumentUtility.TryGetGeometryPacker(out bool success, (FamilyInstance)doc.GetElement(new ElementId(1001)));
+        Assert.True(success);
+        // The instance's geometry was placed by its transform a second time: (10000, 4000, 0).
+        Assert.True(packer.CenterPoint.IsAlmostEqualTo(TestSupport.Mm(5000, 2000, 0), 0.01), (packer.CenterPoint * 304.8).ToString());
+    }
+
+    [Fact]
     public void OutWordCollide_WritesEachRecordIntoTheMergedReport()
     {
         string dir = Path.Combine(Path.GetTempPath(), "TopologyTests_" + Guid.NewGuid().ToString("N"));

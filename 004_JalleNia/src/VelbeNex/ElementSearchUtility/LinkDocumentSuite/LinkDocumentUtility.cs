@@ -304,10 +304,8 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
 
             bIfSucess = true;
             var ge = inputInstance.get_Geometry(new Options());
-            var tf = inputInstance.GetTotalTransform();
-            // The geometry is first placed by the instance's own total transform; the optional
+            // The instance's geometry is already placed by its own transform; the optional
             // transform is applied afterwards in FindAllVertexs.
-            ge = ge.GetTransformed(tf);
             return GetGeometryLimitValue(ge, useTransform);
         }
 
