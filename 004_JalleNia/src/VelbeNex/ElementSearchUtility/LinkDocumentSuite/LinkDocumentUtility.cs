@@ -522,8 +522,9 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
                         continue;
                     }
 
-                    // Nested symbol geometry is placed by the instance's own transform.
-                    re.AddRange(FindAllVertexs(curSolid.GetInstanceGeometry(curSolid.Transform)));
+                    // The instance geometry is the nested symbol geometry already placed by the
+                    // instance's own transform.
+                    re.AddRange(FindAllVertexs(curSolid.GetInstanceGeometry()));
                 }
             }
 
