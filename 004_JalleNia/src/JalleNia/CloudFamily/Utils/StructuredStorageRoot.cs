@@ -20,7 +20,7 @@ namespace JalleNia.CloudFamily.Utils
             {
                 // Errors from the invoked method arrive as TargetInvocationException and end up as
                 // the inner exception here.
-                rootStorageInfo = (StorageInfo)InvokeHelper(null, "FromStream", new object[] { stream });
+                rootStorageInfo = (StorageInfo)InvokeHelper(null, "CreateOnStream", new object[] { stream });
             }
             catch (Exception ex)
             {
@@ -33,7 +33,7 @@ namespace JalleNia.CloudFamily.Utils
             try
             {
                 // The file is opened read-only, and others may still read it.
-                rootStorageInfo = (StorageInfo)InvokeHelper(null, "OpenFile", new object[] { fileName, FileMode.Open, FileAccess.Read, FileShare.Read });
+                rootStorageInfo = (StorageInfo)InvokeHelper(null, "Open", new object[] { fileName, FileMode.Open, FileAccess.Read, FileShare.Read });
             }
             catch (Exception ex)
             {
@@ -45,7 +45,7 @@ namespace JalleNia.CloudFamily.Utils
         {
             // throwOnError is true, so a missing internal type throws TypeLoadException rather
             // than giving null.
-            Type type = typeof(StorageInfo).Assembly.GetType("MS.Internal.IO.Packaging.CompoundFile.CompoundFileReference", true, false);
+            Type type = typeof(StorageInfo).Assembly.GetType("System.IO.Packaging.StorageRoot", true, false);
 
             // A null storageInfo makes this a static call; the flags allow static, instance,
             // public and non-public members.
