@@ -129,4 +129,21 @@ public class ConnectTests
         }
         Assert.False(connected);
     }
+
+    [Fact]
+    public void RecordedConnectorsAreReattachedAcrossASmallGapNotByDistanceFromTheOrigin()
+    {
+        // A 1 mm gap at 5 m from the origin is joined; ends 1 m apart, 100 m out, are not.
+        Document doc = ModelFrom("pipe start=0,0,3000 end=5000,0,3000 diameter=100\npipe start=5001,0,3000 end=8000,0,3000 diameter=100\n" +
+            "pipe start=0,0,0 end=100000,0,0 diameter=100\npipe start=99000,0,0 end=99000,3000,0 diameter=100\n");
+        List<Pipe> pipes = Pipes(doc).Cast<Pipe>().ToList();
+        using (var t = new Transaction(doc, "reattach"))
+        {
+            t.Start();
+            new PipeConnectHelp().CreatConnPipe(new List<Connector> { At(pipes[0], Mm(5000, 0, 3000)), At(pipes[2], Mm(100000, 0, 0)) }, new List<Pipe> { pipes[1], pipes[3] });
+            t.Commit();
+        }
+        Assert.True(At(pipes[0], Mm(5000, 0, 3000)).IsConnectedTo(At(pipes[1], Mm(5001, 0, 3000))));
+        Assert.False(At(pipes[2], Mm(100000, 0, 0)).IsConnected);
+    }
 }

@@ -495,11 +495,9 @@ namespace WELROREN.HVAC
                             conn1.ConnectTo(conn);
                         }
 
-                        // The 0.99 and 1.001 factors scale the whole position vector about the
-                        // model origin, so the allowed gap grows with distance from the origin. A
-                        // connector at (100,0,0) matches one at (99,0,0), but one at (1,0,0) only
-                        // matches within about 0.01.
-                        if (conn1.Origin.Multiply(0.99).IsAlmostEqualTo(conn.Origin) || conn1.Origin.Multiply(1.001).IsAlmostEqualTo(conn.Origin))
+                        // Otherwise connectors a small gap apart (within 0.01) are joined too,
+                        // wherever they lie in the model.
+                        else if (conn1.Origin.IsAlmostEqualTo(conn.Origin, 0.01))
                         {
                             conn1.ConnectTo(conn);
                         }
