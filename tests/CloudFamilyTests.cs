@@ -41,4 +41,13 @@ public class CloudFamilyTests
         Assert.True(pipe.GetNearestConnector(nearEnd).Origin.IsAlmostEqualTo(new XYZ(3000 / 304.8, 0, 3000 / 304.8)));
         Assert.True(pipe.GetFarestConnector(nearEnd).Origin.IsAlmostEqualTo(new XYZ(0, 0, 3000 / 304.8)));
     }
+
+    // A polar point lies at the angle from the X axis, counter-clockwise, as the jigs measure angles.
+    [Fact]
+    public void PolarPointIsMeasuredFromTheXAxis()
+    {
+        XYZ basePoint = new XYZ(1, 2, 3);
+        Assert.True(basePoint.Polar(0, 10).IsAlmostEqualTo(new XYZ(11, 2, 3)));
+        Assert.True(basePoint.Polar(System.Math.PI / 2, 10).IsAlmostEqualTo(new XYZ(1, 12, 3)));
+    }
 }

@@ -2552,7 +2552,7 @@ namespace JalleNia.CloudFamily.RevitAPI2016
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static XYZ Polar(this XYZ basePoint, double angle, double length) =>
-            basePoint + length * new XYZ(Math.Sin(angle), Math.Cos(angle), 0);
+            basePoint + length * new XYZ(Math.Cos(angle), Math.Sin(angle), 0);
         #endregion
 
         #region 获取边界
