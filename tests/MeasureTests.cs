@@ -122,4 +122,16 @@ public class MeasureTests
         Assert.True(pipe.GetEndPoint(1).IsAlmostEqualTo(Mm(8000, 0, 1000)), (pipe.GetEndPoint(1) * 304.8).ToString());
         Assert.Contains(new[] { beam.GetEndPoint(0), beam.GetEndPoint(1) }, p => p.IsAlmostEqualTo(Mm(8000, 2000, 1100)));
     }
+
+    [Fact]
+    public void MepCurveExtendLeavesAPipeWhoseBoundingBoxAloneMeetsTheBox()
+    {
+        // Data/Extend/diagonal.txt: the diagonal pipe 1002 passes beyond the box's corner with both ends outside it; it
+        // used to be moved with the stretch as if it lay inside the box.
+        Document model = host.OpenModel(Data("Extend", "diagonal.txt"));
+        host.Run(new CommandMepCurveExtend(), "5000,-500,0", "7000,500,0", "6000,0,0", "8000,0,0");
+        Curve pipe = ((LocationCurve)model.GetElement(new ElementId(1001)).Location).Curve, diagonal = ((LocationCurve)model.GetElement(new ElementId(1002)).Location).Curve;
+        Assert.True(pipe.GetEndPoint(1).IsAlmostEqualTo(Mm(8000, 0, 1000)), (pipe.GetEndPoint(1) * 304.8).ToString());
+        Assert.True(diagonal.GetEndPoint(0).IsAlmostEqualTo(Mm(5500, 2500, 1000)), (diagonal.GetEndPoint(0) * 304.8).ToString());
+    }
 }

@@ -458,8 +458,9 @@ namespace WELROREN.ExtendElementSet
                             m_ExtendElements.Add(item);
                             m_InsideElemsList.Add(item);
                             break;
+                        // Both ends outside: the box only overlaps its bounding box, so it is
+                        // neither stretched nor moved.
                         case -1:
-                            m_InsideElemsList.Add(item);
                             break;
                         default:
                             break;
