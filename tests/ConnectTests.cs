@@ -146,4 +146,21 @@ public class ConnectTests
         Assert.True(At(pipes[0], Mm(5000, 0, 3000)).IsConnectedTo(At(pipes[1], Mm(5001, 0, 3000))));
         Assert.False(At(pipes[2], Mm(100000, 0, 0)).IsConnected);
     }
+
+    [Fact]
+    public void FourDuctsWhoseBranchesDoNotLineUpReportTheCrossThatFails()
+    {
+        // A main cut in two and a branch either side, 300 mm apart along it: the main is joined into one run, but the
+        // cross needs both branches on one line. That failure used to be dropped, so the join looked done.
+        Document doc = ModelFrom("duct start=0,0,3000 end=2000,0,3000 width=400 height=200\nduct start=3000,0,3000 end=5000,0,3000 width=400 height=200\n" +
+            "duct start=2500,500,3000 end=2500,3000,3000 width=400 height=200\nduct start=2800,-500,3000 end=2800,-3000,3000 width=400 height=200\n");
+        List<Duct> ducts = new FilteredElementCollector(doc).OfClass(typeof(Duct)).Cast<Duct>().OrderBy(d => d.Id.IntegerValue).ToList();
+        using (var t = new Transaction(doc, "connect"))
+        {
+            t.Start();
+            Assert.ThrowsAny<Exception>(() => new PipeConnectHelp().SomeMEPCurveOrderBy(ducts));
+            t.RollBack();
+        }
+    }
+
 }

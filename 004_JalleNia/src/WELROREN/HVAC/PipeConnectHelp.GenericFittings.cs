@@ -877,8 +877,9 @@ namespace WELROREN.HVAC
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool NewCrossFitting<T>(ref IList<T> pipes, bool beReginerate = true) where T : MEPCurve
         {
-            // Unlike NewTeeFitting, every failure here is swallowed and reported as false. The
-            // SubTransaction is rolled back only when one was started.
+            // As in NewTeeFitting, every failure is rethrown as a plain Exception, and false means
+            // only that the four ends were not free. The SubTransaction is rolled back only when
+            // one was started.
             bool result = false;
             SubTransaction sub = null;
             try
@@ -992,7 +993,7 @@ namespace WELROREN.HVAC
             catch (Exception)
             {
                 result = false;
-                return result;
+                throw new Exception("十字方法出现异常");
             }
             finally
             {
