@@ -163,4 +163,18 @@ public class ConnectTests
         }
     }
 
+    [Fact]
+    public void DuctStructWithNoDuctTypeOfTheNamedFamilyTakesTheFirstDuctType()
+    {
+        // No duct type's family is named 圆形风管 (the model's are Rectangular Duct and Round Duct).
+        Document doc = ModelFrom("duct start=0,0,3000 end=2000,0,3000 width=400 height=200\n");
+        Duct duct;
+        using (var t = new Transaction(doc, "duct"))
+        {
+            t.Start();
+            duct = new WELROREN.Utils.ConnectHelp.CreateMepCurve(doc).CreateDuctStruct(doc, new WELROREN.DataModel.FormDuct { strDuctSystemType = "送风", strDuctType = "圆形风管", nDuctDimmerOrWidth = 400, nDuctHeight = 200 }, 0);
+            t.Commit();
+        }
+        Assert.Equal(new FilteredElementCollector(doc).OfClass(typeof(DuctType)).FirstElementId(), duct.GetTypeId());
+    }
 }

@@ -195,7 +195,7 @@ namespace WELROREN.Utils.ConnectHelp
             ElementClassFilter ductTypeFilter = new ElementClassFilter(typeof(DuctType));//创建收集器
             FilteredElementCollector ductTypeCollector = new FilteredElementCollector(doc);
             ductTypeCollector = ductTypeCollector.WherePasses(ductTypeFilter);
-            // Duct types are matched by family name. Without a match id3 stays InvalidElementId.
+            // Duct types are matched by family name.
             foreach (DuctType dt in ductTypeCollector)
             {
                 string s = dt.FamilyName;
@@ -204,6 +204,11 @@ namespace WELROREN.Utils.ConnectHelp
                     id3 = dt.Id;
                     break;
                 }
+            }
+            if (id3 == ElementId.InvalidElementId)
+            {
+                // With no matching family name, the first duct type in the document is used.
+                id3 = ductTypeCollector.First().Id;
             }
             // The duct runs 100 ft along X from the origin until its parameters are set.
             Autodesk.Revit.DB.Mechanical.Duct d = Autodesk.Revit.DB.Mechanical.Duct.Create(doc, id2, id3, id1, new XYZ(0, 0, 0), new XYZ(100, 0, 0));//创建风管
