@@ -33,4 +33,20 @@ public class AlignTests
         Curve moved = ((LocationCurve)doc.GetElement(new ElementId(1002)).Location).Curve;
         Assert.Equal(z, moved.GetEndPoint(0).Z * Mm, 3);
     }
+
+    [Fact]
+    public void ParallelOffsetWithANegativeDistanceMovesTheDuctToTheOtherSide()
+    {
+        // AlignmentMep's 平行 offset of a 400x200 duct along X, split at x 3000, the far part moved 1500 mm; the
+        // negative distance sends it to -Y (it went to +Y, the same side as a positive one).
+        Document doc = ModelFrom("duct start=0,0,3000 end=6000,0,3000 width=400 height=200\n");
+        using (var t = new Transaction(doc, "offset"))
+        {
+            t.Start();
+            Assert.True(new WELROREN.Utils.ConnectHelp.AlignmentMep().NewPipePIANYI(new FilteredElementCollector(doc).OfClass(typeof(Autodesk.Revit.DB.Mechanical.Duct)).Cast<Autodesk.Revit.DB.Mechanical.Duct>().Single(), new XYZ(3000, 0, 3000) / Mm, -1500 / Mm, System.Math.PI / 2, "平行", new XYZ(5000, 0, 3000) / Mm));
+            t.Commit();
+        }
+        Assert.Contains(new FilteredElementCollector(doc).OfClass(typeof(MEPCurve)).Select(e => ((LocationCurve)e.Location).Curve),
+            c => c.GetEndPoint(0).Y * Mm < -1499 && c.GetEndPoint(1).Y * Mm < -1499);
+    }
 }

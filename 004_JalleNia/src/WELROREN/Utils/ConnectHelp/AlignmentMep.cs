@@ -150,7 +150,7 @@ namespace WELROREN.Utils.ConnectHelp
                     if (distance > 0)
                         directionDuct = vectorZheng;
                     else
-                        directionDuct = vectorZheng;
+                        directionDuct = -1 * vectorZheng;
 
                 }
 
