@@ -49,4 +49,27 @@ public class AlignTests
         Assert.Contains(new FilteredElementCollector(doc).OfClass(typeof(MEPCurve)).Select(e => ((LocationCurve)e.Location).Curve),
             c => c.GetEndPoint(0).Y * Mm < -1499 && c.GetEndPoint(1).Y * Mm < -1499);
     }
+
+    [Theory]
+    [InlineData("cabletray start=0,0,3000 end=6000,0,3000 width=400 height=100\n")]
+    [InlineData("conduit start=0,0,3000 end=6000,0,3000 diameter=50\n")]
+    public void OneSidedLineOffsetOfATrayOrConduitWithANegativeDistanceMovesItToTheOtherSide(string model)
+    {
+        // HYCableTrayRoundBeam's one-sided "line" offset, as the duct's 平行 one above: a negative distance sends the
+        // part beyond x 3000 to -Y (it went to +Y, the same side as a positive one).
+        Document doc = ModelFrom(model);
+        MEPCurve run = new FilteredElementCollector(doc).OfClass(typeof(MEPCurve)).Cast<MEPCurve>().Single();
+        var helper = new WELROREN.Utils.ConnectHelp.HYCableTrayRoundBeam();
+        XYZ at = new XYZ(3000, 0, 3000) / Mm, beyond = new XYZ(5000, 0, 3000) / Mm;
+        using (var t = new Transaction(doc, "offset"))
+        {
+            t.Start();
+            Assert.True(run is Autodesk.Revit.DB.Electrical.CableTray tray
+                ? helper.NewPipePIANYI(tray, at, -1500 / Mm, System.Math.PI / 2, "line", beyond)
+                : helper.NewPipePIANYI((Autodesk.Revit.DB.Electrical.Conduit)run, at, -1500 / Mm, System.Math.PI / 2, "line", beyond));
+            t.Commit();
+        }
+        Assert.Contains(new FilteredElementCollector(doc).OfClass(typeof(MEPCurve)).Select(e => ((LocationCurve)e.Location).Curve),
+            c => c.GetEndPoint(0).Y * Mm < -1499 && c.GetEndPoint(1).Y * Mm < -1499);
+    }
 }

@@ -522,7 +522,7 @@ namespace WELROREN.Utils.ConnectHelp
                     if (distance > 0)
                         transDir = xyzDirection_;
                     else
-                        transDir = xyzDirection_;
+                        transDir = -1 * xyzDirection_;
                 }
 
                 if (model == "centet")
@@ -928,7 +928,7 @@ namespace WELROREN.Utils.ConnectHelp
                     if (distance > 0)
                         transDir = xyzDirection_;
                     else
-                        transDir = xyzDirection_;
+                        transDir = -1 * xyzDirection_;
                 }
 
                 if (model == "centet")
