@@ -75,7 +75,7 @@ namespace Autodesk.Revit.Creation
 
         static void Check(FamilySymbol s) { if (s == null) throw new Exceptions.ArgumentNullException("symbol"); if (!s.IsActive) throw new Exceptions.ArgumentException("The symbol is not active."); }
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, StructuralType structuralType) { Check(symbol); return FamilyInstance.Place(doc, symbol, location, null, null, structuralType); }
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Level level, StructuralType structuralType) { Check(symbol); return FamilyInstance.Place(doc, symbol, location, level, null, structuralType); }
+        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Level level, StructuralType structuralType) { Check(symbol); if (level == null) throw new Exceptions.ArgumentNullException("level"); return FamilyInstance.Place(doc, symbol, location, level, null, structuralType); }
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, StructuralType structuralType) { Check(symbol); return FamilyInstance.Place(doc, symbol, location, null, host, structuralType); }
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, Level level, StructuralType structuralType) { Check(symbol); return FamilyInstance.Place(doc, symbol, location, level, host, structuralType); }
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, XYZ referenceDirection, Element host, StructuralType structuralType)
