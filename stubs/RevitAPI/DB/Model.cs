@@ -211,7 +211,11 @@ namespace Autodesk.Revit.DB
 
     public class Floor : HostObject
     {
-        internal Floor(Document doc) : base(doc) { category = doc.Settings.Categories.get_Item(BuiltInCategory.OST_Floors); }
+        internal Floor(Document doc) : base(doc)
+        {
+            category = doc.Settings.Categories.get_Item(BuiltInCategory.OST_Floors);
+            AddParam(BuiltInParameter.FLOOR_ATTR_THICKNESS_PARAM, "Thickness", StorageType.Double, () => thickness);
+        }
         internal CurveArray profile = new CurveArray();
         internal double thickness;
         internal override IEnumerable<XYZ> GeometryPoints() => profile.Items.SelectMany(c => new[] { c.GetEndPoint(0), c.GetEndPoint(1), c.GetEndPoint(0) - new XYZ(0, 0, thickness) });
