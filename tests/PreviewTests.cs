@@ -114,6 +114,20 @@ public class PreviewTests
     }
 
     [Fact]
+    public void UpdateRfaUploadWithoutAReplyReportsTheFamilyAsNotStored()
+    {
+        // Nothing answers at the setting's server: the family's upload has no reply, so it is listed as failed, not
+        // reported as uploaded.
+        using var form = new FormUpdateRfa(new ExternalCommandData(host.UIApplication), host.UIApplication);
+        Assert.Null(ShowAndClick(form, "添加族", Copy("风口.rfa")));
+        var shown = new List<object>();
+        using (OnOpenForms<Form>(f => shown.Add(f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(f))))
+            Assert.Null(ShowAndClick(form, "上传"));
+        Assert.Contains("风口\n入库失败", shown);
+        Assert.DoesNotContain("上传成功", shown);
+    }
+
+    [Fact]
     public void MyProjectListsNothingWithoutAStoredLogin()
     {
         using var form = new FormMyProject(new ExternalCommandData(host.UIApplication), doc, 0);

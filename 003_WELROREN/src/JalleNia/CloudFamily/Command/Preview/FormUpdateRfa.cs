@@ -605,8 +605,9 @@ namespace JalleNia.CloudFamily.Command.Preview
                     var sendPost = JsonHelper.Serialize(postTemp);
 
                     postList.Add(sendPost);
-                    // A reply without "success" marks the family as failed. An exception anywhere
-                    // in this block skips the family without adding it to failList.
+                    // A reply without "success" marks the family as failed, and so does an
+                    // exception anywhere in this block (an upload reply missing or unparsable, no
+                    // reply to the post).
                     string jsonText = CommonHelp.PostUrl(postUrl, sendPost);
                     if (!jsonText.Contains("success"))
                     {
@@ -631,7 +632,9 @@ namespace JalleNia.CloudFamily.Command.Preview
 
                 }
                 catch (Exception)
-                { }
+                {
+                    failList.Add(rfaName);
+                }
                 #endregion
             }
             // Only when no family failed, every payload is posted again with a 500 ms pause, and
