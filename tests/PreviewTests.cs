@@ -114,6 +114,23 @@ public class PreviewTests
     }
 
     [Fact]
+    public void UpdateRfaInAViewWithoutALevelUndoesThePreviewPlacement()
+    {
+        // A 3D view has no level to place the family on for its preview: the load is undone and the row is still added.
+        using (var t = new Transaction(doc, "3D"))
+        {
+            t.Start();
+            host.UIApplication.ActiveUIDocument.ActiveView = View3D.CreateIsometric(doc, new FilteredElementCollector(doc).OfClass(typeof(ViewFamilyType)).FirstElementId());
+            t.Commit();
+        }
+        using var form = new FormUpdateRfa(new ExternalCommandData(host.UIApplication), host.UIApplication);
+        Assert.Null(ShowAndClick(form, "添加族", Copy("风口.rfa")));
+        Assert.Equal("风口", form.Controls.OfType<DataGridView>().Single().Rows[0].Cells[1].Value);
+        using (var next = new Transaction(doc, "next")) Assert.Equal(TransactionStatus.Started, next.Start());
+        Assert.DoesNotContain(new FilteredElementCollector(doc).OfClass(typeof(Family)).ToElements(), f => f.Name == "风口");
+    }
+
+    [Fact]
     public void UpdateRfaUploadWithoutAReplyReportsTheFamilyAsNotStored()
     {
         // Nothing answers at the setting's server: the family's upload has no reply, so it is listed as failed, not

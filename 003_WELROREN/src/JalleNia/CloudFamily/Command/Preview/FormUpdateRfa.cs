@@ -183,33 +183,42 @@ namespace JalleNia.CloudFamily.Command.Preview
                         }
                         else
                         {
-                            // Revit requires an inactive symbol to be activated before
-                            // NewFamilyInstance can place it.
-                            if (!tempSymbol.IsActive) { tempSymbol.Activate(); }
-                            FamilyInstance temp = doc.Create.NewFamilyInstance(new XYZ(1000, 0, 0), tempSymbol,
-                                doc.ActiveView.GenLevel, StructuralType.NonStructural);
-                            FamilySymbol tempRdb = temp.Symbol;
-                            var image = tempRdb.GetPreviewImage(new System.Drawing.Size(100, 100));
-                            if (image != null)
+                            try
                             {
-                                // The preview is saved next to the family as a .jpg, so
-                                // GetThumbnailImage2014 finds and reuses it on a later add.
-                                image.Save(imgPath);
-                                FileInfo fi = new FileInfo(imgPath);
-                                if (fi.Length > 0)
-                                    dataGridView1.Rows[rowIndex].Cells[3].Value = Image.FromFile(imgPath);
-                                else
+                                // Revit requires an inactive symbol to be activated before
+                                // NewFamilyInstance can place it.
+                                if (!tempSymbol.IsActive) { tempSymbol.Activate(); }
+                                FamilyInstance temp = doc.Create.NewFamilyInstance(new XYZ(1000, 0, 0), tempSymbol,
+                                    doc.ActiveView.GenLevel, StructuralType.NonStructural);
+                                FamilySymbol tempRdb = temp.Symbol;
+                                var image = tempRdb.GetPreviewImage(new System.Drawing.Size(100, 100));
+                                if (image != null)
                                 {
-                                    imgPath = Path.Combine(DelDir);
-                                    dataGridView1.Rows[rowIndex].Cells[3].Value = Image.FromFile(imgPath);
+                                    // The preview is saved next to the family as a .jpg, so
+                                    // GetThumbnailImage2014 finds and reuses it on a later add.
+                                    image.Save(imgPath);
+                                    FileInfo fi = new FileInfo(imgPath);
+                                    if (fi.Length > 0)
+                                        dataGridView1.Rows[rowIndex].Cells[3].Value = Image.FromFile(imgPath);
+                                    else
+                                    {
+                                        imgPath = Path.Combine(DelDir);
+                                        dataGridView1.Rows[rowIndex].Cells[3].Value = Image.FromFile(imgPath);
+                                    }
                                 }
-                            }
 
-                            // The instance goes first because a family cannot be removed while it
-                            // still has a placed instance.
-                            doc.Delete(temp.Id);
-                            if (!inProject) doc.Delete(tempRdb.Family.Id);
-                            t.Commit();
+                                // The instance goes first because a family cannot be removed while it
+                                // still has a placed instance.
+                                doc.Delete(temp.Id);
+                                if (!inProject) doc.Delete(tempRdb.Family.Id);
+                                t.Commit();
+                            }
+                            catch (Exception)
+                            {
+                                // Placement refused (a hosted family, or an active view without a
+                                // level): the load is undone, and the row keeps no preview.
+                                t.RollBack();
+                            }
                         }
 
                     }
