@@ -339,13 +339,13 @@ namespace JalleNia.CloudFamily.Command.Preview
             Transaction transaction = new Transaction(document, "a");
             try
             {
+                transaction.Start();
                 foreach (var family in rfaList)
                 {
                     string newFamilyPath = family.Replace(".rfa", ".jpg");
                     string name = Path.GetFileNameWithoutExtension(family);
                     string directory = Path.GetDirectoryName(family);
 
-                    transaction.Start();
                     FamilySymbol symbol = GetFamilySymbolByName(family, document, ref loadMSG);
                     if (!symbol.IsActive)
                     {
