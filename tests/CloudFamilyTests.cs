@@ -42,6 +42,14 @@ public class CloudFamilyTests
         Assert.True(pipe.GetFarestConnector(nearEnd).Origin.IsAlmostEqualTo(new XYZ(0, 0, 3000 / 304.8)));
     }
 
+    // The format options name of a unit type is the name of the units it is shown in.
+    [Fact]
+    public void FormatOptionsNameIsTheDisplayUnitsName()
+    {
+        Document doc = new Application().NewProjectDocument("");
+        Assert.Equal("DUT_MILLIMETERS", JalleNia.CloudFamily.RevitAPI.RevitVersionHelper.GetFormatOptionsName(doc, UnitType.UT_Length));
+    }
+
     // A polar point lies at the angle from the X axis, counter-clockwise, as the jigs measure angles.
     [Fact]
     public void PolarPointIsMeasuredFromTheXAxis()

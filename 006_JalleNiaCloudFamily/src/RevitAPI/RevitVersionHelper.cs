@@ -275,7 +275,7 @@ namespace JalleNia.CloudFamily.RevitAPI
         public static string GetFormatOptionsName(Document doc, UnitType unitType)
         {
             Units units = doc.GetUnits();
-            return units.GetFormatOptions(unitType).ToString();
+            return units.GetFormatOptions(unitType).DisplayUnits.ToString();
         }
 
         //获得族实例的四周边界
