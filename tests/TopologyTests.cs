@@ -71,6 +71,19 @@ public class TopologyTests
     }
 
     [Fact]
+    public void LinkedDocument_PickOnTheLinkAwayFromItsElementsGivesNoElement()
+    {
+        Autodesk.Revit.DB.Document doc = TestSupport.ModelFrom(PipeModel);
+        string linked = Path.GetTempFileName();
+        File.WriteAllText(linked, "pipe id=2001 start=0,5000,1000 end=6000,5000,1000 diameter=100\n");
+        Assert.True(new LinkRvtToRevit(doc, new List<string> { linked }).DoWork());
+        var link = new WELROREN.Revit.LinkedDocument(new FilteredElementCollector(doc).OfClass(typeof(RevitLinkInstance)).Cast<RevitLinkInstance>().Single());
+        Assert.Equal(2001, link.GetSelectedElement(TestSupport.Mm(3000, 5000, 1000)).Element.Id.IntegerValue);
+        // OrderMEPBySpacing's datum pick asks again when no element is found; the empty search threw.
+        Assert.Null(link.GetSelectedElement(TestSupport.Mm(3000, 2000, 1000)).Element);
+    }
+
+    [Fact]
     public void LinkDocumentCollector_KeepsALevelLimitSetBeforeTheFirstFilter()
     {
         Autodesk.Revit.DB.Document doc = TestSupport.ModelFrom(PipeModel + "pipe id=1002 start=0,0,5000 end=6000,0,5000 diameter=100\n");

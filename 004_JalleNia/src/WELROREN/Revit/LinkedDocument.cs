@@ -133,9 +133,9 @@ namespace WELROREN.Revit
             var point = this.GetPointInDocument(pickedPoint);
             var selectedElement = new WELROREN.Plumbing.SelectedElement();
             selectedElement.SelectedPoint = point;
-            // First() throws InvalidOperationException when nothing lies in the cube. Which
-            // element comes first is left to the collector's order.
-            selectedElement.Element = GetElementsOfAnyClass(this.Document, point, searchLength).First();
+            // Element is null when nothing lies in the cube. Which element comes first is left to
+            // the collector's order.
+            selectedElement.Element = GetElementsOfAnyClass(this.Document, point, searchLength).FirstOrDefault();
             return selectedElement;
         }
 
@@ -151,7 +151,7 @@ namespace WELROREN.Revit
             var point = this.GetPointInDocument(pickedPoint);
             var selectedElement = new WELROREN.Plumbing.SelectedElement();
             selectedElement.SelectedPoint = point;
-            selectedElement.Element = this.GetElements<T>(this.Document, point, searchLength).First();
+            selectedElement.Element = this.GetElements<T>(this.Document, point, searchLength).FirstOrDefault();
             return selectedElement;
         }
 
