@@ -102,6 +102,24 @@ public class TopologyTests
     }
 
     [Fact]
+    public void LinkDocumentUtility_DoorBoxInALinkTurnedAQuarterRound()
+    {
+        Autodesk.Revit.DB.Document doc = TestSupport.ModelFrom(PipeModel);
+        string linked = Path.GetTempFileName();
+        File.WriteAllText(linked, "family name=Door category=OST_Doors\nsymbol name=A family=Door\ninstance id=2001 symbol=\"Door:A\" at=3000,1000,0\n");
+        Assert.True(new LinkRvtToRevit(doc, new List<string> { linked }).DoWork());
+        using (Transaction turn = new Transaction(doc, "turn"))
+        {
+            turn.Start();
+            ElementTransformUtils.RotateElement(doc, new FilteredElementCollector(doc).OfClass(typeof(RevitLinkInstance)).FirstElementId(), Line.CreateBound(XYZ.Zero, XYZ.BasisZ), Math.PI / 2);
+            turn.Commit();
+        }
+        // The door's box, 304.8 mm about (3000, 1000), lands about (-1000, 3000); max and min X came out swapped.
+        ElementGeometryPacker box = LinkDocumentUtility.QuickGetDocumetDoorBean(doc).Single().UseElementGeometryPacker;
+        Assert.Equal(new[] { -1152.4, -847.6, 2847.6, 3152.4 }, new[] { box.MinX, box.MaxX, box.MinY, box.MaxY }.Select(v => Math.Round(v * 304.8, 1)));
+    }
+
+    [Fact]
     public void OutWordCollide_WritesEachRecordIntoTheMergedReport()
     {
         string dir = Path.Combine(Path.GetTempPath(), "TopologyTests_" + Guid.NewGuid().ToString("N"));

@@ -438,12 +438,13 @@ namespace VelbeNex.ElementSearchUtility.LinkDocumentSuite
 
             if (null != useTransForm)
             {
-                // The two corners are each transformed on their own, and max and min are filled
-                // from them in every slot.
+                // A link turned in plan turns the box, so its four corners in plan (two at the top,
+                // two at the bottom) are transformed and max and min taken again from them.
                 locaotrPoint = useTransForm.OfPoint(locaotrPoint);
 
-                ptmax = useTransForm.OfPoint(ptmax);
-                ptmin = useTransForm.OfPoint(ptmin);
+                var corners = new[] { ptmax, ptmin, new XYZ(ptmax.X, ptmin.Y, ptmax.Z), new XYZ(ptmin.X, ptmax.Y, ptmin.Z) }.Select(useTransForm.OfPoint).ToList();
+                ptmax = new XYZ(corners.Max(k => k.X), corners.Max(k => k.Y), corners.Max(k => k.Z));
+                ptmin = new XYZ(corners.Min(k => k.X), corners.Min(k => k.Y), corners.Min(k => k.Z));
             }
 
             bifSucess = true;
