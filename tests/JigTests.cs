@@ -74,6 +74,21 @@ public class JigTests
     }
 
     [Fact]
+    public void XRectJigPtPMakesItsEdgesAlongThePickedDirection()
+    {
+        RevitAPIUI.UIHost.Enqueue(P(0, 0), P(1, 1), P(0, 4));
+        using (XRectJigPtP jig = new XRectJigPtP(host.UIApplication.ActiveUIDocument))
+        {
+            XYZ start = jig.PickStartPoint();
+            jig.PickEndPoint(start, jig.PickRectAngle(start));
+            // Along (1,1) the far corner (0,4) gives the corners (2,2) and (-2,2); the X and Y axes gave none.
+            List<Curve> curves = jig.CreateCurves();
+            AssertLine(curves[0], XYZ.Zero, new XYZ(2, 2, 0));
+            AssertLine(curves[2], new XYZ(0, 4, 0), new XYZ(-2, 2, 0));
+        }
+    }
+
+    [Fact]
     public void Jig3PtArcPassesThroughThePointOnTheArc()
     {
         Arc arc = Assert.IsType<Arc>(Curves(Added(host, new Jig3PtArc(), P(0, 0), P(10, 0), P(5, 5))).Single());

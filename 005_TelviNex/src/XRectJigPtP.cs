@@ -177,11 +177,11 @@ namespace TelviNex
                     try
                     {
                         XYZ ptEnd = Client2Revit(m_ptCur);
-                        // Corners are axis-aligned in model X and Y; RectAngle is not used. Start
-                        // (0,0) and cursor (4,3) give (4,0) and (0,3), both at the start point's
-                        // Z.
-                        XYZ ptTRight = new XYZ(ptEnd.X, StartPoint.Y, StartPoint.Z);
-                        XYZ ptBLeft = new XYZ(StartPoint.X, ptEnd.Y, StartPoint.Z);
+                        // The first side runs along RectAngle, or along the view's right
+                        // direction when none was picked. Start (0,0), direction (1,0) and
+                        // cursor (4,3) give (4,0) and (0,3).
+                        XYZ ptTRight = Line.CreateUnbound(StartPoint, RectAngle ?? UiDoc.ActiveView.RightDirection).Project(ptEnd).XYZPoint;
+                        XYZ ptBLeft = ptEnd + (StartPoint - ptTRight);
 
                         Point pt1 = Revit2Client(StartPoint);
                         Point pt2 = Revit2Client(ptTRight);
@@ -220,10 +220,9 @@ namespace TelviNex
 
             try
             {
-                // EndPoint keeps its own Z while the derived corners take StartPoint's Z, so
-                // differing Z values tilt two of the sides.
-                XYZ ptTRight = new XYZ(EndPoint.X, StartPoint.Y, StartPoint.Z);
-                XYZ ptBLeft = new XYZ(StartPoint.X, EndPoint.Y, StartPoint.Z);
+                // As the preview: the first side along RectAngle, or the view's right direction.
+                XYZ ptTRight = Line.CreateUnbound(StartPoint, RectAngle ?? UiDoc.ActiveView.RightDirection).Project(EndPoint).XYZPoint;
+                XYZ ptBLeft = EndPoint + (StartPoint - ptTRight);
 
                 Line line1 = Line.CreateBound(StartPoint, ptTRight);
                 listCurves.Add(line1);
