@@ -64,4 +64,21 @@ public class FormTests
         object offset = finder.GetMethod("GetAxisScanOffset").Invoke(Activator.CreateInstance(finder, doc), new object[] { label, Elements(5001) });
         Assert.True(((XYZ)offset).IsAlmostEqualTo(new XYZ(400 / Mm, 0, 0)), offset?.ToString());
     }
+
+    [Fact]
+    public void TagPositionFinderGivesNoPlacementPointInsideAUnitThatCoversTheLabel()
+    {
+        // A 400 x 200 mm label over pipe 6002 and a unit 3000 mm across centred under it: every part of the label
+        // holds the unit's centre, so there is no free point (null, as when nothing is hit) rather than an index error.
+        Document model = ModelFrom("family name=AHU category=OST_MechanicalEquipment\nsymbol name=A family=AHU\n" +
+            "instance id=6001 symbol=\"AHU:A\" at=1000,0,1000\nconnector owner=6001 at=1000,0,1000 dir=0,0,1 width=3000 height=3000\n" +
+            "pipe id=6002 start=-2000,0,1000 end=4000,0,1000 diameter=100\n");
+        List<XYZ> label = new[] { (800, 100), (1200, 100), (1200, -100), (800, -100) }.Select(p => Mm(p.Item1, p.Item2, 0)).ToList();
+        Type finder = typeof(FilterManager).Assembly.GetType("TagAvoidance.TagPositionFinder");
+        using (var t = new Transaction(model, "标注"))
+        {
+            t.Start();
+            Assert.Null(finder.GetMethod("GetPlacementPoint").Invoke(Activator.CreateInstance(finder, model), new object[] { label, model.GetElement(new ElementId(6002)) }));
+        }
+    }
 }

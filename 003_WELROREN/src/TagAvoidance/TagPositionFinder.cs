@@ -1541,10 +1541,11 @@ namespace TagAvoidance
         /// <returns></returns>
         public XYZ GetPlacementPoint(List<XYZ> points, Element tag)
         {
-            // This returns null when nothing is hit, or when the only hit is the tag itself.
-            // Otherwise it cuts the rectangle at the extents of each hit family instance and pipe.
-            // It keeps the largest region that contains no family-instance centre and returns the
-            // midpoint of that region's edge lying on edges[0].
+            // This returns null when nothing is hit, when the only hit is the tag itself, or when
+            // every region holds a family-instance centre. Otherwise it cuts the rectangle at the
+            // extents of each hit family instance and pipe. It keeps the largest region that
+            // contains no family-instance centre and returns the midpoint of that region's edge
+            // lying on edges[0].
             List<Element> elements = GetHitElements(points, doc, true);
             if (elements.Count == 0)
             {
@@ -1639,6 +1640,10 @@ namespace TagAvoidance
                 }
                 if (isOuter == false)
                     results.Add(l_curve_list_1);
+            }
+            if (results.Count == 0)
+            {
+                return null;
             }
             List<Curve> curveloop = results[0];
             double Area = Math.Abs(CommonHelp.AoArea(curveloop));
