@@ -194,6 +194,28 @@ public class LineLayoutTests
     }
 
     [Fact]
+    public void IntersectingSurfaceDeleteOnTheCategoryNodeKeepsItsPipes()
+    {
+        // Two pipes added, then the pipe category node selected and 删除 chosen from the tree's menu: it stands for no
+        // pipe, so both pipes and their nodes stay.
+        var shown = new FormIntersectingSurface(doc, 3000, 1500);
+        TreeNode pipes = null;
+        using (OnOpenForms<FormIntersectingSurface>(f =>
+        {
+            Pipe(f, "200", "100", "100");
+            Pipe(f, "100", "800", "500");
+            var tree = (TreeView)f.Controls.Find("treeView1", true).Single();
+            tree.SelectedNode = pipes = tree.Nodes[0].Nodes[0];
+            tree.ContextMenuStrip.Items[0].PerformClick();
+            f.Close();
+        }))
+            shown.ShowDialog();
+        Assert.Equal(new[] { 200, 100 }, shown.lstPipes.Select(p => p.nPipeDimmer));
+        Assert.Equal(2, pipes.Nodes.Count);
+        Assert.NotNull(pipes.TreeView);
+    }
+
+    [Fact]
     public void PipeDeriFormReadsADottedOffsetUnderACommaCulture()
     {
         // cmdPipeDeri's form with a new offset of 1.5 under a culture whose decimal separator is a comma.

@@ -689,12 +689,16 @@ namespace WELROREN.Command.FormCmd
 		{
 			try
 			{
-				// The category is taken from substrings of the node's full path, which includes
-				// the case name and the item text. The node's Index within its category then
-				// selects the matching list entry.
-				string fullPath = Intersectiontree.SelectedNode.FullPath;
+				// Only an item node (level 2, under its category node) stands for a list entry;
+				// the case and category nodes are left as they are. The category is its parent's
+				// text, and the node's Index within its category selects the matching list entry.
+				if (Intersectiontree.SelectedNode.Level != 2)
+				{
+					return;
+				}
+				string category = Intersectiontree.SelectedNode.Parent.Text;
 				int index = Intersectiontree.SelectedNode.Index;
-				if (fullPath.Contains("管道"))
+				if (category.Equals("管道"))
 				{
 					foreach (BaseSection lstSection in lstPipes[index].LstSection)
 					{
@@ -702,7 +706,7 @@ namespace WELROREN.Command.FormCmd
 					}
 					lstPipes.RemoveAt(index);
 				}
-				if (fullPath.Contains("风管"))
+				if (category.Equals("风管"))
 				{
 					foreach (BaseSection lstSection2 in lstDucts[index].LstSection)
 					{
@@ -710,7 +714,7 @@ namespace WELROREN.Command.FormCmd
 					}
 					lstDucts.RemoveAt(index);
 				}
-				if (fullPath.Contains("电缆桥架"))
+				if (category.Equals("电缆桥架"))
 				{
 					foreach (BaseSection lstSection3 in lstCables[index].LstSection)
 					{
