@@ -216,6 +216,26 @@ public class LineLayoutTests
     }
 
     [Fact]
+    public void IntersectingSurfaceDeleteActsOnTheRightClickedPipe()
+    {
+        // The first pipe's node selected, then the second one right-clicked and 删除 chosen: the second pipe goes.
+        var shown = new FormIntersectingSurface(doc, 3000, 1500);
+        using (OnOpenForms<FormIntersectingSurface>(f =>
+        {
+            Pipe(f, "200", "100", "100");
+            Pipe(f, "100", "800", "500");
+            var tree = (TreeView)f.Controls.Find("treeView1", true).Single();
+            tree.SelectedNode = tree.Nodes[0].Nodes[0].Nodes[0];
+            System.Drawing.Rectangle second = tree.Nodes[0].Nodes[0].Nodes[1].Bounds;
+            typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Right, 1, second.X + 5, second.Y + second.Height / 2, 0) });
+            tree.ContextMenuStrip.Items[0].PerformClick();
+            f.Close();
+        }))
+            shown.ShowDialog();
+        Assert.Equal(new[] { 200 }, shown.lstPipes.Select(p => p.nPipeDimmer));
+    }
+
+    [Fact]
     public void PipeDeriFormReadsADottedOffsetUnderACommaCulture()
     {
         // cmdPipeDeri's form with a new offset of 1.5 under a culture whose decimal separator is a comma.

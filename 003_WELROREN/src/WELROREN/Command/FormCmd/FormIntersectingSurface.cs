@@ -671,7 +671,7 @@ namespace WELROREN.Command.FormCmd
 			}
 			Point point = new Point(e.X, e.Y);
 			TreeNode nodeAt = Intersectiontree.GetNodeAt(point);
-			if (nodeAt != null && nodeAt.Checked)
+			if (nodeAt != null)
 			{
 				switch (nodeAt.Name)
 				{
@@ -680,7 +680,7 @@ namespace WELROREN.Command.FormCmd
 					break;
 				}
 				// The delete menu acts on SelectedNode, so a right-click must select the node
-				// under the mouse. That happens here only for checked nodes.
+				// under the mouse.
 				Intersectiontree.SelectedNode = nodeAt;
 			}
 		}
