@@ -236,6 +236,27 @@ public class LineLayoutTests
     }
 
     [Fact]
+    public void IntersectingSurfaceTakesARectangularDuctsOwnHeight()
+    {
+        // A 矩形风管 type chosen, 500 wide and 200 high: the height box is open and the duct is drawn 500 x 200.
+        Document model = ModelFrom("ducttype name=矩形 shape=rect family=矩形风管\nducttype name=圆形 shape=round family=圆形风管\n");
+        var shown = new FormIntersectingSurface(model, 3000, 1500);
+        bool open = false;
+        using (OnOpenForms<FormIntersectingSurface>(f =>
+        {
+            ((System.Windows.Forms.ComboBox)f.Controls.Find("Duct_Type", true).Single()).SelectedItem = "矩形风管:矩形";
+            open = f.Controls.Find("Hight_Size_text", true).Single().Enabled;
+            f.Controls.Find("Width_Size_text", true).Single().Text = "500";
+            f.Controls.Find("Hight_Size_text", true).Single().Text = "200";
+            Click(f, "button5");
+            f.Close();
+        }))
+            shown.ShowDialog();
+        Assert.True(open);
+        Assert.Equal((500, 200), (shown.lstDucts[0].nDuctDimmerOrWidth, shown.lstDucts[0].nDuctHeight));
+    }
+
+    [Fact]
     public void PipeDeriFormReadsADottedOffsetUnderACommaCulture()
     {
         // cmdPipeDeri's form with a new offset of 1.5 under a culture whose decimal separator is a comma.

@@ -281,19 +281,20 @@ namespace WELROREN.Command.FormCmd
 		private void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			string text = Duct_Type.Text;
-			// The same rule as DuctButton_Click: a type counts as rectangular only if it contains
-			// "矩形" and not "圆形". The height box is enabled or disabled to match.
+			// A type counts as rectangular only if it contains "矩形" and not "圆形". The height
+			// box is disabled only for round ("圆形") types, whose diameter DuctButton_Click also
+			// takes as the height.
 			if (text.Contains("矩形") && !text.Contains("圆形"))
 			{
 				label21.Text = "长";
-				Hight_Size_text.Enabled = false;
-				label13.Enabled = false;
+				Hight_Size_text.Enabled = true;
+				label13.Enabled = true;
 			}
 			else
 			{
 				label21.Text = "直径";
-				Hight_Size_text.Enabled = true;
-				label13.Enabled = true;
+				Hight_Size_text.Enabled = !text.Contains("圆形");
+				label13.Enabled = !text.Contains("圆形");
 			}
 		}
 
@@ -415,8 +416,7 @@ namespace WELROREN.Command.FormCmd
 				};
 				foreach (FormDuct lstDuct2 in lstDucts)
 				{
-					// nDuctHeight may equal the width for rectangular types, because
-					// DuctButton_Click overwrote it.
+					// Matches on height, width and system name. Only the first match is updated.
 					if (lstDuct2.nDuctHeight == equipinfo.Height && lstDuct2.nDuctDimmerOrWidth == equipinfo.Width && lstDuct2.strDuctSystemType == equipinfo.LineSystemName)
 					{
 						lstDuct2.nDuctLeft = equipinfo.Xlocation;
@@ -617,9 +617,9 @@ namespace WELROREN.Command.FormCmd
 				}
 			}
 			bool flag = true;
-			// For types containing "矩形" but not "圆形", the height box is disabled, so the width
-			// value is copied into the height. The tags and centre below then use a square.
-			if (formDuct.strDuctType.Contains("矩形") && !formDuct.strDuctType.Contains("圆形"))
+			// For round ("圆形") types the height box is disabled, so the diameter is copied into
+			// the height. The tags and centre below then use the circle's size.
+			if (formDuct.strDuctType.Contains("圆形"))
 			{
 				formDuct.nDuctHeight = formDuct.nDuctDimmerOrWidth;
 				flag = false;
@@ -648,6 +648,7 @@ namespace WELROREN.Command.FormCmd
 				PipeSection item3 = new PipeSection(new PointF(num2, num), formDuct.nDuctDimmerOrWidth, formDuct.nDuctHeight, 0.0, scaleFactor, Color.Brown);
 				item3.SystemName = formDuct.strDuctSystemType;
 				m_rectDesignPanel._DrawInfoOperator.Add(item3);
+				formDuct.LstSection.Add(item3);
 			}
 			// Duct tags are built after the height may have been replaced, so they match the size
 			// actually used.
