@@ -174,4 +174,23 @@ public class OpeningTests
         Assert.True(clicked);
         Assert.True(ended);
     }
+
+    [Fact]
+    public void InsulatedOpeningsSleeveACableTrayThatHasNoInsulation()
+    {
+        // With 保温 ticked in the settings dialog (FormOpenSet), each run's insulation thickness widens its sleeve; a cable
+        // tray has no insulation parameter, so it takes none. Wall 1030 of wall.txt, crossed by a 300x100 tray at 2500 mm.
+        string path = Path.GetTempFileName();
+        File.WriteAllText(path, File.ReadAllText(Data("Openings", "wall.txt")) + "cabletray id=1003 start=0,-500,2500 end=6000,-500,2500 width=300 height=100\n");
+        Document doc = host.OpenModel(path);
+        var logic = new LogicOpening(host.UIApplication);
+        typeof(LogicOpening).GetField("m_set", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(logic, new OpneSetInfo { isBw = true,
+            lstPara = new List<AddTypePara> { new AddTypePara { Opens = "墙体开洞", Lines = "矩形", Familys = "矩形套管", FamilyTypes = "矩形" } } });
+        logic.init(host.UIApplication, new List<Element> { doc.GetElement(new ElementId(1003)) }, doc.GetElement(new ElementId(1030)));
+        logic.ExcuteOpening(false);
+        FamilyInstance sleeve = SleeveOf(doc, "矩形套管");
+        Assert.Equal(300, sleeve.LookupParameter("高度度").AsDouble() * Mm, 3);
+        Assert.Equal(100, sleeve.LookupParameter("宽度").AsDouble() * Mm, 3);
+        Assert.Equal(200, sleeve.LookupParameter("填充宽度").AsDouble() * Mm, 3);
+    }
 }

@@ -832,10 +832,11 @@ namespace WELROREN.Command.LJLogic
             FamilyInstance familyInstance = m_Doc.Create.NewFamilyInstance(point, fSymbol, levelCurr, StructuralType.NonStructural);
             double a = CommonHelp.GetOffsetS(elem) * 2;
             double b = CommonHelp.GetOffsetH(elem) * 2;
-            // Reads the element's own insulation thickness. It stays 0 when isBw is off.
+            // Reads the element's own insulation thickness. It stays 0 when isBw is off, and for a
+            // cable tray, which has no insulation parameter.
             double dOffsetWall = 0;
             if (m_set.isBw)
-                dOffsetWall = elem.get_Parameter(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS).AsDouble();
+                dOffsetWall = elem.get_Parameter(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS)?.AsDouble() ?? 0;
             // b takes the insulation thickness here and once more in either branch below, twice in
             // total. A 300 mm duct with 25 mm insulation reaches 350 mm before rounding.
             b = b + dOffsetWall;
