@@ -193,4 +193,22 @@ public class OpeningTests
         Assert.Equal(100, sleeve.LookupParameter("宽度").AsDouble() * Mm, 3);
         Assert.Equal(200, sleeve.LookupParameter("填充宽度").AsDouble() * Mm, 3);
     }
+
+    [Fact]
+    public void QuickSignLeaderGetsItsTickAtAnOrdinaryScale()
+    {
+        Document doc = host.OpenModel(Data("Openings", "pipes.txt"));
+        // doAnnotation's first step (PipeMergeTagMarker.DrawLeaderLines) on pipe 1003 alone, its leader going 1000 mm
+        // off the pipe in the 1:100 plan: the leader, and its tick, 200 mm at that scale, drawn on across the pipe.
+        Type markerType = typeof(LogicTagMark).Assembly.GetType("WELROREN.Command.PipeMergeTag.PipeMergeTagMarker");
+        object marker = Activator.CreateInstance(markerType, host.UIApplication, new FrmPipeTagStruct { nFontSize = 3 }, new InfoSet());
+        markerType.GetField("CreatedElements").SetValue(marker, new ElementSet());
+        using (var t = new Transaction(doc, "tag"))
+        {
+            t.Start();
+            markerType.GetMethod("DrawLeaderLines").Invoke(marker, new object[] { new XYZ(3000 / Mm, 5000 / Mm, 0), new List<Pipe> { (Pipe)doc.GetElement(new ElementId(1003)) }, true, XYZ.Zero });
+            t.Commit();
+        }
+        Assert.Equal(new[] { 200.0, 1000.0 }, doc.HostChanges.Added.OfType<DetailCurve>().Select(c => Math.Round(c.GeometryCurve.Length * Mm)).OrderBy(l => l));
+    }
 }

@@ -1437,9 +1437,9 @@ namespace WELROREN.Command.PipeMergeTag
 
             project_p = CommonHelp.SetZValue(project_p, 0);
             p_b = CommonHelp.SetZValue(p_b, 0);
-            // The tick is drawn only when it is longer than 1 foot, which needs a view scale
-            // coarser than about 1:152.
-            if (project_p.DistanceTo(p_b) > 1)
+            // The tick is drawn only when it is longer than 1 mm, so a degenerate tick is
+            // skipped.
+            if (project_p.DistanceTo(p_b) > 1 / 304.8)
             {
                 var de = JalleNia.CloudFamily.Utils.RevitToolsHelp.DrawDetailLine(doc, project_p, p_b);
                 CreatedElements.Insert(de);
