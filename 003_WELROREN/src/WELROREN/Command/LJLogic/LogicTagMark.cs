@@ -226,7 +226,10 @@ namespace WELROREN.Command.LJLogic
                 }
                 catch (Exception)
                 {
-                    // Any other failure goes straight back to picking.
+                    // Any other failure goes straight back to picking. Whole-view mode makes no
+                    // pick, so it would repeat the failing pass without end: it ends the session
+                    // as its branches do.
+                    if (form.nSelectView == 1) { t.Commit(); form.Close(); return; }
                     continue;
                 }
 
