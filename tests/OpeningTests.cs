@@ -211,4 +211,20 @@ public class OpeningTests
         }
         Assert.Equal(new[] { 200.0, 1000.0 }, doc.HostChanges.Added.OfType<DetailCurve>().Select(c => Math.Round(c.GeometryCurve.Length * Mm)).OrderBy(l => l));
     }
+
+    [Fact]
+    public void OpeningThroughAFloorFillsTheFloorsThickness()
+    {
+        // A vertical DN100 pipe through a 150 mm floor: the round sleeve's fill width (填充宽度) is the floor's thickness.
+        string path = Path.GetTempFileName();
+        File.WriteAllText(path, "floor id=1040 min=-1000,-1000,2850 max=1000,1000,3000\npipe id=1001 start=0,0,0 end=0,0,4000 diameter=100\n" +
+            "family name=圆形套管 category=OST_GenericModel params=\"直径,填充宽度\"\nsymbol name=圆形 family=圆形套管\n");
+        Document doc = host.OpenModel(path);
+        var logic = new LogicOpening(host.UIApplication);
+        typeof(LogicOpening).GetField("m_set", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(logic, new OpneSetInfo {
+            lstPara = new List<AddTypePara> { new AddTypePara { Opens = "楼层开洞", Lines = "圆形", Familys = "圆形套管", FamilyTypes = "圆形" } } });
+        logic.init(host.UIApplication, new List<Element> { doc.GetElement(new ElementId(1001)) }, doc.GetElement(new ElementId(1040)));
+        logic.ExcuteOpening(false);
+        Assert.Equal(150, SleeveOf(doc, "圆形套管").LookupParameter("填充宽度").AsDouble() * Mm, 3);
+    }
 }

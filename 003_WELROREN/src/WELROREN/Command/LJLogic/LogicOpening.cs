@@ -1025,8 +1025,8 @@ namespace WELROREN.Command.LJLogic
         private double GetFloorHight(Floor floor)
         {
             if (floor == null) return 0;
-            // Reads the first parameter named 族与类型 as a length. A null floor gives 0.
-            return floor.GetParameters("族与类型")[0].AsDouble();
+            // Reads the floor's thickness. A null floor gives 0.
+            return floor.get_Parameter(BuiltInParameter.FLOOR_ATTR_THICKNESS_PARAM).AsDouble();
         }
 
         //计算梁的高度
