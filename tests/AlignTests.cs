@@ -34,29 +34,15 @@ public class AlignTests
         Assert.Equal(z, moved.GetEndPoint(0).Z * Mm, 3);
     }
 
-    [Fact]
-    public void ParallelOffsetWithANegativeDistanceMovesTheDuctToTheOtherSide()
-    {
-        // AlignmentMep's 平行 offset of a 400x200 duct along X, split at x 3000, the far part moved 1500 mm; the
-        // negative distance sends it to -Y (it went to +Y, the same side as a positive one).
-        Document doc = ModelFrom("duct start=0,0,3000 end=6000,0,3000 width=400 height=200\n");
-        using (var t = new Transaction(doc, "offset"))
-        {
-            t.Start();
-            Assert.True(new WELROREN.Utils.ConnectHelp.AlignmentMep().NewPipePIANYI(new FilteredElementCollector(doc).OfClass(typeof(Autodesk.Revit.DB.Mechanical.Duct)).Cast<Autodesk.Revit.DB.Mechanical.Duct>().Single(), new XYZ(3000, 0, 3000) / Mm, -1500 / Mm, System.Math.PI / 2, "平行", new XYZ(5000, 0, 3000) / Mm));
-            t.Commit();
-        }
-        Assert.Contains(new FilteredElementCollector(doc).OfClass(typeof(MEPCurve)).Select(e => ((LocationCurve)e.Location).Curve),
-            c => c.GetEndPoint(0).Y * Mm < -1499 && c.GetEndPoint(1).Y * Mm < -1499);
-    }
-
     [Theory]
+    [InlineData("duct start=0,0,3000 end=6000,0,3000 width=400 height=200\n")]
     [InlineData("cabletray start=0,0,3000 end=6000,0,3000 width=400 height=100\n")]
     [InlineData("conduit start=0,0,3000 end=6000,0,3000 diameter=50\n")]
-    public void OneSidedLineOffsetOfATrayOrConduitWithANegativeDistanceMovesItToTheOtherSide(string model)
+    public void OneSidedOffsetWithANegativeDistanceMovesTheRunToTheOtherSide(string model)
     {
-        // HYCableTrayRoundBeam's one-sided "line" offset, as the duct's 平行 one above: a negative distance sends the
-        // part beyond x 3000 to -Y (it went to +Y, the same side as a positive one).
+        // The one-sided sideways offset of a run along X (AlignmentMep's 平行 for a duct, HYCableTrayRoundBeam's "line"
+        // for a tray or conduit), split at x 3000, the far part moved 1500 mm: the negative distance sends it to -Y (it
+        // went to +Y, the same side as a positive one).
         Document doc = ModelFrom(model);
         MEPCurve run = new FilteredElementCollector(doc).OfClass(typeof(MEPCurve)).Cast<MEPCurve>().Single();
         var helper = new WELROREN.Utils.ConnectHelp.HYCableTrayRoundBeam();
@@ -64,7 +50,9 @@ public class AlignTests
         using (var t = new Transaction(doc, "offset"))
         {
             t.Start();
-            Assert.True(run is Autodesk.Revit.DB.Electrical.CableTray tray
+            Assert.True(run is Autodesk.Revit.DB.Mechanical.Duct duct
+                ? new WELROREN.Utils.ConnectHelp.AlignmentMep().NewPipePIANYI(duct, at, -1500 / Mm, System.Math.PI / 2, "平行", beyond)
+                : run is Autodesk.Revit.DB.Electrical.CableTray tray
                 ? helper.NewPipePIANYI(tray, at, -1500 / Mm, System.Math.PI / 2, "line", beyond)
                 : helper.NewPipePIANYI((Autodesk.Revit.DB.Electrical.Conduit)run, at, -1500 / Mm, System.Math.PI / 2, "line", beyond));
             t.Commit();

@@ -55,16 +55,25 @@ public class TopologyTests
 
     // Link document suite, on models in the stand-in's format: DN100 pipes along X, 1001 at y 0 and 1000 mm high.
     private const string PipeModel = "pipe id=1001 start=0,0,1000 end=6000,0,1000 diameter=100\n";
+    // and 2001, at y 5000 mm, in a model linked to it.
+    private const string LinkedPipeModel = "pipe id=2001 start=0,5000,1000 end=6000,5000,1000 diameter=100\n";
+
+    // Links a model of the given text into doc, as cmdLinkRevit does.
+    private static RevitLinkInstance LinkTo(Autodesk.Revit.DB.Document doc, string text)
+    {
+        string linked = Path.GetTempFileName();
+        File.WriteAllText(linked, text);
+        Assert.True(new LinkRvtToRevit(doc, new List<string> { linked }).DoWork());
+        return new FilteredElementCollector(doc).OfClass(typeof(RevitLinkInstance)).Cast<RevitLinkInstance>().Single();
+    }
 
     [Fact]
     public void LinkDocumentCollector_FindsTheLinksOwnElementsWhereTheLinkHasNoActiveView()
     {
         Autodesk.Revit.DB.Document doc = TestSupport.ModelFrom(PipeModel);
-        string linked = Path.GetTempFileName();
-        File.WriteAllText(linked, "pipe id=2001 start=0,5000,1000 end=6000,5000,1000 diameter=100\n");
-        Assert.True(new LinkRvtToRevit(doc, new List<string> { linked }).DoWork());
+        RevitLinkInstance link = LinkTo(doc, LinkedPipeModel);
         // A linked document has no active view, as in Revit.
-        new FilteredElementCollector(doc).OfClass(typeof(RevitLinkInstance)).Cast<RevitLinkInstance>().Single().GetLinkDocument().ActiveView = null;
+        link.GetLinkDocument().ActiveView = null;
         List<BaseLinkDocumentResultBean> beans = new FilteredElementCollectorLinkDocument(doc).WherePassLinkDoc(new ElementClassFilter(typeof(Autodesk.Revit.DB.Plumbing.Pipe))).ToBeans();
         // The host's own pipe came back a second time as the link's.
         Assert.Equal(new[] { "1001 host", "2001 link" }, beans.Select(b => b.ElementId + (b.UseLinkeInstance == null ? " host" : " link")));
@@ -74,10 +83,7 @@ public class TopologyTests
     public void LinkedDocument_PickOnTheLinkAwayFromItsElementsGivesNoElement()
     {
         Autodesk.Revit.DB.Document doc = TestSupport.ModelFrom(PipeModel);
-        string linked = Path.GetTempFileName();
-        File.WriteAllText(linked, "pipe id=2001 start=0,5000,1000 end=6000,5000,1000 diameter=100\n");
-        Assert.True(new LinkRvtToRevit(doc, new List<string> { linked }).DoWork());
-        var link = new WELROREN.Revit.LinkedDocument(new FilteredElementCollector(doc).OfClass(typeof(RevitLinkInstance)).Cast<RevitLinkInstance>().Single());
+        var link = new WELROREN.Revit.LinkedDocument(LinkTo(doc, LinkedPipeModel));
         Assert.Equal(2001, link.GetSelectedElement(TestSupport.Mm(3000, 5000, 1000)).Element.Id.IntegerValue);
         // OrderMEPBySpacing's datum pick asks again when no element is found; the empty search threw.
         Assert.Null(link.GetSelectedElement(TestSupport.Mm(3000, 2000, 1000)).Element);
@@ -105,13 +111,11 @@ public class TopologyTests
     public void LinkDocumentUtility_DoorBoxInALinkTurnedAQuarterRound()
     {
         Autodesk.Revit.DB.Document doc = TestSupport.ModelFrom(PipeModel);
-        string linked = Path.GetTempFileName();
-        File.WriteAllText(linked, "family name=Door category=OST_Doors\nsymbol name=A family=Door\ninstance id=2001 symbol=\"Door:A\" at=3000,1000,0\n");
-        Assert.True(new LinkRvtToRevit(doc, new List<string> { linked }).DoWork());
+        RevitLinkInstance link = LinkTo(doc, "family name=Door category=OST_Doors\nsymbol name=A family=Door\ninstance id=2001 symbol=\"Door:A\" at=3000,1000,0\n");
         using (Transaction turn = new Transaction(doc, "turn"))
         {
             turn.Start();
-            ElementTransformUtils.RotateElement(doc, new FilteredElementCollector(doc).OfClass(typeof(RevitLinkInstance)).FirstElementId(), Line.CreateBound(XYZ.Zero, XYZ.BasisZ), Math.PI / 2);
+            ElementTransformUtils.RotateElement(doc, link.Id, Line.CreateBound(XYZ.Zero, XYZ.BasisZ), Math.PI / 2);
             turn.Commit();
         }
         // The door's box, 304.8 mm about (3000, 1000), lands about (-1000, 3000); max and min X came out swapped.
